@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+
+namespace AmplifyColor
+{
+	public enum Quality
+	{
+		Mobile,
+		Standard
+	}
+}

@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Web_Service.ServerObjects
+{
+	public enum PromotionalIconType
+	{
+		None = 0,
+		Image,
+		CashStore,
+		SpinStore,
+		
+	}
+}

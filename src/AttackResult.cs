@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum AttackResult
+{
+	Shield = 0,
+	DamagedItem = 1,
+	DestroyedItem = 2
+}

@@ -1,0 +1,7 @@
+namespace BestHTTP.Decompression.Zlib
+{
+    internal enum DeflateFlavor
+    {
+        Store, Fast, Slow
+    }
+}

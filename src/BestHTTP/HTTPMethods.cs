@@ -1,0 +1,12 @@
+namespace BestHTTP
+{
+    public enum HTTPMethods
+    {
+        Get,
+        Head,
+        Post,
+        Put,
+        Delete,
+        Patch
+    }
+}

@@ -1,0 +1,8 @@
+namespace BestHTTP
+{
+    internal enum SupportedProtocols
+    {
+        HTTP,
+        WebSocket
+    }
+}

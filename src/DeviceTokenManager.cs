@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class DeviceTokenManager
+{
+	public static string _deviceToken;
+}

@@ -1,0 +1,27 @@
+public enum ErrorCodeType
+{
+	NotEnoughCash = 0,
+	PurchaseCancelled=1,
+	OK = 100,
+	InvalidRequest = 101,
+	UnderNewbieProtection = 102,
+	UserOnline = 103,
+	MustInputName = 104,
+	OutOfSpins = 105,
+	FBIDAlreadyInUse = 106,
+	PlayerAlreadyUsedPromo = 107,
+	PromoExpired = 108,
+	PromoTappedOut = 109,
+	PromoDoesntExist = 110,
+	NameAlreadyInUse = 111,
+	AttackedIslandChanged = 112,
+	IslandAtHighestLevel = 113,
+	AttemptToFBConnectOnNewUser = 114,
+	OldGameClient = 115,
+	OldGameServer = 116,
+	NameContainsSwearWord = 117,
+	CommandNotReceived = 118,
+	ClientOutOfSync = 119,
+	FBTokenInvalid = 120,
+	SessionExpired = 121
+}

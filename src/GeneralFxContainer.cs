@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GeneralFxContainer : JellySingleton<GeneralFxContainer, GeneralFxContainer>
+{
+    /// <summary>
+    /// Nothing to initialise.
+    /// </summary>
+    public override void Init()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum GoogleTrackType
+{
+	GALevel,
+	GAEvent,
+	GAPurchaseItem,
+	GATiming
+}

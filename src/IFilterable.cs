@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IFilterable
+{
+	bool IncludedInFilter(string filter);
+}

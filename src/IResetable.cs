@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IResetable
+{
+	void Reset();
+}

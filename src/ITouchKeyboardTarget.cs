@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ITouchKeyboardTarget
+{
+	void OnInputChanged(string newInput);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface ITouchable
+{
+	void OnTouch();
+	
+	void OnRelease();
+}

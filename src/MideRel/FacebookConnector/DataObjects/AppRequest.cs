@@ -1,0 +1,13 @@
+using Facebook.Unity;
+
+namespace MideRel.FacebookConnector.DataObjects
+{
+    /// <summary>
+    /// Holds friend ids for an app request.
+    /// </summary>
+    public class AppRequest
+    {
+        public string[] FriendFBIDs;      
+    }
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum NewsType {
+	Attack,
+	Steal,
+	PromoUse,
+	FriendFinishIsland,
+	InviteFBFriend,
+	AdminMessage
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum PromoType {
+	Cash = 0,
+	Spins = 1
+}

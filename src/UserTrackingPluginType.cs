@@ -1,0 +1,7 @@
+public enum UserTrackingPluginType : byte
+{
+	None = 0,
+	AdX = 1,
+	AppsFlyer = 2,
+	Web = 3
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum WheelEconomyType
+{
+	Cash,
+	Attack,
+	Steal,
+	Spins,
+    Shield
+}
