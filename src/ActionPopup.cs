@@ -4,12 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MideRel.Logs;
 using MideRel.Utils;
-using MideRel.WebService;
-using MideRel.WebService.Communication.HTTP;
-using P31RestKit;
 using PirateKings.Input;
-using PirateKings.WebService.RequestData;
-using PirateKings.WebService.WebServices;
 using UnityEngine;
 
 [RequireComponent(typeof(MoveTween))]
@@ -472,7 +467,7 @@ public class ActionPopup : JellySingleton<ActionPopup, ActionPopup>
         _onPopupClosed = callback;
     }
 
-    public void ShowAttackedBy(string playerName, AttackNewsData attackNewsData, float time, Action callback = null)
+    public void ShowAttackedBy(string playerName, AttackNewsData attackNewsData, float time = 0, Action callback = null)
     {
         if (Visible)
         {
@@ -552,7 +547,7 @@ public class ActionPopup : JellySingleton<ActionPopup, ActionPopup>
         _onPopupClosed = callback;
     }
 
-    public void ShowRobbedBy(string playerName, int stolenAmount, float time, Action callback = null)
+    public void ShowRobbedBy(string playerName, int stolenAmount, float time = 0, Action callback = null)
     {
         if (Visible)
         {

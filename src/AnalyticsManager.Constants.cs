@@ -7,7 +7,6 @@ using Assets.Scripts.Web_Service;
 using MideRel;
 using MideRel.Extensions;
 using MideRel.Utils;
-using AppsFlyerInterface;
 using Assets.Scripts.Web_Service.ServerObjects;
 using ServerParameter = MideRel.ServerParameter;
 using Facebook.MiniJSON;
@@ -329,7 +328,13 @@ public static class AnalyticsManager
         GUI,
         PromotionalPopup,
         OpenedOfferwall,
-        GotVideoLimit
+        GotVideoLimit,
+        CloseMaxReached,
+        CloseNoMaxReached,
+        AttackNoFacebook,
+        TopMenuNoFacebook,
+        Attack,
+        TopMenu
     }
 
 
@@ -899,7 +904,7 @@ public static class AnalyticsManager
 
     #region Simple events
 
-    public static void LogSimpleEvent(SimpleEventType eventType, bool isTimed)
+    public static void LogSimpleEvent(SimpleEventType eventType, bool isTimed = false)
     {
         string eventName = GetEventName(eventType);
         if (OnEvent != null)

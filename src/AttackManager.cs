@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using Assets.Scripts.Managers;
 using MideRel.Utils;
-using P31.Http;
 using PirateKings.Input;
-using PirateKings.Input.Commands;
 using UnityEngine;
 using MideRel;
 

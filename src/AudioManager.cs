@@ -126,6 +126,8 @@ public class AudioManager : JellySingleton<AudioManager, AudioManager>
 		WheelSwitchSpecialSliceSlam = 100, // on hit
 		WheelSwitchSpecialSlicePost = 101, // on hit
 		WheelSwitchBaseOpening = 102, //when the switch opens
+		StealSuccessWinnning = 103,
+		StealSuccessNotWinning = 104,
 	}
 
 	private AudioSource _fxSource;

@@ -307,7 +307,7 @@ public class AvatarFlagSelector : JellySingleton<AvatarFlagSelector, AvatarFlagS
         if (GUIManager.Instance.SavedAvatarIndex != _tempAvatarIndex ||
             GUIManager.Instance.SavedFlagIndex != _tempFlagIndex)
         {
-            GUIManager.Instance.UpdateProfile(_tempAvatarIndex, _tempFlagIndex, softUpdate: true);
+            GUIManager.Instance.UpdateProfile(_tempAvatarIndex, _tempFlagIndex, saveData: false);
         }
 
         // Close editor
@@ -345,7 +345,7 @@ public class AvatarFlagSelector : JellySingleton<AvatarFlagSelector, AvatarFlagS
         // ResetProfileAvatar.
         if (updateProfile)
         {
-            GUIManager.Instance.UpdateProfile(_tempAvatarIndex, _tempFlagIndex, softUpdate: false);
+            GUIManager.Instance.UpdateProfile(_tempAvatarIndex, _tempFlagIndex, saveData: true);
         }
     }
 
@@ -575,7 +575,7 @@ public class AvatarFlagSelector : JellySingleton<AvatarFlagSelector, AvatarFlagS
         if (GUIManager.Instance.SavedAvatarIndex != _tempAvatarIndex ||
             GUIManager.Instance.SavedFlagIndex != _tempFlagIndex)
         {
-            GUIManager.Instance.UpdateProfile(GUIManager.Instance.SavedAvatarIndex, GUIManager.Instance.SavedFlagIndex, softUpdate: false);
+            GUIManager.Instance.UpdateProfile(GUIManager.Instance.SavedAvatarIndex, GUIManager.Instance.SavedFlagIndex, saveData: true);
         }
     }
 

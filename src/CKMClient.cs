@@ -1,6 +1,5 @@
 using Scripts.Config;
 using Assets.Scripts.Web_Service;
-using Assets.Scripts.Web_Service.Persistence;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Assets.Scripts.Web_Service.ServerObjects.Requests;
 using MideRel;

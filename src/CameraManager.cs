@@ -386,7 +386,7 @@ public class CameraManager : JellySingleton<CameraManager, CameraManager>
         }
     }
 
-    public void MoveCameraToPosition(Vector3 position, bool localPosition, JellyTween.TweenCompleteHandler callback = null)
+    public void MoveCameraToPosition(Vector3 position, bool localPosition = true, JellyTween.TweenCompleteHandler callback = null)
     {
         // Replaces any callback set by an earlier move.
         MainCamera.OnTweenComplete = callback;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cloudcuckoo.Tracking;
-
 /// <summary>
 /// Maps AnalyticsManager actions onto CloudFrontTracking calls. Timed-event stops are ignored.
 /// </summary>

@@ -1,4 +1,3 @@
-using PiratesPlatform;
 using UnityEngine;
 
 public class CodePopup : FadingPopup

@@ -1,5 +1,3 @@
-using Assets.Scripts.Client.Islands.Completed_Islands;
-using Assets.Scripts.Client.Systems.Missions.HeatTracker;
 using Assets.Scripts.Web_Service;
 using UnityEngine;
 

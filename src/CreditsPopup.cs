@@ -1,5 +1,4 @@
 using System.Collections;
-using PirateKings.Managers.Bundles;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,7 @@
 using UnityEngine;
 using PirateKings.Input;
+using MideRel;
+using MideRel.Utils;
 
 /// <summary>
 /// Name and avatar picker shown to new players; sends the choice to the server and shows server

@@ -1,6 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Client.Systems.Accessories.Hats;
-using Assets.Scripts.Client.Systems.Accessories.Items;
 using Assets.Scripts.Web_Service;
 using Assets.Scripts.Web_Service.ServerObjects;
 using UnityEngine;

@@ -1,12 +1,9 @@
 using System;
 using System.Security.Policy;
 using System.Text;
-using Assets.Scripts.Client.GUI.Helpers;
-using Assets.Scripts.Client.Systems.Accessories.Hats;
-using Assets.Scripts.Client.Systems.DailyBonus;
 using Assets.Scripts.Web_Service;
-using Assets.Scripts.Web_Service.Parameters;
 using MideRel.Logs;
+using MideRel;
 using UnityEngine;
 using Object=UnityEngine.Object;
 

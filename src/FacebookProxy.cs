@@ -4,7 +4,7 @@ using Facebook.Unity;
 using MideRel;
 using MideRel.Coroutines;
 using MideRel.FacebookConnector;
-using MideRel.FacebookConnector.DataObjects.JBFBTypes;
+using static MideRel.FacebookConnector.DataObjects.JBFBTypes;
 using MideRel.FacebookConnector.Responses;
 using MideRel.Logs;
 using MideRel.Textures;

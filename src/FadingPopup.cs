@@ -29,7 +29,7 @@ public class FadingPopup : Popup
         return true;
     }
 
-    public virtual IEnumerator Show(bool disableInput, float showTime = -1, Action callback = null)
+    public virtual IEnumerator Show(bool disableInput = false, float showTime = -1, Action callback = null)
     {
         if (IsOpen)
         {

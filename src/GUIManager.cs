@@ -1,13 +1,8 @@
 using System;
 using Assets.Scripts.Managers;
-using Assets.Scripts.Proxies.FacebookProxy;
-using Assets.Scripts.Standard_Slot_Machine;
-using Assets.Scripts.Utils.CalculateCashOut;
-using Assets.Scripts.Utils.JellyServiceLocator;
 using Assets.Scripts.Web_Service;
 using Assets.Scripts.Web_Service.ServerObjects;
 using MideRel.FacebookConnector.DataObjects;
-using JellyBeans;
 using MideRel;
 using MideRel.Utils;
 using PirateKings.Input;
@@ -313,7 +308,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 
     #region GUI
     
-    public void ShowSimpleTextPopup(SimpleTextPopup.MessageTextType type, bool disableInput, float showTime = -1, params object[] parameters)
+    public void ShowSimpleTextPopup(SimpleTextPopup.MessageTextType type, bool disableInput = false, float showTime = -1, params object[] parameters)
     {
         StartCoroutine(SimpleTextPopup.Show(type, disableInput, showTime, parameters));
     }
@@ -704,7 +699,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
 
     #region Messages
 
-    public void ShowMessagePopup(MessagePopup.PopupType type, bool disableInput, float showTime = -1, params object[] parameters)
+    public void ShowMessagePopup(MessagePopup.PopupType type, bool disableInput = false, float showTime = -1, params object[] parameters)
     {
         StartCoroutine(MessagePopup.Show(type, disableInput, showTime, parameters));
     }

@@ -7,8 +7,6 @@ using MideRel;
 using PirateKings;
 using MideRel.Utils;
 using MideRel.Logs;
-using MideRel.SmartToolchain;
-
 public class GameManager : JellySingleton<GameManager, GameManager> 
 {
 	public const float APPSFLYER_LOGIN_PROCESSING_TIMEOUT_SECONDS = 5f;

@@ -3,13 +3,9 @@ using UnityEngine;
 using System.Collections;
 using MideRel;
 using MideRel.FacebookConnector.DataObjects;
-using MideRel.FacebookConnector.Exceptions;
-using MideRel.GameCenterConnector.Exceptions;
 using MideRel.Logs;
 using PirateKings.Input;
 using PirateKings.Utility;
-using P31RestKit;
-
 public class GameMidLoad : MonoBehaviour
 {
     public enum PreloaderView

@@ -7,7 +7,6 @@ using UnityEngine;
 
 using Assets.Scripts.Web_Service.ServerObjects;
 using PirateKings.Input;
-using Debugger = Assets.Scripts.Debugger;
 
 /// <summary>
 /// Promotional popup built from two server images; the button's action depends on

@@ -6,8 +6,7 @@ using System.Collections.ObjectModel;
 using MideRel.FacebookConnector.DataObjects;
 using MideRel.Logs;
 using MideRel.Utils;
-using MideRel.FacebookConnector.DataObjects.JBFBTypes;
-using P31RestKit;
+using static MideRel.FacebookConnector.DataObjects.JBFBTypes;
 using PirateKings.Input;
 using UnityEngine;
 

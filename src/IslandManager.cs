@@ -1,15 +1,9 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Extenders;
-using Assets.Scripts.Impulse;
 using Assets.Scripts.Managers;
-using Assets.Scripts.UI.Controls;
-using Assets.Scripts.UI.GUI;
-using Assets.Scripts.Utils;
 using Assets.Scripts.Web_Service.ServerObjects;
 using MideRel;
 using MideRel.Utils;
-using JsonFx.Json;
 using UnityEngine;
 using Input = PirateKings.Input;
 using Object = UnityEngine.Object;

@@ -44,7 +44,7 @@ public class IslandMapPopup : Popup
     /// <summary>
     /// The flag is cleared only after Show finishes, so Show reads it as set for its whole run.
     /// </summary>
-    public IEnumerator ShowWithoutClaimMenu(bool disableInput, float showTime = -1)
+    public IEnumerator ShowWithoutClaimMenu(bool disableInput = false, float showTime = -1)
     {
         if (!gameObject.activeSelf)
         {
@@ -59,7 +59,7 @@ public class IslandMapPopup : Popup
     /// <summary>
     /// Activates the object first because coroutines cannot start on an inactive GameObject.
     /// </summary>
-    public override IEnumerator Show(bool disableInput, float showTime = -1)
+    public override IEnumerator Show(bool disableInput = false, float showTime = -1)
     {
         if (!gameObject.activeSelf)
         {

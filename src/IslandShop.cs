@@ -293,7 +293,7 @@ public class IslandShop : JellySingleton<IslandShop, IslandShop>
 		}
 	}
 
-	public ShopItem ReturnItem(IslandItemType itemType, int id)
+	public ShopItem ReturnItem(IslandItemType itemType, int id = 0)
 	{
 		return _items[itemType][id];
 	}

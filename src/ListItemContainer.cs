@@ -38,7 +38,7 @@ public class ListItemContainer : MonoBehaviour, IListItemContainer {
 	/// Empty or null data leaves the list unchanged. Row height and buffer are taken from the
 	/// prefab, so every row is spaced alike.
 	/// </summary>
-	public void PopulateListItems(ListItemBase listItemPrefab, object[] data, PopulateType populateType) {
+	public void PopulateListItems(ListItemBase listItemPrefab, object[] data, PopulateType populateType = PopulateType.Replace) {
 		if(data == null || data.Length == 0) {
 			return;
 		}

@@ -37,7 +37,7 @@ public class LoadingIcon : JellySingleton<LoadingIcon, LoadingIcon>
 		Show(_initialPosition, true, _initialParent);
 	}
 
-	public void Show(Vector3 position, bool localPosition, Transform parent = null)
+	public void Show(Vector3 position, bool localPosition = false, Transform parent = null)
 	{
 		// Resetting forces the next ShowPercent to redraw even for the same value.
 		_previousPercent = -1;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cloudcuckoo.Tracking;
-
 /// <summary>
 /// Mixpanel counterpart of CloudFrontSender, with the same action mapping.
 /// </summary>

@@ -6,5 +6,6 @@ public enum NewsType {
 	PromoUse,
 	FriendFinishIsland,
 	InviteFBFriend,
-	AdminMessage
+	AdminMessage,
+	Defend
 }

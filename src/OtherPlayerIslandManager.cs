@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using PirateKings.Input;
-using Pomelo.DotNetClient;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -75,7 +74,7 @@ public class OtherPlayerIslandManager : JellySingleton<OtherPlayerIslandManager,
 		// Callers pass a one-based index; it is shifted here before being used as a server-side
 		// index for news, revenge and top-global requests.
 		playerIndex--;
-		yield return StartCoroutine(TopMenu.Instance.CloseContent(isPushToBack: false, isQuickClose: false, isCloseAvatar: toShow.PlayerType == SimplePlayer.SimplePlayerType.News));
+		yield return StartCoroutine(TopMenu.Instance.CloseContent());
 		IslandManager.Instance.AttackIsland.Shield.HideShield();
 		
 		if (toShow.PlayerType != SimplePlayer.SimplePlayerType.News)
@@ -245,7 +244,7 @@ public class OtherPlayerIslandManager : JellySingleton<OtherPlayerIslandManager,
 	public IEnumerator ChooseNewTargetCoroutine(SimplePlayer newTarget, int playerIndex = -1, bool isAttack = false, PlayerIsland newIsland = null)
 	{
 		if (isAttack)
-		    yield return StartCoroutine(TopMenu.Instance.CloseContent(isPushToBack: true, isQuickClose: false, isCloseAvatar: false));
+		    yield return StartCoroutine(TopMenu.Instance.CloseContent());
 
 		// Picking the player already shown, with no island given, does nothing.
 		if (newIsland == null && newTarget == CurrentPlayer)

@@ -1,6 +1,4 @@
 using UnityEngine;
-using ParticleCurve;
-
 /// <summary>
 /// Inspector fields only; Start and Update are empty.
 /// </summary>

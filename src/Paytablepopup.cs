@@ -167,7 +167,7 @@ public class PaytablePopup : FadingPopup
         Text8.Commit();
     }
 
-    public override IEnumerator Show(bool disableInput, float showTime = -1, Action callback = null)
+    public override IEnumerator Show(bool disableInput = false, float showTime = -1, Action callback = null)
     {
         // An inactive object cannot run the base show correctly. It is activated first, and the
         // coroutine waits one frame so it can finish activating.

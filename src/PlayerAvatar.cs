@@ -187,7 +187,7 @@ public class PlayerAvatar : MonoBehaviour
     /// <para>If the FBID is 0, then a local avatar should be used</para>
     /// </param>
     /// <param name="fbid">The id of the player's Facebook account, if they have connected via Facebook.  This is used to display their profile picture and to determine whether or not they are our Facebook friend.</param>
-    public void SetAvatar(byte avatar, long fbid)
+    public void SetAvatar(byte avatar, long fbid = 0)
     {
         // Because && binds tighter than ||, a Facebook picture is used either when the avatar is 0
         // and the FBID is not 0, or when the FBID belongs to a friend who is not the local user,
@@ -365,7 +365,7 @@ public class PlayerAvatar : MonoBehaviour
     /// <param name="displayCrown">If this is set to <b>true</b>, the <see cref="Crown"/> object will be displayed</param>
     /// <param name="ribbonEnabled">Whether to show the <see cref="Ribbon"/> or not.  True, the ribbon will display the <see cref="SimplePlayer.RankPoints"/></param>
     /// <param name="showName">Whether to display the player's <see cref="SimplePlayer.Name"/> or not</param>
-    public void SetProfile(SimplePlayer player, bool displayCrown, bool ribbonEnabled = true, bool showName = true)
+    public void SetProfile(SimplePlayer player, bool displayCrown = false, bool ribbonEnabled = true, bool showName = true)
     {
         Initialize();
 

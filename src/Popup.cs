@@ -44,7 +44,7 @@ public abstract class Popup : MonoBehaviour
     /// <summary>
     /// With showTime above zero, Close runs automatically after that many seconds.
     /// </summary>
-    public virtual IEnumerator Show(bool disableInput, float showTime = -1)
+    public virtual IEnumerator Show(bool disableInput = false, float showTime = -1)
     {
         _disableInput = disableInput;
         IsOpen = true;

@@ -5,15 +5,13 @@ using Assets.Scripts.Web_Service.ServerObjects;
 using MideRel.Logs;
 using MideRel;
 using MideRel.FacebookConnector.DataObjects;
-using MideRel.FacebookConnector.DataObjects.JBFBTypes;
+using static MideRel.FacebookConnector.DataObjects.JBFBTypes;
 using MideRel.Utils;
 using PirateKings.Managers.Analytics;
 using PirateKings.Managers.Caching;
 using PirateKings.Managers.GoogleAnalytics;
 using PirateKings.Managers.Helpers;
 using UnityEngine;
-using UnityEngine.Analytics;
-
 /// <summary>
 /// Provides preloader functionality, loading dependencies and connecting to the servers.
 /// </summary>

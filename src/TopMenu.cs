@@ -389,7 +389,7 @@ public class TopMenu :
     /// Saves the caller's input mode and lock for ShowContent to restore. With showOnlyTopBar the
     /// content is not animated in, but the given container still receives drags.
     /// </summary>
-    public IEnumerator Show(ITopMenuContent content, GameObject currentListItemContainer, bool showIconBackground, string title = null, bool showOnlyTopBar = false)
+    public IEnumerator Show(ITopMenuContent content, GameObject currentListItemContainer, bool showIconBackground = true, string title = null, bool showOnlyTopBar = false)
     {
         _currentInputType = LegacyInputManager.Instance.CurrentInputMode;
         _inputLockEnabled = LegacyInputManager.Instance.LockEnabled;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Rendering;
-
 namespace AmplifyColor
 {
 	public enum Quality

@@ -3,8 +3,6 @@ using System.Net.Sockets;
 using System.Net.Security;
 
 using BestHTTP.Authentication;
-using BestHTTP.Decompression.GZip;
-
 namespace BestHTTP
 {
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);

@@ -144,7 +144,7 @@ namespace MideRel.FacebookConnector.Concrete
             // already sees a connected state.
             FriendAtlas = friendPicturesCoroutine.Value;
             JBFBDebug.IsConnected = true;
-            CallLoginCallback(true, null, request.Callback, publish: false);
+            CallLoginCallback(true, null, request.Callback);
         }
 
         public override void Logout(Action callback)

@@ -10,7 +10,7 @@ using MideRel.Textures;
 using MideRel.Utils;
 using MideRel.Logs;
 using MideRel.FacebookConnector.DataObjects;
-using MideRel.FacebookConnector.DataObjects.JBFBTypes;
+using static MideRel.FacebookConnector.DataObjects.JBFBTypes;
 using MideRel;
 using System.Runtime.InteropServices;
 using MideRel.Coroutines;
@@ -135,7 +135,7 @@ namespace MideRel.FacebookConnector.Concrete
             var publishPermissions = fbPermissionScope.GetPublishPermissionScopeAsStringArray();
 
             // Relies on CurrentAccessToken being set after a successful read login.
-            var currentPerms = new HashSet<string>(AccessToken.CurrentAccessToken.Permissions);
+            var currentPerms = new HashSet<string>(Facebook.Unity.AccessToken.CurrentAccessToken.Permissions);
 
             JellyServiceLocator.TraceLogManager.WriteEntry("[MobileFacebookConnector] Current permissions after LoginWithReadPermissions: " + Facebook.Unity.Utilities.ToCommaSeparateList(currentPerms));
 
@@ -212,7 +212,7 @@ namespace MideRel.FacebookConnector.Concrete
         protected override string GetAccessToken()
         {
             // Reads CurrentAccessToken without a null check, unlike GetCurrentPermissions.
-            return AccessToken.CurrentAccessToken.TokenString;
+            return Facebook.Unity.AccessToken.CurrentAccessToken.TokenString;
         }
 
         private void OnInitComplete()
@@ -271,10 +271,10 @@ namespace MideRel.FacebookConnector.Concrete
 
             // Without an access token, e.g. before login or after logout, this returns an empty
             // list instead of throwing.
-            if (AccessToken.CurrentAccessToken == null)
+            if (Facebook.Unity.AccessToken.CurrentAccessToken == null)
                 return returnedPerms;
 
-            foreach (var perm in AccessToken.CurrentAccessToken.Permissions)
+            foreach (var perm in Facebook.Unity.AccessToken.CurrentAccessToken.Permissions)
             {
                 returnedPerms.Add(perm);
             }

@@ -6,7 +6,7 @@ using MideRel.FacebookConnector.Requests;
 using MideRel.FacebookConnector.Utils;
 using MideRel.Utils;
 using MideRel.Logs;
-using MideRel.FacebookConnector.DataObjects.JBFBTypes;
+using static MideRel.FacebookConnector.DataObjects.JBFBTypes;
 using MideRel.Coroutines.Yields.ConcereteYields;
 using MideRel.FacebookConnector.Responses;
 using MideRel.Textures;

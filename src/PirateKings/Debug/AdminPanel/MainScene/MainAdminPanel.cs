@@ -42,7 +42,7 @@ namespace PirateKings.Debug.AdminPanel.MainScene
 
         public void DeleteTraceLog()
         {
-            MideRel.JellyServiceLocator.TraceLogManager.DeleteLog("Main");
+            global::MideRel.JellyServiceLocator.TraceLogManager.DeleteLog("Main");
         }
     }
 }
