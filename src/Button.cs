@@ -118,7 +118,7 @@ public class Button : MonoBehaviour, ITouchable
         if (JellySingletonHolder<IWheelAnimationManager, WheelAnimationManager>.Instance.IsPlaying() ||
             IsSpinning ||
             JellySingletonHolder<TransitionManager, TransitionManager>.Instance.IsTransitioning ||
-            JellySingletonHolder<TransitionManager, TransitionManager>.Instance.CurrentState != TransitionState.Wheel)
+            JellySingletonHolder<TransitionManager, TransitionManager>.Instance.CurrentState != TransitionManager.TransitionState.Wheel)
         {
             _pressFailed = true;
 

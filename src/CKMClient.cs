@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using ErrorCodeType = Assets.Scripts.Web_Service.ServerObjects.ErrorCodeType;
 using LoginRequest = Assets.Scripts.Web_Service.ServerObjects.Requests.LoginRequest;
 
 public partial class CKMClient : JellySingleton<ICKMClient, CKMClient>, ICKMClient

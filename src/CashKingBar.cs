@@ -66,7 +66,7 @@ public class CashKingBar : JellySingleton<CashKingBar, CashKingBar>
             || JellySingletonHolder<ICKMClient, CKMClient>.Instance.LatestPlayerImage == null
             || JellySingletonHolder<ICKMClient, CKMClient>.Instance.LatestPlayerImage.CashKing == null
             || _moveTween == null
-            || JellySingletonHolder<TransitionManager, TransitionManager>.Instance.CurrentState != TransitionState.Wheel
+            || JellySingletonHolder<TransitionManager, TransitionManager>.Instance.CurrentState != TransitionManager.TransitionState.Wheel
             || (_currentCK != null
                 && _currentCK.Name == JellySingletonHolder<ICKMClient, CKMClient>.Instance.LatestPlayerImage.CashKing.Name
                 && _currentCash == JellySingletonHolder<ICKMClient, CKMClient>.Instance.LatestPlayerImage.CashKingCash)) 

@@ -27,7 +27,7 @@ public class FacebookIAPManager : IAPManagerBase
     /// </summary>
     private string ITEM_UNFORMATTED_URL {
         get {
-            switch (ICKMClient.Instance.TargetServer) {
+            switch (JellySingletonHolder<ICKMClient, CKMClient>.Instance.TargetServer) {
             case CKMClient.ServerType.Production:
             case CKMClient.ServerType.Review:
             case CKMClient.ServerType.AWSProd:
@@ -97,7 +97,7 @@ public class FacebookIAPManager : IAPManagerBase
         // Kept across the server round trip because the init callback only carries the purchase
         // ID, while the URL needs the item ID.
         _currentItemId = itemId;
-        ICKMClient.Instance.InitFacebookPurchase(itemId, OnFacebookPurchaseInitCallback);
+        JellySingletonHolder<ICKMClient, CKMClient>.Instance.InitFacebookPurchase(itemId, OnFacebookPurchaseInitCallback);
     }
 
     private void OnFacebookPurchaseInitCallback(FacebookPrePurchaseResponse facebookPrePurchaseResponse)
@@ -133,12 +133,12 @@ public class FacebookIAPManager : IAPManagerBase
             // check.
             switch (p.ToString()) {
             case FBJS_STATUS_COMPLETED:
-                ICKMClient.Instance.GetFacebookPurchaseStatus(_currentRequestId, true,
+                JellySingletonHolder<ICKMClient, CKMClient>.Instance.GetFacebookPurchaseStatus(_currentRequestId, true,
                     OnFacebookPurchaseCallback);
                 return;
 
             case FBJS_STATUS_INITIATED:
-                ICKMClient.Instance.GetFacebookPurchaseStatus(_currentRequestId, true,
+                JellySingletonHolder<ICKMClient, CKMClient>.Instance.GetFacebookPurchaseStatus(_currentRequestId, true,
                     OnFacebookPurchaseCallback);
                 GUIManager.Instance.ShowPaymentInitiatedMessage();
 
@@ -170,7 +170,7 @@ public class FacebookIAPManager : IAPManagerBase
         // false as the second argument. There is no attempt limit.
         if (facebookPrePurchaseResponse.ErrorCode == ErrorCodeType.CommandNotReceived)
         {
-            ICKMClient.Instance.GetFacebookPurchaseStatus(_currentRequestId, false,
+            JellySingletonHolder<ICKMClient, CKMClient>.Instance.GetFacebookPurchaseStatus(_currentRequestId, false,
                 OnFacebookPurchaseCallback);
         }
         else
@@ -181,7 +181,7 @@ public class FacebookIAPManager : IAPManagerBase
 
     private void PaymentSuccessHandler()
     {
-        ICKMClient.Instance.GetPremiumItemInfo(_currentItemId, OnServerPurchaseValidationResponse);
+        JellySingletonHolder<ICKMClient, CKMClient>.Instance.GetPremiumItemInfo(_currentItemId, OnServerPurchaseValidationResponse);
     }
     public override void ClearEventListeners()
     {

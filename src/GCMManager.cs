@@ -25,7 +25,7 @@ public static class GCMManager
 
     private static void Register()
     {
-        if(ConfigurationSettings.Config.ServerType == ServerType.GS_LIVE)
+        if(ConfigurationSettings.Config.ServerType == CKMClient.ServerType.Production)
         {
             GoogleCloudMessaging.register("YOUR_GCM_SENDER_ID");
         }

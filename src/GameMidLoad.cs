@@ -376,8 +376,8 @@ public class GameMidLoad : MonoBehaviour
         
         // Tutorial states from BuildMines to ArriveOnIslandAfterStealing resume on the player's
         // island and suppress the start popups.
-        if (TutorialManager.Instance.CurrentState >= TutorialManager.State.BuildMines 
-            && TutorialManager.Instance.CurrentState <= TutorialManager.State.ArriveOnIslandAfterStealing)
+        if (TutorialManager.Instance.CurrentState >= TutorialManager.TutorialState.BuildMines 
+            && TutorialManager.Instance.CurrentState <= TutorialManager.TutorialState.ArriveOnIslandAfterStealing)
         {
             isSkippingIntialPopups = true;
             JellySingletonHolder<GameManager, GameManager>.Instance.StartCoroutineHelper(

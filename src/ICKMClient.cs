@@ -54,12 +54,14 @@ public interface ICKMClient
     string SessionToken { get; }
     string BusinessToken { get; }
 
-    CKMClient.ServerType TargetServer { get; }
+    CKMClient.ServerType TargetServer { get; set; }
 
     Player LatestPlayerImage { get; }
     PlayerIsland LatestPlayerIslandImage { get; }
+    WheelEconomy LatestWheelEconomy { get; }
 
     void Reinit();
+    Assets.Scripts.Web_Service.ServerCommunicator SetupDebugCommunicator();
 
     void ChangeToReviewServer();
 }

@@ -60,4 +60,9 @@ public interface IWheel {
 	void SetWheelAndButtonVisibility(bool isVisible);
 
 	void HideWheelForTutorial( System.Action callback=null );
+
+	//a new island's wheel waits to be switched in
+	bool HasQueuedWheelSwitch { get; }
+	bool IsPlayingSwitchAnimation { get; }
+	Smackware.Promises.Promise PlayQueuedWheelSwitchAnimation();
 }

@@ -336,7 +336,7 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
         }
 
         //If Player doesn't have enough cash
-        if (response.ErrorCode == ServerErrorCode.NotEnoughCash)
+        if (response.ErrorCode == ErrorCodeType.NotEnoughCash)
         {
             AudioManager.Instance.PlayFX(AudioManager.SoundFXType.NotEnoughCash);
             if (response.PlayerState != null)

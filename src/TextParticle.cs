@@ -53,7 +53,7 @@ public class TextParticle : MonoBehaviour
         // Captures the prefab outline color so later alpha changes apply on top of it.
         _strokeColor = _font.outlineColor;
 
-        Easing.GetEasingFunction(owner.MovementEase, out _movementEasingFunction);
+        Easing.EasingFunctions.GetEasingFunction(owner.MovementEase, out _movementEasingFunction);
 
         gameObject.SetActive(true);
         _timeTween.Play(0, 1, owner.LifeTime, Easing.EaseType.Circular);

@@ -149,7 +149,7 @@ namespace PirateKings.Input {
 
 			// All input is ignored during transitions and web calls, releases included, so a press
 			// can lose its release.
-			if (!_inputEnabled || TransitionManager.Instance.IsTransitioning || ICKMClient.Instance.IsCallingWebService) return;
+			if (!_inputEnabled || TransitionManager.Instance.IsTransitioning || JellySingletonHolder<ICKMClient, CKMClient>.Instance.IsCallingWebService) return;
 
 			if (UnityEngine.Input.GetMouseButtonDown(0)) {
 				GameObject newClickedObject = null;

@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using UnityStandIn;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: does Unity's part for the game. It registers the builders of the two scenes, loads the preloader
+    /// scene and then reads the player's commands from standard input, one a line, printing each as it runs it:
+    /// <c>tap NAME</c>, <c>hold NAME SECONDS</c>, <c>key KEYCODE</c>, <c>type TEXT</c>, <c>wait SECONDS</c>,
+    /// <c>screen</c>, <c>quit</c>. Time passes only in <c>wait</c> (frames in real time) and in the few frames a tap,
+    /// hold or key needs; between two commands the game stands still. At the end of input the game quits, and the
+    /// program also ends once the game itself calls Application.Quit.
+    /// </summary>
+    public static class Program
+    {
+        #region Fields
+
+        /// <summary>Frames run after a tap: down in one, up in the next, then one more for what the release started.</summary>
+        private const int TapFrames = 3;
+
+        /// <summary>Frames run after a key press: down in one, up in the next.</summary>
+        private const int KeyFrames = 2;
+
+        #endregion
+
+        #region Entry point
+
+        public static int Main(string[] args)
+        {
+            Levels.Register();
+            Engine.LoadLevel(0);
+
+            string line;
+            while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#", StringComparison.Ordinal))
+                {
+                    continue;
+                }
+                Console.WriteLine("> " + line);
+                if (!RunCommand(line))
+                {
+                    break;
+                }
+            }
+
+            if (Engine.QuitRequested)
+            {
+                Console.WriteLine("# The game asked to quit.");
+            }
+            Engine.Quit();
+            return 0;
+        }
+
+        #endregion
+
+        #region Commands
+
+        /// <summary>Runs one command line; false when the program should end.</summary>
+        private static bool RunCommand(string line)
+        {
+            string command = line;
+            string rest = string.Empty;
+            int space = line.IndexOf(' ');
+            if (space > 0)
+            {
+                command = line.Substring(0, space);
+                rest = line.Substring(space + 1).Trim();
+            }
+
+            switch (command.ToLowerInvariant())
+            {
+                case "tap":
+                    Tap(rest);
+                    return true;
+                case "hold":
+                    Hold(rest);
+                    return true;
+                case "key":
+                    Key(rest);
+                    return true;
+                case "type":
+                    TypeText(rest);
+                    return true;
+                case "wait":
+                    Wait(rest);
+                    return true;
+                case "screen":
+                    Screen();
+                    return true;
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine("# Unknown command: " + command + " (tap NAME, hold NAME SECONDS, key KEYCODE, type TEXT, wait SECONDS, screen, quit)");
+                    return true;
+            }
+        }
+
+        private static void Tap(string name)
+        {
+            GameObject target = Engine.FindActive(name);
+            if (target == null)
+            {
+                Console.WriteLine("# Nothing active is named " + name + ".");
+                return;
+            }
+            Engine.Tap(target);
+            RunFrames(TapFrames);
+        }
+
+        private static void Hold(string arguments)
+        {
+            int space = arguments.LastIndexOf(' ');
+            float seconds;
+            if (space <= 0 || !float.TryParse(arguments.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+            {
+                Console.WriteLine("# Usage: hold NAME SECONDS");
+                return;
+            }
+            string name = arguments.Substring(0, space).Trim();
+            GameObject target = Engine.FindActive(name);
+            if (target == null)
+            {
+                Console.WriteLine("# Nothing active is named " + name + ".");
+                return;
+            }
+            Engine.Hold(target, seconds);
+            Engine.Run(seconds, true);
+            RunFrames(TapFrames);
+        }
+
+        private static void Key(string keyName)
+        {
+            KeyCode key;
+            if (!Enum.TryParse(keyName, true, out key))
+            {
+                Console.WriteLine("# No key is named " + keyName + ".");
+                return;
+            }
+            Engine.PressKey(key);
+            RunFrames(KeyFrames);
+        }
+
+        private static void TypeText(string text)
+        {
+            if (!Engine.TypeText(text))
+            {
+                Console.WriteLine("# No on-screen keyboard is open.");
+                return;
+            }
+            RunFrames(KeyFrames);
+        }
+
+        private static void Wait(string secondsText)
+        {
+            float seconds;
+            if (!float.TryParse(secondsText, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0)
+            {
+                Console.WriteLine("# Usage: wait SECONDS");
+                return;
+            }
+            Engine.Run(seconds, true);
+        }
+
+        private static void Screen()
+        {
+            foreach (KeyValuePair<string, string> text in Engine.ScreenTexts())
+            {
+                Console.WriteLine(text.Key + ": " + text.Value.Replace("\n", "\\n"));
+            }
+        }
+
+        /// <summary>Runs that many frames at the engine's frame rate, in real time.</summary>
+        private static void RunFrames(int frames)
+        {
+            Engine.Run(frames * Engine.DefaultFrameSeconds, true);
+        }
+
+        #endregion
+    }
+}

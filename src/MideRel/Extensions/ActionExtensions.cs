@@ -1,0 +1,44 @@
+#region Using Statements
+using System;
+#endregion
+
+namespace MideRel.Extensions
+{
+	/// <summary>
+	/// Invokes a delegate or event only when it has subscribers.
+	/// </summary>
+	public static class ActionExtensions
+	{
+		public static void SafeInvoke(this Action action)
+		{
+			if (action != null)
+			{
+				action();
+			}
+		}
+
+		public static void SafeInvoke<T>(this Action<T> action, T arg)
+		{
+			if (action != null)
+			{
+				action(arg);
+			}
+		}
+
+		public static void SafeInvoke<T1, T2>(this Action<T1, T2> action, T1 arg1, T2 arg2)
+		{
+			if (action != null)
+			{
+				action(arg1, arg2);
+			}
+		}
+
+		public static void SafeInvoke<T1, T2, T3>(this Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
+		{
+			if (action != null)
+			{
+				action(arg1, arg2, arg3);
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Carries only the base fields.
+/// </summary>
+public class SetAttributionDataResponse : BaseServerResponse
+{
+}

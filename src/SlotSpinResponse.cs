@@ -1,0 +1,18 @@
+/// <summary>
+/// A slot machine spin: the result and what it gave, and the tokens left.
+/// </summary>
+public class SlotSpinResponse : BaseServerResponse
+{
+    #region Variables
+
+    public SlotMachineResultType Result;
+    public InAppType RewardType;
+    public int RewardAmount;
+
+    /// <summary>
+    /// Same meaning as in <see cref="GetSlotSpinsAmountResponse"/>, after this spin.
+    /// </summary>
+    public bool HasFreeSpin;
+    public int SlotSpinTokens;
+    #endregion
+}

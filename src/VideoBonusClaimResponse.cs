@@ -1,0 +1,6 @@
+/// <summary>
+/// A video bonus claimed; the rewards are in IncentivizedResults.
+/// </summary>
+public class VideoBonusClaimResponse : BaseServerResponse
+{
+}

@@ -1,0 +1,98 @@
+// Stand-in for the uSequencer SDK (WellFired): a cut-scene sequence that plays for its duration on the engine's clock (nothing is animated).
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A uSequencer sequence. <see cref="Play"/> runs it for <see cref="Duration"/> seconds of engine time (0 by
+/// default: it ends on the next frame), then raises <see cref="PlaybackFinished"/>; a looping sequence starts
+/// over instead of stopping. <see cref="Stop"/> stops and rewinds it.
+/// </summary>
+public class USSequencer : MonoBehaviour
+{
+    /// <summary>Length of the sequence in seconds.</summary>
+    [SerializeField]
+    private float _duration;
+
+    [SerializeField]
+    private bool _isLooping;
+
+    private bool _isPlaying;
+    private float _runningTime;
+
+    /// <summary>Raised each time the sequence reaches its end.</summary>
+    public event Action<USSequencer> PlaybackFinished;
+
+    #region Properties
+
+    /// <summary>Whether the sequence starts over when it ends.</summary>
+    public bool IsLopping
+    {
+        get { return _isLooping; }
+        set { _isLooping = value; }
+    }
+
+    /// <summary>Length of the sequence in seconds.</summary>
+    public float Duration
+    {
+        get { return _duration; }
+        set { _duration = value; }
+    }
+
+    /// <summary>Whether the sequence is playing.</summary>
+    public bool IsPlaying
+    {
+        get { return _isPlaying; }
+    }
+
+    /// <summary>Seconds into the sequence.</summary>
+    public float RunningTime
+    {
+        get { return _runningTime; }
+        set { _runningTime = Mathf.Max(0f, value); }
+    }
+
+    #endregion
+
+    #region Methods
+
+    /// <summary>Plays the sequence from where it is (its start, unless it was set part way).</summary>
+    public void Play()
+    {
+        _isPlaying = true;
+    }
+
+    /// <summary>Stops the sequence and rewinds it to its start.</summary>
+    public void Stop()
+    {
+        _isPlaying = false;
+        _runningTime = 0f;
+    }
+
+    private void Update()
+    {
+        if (!_isPlaying)
+        {
+            return;
+        }
+
+        _runningTime += Time.deltaTime;
+        if (_runningTime < _duration)
+        {
+            return;
+        }
+
+        _runningTime = 0f;
+        if (!_isLooping)
+        {
+            _isPlaying = false;
+        }
+
+        Action<USSequencer> handler = PlaybackFinished;
+        if (handler != null)
+        {
+            handler(this);
+        }
+    }
+
+    #endregion
+}

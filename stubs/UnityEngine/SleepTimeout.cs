@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine: the values of Screen.sleepTimeout.
+namespace UnityEngine
+{
+    /// <summary>
+    /// Special values of Screen.sleepTimeout.
+    /// </summary>
+    public sealed class SleepTimeout
+    {
+        /// <summary>The screen never dims.</summary>
+        public const int NeverSleep = -1;
+
+        /// <summary>The device's own setting.</summary>
+        public const int SystemSetting = -2;
+    }
+}
