@@ -1,4 +1,10 @@
 // Stand-in for the Unity engine: the Animator component and its state info (nothing moves).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityStandIn;
+
 namespace UnityEngine
 {
     /// <summary>
@@ -32,11 +38,15 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// An Animator: keeps the state last played. Its states have no clips here, so they play in zero time.
+    /// An Animator: keeps the state last played. Its states have no clips here, so they play in zero time; a state
+    /// may leave values set as its clip's last key would (a prefab lists them: state, component type, property, value).
     /// </summary>
     public sealed class Animator : Behaviour
     {
         private string _state = string.Empty;
+
+        [SerializeField]
+        private List<AnimatorStateEnd> _stateEnds = new List<AnimatorStateEnd>();
 
         /// <summary>
         /// Plays the state of that name.
@@ -60,6 +70,13 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             _state = stateName ?? string.Empty;
+            foreach (AnimatorStateEnd end in _stateEnds)
+            {
+                if (end.state == _state)
+                {
+                    end.Apply(gameObject);
+                }
+            }
         }
 
         /// <summary>
@@ -68,6 +85,42 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo(_state, 0f, 1f);
+        }
+    }
+}
+
+namespace UnityStandIn
+{
+    /// <summary>
+    /// A value an Animator state leaves set when it has played: a property (or field) of a component on the
+    /// Animator's object, e.g. a fade-in's CanvasGroup alpha 1.
+    /// </summary>
+    [Serializable]
+    public sealed class AnimatorStateEnd
+    {
+        public string state;
+        public string component;
+        public string property;
+        public float value;
+
+        internal void Apply(GameObject go)
+        {
+            Component target = go.GetComponent(component);
+            if (target == null)
+            {
+                return;
+            }
+            PropertyInfo p = target.GetType().GetProperty(property, BindingFlags.Instance | BindingFlags.Public);
+            if (p != null && p.CanWrite)
+            {
+                p.SetValue(target, Convert.ChangeType(value, p.PropertyType));
+                return;
+            }
+            FieldInfo f = target.GetType().GetField(property, BindingFlags.Instance | BindingFlags.Public);
+            if (f != null)
+            {
+                f.SetValue(target, Convert.ChangeType(value, f.FieldType));
+            }
         }
     }
 }

@@ -16,6 +16,9 @@ namespace UnityEngine
         internal bool _dontDestroyOnLoad;
         internal string _tag = "Untagged";
 
+        /// <summary>True for a prefab's objects (Resources): not in any scene, never active, only their clones live.</summary>
+        internal bool _asset;
+
         public GameObject() : this("New Game Object")
         {
         }
@@ -76,7 +79,7 @@ namespace UnityEngine
             {
                 for (Transform t = _transform; t != null; t = t._parent)
                 {
-                    if (!t._gameObject._activeSelf)
+                    if (!t._gameObject._activeSelf || t._gameObject._asset)
                     {
                         return false;
                     }

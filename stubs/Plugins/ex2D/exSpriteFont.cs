@@ -105,10 +105,10 @@ public class exSpriteFont : exLayeredSprite, ITextDisplay
         }
     }
 
-    /// <summary>The text, as the host's screen listing shows it.</summary>
+    /// <summary>The text, as the host's screen listing shows it (none while both colours are faded out to alpha 0).</summary>
     public string DisplayedText
     {
-        get { return _text; }
+        get { return topColor.a <= 0f && botColor.a <= 0f ? null : _text; }
     }
 
     #endregion

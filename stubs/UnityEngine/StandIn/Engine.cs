@@ -71,8 +71,8 @@ namespace UnityStandIn
 
         /// <summary>
         /// One frame: the clock advances; input for this frame; finished web requests; Start for new scripts;
-        /// UI clicks; Invoke calls; Update; coroutines; LateUpdate; end-of-frame coroutines; Destroy; a requested
-        /// level load.
+        /// UI clicks; Invoke calls; Update; coroutines; Start for scripts created or enabled since (as Unity does
+        /// before LateUpdate); LateUpdate; end-of-frame coroutines; Destroy; a requested level load.
         /// </summary>
         public static void Frame(float deltaSeconds = DefaultFrameSeconds)
         {
@@ -92,6 +92,7 @@ namespace UnityStandIn
                 Scheduler.RunInvokes();
                 World.UpdatePass(false);
                 Scheduler.RunCoroutines(false);
+                World.StartPass();
                 World.UpdatePass(true);
                 Scheduler.RunCoroutines(true);
                 World.ProcessDestroys();

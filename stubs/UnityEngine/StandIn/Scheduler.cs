@@ -41,7 +41,12 @@ namespace UnityStandIn
             {
                 return null;
             }
-            if (owner._destroyed || !owner._gameObject.activeInHierarchy)
+            if (owner._destroyed)
+            {
+                // As in Unity: a call on a destroyed object throws.
+                throw new NullReferenceException(string.Format("The object of type '{0}' has been destroyed but you are still trying to access it.", owner.GetType().Name));
+            }
+            if (!owner._gameObject.activeInHierarchy)
             {
                 Debug.LogError(string.Format("Coroutine couldn't be started because the the game object '{0}' is inactive!", owner.name), owner);
                 return null;

@@ -25,10 +25,18 @@ namespace UnityStandIn
         private static readonly List<Component> _deferred = new List<Component>();
         private static int _deadCount;
 
+        /// <summary>While above zero (Resources builds a prefab), new objects are assets: outside the world, never alive.</summary>
+        internal static int _assetDepth;
+
         #region Registry
 
         internal static void Register(GameObject go)
         {
+            if (_assetDepth > 0)
+            {
+                go._asset = true;
+                return;
+            }
             _objects.Add(go);
             if (_build != null)
             {
@@ -235,6 +243,10 @@ namespace UnityStandIn
             }
             Component component = (Component)Activator.CreateInstance(type, true);
             Attach(go, component);
+            if (go._asset)
+            {
+                return component;
+            }
             if (_build != null)
             {
                 _build.Added.Add(component);
@@ -268,6 +280,10 @@ namespace UnityStandIn
         {
             component._gameObject = go;
             go._components.Add(component);
+            if (go._asset)
+            {
+                return;
+            }
             MonoBehaviour script = component as MonoBehaviour;
             if (script != null)
             {

@@ -3,7 +3,7 @@ using UnityStandIn;
 
 namespace UnityEngine.UI
 {
-    /// <summary>A UI label. Its text counts as shown while it is active and enabled.</summary>
+    /// <summary>A UI label. Its text counts as shown while it is active and enabled, and not faded out (its colour's alpha or a parent CanvasGroup's alpha at 0).</summary>
     public class Text : MaskableGraphic, ITextDisplay
     {
         private string _text = string.Empty;
@@ -16,7 +16,24 @@ namespace UnityEngine.UI
 
         string ITextDisplay.DisplayedText
         {
-            get { return _text; }
+            get { return IsFadedOut() ? null : _text; }
+        }
+
+        private bool IsFadedOut()
+        {
+            if (color.a <= 0f)
+            {
+                return true;
+            }
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && group.alpha <= 0f)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }

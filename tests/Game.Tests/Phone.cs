@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+using UnityStandIn;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Runs the game as the start does: the start's own level builders on the engine stand-in, against the server
+    /// stand-in (started here, in this process, at the client's local address), with saved settings in a folder of
+    /// the test run's own.
+    /// </summary>
+    public static class Phone
+    {
+        private static readonly object _serverLock = new object();
+        private static bool _serverStarted;
+
+        [ModuleInitializer]
+        internal static void UseOwnDataFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable("UNITY_STANDIN_DATA", folder);
+        }
+
+        /// <summary>Starts the server stand-in once, unless one is already listening on the client's port.</summary>
+        public static void StartServer()
+        {
+            lock (_serverLock)
+            {
+                if (_serverStarted || IsListening())
+                {
+                    _serverStarted = true;
+                    return;
+                }
+                new Thread(() => GameServer.Program.Main(new string[0])) { IsBackground = true }.Start();
+                for (int i = 0; i < 100 && !IsListening(); i++)
+                {
+                    Thread.Sleep(50);
+                }
+                _serverStarted = true;
+            }
+        }
+
+        private static bool IsListening()
+        {
+            try
+            {
+                using (var client = new TcpClient())
+                {
+                    client.Connect("localhost", 81);
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>A fresh world: the app is started again, on a new install when fresh is set.</summary>
+        public static void Boot(bool freshInstall)
+        {
+            Engine.Reset();
+            if (freshInstall)
+            {
+                PlayerPrefs.DeleteAll();
+                PlayerPrefs.Save();
+            }
+            Host.Levels.Register();
+            Engine.LoadLevel(0);
+        }
+
+        /// <summary>Runs frames in real time until the condition holds or the time is up; answers the condition.</summary>
+        public static bool RunUntil(Func<bool> condition, float seconds)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition() && DateTime.UtcNow < end && !Engine.QuitRequested)
+            {
+                Engine.Run(0.1f, true);
+            }
+            return condition();
+        }
+
+        /// <summary>Taps the active object of that name, as the start's tap does.</summary>
+        public static void Tap(string name)
+        {
+            GameObject target = Engine.FindActive(name);
+            if (target == null)
+            {
+                throw new InvalidOperationException("Nothing active is named " + name + ". On screen: " + Screen());
+            }
+            Engine.Tap(target);
+            Engine.Run(3 * Engine.DefaultFrameSeconds, true);
+        }
+
+        /// <summary>What the screen shows: one "path: text" a line.</summary>
+        public static string Screen()
+        {
+            return string.Join("\n", Engine.ScreenTexts().Select(t => t.Key + ": " + t.Value));
+        }
+
+        /// <summary>The text the active object at that path (or of that name) shows, or null.</summary>
+        public static string TextOf(string path)
+        {
+            return Engine.ScreenTexts().Where(t => t.Key == path || t.Key.EndsWith("/" + path)).Select(t => t.Value).FirstOrDefault();
+        }
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Linq;
+using Scripts.Web_Service;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 1-7: the game started as the start does, against the server stand-in: start-up, the login choice, the
+    /// login, its errors, quitting from the preloader, entering the main level and the session's pause and resume.
+    /// </summary>
+    public class StartTests : IDisposable
+    {
+        private const float LoginSeconds = 30f;
+
+        public StartTests()
+        {
+            Phone.StartServer();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        private static CKMClient Client
+        {
+            get { return (CKMClient)JellySingletonHolder<ICKMClient, CKMClient>.Instance; }
+        }
+
+        private static bool InMainLevel()
+        {
+            return Application.loadedLevel == 1 && GameManager.Instance != null && GameManager.Instance.IsInit;
+        }
+
+        /// <summary>A fresh install, up to the login choice.</summary>
+        private static void FirstRunUpToTheChoice()
+        {
+            Phone.Boot(true);
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PlayButton") != null, 10f), Phone.Screen());
+        }
+
+        /// <summary>A fresh install: the login choice, then PLAY logs in as a new guest.</summary>
+        private static void FirstRunAsGuest()
+        {
+            FirstRunUpToTheChoice();
+            Phone.Tap("PlayButton");
+            Assert.True(Phone.RunUntil(InMainLevel, LoginSeconds), Phone.Screen());
+        }
+
+        [Fact]
+        public void StartUpShowsTheLoadingTextsAndKeepsThePhoneAwake()
+        {
+            FirstRunAsGuest();
+            Phone.Boot(false);
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Text") != null, 10f), Phone.Screen());
+            Assert.Contains(Phone.TextOf("Text"), new[] { "LAND AHOY", "DISCOVERING ISLANDS", "RECRUITING PIRATES", "BURYING TREASURES!", "DROPPING ANCHOR" });
+            Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+            Assert.Equal(2, QualitySettings.antiAliasing);
+        }
+
+        [Fact]
+        public void AFreshInstallOffersTheLoginChoiceAndPlayLogsInAsAGuest()
+        {
+            FirstRunAsGuest();
+
+            LoginResponse login = LoginResponseContainer.LoginResponse;
+            Assert.True(login.IsValid);
+            Assert.True(SaveManager.IsConnectedRegular);
+            Assert.Equal(login.Key, SaveManager.RegularSecretKey);
+            Assert.Equal(login.Key, Client.SecretKey);
+        }
+
+        [Fact]
+        public void TheNextStartLogsTheSamePlayerBackInWithoutTheChoice()
+        {
+            FirstRunAsGuest();
+            string key = LoginResponseContainer.LoginResponse.Key;
+
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(InMainLevel, LoginSeconds), Phone.Screen());
+
+            Assert.Equal(key, LoginResponseContainer.LoginResponse.Key);
+            Assert.True(LoginResponseContainer.LoginResponse.SessionNumber >= 2);
+        }
+
+        [Fact]
+        public void TheMainLevelShowsThePlayerAsTheServerSentIt()
+        {
+            FirstRunAsGuest();
+            Phone.RunUntil(() => Phone.TextOf("SideMenu/SpinsText") != null, 5f);
+
+            LoginResponse login = LoginResponseContainer.LoginResponse;
+            Assert.Equal(login.PlayerMetaData.Name, Phone.TextOf("SideMenu/PlayerName"));
+            Assert.Equal(login.PlayerState.Cash.ToString("N0"), Phone.TextOf("SideMenu/CashText"));
+            Assert.Equal(login.PlayerState.Spins.ToString("N0"), Phone.TextOf("SideMenu/SpinsText"));
+            Assert.Equal(login.PlayerState.Shields, GUIManager.Instance.Shields.Count(shield => shield.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void ALostConnectionOffersARetryThatLogsIn()
+        {
+            FirstRunUpToTheChoice();
+            ((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator()).IsLoginConnectionFailure = true;
+            Phone.Tap("PlayButton");
+
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, LoginSeconds), Phone.Screen());
+            Assert.StartsWith("PopupRetryConnectionMobile", Object.FindObjectOfType<TemplatePopupTemplate>().name);
+            Assert.Equal(0, Application.loadedLevel);
+
+            Phone.RunUntil(() => false, 6f);
+            Phone.Tap("OkButton");
+            Assert.True(Phone.RunUntil(InMainLevel, LoginSeconds), Phone.Screen());
+        }
+
+        [Fact]
+        public void AnOldClientIsAskedToUpdateAndGoesNoFurther()
+        {
+            FirstRunUpToTheChoice();
+            ((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator()).IsOldGameClientError = true;
+            Phone.Tap("PlayButton");
+
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, LoginSeconds), Phone.Screen());
+            Assert.StartsWith("PopupUpdateClient", Object.FindObjectOfType<TemplatePopupTemplate>().name);
+            Phone.RunUntil(() => false, 2f);
+            Assert.Equal(0, Application.loadedLevel);
+        }
+
+        [Fact]
+        public void BackOnThePreloaderQuits()
+        {
+            Phone.Boot(false);
+            Engine.Frame();
+
+            Engine.PressKey(KeyCode.Escape);
+            Engine.Run(3 * Engine.DefaultFrameSeconds, false);
+
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void ALongPauseLogsInAgainAndAShortOneDoesNot()
+        {
+            FirstRunAsGuest();
+            int session = LoginResponseContainer.LoginResponse.SessionNumber;
+
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Engine.Run(1f, true);
+            Assert.Equal(1, Application.loadedLevel);
+            Assert.Equal(session, LoginResponseContainer.LoginResponse.SessionNumber);
+
+            GameManager.Instance.MinPauseMinutesReconnect = 0;
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Assert.True(Phone.RunUntil(() => Application.loadedLevel == 0, 5f));
+            Assert.True(Phone.RunUntil(InMainLevel, LoginSeconds), Phone.Screen());
+            Assert.True(LoginResponseContainer.LoginResponse.SessionNumber > session);
+        }
+    
+        [Fact]
+        public void TheClientTalksToTheServerOfTheSettingsUnlessThePreloginDataOverridesIt()
+        {
+            Phone.Boot(true);
+            PreloginManager prelogin = JellySingletonHolder<PreloginManager, PreloginManager>.Instance;
+            Assert.True(Phone.RunUntil(() => prelogin.Data != null, 10f));
+            CKMClient client = Client;
+
+            Assert.Equal(CKMClient.ServerType.Local, client.TargetServer);
+            Assert.True(client.IsDevelopment);
+            Assert.Equal("http://localhost:81/ckservice.svc/prelogin", client.PreloginDataURL);
+
+            prelogin.Data.OverrideConnectionString = "http://localhost:8080/other.svc";
+            Assert.Equal("http://localhost:81/ckservice.svc/prelogin", client.PreloginDataURL);
+            prelogin.Data.UseOverrideConnectionString = true;
+            Assert.Equal("http://localhost:8080/other.svc/prelogin", client.PreloginDataURL);
+
+            prelogin.Data.UseOverrideConnectionString = false;
+            client.ChangeToReviewServer();
+            Assert.Equal(CKMClient.ServerType.Review, client.TargetServer);
+            Assert.False(client.IsProduction || client.IsDevelopment);
+            client.TargetServer = CKMClient.ServerType.AWSDev;
+            Assert.Throws<ArgumentOutOfRangeException>(() => client.PreloginDataURL);
+        }
+    }
+}
