@@ -46,12 +46,7 @@ public class AppsFlyerTrackerCallbacks : JellySingleton<AppsFlyerTrackerCallback
 
     public override void Init()
     {
-        if (!ReferenceEquals(Instance, this))
-        {
-            Destroy(gameObject);
-            return;
-        }
-        DontDestroyOnLoad(gameObject);
+        KeepOneCopyAcrossLevels();
     }
 
     /// <summary>

@@ -110,12 +110,10 @@ public class IncentiveManager : JellySingleton<IncentiveManager, IncentiveManage
     public override void Init()
     {
         // One manager lives through both scenes; a second copy in the main scene goes away.
-        if (!ReferenceEquals(Instance, this))
+        if (!KeepOneCopyAcrossLevels())
         {
-            Destroy(gameObject);
             return;
         }
-        DontDestroyOnLoad(gameObject);
 
         SupersonicJellyProxy.RewardedVideoRewarded += OnVideoRewarded;
         SupersonicJellyProxy.RewardedVideoClosed += OnVideoClosed;

@@ -51,6 +51,25 @@ public abstract class JellySingletonHolder<TInterface, TClass> : JellySingletonB
 
     #endregion
 
+    #region Protected Methods
+
+    /// <summary>
+    /// For a singleton that lives through both levels: the Instance keeps its object across level
+    /// loads, and a later copy destroys its own object. Answers whether this is the one kept.
+    /// </summary>
+    protected bool KeepOneCopyAcrossLevels()
+    {
+        if (!ReferenceEquals(Instance, this))
+        {
+            Destroy(gameObject);
+            return false;
+        }
+        DontDestroyOnLoad(gameObject);
+        return true;
+    }
+
+    #endregion
+
     #region Unity Methods
 
     /// <summary>

@@ -67,12 +67,7 @@ public class ResourceManager : JellySingleton<ResourceManager, ResourceManager>
 
     public override void Init()
     {
-        if (!ReferenceEquals(Instance, this))
-        {
-            Destroy(gameObject);
-            return;
-        }
-        DontDestroyOnLoad(gameObject);
+        KeepOneCopyAcrossLevels();
     }
 
     /// <summary>

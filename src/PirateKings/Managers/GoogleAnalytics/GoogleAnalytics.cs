@@ -38,12 +38,7 @@ namespace PirateKings.Managers.GoogleAnalytics
 
         public override void Init()
         {
-            if (!ReferenceEquals(Instance, this))
-            {
-                Destroy(gameObject);
-                return;
-            }
-            DontDestroyOnLoad(gameObject);
+            KeepOneCopyAcrossLevels();
         }
 
         /// <summary>
