@@ -62,6 +62,25 @@ namespace Host
             { typeof(TokenCountdown), new[] { typeof(GUIFader) } },
         };
 
+        /// <summary>
+        /// The services of level 0. Level 1 holds them too, for those that are not kept across levels (those that
+        /// are kept are made again only when missing).
+        /// </summary>
+        private static readonly Type[] Services =
+        {
+            typeof(CKMClient),
+            typeof(PreloginManager),
+            typeof(ResourceManager),
+            typeof(IncentiveManager),
+            typeof(PirateKings.Managers.GoogleAnalytics.GoogleAnalytics),
+            typeof(AppsFlyerTrackerCallbacks),
+            typeof(FacebookProxy),
+            typeof(MideRel.FacebookConnector.Utils.JellyFacebookSettings),
+            typeof(UserTrackingManager),
+            typeof(ErrorReportingManager),
+            typeof(ClientSideNotifications),
+        };
+
         #endregion
 
         #region Public Methods

@@ -1,7 +1,6 @@
 using PirateKings.Debug.AdminPanel.MainScene;
 using PirateKings.GUI.Darkbackground;
 using PirateKings.Input;
-using PirateKings.Managers.GoogleAnalytics;
 using UnityEngine;
 
 namespace Host
@@ -37,18 +36,7 @@ namespace Host
 
             // The services of level 0 that are not kept across levels, and those that are (made again only when
             // missing).
-            Singletons(
-                typeof(CKMClient),
-                typeof(PreloginManager),
-                typeof(ResourceManager),
-                typeof(IncentiveManager),
-                typeof(GoogleAnalytics),
-                typeof(AppsFlyerTrackerCallbacks),
-                typeof(FacebookProxy),
-                typeof(MideRel.FacebookConnector.Utils.JellyFacebookSettings),
-                typeof(UserTrackingManager),
-                typeof(ErrorReportingManager),
-                typeof(ClientSideNotifications));
+            Singletons(Services);
 
             // Input: the legacy manager turns taps into OnTouch/OnRelease on the object under the pointer.
             GameObject input = Singleton(typeof(LegacyInputManager));

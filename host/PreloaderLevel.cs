@@ -1,7 +1,6 @@
 using PirateKings.Debug.AdminPanel.Common;
 using PirateKings.Debug.AdminPanel.PreloginScene;
 using PirateKings.Managers.Analytics;
-using PirateKings.Managers.GoogleAnalytics;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,18 +18,7 @@ namespace Host
         private static void BuildPreloaderLevel()
         {
             // Services first: the server client and the prelogin data outlive the scene (DontDestroyOnLoad).
-            Singletons(
-                typeof(CKMClient),
-                typeof(PreloginManager),
-                typeof(ResourceManager),
-                typeof(IncentiveManager),
-                typeof(GoogleAnalytics),
-                typeof(AppsFlyerTrackerCallbacks),
-                typeof(FacebookProxy),
-                typeof(MideRel.FacebookConnector.Utils.JellyFacebookSettings),
-                typeof(UserTrackingManager),
-                typeof(ErrorReportingManager),
-                typeof(ClientSideNotifications));
+            Singletons(Services);
 
             // The preloader's cameras: the tk2d one draws the loading screen, the loading camera is dropped by
             // GameMidLoad once the main scene shows.
