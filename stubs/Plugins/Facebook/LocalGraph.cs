@@ -119,7 +119,7 @@ namespace Facebook.Unity
                 case "picture":
                     if (method == HttpMethod.GET)
                     {
-                        StandInResult picture = Ok(Picture(nodeId));
+                        StandInResult picture = Ok(Picture());
                         picture.Texture = new Texture2D(50, 50);
                         return picture;
                     }
@@ -180,7 +180,7 @@ namespace Facebook.Unity
                         result["age_range"] = new Dictionary<string, object> { { "min", 21 } };
                         break;
                     case "picture":
-                        result["picture"] = Picture(token.UserId);
+                        result["picture"] = Picture();
                         break;
                     case "third_party_id":
                         result["third_party_id"] = "tp" + token.UserId;
@@ -229,7 +229,7 @@ namespace Facebook.Unity
                 }
                 else if (field == "picture")
                 {
-                    result["picture"] = Picture(friend.Id);
+                    result["picture"] = Picture();
                 }
             }
             result["id"] = friend.Id;
@@ -327,21 +327,20 @@ namespace Facebook.Unity
             return new Dictionary<string, object>
             {
                 { "name", friend.Name },
-                { "picture", Picture(friend.Id) },
+                { "picture", Picture() },
                 { "id", friend.Id }
             };
         }
 
-        /// <summary>A picture entry: a silhouette, since the local users have no photos.</summary>
-        private static Dictionary<string, object> Picture(string id)
+        /// <summary>A picture entry: a silhouette with no address, since the local users have no photos.</summary>
+        private static Dictionary<string, object> Picture()
         {
             return new Dictionary<string, object>
             {
                 {
                     "data", new Dictionary<string, object>
                     {
-                        { "is_silhouette", true },
-                        { "url", string.Format(CultureInfo.InvariantCulture, "https://graph.facebook.com/{0}/picture", id) }
+                        { "is_silhouette", true }
                     }
                 }
             };
