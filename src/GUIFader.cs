@@ -126,15 +126,11 @@ public class GUIFader : MonoBehaviour, ITouchable
     /// </summary>
     public void Show()
     {
-        ++_fadeId;
-        EnsureChildren();
         if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
         }
-        _isVisible = true;
-        IsFading = false;
-        SetAlpha(1f);
+        SetVisibleAtOnce(true);
     }
 
     /// <summary>
@@ -142,11 +138,7 @@ public class GUIFader : MonoBehaviour, ITouchable
     /// </summary>
     public void Hide()
     {
-        ++_fadeId;
-        EnsureChildren();
-        _isVisible = false;
-        IsFading = false;
-        SetAlpha(0f);
+        SetVisibleAtOnce(false);
     }
 
     /// <summary>
@@ -154,11 +146,7 @@ public class GUIFader : MonoBehaviour, ITouchable
     /// </summary>
     public void Reset()
     {
-        ++_fadeId;
-        EnsureChildren();
-        _isVisible = true;
-        IsFading = false;
-        SetAlpha(1f);
+        SetVisibleAtOnce(true);
     }
 
     /// <summary>
@@ -212,6 +200,18 @@ public class GUIFader : MonoBehaviour, ITouchable
     #endregion
 
     #region Private Methods
+
+    /// <summary>
+    /// Stops any fade and sets every part to full alpha (visible) or transparent at once.
+    /// </summary>
+    private void SetVisibleAtOnce(bool visible)
+    {
+        ++_fadeId;
+        EnsureChildren();
+        _isVisible = visible;
+        IsFading = false;
+        SetAlpha(visible ? 1f : 0f);
+    }
 
     private IEnumerator FadeOutRoutine(int fadeId, Action callback, bool fadeInvincible)
     {
