@@ -188,7 +188,30 @@ namespace Host
             GameObject adminPanel = Child(admin, "MainAdminPanel", typeof(RectTransform), typeof(MainAdminPanel));
             Child(adminPanel, "OpenPanelButtonText", typeof(RectTransform), typeof(UnityEngine.UI.Text));
             Child(adminPanel, "Panel", typeof(RectTransform)).SetActive(false);
+
+            // What each part of the game needs of the scene, each in a file of its own (MainLevel.Wheel.cs, ...).
+            WireWheel();
+            WireAttack();
+            WireIsland();
+            WireSocial();
+            WireCompletedIslands();
+            WireSlotMachine();
+            WireStore();
+            WireProfile();
+            WireServices();
+            WireAdmin();
         }
+
+        static partial void WireWheel();
+        static partial void WireAttack();
+        static partial void WireIsland();
+        static partial void WireSocial();
+        static partial void WireCompletedIslands();
+        static partial void WireSlotMachine();
+        static partial void WireStore();
+        static partial void WireProfile();
+        static partial void WireServices();
+        static partial void WireAdmin();
 
         /// <summary>An island map with its pirate shop and the shop's price text.</summary>
         private static void IslandMapWithShop(GameObject parent, string name)

@@ -57,7 +57,14 @@ namespace Host
             Child(panel, "FacebookDebugPanel", typeof(RectTransform), typeof(FacebookDebugPanel));
             Child(panel, "ServerDebugAdminPanel", typeof(RectTransform), typeof(ServerDebugAdminPanel));
             Child(panel, "LocalNotificationTestPanel", typeof(RectTransform), typeof(LocalNotificationTestPanel));
+
+            // What the services and the admin panel need of the scene, each in a file of its own.
+            WirePreloaderServices();
+            WirePreloaderAdmin();
         }
+
+        static partial void WirePreloaderServices();
+        static partial void WirePreloaderAdmin();
 
         /// <summary>A raycast button of the preloader that sends a function to a target when released on it.</summary>
         private static void Button(GameObject parent, string name, GameObject target, string functionName, GameObject raycaster)

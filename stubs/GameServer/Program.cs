@@ -105,9 +105,10 @@ namespace GameServer
                 }
                 else
                 {
-                    BaseServerResponse state = store.GetState(request);
-                    answer = state;
-                    summary = "no rule yet, player state: " + Summarize(state);
+                    PlayerStore.Rule rule = store.FindRule(path);
+                    BaseServerResponse response = rule != null ? rule(request, path) : store.GetState(request);
+                    answer = response;
+                    summary = (rule != null ? string.Empty : "no rule yet, player state: ") + Summarize(response);
                 }
                 json = JsonConvert.SerializeObject(answer, _jsonSettings);
             }

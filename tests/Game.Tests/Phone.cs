@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
 using UnityStandIn;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -73,6 +74,30 @@ namespace Game.Tests
             }
             Host.Levels.Register();
             Engine.LoadLevel(0);
+        }
+
+        /// <summary>The longest a login may take, from the tap to the main level.</summary>
+        public const float LoginSeconds = 30f;
+
+        /// <summary>True once the main level is in and GameManager has set the player up.</summary>
+        public static bool InMainLevel()
+        {
+            return Application.loadedLevel == 1 && GameManager.Instance != null && GameManager.Instance.IsInit;
+        }
+
+        /// <summary>A fresh install, up to the login choice.</summary>
+        public static void FreshInstallUpToTheChoice()
+        {
+            Boot(true);
+            Assert.True(RunUntil(() => Engine.FindActive("PlayButton") != null, 10f), Screen());
+        }
+
+        /// <summary>A fresh install: the login choice, then PLAY logs in as a new guest and enters the main level.</summary>
+        public static void NewGuestInMainLevel()
+        {
+            FreshInstallUpToTheChoice();
+            Tap("PlayButton");
+            Assert.True(RunUntil(InMainLevel, LoginSeconds), Screen());
         }
 
         /// <summary>Runs frames in real time until the condition holds or the time is up; answers the condition.</summary>

@@ -14,8 +14,6 @@ namespace Game.Tests
     /// </summary>
     public class StartTests : IDisposable
     {
-        private const float LoginSeconds = 30f;
-
         public StartTests()
         {
             Phone.StartServer();
@@ -31,30 +29,10 @@ namespace Game.Tests
             get { return (CKMClient)JellySingletonHolder<ICKMClient, CKMClient>.Instance; }
         }
 
-        private static bool InMainLevel()
-        {
-            return Application.loadedLevel == 1 && GameManager.Instance != null && GameManager.Instance.IsInit;
-        }
-
-        /// <summary>A fresh install, up to the login choice.</summary>
-        private static void FirstRunUpToTheChoice()
-        {
-            Phone.Boot(true);
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("PlayButton") != null, 10f), Phone.Screen());
-        }
-
-        /// <summary>A fresh install: the login choice, then PLAY logs in as a new guest.</summary>
-        private static void FirstRunAsGuest()
-        {
-            FirstRunUpToTheChoice();
-            Phone.Tap("PlayButton");
-            Assert.True(Phone.RunUntil(InMainLevel, LoginSeconds), Phone.Screen());
-        }
-
         [Fact]
         public void StartUpShowsTheLoadingTextsAndKeepsThePhoneAwake()
         {
-            FirstRunAsGuest();
+            Phone.NewGuestInMainLevel();
             Phone.Boot(false);
 
             Assert.True(Phone.RunUntil(() => Phone.TextOf("Text") != null, 10f), Phone.Screen());
@@ -66,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void AFreshInstallOffersTheLoginChoiceAndPlayLogsInAsAGuest()
         {
-            FirstRunAsGuest();
+            Phone.NewGuestInMainLevel();
 
             LoginResponse login = LoginResponseContainer.LoginResponse;
             Assert.True(login.IsValid);
@@ -78,11 +56,11 @@ namespace Game.Tests
         [Fact]
         public void TheNextStartLogsTheSamePlayerBackInWithoutTheChoice()
         {
-            FirstRunAsGuest();
+            Phone.NewGuestInMainLevel();
             string key = LoginResponseContainer.LoginResponse.Key;
 
             Phone.Boot(false);
-            Assert.True(Phone.RunUntil(InMainLevel, LoginSeconds), Phone.Screen());
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
 
             Assert.Equal(key, LoginResponseContainer.LoginResponse.Key);
             Assert.True(LoginResponseContainer.LoginResponse.SessionNumber >= 2);
@@ -91,7 +69,7 @@ namespace Game.Tests
         [Fact]
         public void TheMainLevelShowsThePlayerAsTheServerSentIt()
         {
-            FirstRunAsGuest();
+            Phone.NewGuestInMainLevel();
             Phone.RunUntil(() => Phone.TextOf("SideMenu/SpinsText") != null, 5f);
 
             LoginResponse login = LoginResponseContainer.LoginResponse;
@@ -104,27 +82,27 @@ namespace Game.Tests
         [Fact]
         public void ALostConnectionOffersARetryThatLogsIn()
         {
-            FirstRunUpToTheChoice();
+            Phone.FreshInstallUpToTheChoice();
             ((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator()).IsLoginConnectionFailure = true;
             Phone.Tap("PlayButton");
 
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, LoginSeconds), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, Phone.LoginSeconds), Phone.Screen());
             Assert.StartsWith("PopupRetryConnectionMobile", Object.FindObjectOfType<TemplatePopupTemplate>().name);
             Assert.Equal(0, Application.loadedLevel);
 
             Phone.RunUntil(() => false, 6f);
             Phone.Tap("OkButton");
-            Assert.True(Phone.RunUntil(InMainLevel, LoginSeconds), Phone.Screen());
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
         }
 
         [Fact]
         public void AnOldClientIsAskedToUpdateAndGoesNoFurther()
         {
-            FirstRunUpToTheChoice();
+            Phone.FreshInstallUpToTheChoice();
             ((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator()).IsOldGameClientError = true;
             Phone.Tap("PlayButton");
 
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, LoginSeconds), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, Phone.LoginSeconds), Phone.Screen());
             Assert.StartsWith("PopupUpdateClient", Object.FindObjectOfType<TemplatePopupTemplate>().name);
             Phone.RunUntil(() => false, 2f);
             Assert.Equal(0, Application.loadedLevel);
@@ -145,7 +123,7 @@ namespace Game.Tests
         [Fact]
         public void ALongPauseLogsInAgainAndAShortOneDoesNot()
         {
-            FirstRunAsGuest();
+            Phone.NewGuestInMainLevel();
             int session = LoginResponseContainer.LoginResponse.SessionNumber;
 
             Engine.Pause(true);
@@ -158,7 +136,7 @@ namespace Game.Tests
             Engine.Pause(true);
             Engine.Pause(false);
             Assert.True(Phone.RunUntil(() => Application.loadedLevel == 0, 5f));
-            Assert.True(Phone.RunUntil(InMainLevel, LoginSeconds), Phone.Screen());
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             Assert.True(LoginResponseContainer.LoginResponse.SessionNumber > session);
         }
     
