@@ -81,8 +81,8 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A UI text field: setting text calls onValueChange.</summary>
-    public class InputField : Selectable
+    /// <summary>A UI text field: setting text calls onValueChange. A click opens the on-screen keyboard, whose text it takes.</summary>
+    public class InputField : Selectable, IPointerClickHandler
     {
         /// <summary>The listeners of a change of text.</summary>
         public class OnChangeEvent : UnityEvent<string>
@@ -111,6 +111,29 @@ namespace UnityEngine.UI
         {
             get { return _onValueChange; }
             set { _onValueChange = value; }
+        }
+
+        private TouchScreenKeyboard _keyboard;
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsInteractable())
+            {
+                _keyboard = TouchScreenKeyboard.Open(_text);
+            }
+        }
+
+        private void LateUpdate()
+        {
+            if (_keyboard == null)
+            {
+                return;
+            }
+            text = _keyboard.text;
+            if (_keyboard.done || !_keyboard.active)
+            {
+                _keyboard = null;
+            }
         }
     }
 
