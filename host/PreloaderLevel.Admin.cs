@@ -52,11 +52,19 @@ namespace Host
 
         #region Admin helpers
 
-        /// <summary>The button that opens an admin panel, with the text that reads "Debug" while it is closed.</summary>
+        /// <summary>
+        /// The button that opens an admin panel, with the text that reads "Debug" while it is closed; the first
+        /// child, so that the panel's own text is the one its field finds.
+        /// </summary>
         private static void OpenPanelButton(GameObject admin, string name, UnityAction onClick)
         {
             GameObject button = AdminButton(admin, name, null, onClick);
+            button.transform.SetAsFirstSibling();
             Transform text = admin.transform.Find("OpenPanelButtonText");
+            if (text == null)
+            {
+                text = Child(admin, "OpenPanelButtonText", typeof(RectTransform), typeof(Text)).transform;
+            }
             text.SetParent(button.transform, false);
             text.GetComponent<Text>().text = "Debug";
         }

@@ -953,7 +953,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
         GameManager.Instance.LogOutFacebook();
     }
 
-    void ResetPlayerCallback(BaseServerResponse baseServerResponse)
+    public void ResetPlayerCallback(BaseServerResponse baseServerResponse)
     {
         if (!baseServerResponse.IsValid || baseServerResponse.IsConnectionFailure)
         {

@@ -672,6 +672,7 @@ public class MessagePopup : Popup
         {
             case PopupType.Reset:
                 analytics = AnalyticsManager.ExtraData.ResetPlayer;
+                CKMClient.Instance.Cheat(GUIManager.Instance.ResetPlayerCallback);
                 break;
             case PopupType.ConnectToFacebook:
                 analytics = AnalyticsManager.ExtraData.ConnectToFb;

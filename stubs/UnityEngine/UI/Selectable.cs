@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Selectable and the UI controls built on it (Button, Toggle, InputField, Slider, Scrollbar).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityStandIn;
 
 namespace UnityEngine.UI
 {
@@ -81,8 +82,8 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A UI text field: setting text calls onValueChange. A click opens the on-screen keyboard, whose text it takes.</summary>
-    public class InputField : Selectable, IPointerClickHandler
+    /// <summary>A UI text field, shown with its text: setting text calls onValueChange. A click opens the on-screen keyboard, whose text it takes.</summary>
+    public class InputField : Selectable, IPointerClickHandler, ITextDisplay
     {
         /// <summary>The listeners of a change of text.</summary>
         public class OnChangeEvent : UnityEvent<string>
@@ -114,6 +115,11 @@ namespace UnityEngine.UI
         }
 
         private TouchScreenKeyboard _keyboard;
+
+        string ITextDisplay.DisplayedText
+        {
+            get { return _text; }
+        }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
