@@ -90,6 +90,7 @@ namespace Host
         {
             Engine.RegisterLevel(PreloaderLevel, BuildPreloaderLevel);
             Engine.RegisterLevel(MainLevel, BuildMainLevel);
+            Engine.RegisterLevel(StressTestLevel, BuildStressTestLevel);
         }
 
         #endregion

@@ -79,6 +79,8 @@ public class StressTestBot : MonoBehaviour
             return;
         }
 
+        // The client's spin reads the login's flags there, as the game's own login leaves them.
+        LoginResponseContainer.LoginResponse = response;
         StartCoroutine(SpinLoop());
     }
 
