@@ -153,9 +153,17 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
         }
     }
 
+    /// <summary>
+    /// The tap that closes the first-time message shows the wheel and presses the button: the new
+    /// player's first spin, with the button's first-press effect.
+    /// </summary>
     public void FirstTimeMessage()
     {
         SetWheelAndButtonVisibility(true);
+        if (_wheelButton != null)
+        {
+            _wheelButton.Press();
+        }
     }
 
     /// <summary>
@@ -463,6 +471,8 @@ public class Wheel : JellySingleton<IWheel, Wheel>, IWheel
         }
 
         IsSpinning = false;
+        // The button made itself the only touchable object for the spin.
+        PirateKings.Input.LegacyInputManager.Instance.ClearModal();
 
         if (OnFinishSpin != null)
         {

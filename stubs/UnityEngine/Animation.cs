@@ -10,6 +10,7 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         private float _length;
+        private readonly List<AnimationEvent> _events = new List<AnimationEvent>();
 
         /// <summary>A blank clip of length 0.</summary>
         public AnimationClip()
@@ -24,12 +25,34 @@ namespace UnityEngine
             set { _length = value; }
         }
 
+        /// <summary>The clip's events, in the order they were added.</summary>
+        public AnimationEvent[] events
+        {
+            get { return _events.ToArray(); }
+        }
+
+        /// <summary>Adds an event: the clip calls that method on its GameObject's scripts when it plays past that time.</summary>
+        public void AddEvent(AnimationEvent evt)
+        {
+            _events.Add(evt);
+        }
+
         /// <summary>
         /// Poses the GameObject at that time of the clip (nothing to pose here).
         /// </summary>
         public void SampleAnimation(GameObject go, float time)
         {
         }
+    }
+
+    /// <summary>An animation event: the method a clip calls on its GameObject's scripts, and when.</summary>
+    public sealed class AnimationEvent
+    {
+        /// <summary>Name of the method called.</summary>
+        public string functionName { get; set; }
+
+        /// <summary>Time in the clip, in seconds, at which it is called.</summary>
+        public float time { get; set; }
     }
 
     /// <summary>
@@ -298,7 +321,28 @@ namespace UnityEngine
                 }
             }
             state.Start();
+            foreach (AnimationEvent evt in state.clip.events)
+            {
+                MonoBehaviour receiver = Receiver(evt.functionName);
+                if (receiver != null && state.speed != 0f)
+                {
+                    UnityStandIn.Scheduler.AddInvoke(receiver, evt.functionName, evt.time / Mathf.Abs(state.speed), 0f);
+                }
+            }
             return true;
+        }
+
+        /// <summary>The first script on the GameObject with a parameterless method of that name (an event's receiver).</summary>
+        private MonoBehaviour Receiver(string functionName)
+        {
+            foreach (MonoBehaviour script in gameObject.GetComponents<MonoBehaviour>())
+            {
+                if (UnityStandIn.Messages.FindParameterless(script.GetType(), functionName) != null)
+                {
+                    return script;
+                }
+            }
+            return null;
         }
 
         /// <summary>Stops and rewinds every state.</summary>

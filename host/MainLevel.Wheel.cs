@@ -1,0 +1,61 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Level 1's wheel: the spin button under the wheel, whose click clip calls the spin at its press point as
+    /// the scene's clip event does, the wheel's mesh, a cheat collider on each slot (they remove themselves
+    /// outside development servers), and the result animations (spins bottle, steal map,
+    /// shield) with clips long enough to be seen.
+    /// </summary>
+    public static partial class Levels
+    {
+        #region Constants
+
+        /// <summary>The spin button's clip whose event starts the spin.</summary>
+        private const string ButtonClickClip = "ButtonClick";
+
+        /// <summary>The slots of the server stand-in's wheel, each with a cheat collider on development servers.</summary>
+        private const int WheelSlotCount = 12;
+
+        /// <summary>Length of each wheel result animation, in seconds.</summary>
+        private const float WheelAnimationSeconds = 1.5f;
+
+        #endregion
+
+        #region Wheel
+
+        static partial void WireWheel()
+        {
+            GameObject wheel = GameObject.Find("Wheel");
+            Child(wheel, "WheelMesh");
+            GameObject button = Child(wheel, "Button", typeof(Animation), typeof(BoxCollider), typeof(global::Button));
+            button.GetComponent<Animation>().GetClip(ButtonClickClip).AddEvent(new AnimationEvent { functionName = "OnAnimationButtonPress" });
+            for (int slot = 0; slot < WheelSlotCount; slot++)
+            {
+                Child(wheel, "Cheat" + slot, typeof(BoxCollider), typeof(CheatCollider)).GetComponent<CheatCollider>().WantedResult = slot;
+            }
+
+            // The sound effects: none (a hidden field, so the field filling leaves it null).
+            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
+
+            GameObject animations = GameObject.Find("WheelAnimationManager");
+            WheelAnimationManager manager = animations.GetComponent<WheelAnimationManager>();
+            manager.SpinAnimation = WheelAnimationObject<SpinAnimation>(animations, "SpinAnimation");
+            manager.StealAnimation = WheelAnimationObject<StealAnimation>(animations, "StealAnimation");
+            manager.ShieldAnimation = WheelAnimationObject<ShieldAnimation>(animations, "ShieldAnimation");
+        }
+
+        /// <summary>A result animation, hidden until the wheel shows it, with its default clip.</summary>
+        private static T WheelAnimationObject<T>(GameObject parent, string name) where T : WheelAnimation
+        {
+            GameObject go = Child(parent, name, typeof(Animation), typeof(T));
+            AnimationClip clip = new AnimationClip { name = name, length = WheelAnimationSeconds };
+            go.GetComponent<Animation>().clip = clip;
+            go.SetActive(false);
+            return go.GetComponent<T>();
+        }
+
+        #endregion
+    }
+}
