@@ -275,9 +275,13 @@ namespace UnityStandIn
             World.Broadcast("OnApplicationPause", paused, true);
         }
 
-        /// <summary>The program ends: OnApplicationQuit on all scripts of active objects, and PlayerPrefs saved.</summary>
+        /// <summary>
+        /// The program ends: as on a phone, the app is paused first (OnApplicationPause(true)), then OnApplicationQuit
+        /// on all scripts of active objects, and PlayerPrefs saved.
+        /// </summary>
         public static void Quit()
         {
+            Pause(true);
             World.Broadcast("OnApplicationQuit", null, false);
             PlayerPrefs.Save();
         }

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 41-51: the background services and libraries, joined to the running game as the start joins them,
+    /// against the server stand-in and the SDK stand-ins.
+    /// </summary>
+    public class ServicesTests : IDisposable
+    {
+        public ServicesTests()
+        {
+            Phone.StartServer();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        /// <summary>The lines a stand-in service wrote to its log under the persistent data path.</summary>
+        private static string[] ServiceLogLines(string service)
+        {
+            string path = Path.Combine(Application.persistentDataPath, "services", service + ".log");
+            return File.Exists(path) ? File.ReadAllLines(path) : new string[0];
+        }
+
+        [Fact]
+        public void QuittingSchedulesTheComeBackNotificationsAndTheNextStartClearsThem()
+        {
+            Phone.NewGuestInMainLevel();
+            Engine.Quit();
+
+            JArray scheduled = JArray.Parse(PlayerPrefs.GetString(ELANManager.PrefsKey, "[]"));
+            double[] comeBackHours = scheduled.Where(n => ((string)n["Id"]).StartsWith("LocalGeneral_"))
+                .Select(n => Math.Round((long)n["DelaySeconds"] / 3600.0)).ToArray();
+            Assert.Equal(new double[] { 24, 48, 168 }, comeBackHours);
+
+            Phone.Boot(false);
+            Assert.Equal("[]", PlayerPrefs.GetString(ELANManager.PrefsKey, string.Empty));
+        }
+    }
+}
