@@ -31,6 +31,23 @@ namespace Game.Tests
             return File.Exists(path) ? File.ReadAllLines(path) : new string[0];
         }
 
+        /// <summary>What the game writes to standard output (its log) while the action runs.</summary>
+        private static string Captured(Action action)
+        {
+            TextWriter original = Console.Out;
+            var writer = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(writer));
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(original);
+            }
+            return writer.ToString();
+        }
+
         [Fact]
         public void QuittingSchedulesTheComeBackNotificationsAndTheNextStartClearsThem()
         {
@@ -44,6 +61,16 @@ namespace Game.Tests
 
             Phone.Boot(false);
             Assert.Equal("[]", PlayerPrefs.GetString(ELANManager.PrefsKey, string.Empty));
+        }
+
+        [Fact]
+        public void TheLoginSendsTheRegistrationIdThatGcmGaveForTheTestingSender()
+        {
+            string output = Captured(Phone.NewGuestInMainLevel);
+
+            JObject register = JObject.Parse(ServiceLogLines("gcm").Last());
+            Assert.Equal("YOUR_GCM_TESTING_SENDER_ID", (string)register["payload"]["sender"]);
+            Assert.Contains("with device token " + (string)register["payload"]["registrationId"], output);
         }
     }
 }
