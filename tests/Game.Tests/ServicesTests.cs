@@ -72,5 +72,44 @@ namespace Game.Tests
             Assert.Equal("YOUR_GCM_TESTING_SENDER_ID", (string)register["payload"]["sender"]);
             Assert.Contains("with device token " + (string)register["payload"]["registrationId"], output);
         }
+
+        [Fact]
+        public void TheSessionStartReachesEverySenderThatTheLoginEnables()
+        {
+            string[] senders = { "mixpanel", "cloudfront", "sqs", "kinesis" };
+            int[] before = senders.Select(s => ServiceLogLines(s).Length).ToArray();
+
+            Phone.NewGuestInMainLevel();
+
+            for (int i = 0; i < senders.Length; i++)
+            {
+                Assert.Contains(ServiceLogLines(senders[i]).Skip(before[i]), line => line.Contains("General_New_Session"));
+            }
+        }
+
+        [Fact]
+        public void AnInstallFromAnAdGivesItsAttributionToTheServer()
+        {
+            string folder = Path.Combine(Application.persistentDataPath, "appsflyer");
+            Directory.CreateDirectory(folder);
+            string conversion = Path.Combine(folder, "conversion.json");
+            File.WriteAllText(conversion, "{\"af_status\":\"Non-organic\",\"media_source\":\"localads\",\"campaign\":\"spring\"}");
+            try
+            {
+                Phone.NewGuestInMainLevel();
+                Assert.True(Phone.RunUntil(() => AppsFlyerTrackerCallbacks.Instance.IsLoginResponseProcessed, 10f));
+                Phone.Boot(false);
+                Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            }
+            finally
+            {
+                File.Delete(conversion);
+            }
+
+            var attribution = LoginResponseContainer.LoginResponse.AttributionData.ToDictionary(p => p.Name, p => p.Value);
+            Assert.Contains("localads", attribution["RawAttributionData"]);
+            Assert.Equal("localads", attribution["Referral"]);
+            Assert.Equal("spring", attribution["SubPublisher"]);
+        }
     }
 }

@@ -1,10 +1,13 @@
 // Stand-in for the AppsFlyer SDK: the attribution and event-tracking service; what it would send goes to its log file.
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 
 /// <summary>
 /// AppsFlyer's calls. Settings are kept; launches and events are written as JSON lines to
-/// <c>&lt;persistentDataPath&gt;/services/appsflyer.log</c>. Conversion data is never sent back (an organic
-/// install with nothing to report), so the callback object is not called.
+/// <c>&lt;persistentDataPath&gt;/services/appsflyer.log</c>. The install's conversion data is that of an organic
+/// install, unless the install came through an ad: then it is the JSON object kept in
+/// <c>&lt;persistentDataPath&gt;/appsflyer/conversion.json</c> (written by whoever stands for the ad's click).
 /// </summary>
 public static class AppsFlyer
 {
@@ -64,8 +67,7 @@ public static class AppsFlyer
     }
 
     /// <summary>
-    /// Asks for the install's conversion data, to be sent to the named object's methods. There is none to send,
-    /// so nothing is called back.
+    /// Asks for the install's conversion data, sent as JSON to the named object's method.
     /// </summary>
     public static void loadConversionData(string callbackObject, string callbackMethod, string callbackFailedMethod)
     {
@@ -75,6 +77,13 @@ public static class AppsFlyer
             { "callbackMethod", callbackMethod },
             { "callbackFailedMethod", callbackFailedMethod }
         });
+        string path = Path.Combine(Path.Combine(Application.persistentDataPath, "appsflyer"), "conversion.json");
+        string conversionData = File.Exists(path) ? File.ReadAllText(path) : "{\"af_status\":\"Organic\"}";
+        GameObject receiver = GameObject.Find(callbackObject);
+        if (receiver != null)
+        {
+            receiver.SendMessage(callbackMethod, conversionData);
+        }
     }
 
     private static void Send(string call, Dictionary<string, object> payload)
