@@ -14,19 +14,14 @@ namespace Game.Tests
     {
         private const string LocalAddress = "http://localhost:81/ckservice.svc/";
 
-        public AdminTests()
-        {
-            Phone.StartServer();
-        }
-
         public void Dispose()
         {
             Engine.Reset();
         }
 
-        private static CKMClient Client
+        public AdminTests()
         {
-            get { return (CKMClient)JellySingletonHolder<ICKMClient, CKMClient>.Instance; }
+            Phone.StartServer();
         }
 
         [Fact]
@@ -36,7 +31,7 @@ namespace Game.Tests
             Phone.Tap("AdminButton");
             Phone.Tap("ChangeServerAdminPanelButton");
             Phone.Tap("ServerDevelopment");
-            Assert.Equal(CKMClient.ServerType.Development, Client.TargetServer);
+            Assert.Equal(CKMClient.ServerType.Development, JellySingletonHolder<ICKMClient, CKMClient>.Instance.TargetServer);
             Phone.Tap("CustomServerInputField");
             Assert.True(Engine.TypeText(LocalAddress));
             Phone.RunUntil(() => false, 0.2f);
