@@ -91,6 +91,7 @@ namespace Host
             Engine.RegisterLevel(PreloaderLevel, BuildPreloaderLevel);
             Engine.RegisterLevel(MainLevel, BuildMainLevel);
             Engine.RegisterLevel(StressTestLevel, BuildStressTestLevel);
+            Engine.RegisterLevel(PrototypesLevel, BuildPrototypesLevel);
         }
 
         #endregion

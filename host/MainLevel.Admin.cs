@@ -62,6 +62,9 @@ namespace Host
             GameObject messagePopup = GameObject.Find("MessagePopup");
             PopupButton(messagePopup, "ConfirmButton", "ConfirmAction");
             PopupButton(messagePopup, "CancelButton", "CancelClicked");
+
+            // The effect and decoration scripts of the scene.
+            BuildEffects();
         }
 
         #endregion

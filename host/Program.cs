@@ -31,7 +31,7 @@ namespace Host
         public static int Main(string[] args)
         {
             Levels.Register();
-            Engine.LoadLevel(Array.Exists(args, a => a.StartsWith(Levels.StressTestArgument, StringComparison.Ordinal)) ? Levels.StressTestLevel : Levels.PreloaderLevel);
+            Engine.LoadLevel(Levels.FirstLevel(args));
 
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)

@@ -1,0 +1,48 @@
+using PirateKings.Game.Wheel.AutoSpin;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The main scene's effect and decoration scripts that no script of the game makes or finds, where the scene
+    /// holds them: the wheel's lights, handle glow, wagon fade and special-win burst; the spin bar's bubbles; the
+    /// water and the full-screen quad at the main camera; the map's title; a floating-text system with its text
+    /// prefab; and the empty markers. What they draw is the engine stand-in's plain holders.
+    /// </summary>
+    public static partial class Levels
+    {
+        #region Level 1
+
+        private static void BuildEffects()
+        {
+            GameObject wheel = GameObject.Find("Wheel");
+            Child(wheel, "Lights", typeof(MeshRenderer), typeof(Lights)).GetComponent<Lights>().AutoStart = true;
+            // The handle's glow stays switched off until its visibility is set (its pulse needs that first).
+            Child(wheel, "HandleGlow", typeof(MeshRenderer), typeof(ValueToTween), typeof(HandleGlow)).GetComponent<HandleGlow>().enabled = false;
+            Child(wheel, "WagonEffect", typeof(WagonEffectContainer));
+            Child(wheel, "SpecialWinEffect", typeof(SpecialWinEffect));
+            GameObject spinBar = GameObject.Find("SpinBar");
+            Child(spinBar, "ExtraSpinsBubbles", typeof(ParticleSystem), typeof(ExtraSpinsBubbleParticle));
+            Child(spinBar, "BubblesCollider", typeof(BoxCollider), typeof(SpinBarBubblesCollider));
+
+            GameObject mainCamera = GameObject.Find("MainCamera");
+            Child(mainCamera, "FrontWater", typeof(MeshRenderer), typeof(FrontWaterBinding));
+            Child(mainCamera, "FullScreenQuad", typeof(MeshRenderer), typeof(FillScreen));
+            Root("IntroCamera", typeof(Camera), typeof(IntroCamera));
+
+            Child(GameObject.Find("IslandMapPopup"), "MapTitle", typeof(exSpriteFont), typeof(GUIFader), typeof(MapTitle));
+
+            // Floating texts: the system makes its copies of the text prefab, which stands switched on (its copies
+            // wake and hide themselves) in a holder that is switched off.
+            GameObject texts = Root("TextParticleSystem");
+            Child(Prefab(texts, "Prefabs"), "TextParticlePrefab", typeof(exSpriteFont), typeof(TextParticle));
+            texts.AddComponent<TextParticleSystem>();
+
+            Singletons(typeof(FBJS));
+            Root("EditorInvis", typeof(EditorInvis));
+            Root("Push", typeof(Push));
+        }
+
+        #endregion
+    }
+}
