@@ -31,6 +31,7 @@ namespace Host
             Root("IntroCamera", typeof(Camera), typeof(IntroCamera));
 
             Child(GameObject.Find("IslandMapPopup"), "MapTitle", typeof(exSpriteFont), typeof(GUIFader), typeof(MapTitle));
+            Child(GameObject.Find("PirateShop"), "PirateSlot", typeof(MeshRenderer), typeof(tk2dSprite), typeof(PirateSlot));
 
             // Floating texts: the system makes its copies of the text prefab, which stands switched on (its copies
             // wake and hide themselves) in a holder that is switched off.
