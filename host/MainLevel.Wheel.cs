@@ -1,10 +1,12 @@
+using PirateKings.Game.AutoSpin;
+using PirateKings.GUI.Darkbackground;
 using UnityEngine;
 
 namespace Host
 {
     /// <summary>
     /// Level 1's wheel: the spin button under the wheel, whose click clip calls the spin at its press point as
-    /// the scene's clip event does, the wheel's mesh, a cheat collider on each slot (they remove themselves
+    /// the scene's clip event does, the wheel's mesh, auto spin's vignette and settings switch, a cheat collider on each slot (they remove themselves
     /// outside development servers), and the result animations (spins bottle, steal map,
     /// shield) with clips long enough to be seen.
     /// </summary>
@@ -35,6 +37,18 @@ namespace Host
             {
                 Child(wheel, "Cheat" + slot, typeof(BoxCollider), typeof(CheatCollider)).GetComponent<CheatCollider>().WantedResult = slot;
             }
+
+            // Auto spin's dark vignette: tapping it stops auto spin.
+            GameObject darkBackgrounds = GameObject.Find("UguiDarkBackgrounds");
+            GameObject vignette = Child(darkBackgrounds, "AutoSpinVignette", typeof(RectTransform), typeof(Animator), typeof(UnityEngine.UI.Button));
+            vignette.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(darkBackgrounds.GetComponent<UguiDarkBackgrounds>().OnBackgroundClicked);
+            vignette.SetActive(false);
+
+            // The settings menu's auto spin switch.
+            GameObject autoSpin = Child(GameObject.Find("SettingsMenu"), "AutoSpinContainer", typeof(AutoSpinGuiController));
+            ToggleButton toggle = Child(autoSpin, "AutoSpinToggle", typeof(BoxCollider), typeof(ToggleButton)).GetComponent<ToggleButton>();
+            toggle.Target = autoSpin;
+            toggle.Function = "OnSwitchToggle";
 
             // The sound effects: none (a hidden field, so the field filling leaves it null).
             GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];

@@ -1,0 +1,177 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using PirateKings.Game.AutoSpin;
+using PirateKings.GUI.Darkbackground;
+using MideRel;
+using Scripts.Web_Service;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 9, 10, 11 and the wheel cheat of job 54: the spin through the wheel's button and the server stand-in,
+    /// the spin timer, auto spin and the cheat colliders, and the rules they rest on.
+    /// </summary>
+    public class WheelTests : IDisposable
+    {
+        /// <summary>The stand-in's device id, which the login sends as the player's UID.</summary>
+        private static readonly FieldInfo DeviceId = typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
+
+        private readonly object _ownDeviceId;
+
+        /// <summary>Each test plays on a phone of its own, so the server stand-in sees a new player.</summary>
+        public WheelTests()
+        {
+            Phone.StartServer();
+            _ownDeviceId = DeviceId.GetValue(null);
+            DeviceId.SetValue(null, Guid.NewGuid().ToString("N"));
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            DeviceId.SetValue(null, _ownDeviceId);
+        }
+
+        private static Button SpinButton
+        {
+            get { return Wheel.Instance.WheelButton; }
+        }
+
+        /// <summary>A new guest, up to the tutorial's first-time message; answers the spins he has.</summary>
+        private static int NewGuestAtTheFirstTimeMessage()
+        {
+            Phone.NewGuestInMainLevel();
+            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, 5f), Phone.Screen());
+            return LoginResponseContainer.LoginResponse.PlayerState.Spins;
+        }
+
+        /// <summary>The first spin: the tap that closes the first-time message; answers the server's answer.</summary>
+        private static SpinWheelResponse FirstSpin()
+        {
+            Phone.Tap("FirstTimeMessage");
+            Assert.True(Phone.RunUntil(() => SpinButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning, 10f), Phone.Screen());
+            return SpinButton.LastSpinResponse;
+        }
+
+        /// <summary>
+        /// A new guest who made his first spin (on the first slot, a cash one, as the cheat colliders set it) and
+        /// finished the tutorial on this phone, started again.
+        /// </summary>
+        private static void PlayerPastTheTutorial()
+        {
+            NewGuestAtTheFirstTimeMessage();
+            Wheel.Instance.Cheat = 0;
+            FirstSpin();
+            SaveManager.FinishedTutorial();
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && Phone.TextOf("SpinBar/SpinsText") != null, Phone.LoginSeconds), Phone.Screen());
+            Assert.False(TutorialManager.Instance.InTutorial);
+            Phone.RunUntil(() => false, 2f);
+        }
+
+        /// <summary>Taps the spin button and runs until the server's answer has landed; answers it.</summary>
+        private static SpinWheelResponse Spin()
+        {
+            SpinWheelResponse before = SpinButton.LastSpinResponse;
+            Phone.Tap("Button");
+            Assert.True(Phone.RunUntil(() => SpinButton.LastSpinResponse != before && !Wheel.Instance.IsSpinning, 10f), Phone.Screen());
+            return SpinButton.LastSpinResponse;
+        }
+
+        [Fact]
+        public void ANewPlayersTapOnTheFirstTimeMessageSpinsAndTheHudShowsTheServersAnswer()
+        {
+            int spins = NewGuestAtTheFirstTimeMessage();
+            Assert.False(SpinButton.gameObject.activeInHierarchy);
+
+            SpinWheelResponse answer = FirstSpin();
+            WheelSegmentEconomy segment = CKMClient.Instance.LatestWheelEconomy.GetEconomyForSlot(answer.SlotId);
+            Assert.Equal(spins - 1 + (segment.EconomyType == WheelEconomyType.Spins ? segment.Amount : 0), answer.PlayerState.Spins);
+            Assert.Equal(answer.PlayerState.Spins.ToString("N0"), Phone.TextOf("SideMenu/SpinsText"));
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == answer.PlayerState.Cash.ToString("N0"), 5f), Phone.Screen());
+            Assert.Equal(answer.SlotId * 30f, Wheel.Instance.WheelMesh.localEulerAngles.z, 1);
+            Assert.Equal(TutorialManager.TutorialState.BasicGame, TutorialManager.Instance.CurrentState);
+            Assert.True(SpinButton.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void ACheatColliderOnADevelopmentServerChoosesTheSlotTheServerDraws()
+        {
+            PlayerPastTheTutorial();
+            int cash = CKMClient.Instance.LatestPlayerImage.Cash;
+            WheelSegmentEconomy shieldSlot = CKMClient.Instance.LatestWheelEconomy.GetEconomyForSlot(4);
+            Assert.Equal(WheelEconomyType.Shield, shieldSlot.EconomyType);
+
+            Phone.Tap("Cheat4");
+            SpinWheelResponse answer = Spin();
+
+            Assert.Equal(4, answer.SlotId);
+            Assert.Equal(cash.ToString("N0"), Phone.TextOf("Hud/TopMenuCash"));
+            Assert.Equal(2, GameManager.Instance.Shields);
+            Assert.Equal(2, GUIManager.Instance.Shields.Count(shield => shield.gameObject.activeSelf));
+            Assert.Equal(string.Format("{0}/{1}", answer.PlayerState.Spins, SpinBar.Instance.MaxSpins), Phone.TextOf("SpinBar/SpinsText"));
+        }
+
+        [Fact]
+        public void APressIsRefusedWhileTheWheelSpinsOrAwayFromTheWheel()
+        {
+            PlayerPastTheTutorial();
+            int spins = GameManager.Instance.Spins;
+
+            Phone.Tap("Cheat0");
+            Phone.Tap("Button");
+            Assert.True(Wheel.Instance.IsSpinning);
+            Phone.Tap("Button");
+            Assert.True(Phone.RunUntil(() => SpinButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning, 10f));
+            Assert.Equal(spins - 1, GameManager.Instance.Spins);
+
+            Engine.Run(1f, true);
+            GameManager.Instance.StartCoroutine(TransitionManager.Instance.TransitionTo(TransitionManager.TransitionState.MyIslandView));
+            Phone.RunUntil(() => !TransitionManager.Instance.IsTransitioning, 5f);
+            SpinButton.Press();
+            SpinButton.OnRelease();
+            Engine.Run(1f, true);
+            Assert.False(Wheel.Instance.IsSpinning);
+            Assert.Equal(spins - 1, GameManager.Instance.Spins);
+        }
+
+        [Fact]
+        public void TheSpinBarCountsDownToTheNextSpinsAddsThemWhenTheTimeComesAndIsFullAtTheTop()
+        {
+            PlayerPastTheTutorial();
+            int spins = GameManager.Instance.Spins;
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SpinBar/RightTextBox") != null, 3f), Phone.Screen());
+            Assert.StartsWith("59:", Phone.TextOf("SpinBar/RightTextBox").Trim());
+            Assert.Equal(SpinBar.Instance.ExtraSpinsAmount + " SPINS", Phone.TextOf("SpinBar/LeftTextBox"));
+
+            GameManager.Instance.UpdateNextSpinClaimTime(1);
+            Assert.True(Phone.RunUntil(() => GameManager.Instance.Spins == spins + SpinBar.Instance.ExtraSpinsAmount, 4f));
+            Assert.Equal(string.Format("{0}/{0}", SpinBar.Instance.MaxSpins), Phone.TextOf("SpinBar/SpinsText"));
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SpinBar/CenterTextBox") == string.Format("+{0}  EXTRA", spins + SpinBar.Instance.ExtraSpinsAmount - SpinBar.Instance.MaxSpins), 3f), Phone.Screen());
+        }
+
+        [Fact]
+        public void HoldingTheButtonPastTheIgnitionStartsAutoSpinUntilTheDarkBackgroundIsTapped()
+        {
+            PlayerPastTheTutorial();
+            IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
+            int spins = GameManager.Instance.Spins;
+            Phone.Tap("Cheat0");
+
+            Engine.Hold(Engine.FindActive("Button"), autoSpin.FullIgnitionTimeSecs + 0.5f);
+            Assert.True(Phone.RunUntil(() => autoSpin.IsAutoSpinRunning, autoSpin.FullIgnitionTimeSecs + 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => GameManager.Instance.Spins <= spins - 3, 15f));
+
+            Phone.Tap("AutoSpinVignette");
+            Assert.False(autoSpin.IsAutoSpinRunning);
+            Phone.RunUntil(() => !Wheel.Instance.IsSpinning, 5f);
+            int stopped = GameManager.Instance.Spins;
+            Engine.Run(2f, true);
+            Assert.Equal(stopped, GameManager.Instance.Spins);
+        }
+    }
+}
