@@ -204,6 +204,7 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
                 }
                 if (to == TransitionState.MyIslandView)
                 {
+                    IslandShop.Instance.gameObject.SetActive(true);
                     CameraEvent("BeginAnimateIslandShop");
                 }
                 else if (to == TransitionState.SlotMachine)
