@@ -643,7 +643,7 @@ public partial class CKMClient : JellySingleton<ICKMClient, CKMClient>, ICKMClie
     // ReSharper disable once InconsistentNaming
     public void SpinSlotMachine(Action<SlotSpinResponse> callback = null, SlotMachineResultType expectedResult = SlotMachineResultType.None)
     {
-        var request = new BasicPlayerRequest(SecretKey, SessionToken, BusinessToken);
+        var request = new SlotSpinRequest(SecretKey, SessionToken, BusinessToken, expectedResult);
 
         StartCoroutine(_serverCommunicator.WebServiceCall("v3.2/spin/slot", SerializeRequest(request), GenerateCallbacksList(GenericResponseHandler<SlotSpinResponse>, callback), 0));
     }

@@ -81,6 +81,10 @@ public class LoginResponse : BaseServerResponse
     public bool HasFreeSlotSpin;
     public int SlotSpinTokens;
     public int NextFreeSlotSpinSeconds;
+    /// <summary>
+    /// The free slot tokens still to spin before the slot machine's treasure chest opens.
+    /// </summary>
+    public int FreeSpinsToOpenChest;
     public int IncentivizedOfferSpinValue;
 
     public PremiumPackage CashStorePremiumPackage;

@@ -7,5 +7,10 @@ public class OpenChestResponse : BaseServerResponse
 
     public InAppType RewardType;
     public int RewardAmount;
+
+    /// <summary>
+    /// Same meaning as in <see cref="LoginResponse"/>, after this chest.
+    /// </summary>
+    public int FreeSpinsToOpenChest;
     #endregion
 }

@@ -6,13 +6,25 @@ using UnityEngine;
 /// The slot machine of the ship's interior (the daily bonus). The player holds tokens, shown as a
 /// stack of coins, and at times a free coin. A tapped coin is inserted (TryInsertCoin) and the
 /// machine spins through the server; the reward (cash, spins or tokens) comes with the answer.
+/// Each free coin spun brings the treasure chest nearer; once open, a tap on it gives its reward.
 /// </summary>
 public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 {
     #region Fields
 
+    /// <summary>
+    /// The reels' result and its reward, e.g. "Win3: +10,000 Cash".
+    /// </summary>
+    private const string RESULT_FORMAT = "{0}: +{1:N0} {2}";
+    private const string CHEST_RESULT = "Chest";
+
     public CoinStacks CoinStacks;
     public Coin FreeCoin;
+
+    /// <summary>
+    /// What the reels stopped on and what it paid (the chest's reward too).
+    /// </summary>
+    public exSpriteFont ResultText;
 
     /// <summary>
     /// How long the reels turn before the result shows.
@@ -47,6 +59,11 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
     public bool IsSpinning { get; private set; }
 
+    /// <summary>
+    /// The free coins still to spin before the treasure chest opens.
+    /// </summary>
+    public int FreeSpinsToOpenChest { get; private set; }
+
     #endregion
 
     #region Public Methods
@@ -62,6 +79,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
     {
         CoinCount = loginResponse.SlotSpinTokens;
         HasFreeCoin = loginResponse.HasFreeSlotSpin;
+        FreeSpinsToOpenChest = loginResponse.FreeSpinsToOpenChest;
 
         if (CoinStacks != null)
         {
@@ -90,6 +108,29 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
         return true;
     }
 
+    /// <summary>
+    /// The chest's tap: opens it through the server when the player spun enough free coins, else
+    /// tells how many it takes.
+    /// </summary>
+    public void OpenTreasureChest()
+    {
+        if (IsSpinning)
+        {
+            return;
+        }
+
+        if (FreeSpinsToOpenChest > 0)
+        {
+            AnalyticsManager.LogDailyLockedChestClicked(FreeSpinsToOpenChest);
+            GUIManager.Instance.ShowTreasureChestPopup();
+            return;
+        }
+
+        IsSpinning = true;
+        UpdateButton();
+        StartCoroutine(CameraManager.Instance.ZoomOnChest(false, () => CKMClient.Instance.OpenChest(OnOpenChestResponse)));
+    }
+
     public void PlayInsertCoinSound()
     {
         AudioManager.Instance.PlayFX(AudioManager.SoundFXType.DailyLeverPull);
@@ -97,17 +138,18 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
     /// <summary>
     /// Lets the coins be tapped only while the machine is free, and shows the free coin when the
-    /// player has one.
+    /// player has one (and while it goes in). The server spends the free coin first, so the stack
+    /// waits until it is used.
     /// </summary>
     public void UpdateButton()
     {
         if (CoinStacks != null)
         {
-            CoinStacks.Usable = !IsSpinning && CoinCount > 0;
+            CoinStacks.Usable = !IsSpinning && CoinCount > 0 && !HasFreeCoin;
         }
         if (FreeCoin != null)
         {
-            FreeCoin.gameObject.SetActive(HasFreeCoin && _insertedCoin != FreeCoin);
+            FreeCoin.gameObject.SetActive(HasFreeCoin || _insertedCoin == FreeCoin);
         }
     }
 
@@ -192,6 +234,7 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
         }
 
         HasFreeCoin = response.HasFreeSpin;
+        FreeSpinsToOpenChest = response.FreeSpinsToOpenChest;
         SetCoinCount(response.SlotSpinTokens);
 
         yield return new WaitForSeconds(SpinTime);
@@ -205,7 +248,8 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
             CameraManager.Instance.PlaySlotResultAnimation();
         }
 
-        ApplyReward(response);
+        ApplyReward(response.RewardType, response.RewardAmount, response.PlayerState);
+        ShowReward(response.Result.ToString(), response.RewardType, response.RewardAmount);
 
         _insertedCoin = null;
         IsSpinning = false;
@@ -220,9 +264,9 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
     /// <summary>
     /// The response's player state holds the totals after the reward.
     /// </summary>
-    private void ApplyReward(SlotSpinResponse response)
+    private void ApplyReward(InAppType rewardType, int rewardAmount, Player playerState)
     {
-        if (response.RewardAmount <= 0 || response.PlayerState == null)
+        if (rewardAmount <= 0 || playerState == null)
         {
             return;
         }
@@ -231,21 +275,27 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
         GameManager gameManager = GameManager.Instance;
         GUIManager gui = GUIManager.Instance;
 
-        switch (response.RewardType)
+        switch (rewardType)
         {
             case InAppType.Cash:
-                AnalyticsManager.AddEarnings(response.RewardAmount, true);
-                gameManager.Cash = response.PlayerState.Cash;
-                gui.UpdateCash(response.PlayerState.Cash);
+                AnalyticsManager.AddEarnings(rewardAmount, true);
+                gameManager.Cash = playerState.Cash;
+                gui.UpdateCash(playerState.Cash);
                 break;
             case InAppType.Spins:
-                gameManager.Spins = response.PlayerState.Spins;
-                gui.UpdateSpins(response.PlayerState.Spins);
-                SpinBar.Instance.UpdateSpinsBarVisual(response.PlayerState.Spins);
+                gameManager.Spins = playerState.Spins;
+                gui.UpdateSpins(playerState.Spins);
+                SpinBar.Instance.UpdateSpinsBarVisual(playerState.Spins);
                 break;
             case InAppType.SlotSpins:
                 break;
         }
+    }
+
+    private void ShowReward(string result, InAppType rewardType, int rewardAmount)
+    {
+        ResultText.text = string.Format(RESULT_FORMAT, result, rewardAmount, rewardType);
+        ResultText.Commit();
     }
 
     private void SetCoinCount(int count)
@@ -263,6 +313,27 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
 
         CoinCount = count;
         RaiseCoinAmountChange();
+    }
+
+    private void OnOpenChestResponse(OpenChestResponse response)
+    {
+        if (!this)
+        {
+            return;
+        }
+
+        if (response != null && !response.IsConnectionFailure && response.IsValid)
+        {
+            FreeSpinsToOpenChest = response.FreeSpinsToOpenChest;
+            AnalyticsManager.LogDailyChestOpened(response.RewardAmount);
+            AnalyticsManager.SetChestEarningAmount(response.RewardAmount);
+            ApplyReward(response.RewardType, response.RewardAmount, response.PlayerState);
+            ShowReward(CHEST_RESULT, response.RewardType, response.RewardAmount);
+        }
+
+        StartCoroutine(CameraManager.Instance.ZoomOnChest(true));
+        IsSpinning = false;
+        UpdateButton();
     }
 
     private void RaiseCoinAmountChange()

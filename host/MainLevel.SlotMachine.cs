@@ -1,0 +1,77 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The slot machine of the ship's interior: the side menu's daily-slot button, the token stack and its coin, the
+    /// free coin, the reels' result, the treasure chest, the paytable with its close button and, for development
+    /// servers, the paytable's cheat buttons.
+    /// </summary>
+    public static partial class Levels
+    {
+        #region Constants
+
+        /// <summary>The slot machine's results Win1 to Win8, one cheat button each.</summary>
+        private const int SlotResultCount = 8;
+
+        #endregion
+
+        #region Level 1
+
+        static partial void WireSlotMachine()
+        {
+            // The scene's sound effects, a hidden list no script fills: none here, so each effect plays nothing.
+            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
+
+            GameObject sideMenu = GameObject.Find("SideMenu");
+            SlotButton(sideMenu, "DailySlotButton", sideMenu, "ButtonClickDailySlot");
+
+            GameObject slot = GameObject.Find("SlotMachine");
+            SlotMachine slotMachine = slot.GetComponent<SlotMachine>();
+            GameObject stacks = Child(slot, "CoinStacks", typeof(BoxCollider), typeof(CoinStacks));
+            slotMachine.CoinStacks = stacks.GetComponent<CoinStacks>();
+            GameObject prefabs = Child(slot, "Prefabs");
+            prefabs.SetActive(false);
+            stacks.GetComponent<CoinStacks>().CoinPrefab = SlotCoin(prefabs, "Coin").gameObject;
+            slotMachine.FreeCoin = SlotCoin(slot, "FreeCoin");
+            slotMachine.FreeCoin.gameObject.AddComponent<BoxCollider>();
+            SlotButton(slot, "TreasureChest", slot, "OpenTreasureChest");
+
+            GameObject daily = GameObject.Find("DailySpin");
+            daily.GetComponent<DailySpin>().Paytable = SlotButton(daily, "Paytable", daily, "OpenPaytable").AddComponent<MeshRenderer>();
+
+            GameObject gui = GameObject.Find("GUIManager");
+            GameObject paytable = gui.transform.Find("PaytablePopup").gameObject;
+            paytable.GetComponent<PaytablePopup>().CloseButton = SlotButton(paytable, "CloseButton", gui, "ClosePaytable").GetComponent<UIButton>();
+            PaytableCheat cheat = Child(paytable, "PaytableCheat", typeof(PaytableCheat)).GetComponent<PaytableCheat>();
+            cheat.CheatButtons = new System.Collections.Generic.List<GameObject>();
+            for (int i = 0; i < SlotResultCount; i++)
+            {
+                string id = i.ToString();
+                GameObject button = Child(cheat.gameObject, "CheatWin" + (i + 1), typeof(RectTransform), typeof(UnityEngine.UI.Button));
+                button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => cheat.SetCheatResult(id));
+                cheat.CheatButtons.Add(button);
+            }
+        }
+
+        /// <summary>A coin: its model plays the insert clip.</summary>
+        private static Coin SlotCoin(GameObject parent, string name)
+        {
+            Coin coin = Child(parent, name, typeof(Coin)).GetComponent<Coin>();
+            coin.Model = Child(coin.gameObject, "Model", typeof(Animation));
+            return coin;
+        }
+
+        /// <summary>A tk2d button that sends a function to a target when released on it.</summary>
+        private static GameObject SlotButton(GameObject parent, string name, GameObject target, string function)
+        {
+            GameObject go = Child(parent, name, typeof(BoxCollider), typeof(UIButton));
+            UIButton button = go.GetComponent<UIButton>();
+            button.Target = target;
+            button.Function = function;
+            return go;
+        }
+
+        #endregion
+    }
+}
