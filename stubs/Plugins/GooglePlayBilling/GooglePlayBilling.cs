@@ -1,4 +1,4 @@
-// Stand-in for the Google Play in-app billing SDK: a local store with no network; it answers unpaid (every purchase is cancelled) unless a test's own call sets it paid.
+// Stand-in for the Google Play in-app billing SDK: a local store with no network; it answers unpaid (the payment is declined) unless a test's own call sets it paid.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -37,10 +37,10 @@ public class GooglePlayBillingPurchase
 public static class GooglePlayBilling
 {
     /// <summary>
-    /// The message and code of a purchase the player did not pay for.
+    /// The message and code of a purchase that was not paid for.
     /// </summary>
-    public const string USER_CANCELLED_MESSAGE = "User canceled. (response: -1005:User cancelled)";
-    public const int USER_CANCELLED_RESPONSE = -1005;
+    public const string PAYMENT_DECLINED_MESSAGE = "Payment declined. (response: 6:Error)";
+    public const int PAYMENT_DECLINED_RESPONSE = 6;
 
     private const string PACKAGE_NAME = "com.standin.game";
     private const string DEFAULT_PRICE = "0.99";
@@ -116,7 +116,7 @@ public static class GooglePlayBilling
     }
 
     /// <summary>
-    /// Unpaid (the plain case): the purchase is cancelled. Paid: a receipt for the product.
+    /// Unpaid (the plain case): the payment is declined. Paid: a receipt for the product.
     /// </summary>
     public static void Purchase(string productId, string developerPayload)
     {
@@ -129,7 +129,7 @@ public static class GooglePlayBilling
         if (!IsPaid)
         {
             Debug.Log("GooglePlayBilling: purchase of " + productId + " not paid");
-            RaisePurchaseFailed(USER_CANCELLED_MESSAGE, USER_CANCELLED_RESPONSE);
+            RaisePurchaseFailed(PAYMENT_DECLINED_MESSAGE, PAYMENT_DECLINED_RESPONSE);
             return;
         }
 

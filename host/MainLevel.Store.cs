@@ -1,0 +1,64 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Level 1's store, purchases and offers: the side menu's store button, the premium store's icons and the
+    /// item it lists, with its price button.
+    /// </summary>
+    public static partial class Levels
+    {
+        #region Level 1: Store
+
+        /// <summary>Where the top menu's fold sits: the room of five store rows.</summary>
+        private const float ScrollFoldY = -560f;
+
+        static partial void WireStore()
+        {
+            // The side menu's store button opens the spin store.
+            GameObject sideMenu = GameObject.Find("SideMenu");
+            SideMenuButton storeButton = SideMenuButtonObject(sideMenu, "StoreButton");
+            storeButton.Receiver = sideMenu;
+            storeButton.Function = "ButtonClickStore";
+
+            // The balance icons (placed beside the balance by their sprite's size) and the listed item: its
+            // price button sends Purchase to the item.
+            GameObject store = GameObject.Find("PremiumStore");
+            Child(store, "CashIcon", typeof(MeshRenderer), typeof(tk2dSprite));
+            Child(store, "SpinsIcon", typeof(MeshRenderer), typeof(tk2dSprite));
+            GameObject item = Prefab(store, "PremiumStoreItemPrefab", typeof(PremiumStoreItem));
+            Button(item, "PriceButton", item, "Purchase");
+
+            // The top menu that shows the store: its fold sits at the bottom of the list's room (the rows of a
+            // list below it are hidden) and holds the footer's button, which closes the menu.
+            GameObject topMenu = GameObject.Find("TopMenu");
+            GameObject fold = GameObject.Find("TopMenu/ScrollFold");
+            fold.transform.localPosition = new Vector3(0f, ScrollFoldY, 0f);
+            Button(fold, "FooterCloseButton", topMenu, "Close");
+
+            // The message popup's purchase button (out of spins, out of cash) confirms the popup.
+            GameObject messagePopup = GameObject.Find("GUIManager/MessagePopup");
+            Button(Child(messagePopup, "PurchaseContainer"), "PurchaseButton", messagePopup, "ConfirmAction");
+
+            // The sound effects: none (a hidden field, so the field filling leaves it null).
+            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
+        }
+
+        /// <summary>A button that sends the function to the target.</summary>
+        private static void Button(GameObject parent, string name, GameObject target, string function)
+        {
+            UIButton button = Child(parent, name, typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
+            button.Target = target;
+            button.Function = function;
+        }
+
+        /// <summary>A side menu button: its sprite shrinks and tints while pressed.</summary>
+        private static SideMenuButton SideMenuButtonObject(GameObject parent, string name)
+        {
+            return Child(parent, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(ValueToTween),
+                typeof(SideMenuButton)).GetComponent<SideMenuButton>();
+        }
+
+        #endregion
+    }
+}
