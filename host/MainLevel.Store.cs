@@ -21,9 +21,14 @@ namespace Host
             storeButton.Receiver = sideMenu;
             storeButton.Function = "ButtonClickStore";
 
-            // The balance icons (placed beside the balance by their sprite's size) and the listed item: its
-            // price button sends Purchase to the item.
+            // The store's tabs (each releases the other) switch between the cash and the spin rows; the balance
+            // icons (placed beside the balance by their sprite's size) and the listed item: its price button sends
+            // Purchase to the item.
             GameObject store = GameObject.Find("PremiumStore");
+            TopButton cashTab = TabButton(store, "CashButton", "ShowCashStore");
+            TopButton spinsTab = TabButton(store, "SpinsButton", "ShowSpinStore");
+            cashTab.ConnectedButtons = new[] { spinsTab };
+            spinsTab.ConnectedButtons = new[] { cashTab };
             Child(store, "CashIcon", typeof(MeshRenderer), typeof(tk2dSprite));
             Child(store, "SpinsIcon", typeof(MeshRenderer), typeof(tk2dSprite));
             GameObject item = Prefab(store, "PremiumStoreItemPrefab", typeof(PremiumStoreItem));
@@ -50,6 +55,15 @@ namespace Host
             UIButton button = Child(parent, name, typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
             button.Target = target;
             button.Function = function;
+        }
+
+        /// <summary>A tab of the store, which sends the function to the store.</summary>
+        private static TopButton TabButton(GameObject store, string name, string function)
+        {
+            TopButton tab = Child(store, name, typeof(BoxCollider), typeof(TopButton)).GetComponent<TopButton>();
+            tab.Target = store;
+            tab.Function = function;
+            return tab;
         }
 
         /// <summary>A side menu button: its sprite shrinks and tints while pressed.</summary>
