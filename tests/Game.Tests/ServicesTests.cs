@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 41-51: the background services and libraries, joined to the running game as the start joins them,
+    /// against the server stand-in and the SDK stand-ins.
+    /// </summary>
+    public class ServicesTests : IDisposable
+    {
+        public ServicesTests()
+        {
+            Phone.StartServer();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        /// <summary>The lines a stand-in service wrote to its log under the persistent data path.</summary>
+        private static string[] ServiceLogLines(string service)
+        {
+            string path = Path.Combine(Application.persistentDataPath, "services", service + ".log");
+            return File.Exists(path) ? File.ReadAllLines(path) : new string[0];
+        }
+
+        /// <summary>What the game writes to standard output (its log) while the action runs.</summary>
+        private static string Captured(Action action)
+        {
+            TextWriter original = Console.Out;
+            var writer = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(writer));
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(original);
+            }
+            return writer.ToString();
+        }
+
+        [Fact]
+        public void QuittingSchedulesTheComeBackNotificationsAndTheNextStartClearsThem()
+        {
+            Phone.NewGuestInMainLevel();
+            Engine.Quit();
+
+            JArray scheduled = JArray.Parse(PlayerPrefs.GetString(ELANManager.PrefsKey, "[]"));
+            double[] comeBackHours = scheduled.Where(n => ((string)n["Id"]).StartsWith("LocalGeneral_"))
+                .Select(n => Math.Round((long)n["DelaySeconds"] / 3600.0)).ToArray();
+            Assert.Equal(new double[] { 24, 48, 168 }, comeBackHours);
+
+            Phone.Boot(false);
+            Assert.Equal("[]", PlayerPrefs.GetString(ELANManager.PrefsKey, string.Empty));
+        }
+
+        [Fact]
+        public void TheLoginSendsTheRegistrationIdThatGcmGaveForTheTestingSender()
+        {
+            string output = Captured(Phone.NewGuestInMainLevel);
+
+            JObject register = JObject.Parse(ServiceLogLines("gcm").Last());
+            Assert.Equal("YOUR_GCM_TESTING_SENDER_ID", (string)register["payload"]["sender"]);
+            Assert.Contains("with device token " + (string)register["payload"]["registrationId"], output);
+        }
+
+        [Fact]
+        public void TheSessionStartReachesEverySenderThatTheLoginEnables()
+        {
+            string[] senders = { "mixpanel", "cloudfront", "sqs", "kinesis" };
+            int[] before = senders.Select(s => ServiceLogLines(s).Length).ToArray();
+
+            Phone.NewGuestInMainLevel();
+
+            for (int i = 0; i < senders.Length; i++)
+            {
+                Assert.Contains(ServiceLogLines(senders[i]).Skip(before[i]), line => line.Contains("General_New_Session"));
+            }
+        }
+
+        [Fact]
+        public void AnInstallFromAnAdGivesItsAttributionToTheServer()
+        {
+            string folder = Path.Combine(Application.persistentDataPath, "appsflyer");
+            Directory.CreateDirectory(folder);
+            string conversion = Path.Combine(folder, "conversion.json");
+            File.WriteAllText(conversion, "{\"af_status\":\"Non-organic\",\"media_source\":\"localads\",\"campaign\":\"spring\"}");
+            try
+            {
+                Phone.NewGuestInMainLevel();
+                Assert.True(Phone.RunUntil(() => AppsFlyerTrackerCallbacks.Instance.IsLoginResponseProcessed, 10f));
+                Phone.Boot(false);
+                Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            }
+            finally
+            {
+                File.Delete(conversion);
+            }
+
+            var attribution = LoginResponseContainer.LoginResponse.AttributionData.ToDictionary(p => p.Name, p => p.Value);
+            Assert.Contains("localads", attribution["RawAttributionData"]);
+            Assert.Equal("localads", attribution["Referral"]);
+            Assert.Equal("spring", attribution["SubPublisher"]);
+        }
+    }
+}
