@@ -44,9 +44,6 @@ namespace Host
             // The message popup's purchase button (out of spins, out of cash) confirms the popup.
             GameObject messagePopup = GameObject.Find("GUIManager/MessagePopup");
             Button(Child(messagePopup, "PurchaseContainer"), "PurchaseButton", messagePopup, "ConfirmAction");
-
-            // The sound effects: none (a hidden field, so the field filling leaves it null).
-            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
         }
 
         /// <summary>A button that sends the function to the target.</summary>

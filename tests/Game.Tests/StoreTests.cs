@@ -66,13 +66,17 @@ namespace Game.Tests
 
         #region Helpers
 
-        /// <summary>A new guest in the main level: his first tap closes the first-time message.</summary>
-        private static void NewGuestPastTheFirstMessage()
+        /// <summary>
+        /// A player past the tutorial (a new guest who bought the tutorial's item on this phone, started again),
+        /// once the main level is his to tap.
+        /// </summary>
+        private static void PlayerPastTheTutorial()
         {
             Phone.NewGuestInMainLevel();
-            Assert.True(Phone.RunUntil(() => !PirateKings.Input.LegacyInputManager.Instance.enabled, 10f), Phone.Screen());
-            Phone.Tap("StoreButton");
-            Assert.True(Phone.RunUntil(Idle, 5f), Phone.Screen());
+            SaveManager.BoughtTutorialItem = true;
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && Idle(), Phone.LoginSeconds), Phone.Screen());
+            Assert.False(TutorialManager.Instance.InTutorial);
         }
 
         /// <summary>True when a tap would reach the game: input on, no transition, no server call on its way.</summary>
@@ -83,10 +87,10 @@ namespace Game.Tests
                 && !Client.IsCallingWebService;
         }
 
-        /// <summary>A new guest opens the store from the side menu.</summary>
+        /// <summary>A player past the tutorial opens the store from the side menu.</summary>
         private static void OpenStore()
         {
-            NewGuestPastTheFirstMessage();
+            PlayerPastTheTutorial();
             Phone.Tap("StoreButton");
             Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
         }
