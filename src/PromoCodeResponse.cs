@@ -9,4 +9,17 @@ public class PromoCodeResponse : BaseServerResponse
     public PromoType PromoType;
     public int Amount;
     #endregion
+
+    /// <summary>
+    /// A code the server refused is still a valid answer: the error code tells why (SettingsMenu
+    /// shows a popup for each).
+    /// </summary>
+    public override bool IsValid
+    {
+        get
+        {
+            return base.IsValid || ErrorCode == ErrorCodeType.PromoDoesntExist || ErrorCode == ErrorCodeType.PromoTappedOut
+                || ErrorCode == ErrorCodeType.PromoExpired || ErrorCode == ErrorCodeType.PlayerAlreadyUsedPromo;
+        }
+    }
 }
