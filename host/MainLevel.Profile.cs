@@ -50,8 +50,10 @@ namespace Host
             Buttons(selector, selector, "AvatarButton", "ViewAvatars", "FlagButton", "ViewFlags", "RightArrow", "FlipPageRight",
                 "LeftArrow", "FlipPageLeft");
             AvatarFlagSelector avatarFlagSelector = selector.GetComponent<AvatarFlagSelector>();
-            avatarFlagSelector.AvatarPrefab = SelectablePrefab(selector, "AvatarPrefab", typeof(SelectableAvatar));
-            avatarFlagSelector.FlagPrefab = SelectablePrefab(selector, "FlagPrefab", typeof(SelectableFlag));
+            GameObject prefabs = Child(selector, "Prefabs");
+            avatarFlagSelector.AvatarPrefab = SelectablePrefab(prefabs, "AvatarPrefab", typeof(SelectableAvatar));
+            avatarFlagSelector.FlagPrefab = SelectablePrefab(prefabs, "FlagPrefab", typeof(SelectableFlag));
+            prefabs.SetActive(false);
 
             // A new player's name popup: the name field opens the keyboard; save, skip and the avatar arrows.
             GameObject namePopup = GameObject.Find("EnterPirateNamePopup");
@@ -62,7 +64,7 @@ namespace Host
                 "NextAvatarBtn", "ShowNextAvatar", "PrevAvatarBtn", "ShowPrevAvatar");
             namePopup.SetActive(false);
 
-            // The message popup's text, its buttons and the colours of a promo code's reward.
+            // The message popup's text, its buttons, its fader and the colours of a promo code's reward.
             GameObject message = GameObject.Find("MessagePopup");
             Child(message, "Text", typeof(exSpriteFont));
             PopupButton(message, "CancelButton", "CancelClicked");
@@ -70,6 +72,7 @@ namespace Host
             PopupButton(message, "CloseBigButton", "CloseClicked");
             Button(message, "CloseButton", message, "CloseClicked");
             MessagePopup messagePopup = message.GetComponent<MessagePopup>();
+            messagePopup.FadingObject = message.AddComponent<GUIFader>();
             messagePopup.CashTextTopColor = messagePopup.CashTextBotColor = messagePopup.SpinTextColor = Color.white;
             messagePopup.CashOutlineColor = messagePopup.SpinOutlineColor = Color.black;
 
@@ -179,10 +182,13 @@ namespace Host
             return go.GetComponent<Slider>();
         }
 
-        /// <summary>An avatar or flag of the editor's grid, selected by a tap (its button sends SelectItem to it).</summary>
+        /// <summary>
+        /// An avatar or flag of the editor's grid, selected by a tap (its button sends SelectItem to it). It is
+        /// active, under a hidden parent, so that its copies are active as the selector makes them.
+        /// </summary>
         private static GameObject SelectablePrefab(GameObject parent, string name, Type itemType)
         {
-            GameObject go = Prefab(parent, name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(UIButton), itemType);
+            GameObject go = Child(parent, name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(UIButton), itemType);
             go.GetComponent<UIButton>().Function = "SelectItem";
             go.GetComponent<SelectableProfileItem>().Renderer = go.GetComponent<MeshRenderer>();
             return go;

@@ -26,6 +26,11 @@ namespace GameServer
         public const int MaxAvatar = 18;
         public const int MaxFlag = 19;
 
+        /// <summary>
+        /// A new player's avatar: avatar 0 is his Facebook picture, which a guest has not.
+        /// </summary>
+        public const byte FirstGuestAvatar = 1;
+
         #endregion
 
         #region Variables
