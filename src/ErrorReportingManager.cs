@@ -25,6 +25,7 @@ public class ErrorReportingManager : JellySingleton<ErrorReportingManager, Error
 
     public override void Init()
     {
+        KeepOneCopyAcrossLevels();
     }    
 
     public void InitLogger(PreloginData preloginData)
