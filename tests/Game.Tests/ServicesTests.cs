@@ -157,5 +157,21 @@ namespace Game.Tests
             Assert.StartsWith("TraceLog ", (string)mail["payload"]["subject"]);
             Assert.Contains("Login: name: " + LoginResponseContainer.LoginResponse.PlayerMetaData.Name, (string)mail["payload"]["body"]);
         }
+
+        [Fact]
+        public void TheNextRunReadsThePlayerThatThisRunSaved()
+        {
+            Phone.NewGuestInMainLevel();
+            LoginResponse login = LoginResponseContainer.LoginResponse;
+            Engine.Quit();
+            Engine.Reset();
+
+            Assert.True(SaveManager.IsConnectedRegular);
+            Assert.Equal(login.Key, SaveManager.RegularSecretKey);
+            Assert.Contains(login.Key + ";", SaveManager.AllSecretKeys);
+            Assert.Equal(login.PlayerMetaData.Name, SaveManager.LastPlayerName);
+            Assert.Equal(login.PlayerState.Cash, SaveManager.LoadPlayerImage().Cash);
+            Assert.Equal(login.Island.Level, SaveManager.LoadPlayerIslandImage().Level);
+        }
     }
 }
