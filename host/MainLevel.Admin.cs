@@ -68,21 +68,6 @@ namespace Host
 
         #region Admin helpers
 
-        /// <summary>
-        /// A button of a popup (made here unless another part of the scene made it) that sends that function to the
-        /// popup when released.
-        /// </summary>
-        private static void PopupButton(GameObject popup, string name, string function)
-        {
-            Transform found = popup.transform.Find(name);
-            DynamicButton button = (found != null ? found.gameObject : Part(popup, name, typeof(DynamicButton))).GetComponent<DynamicButton>();
-            if (string.IsNullOrEmpty(button.Function))
-            {
-                button.Target = popup;
-                button.Function = function;
-            }
-        }
-
         /// <summary>Sets a script's private serialized field, as the scene's saved value would.</summary>
         private static void SetSerializedField(Component script, string field, object value)
         {

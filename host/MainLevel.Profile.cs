@@ -160,11 +160,19 @@ namespace Host
         /// <summary>A button of the message popup, with its label, that sends the function to the popup.</summary>
         private static void PopupButton(GameObject popup, string name, string function)
         {
-            GameObject go = Child(popup, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(DynamicButton));
-            Child(go, "Text", typeof(exSpriteFont));
+            Transform existing = popup.transform.Find(name);
+            GameObject go = existing != null ? existing.gameObject
+                : Child(popup, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(DynamicButton));
+            if (existing == null)
+            {
+                Child(go, "Text", typeof(exSpriteFont));
+            }
             DynamicButton button = go.GetComponent<DynamicButton>();
-            button.Target = popup;
-            button.Function = function;
+            if (string.IsNullOrEmpty(button.Function))
+            {
+                button.Target = popup;
+                button.Function = function;
+            }
         }
 
         /// <summary>A text shown on the object.</summary>

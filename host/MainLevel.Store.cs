@@ -46,14 +46,6 @@ namespace Host
             Button(Child(messagePopup, "PurchaseContainer"), "PurchaseButton", messagePopup, "ConfirmAction");
         }
 
-        /// <summary>A button that sends the function to the target.</summary>
-        private static void Button(GameObject parent, string name, GameObject target, string function)
-        {
-            UIButton button = Child(parent, name, typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
-            button.Target = target;
-            button.Function = function;
-        }
-
         /// <summary>A tab of the store, which sends the function to the store.</summary>
         private static TopButton TabButton(GameObject store, string name, string function)
         {

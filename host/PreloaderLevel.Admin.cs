@@ -107,7 +107,7 @@ namespace Host
         {
             GameObject go = Child(parent, name, typeof(RectTransform), typeof(UnityEngine.UI.Button));
             go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(onClick);
-            Label(go, label);
+            ControlLabel(go, label);
             return go;
         }
 
@@ -117,10 +117,10 @@ namespace Host
             Toggle toggle = Child(parent, name, typeof(RectTransform), typeof(Toggle)).GetComponent<Toggle>();
             toggle.isOn = false;
             toggle.onValueChanged.AddListener(onValueChanged);
-            Label(toggle.gameObject, label);
+            ControlLabel(toggle.gameObject, label);
         }
 
-        private static void Label(GameObject control, string label)
+        private static void ControlLabel(GameObject control, string label)
         {
             if (label != null)
             {
