@@ -12,7 +12,7 @@ namespace Host
 
         static partial void WireServices()
         {
-            GameObject settings = GameObject.Find("SettingsMenu");
+            GameObject settings = GameObject.Find("SideMenu").GetComponent<SideMenu>().Settings;
             GameObject support = Child(settings, "SupportButton", typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite),
                 typeof(ValueToTween), typeof(SideMenuButton));
             support.GetComponent<SideMenuButton>().Receiver = settings;
