@@ -6,8 +6,9 @@ namespace Host
     /// <summary>
     /// The main scene's effect and decoration scripts that no script of the game makes or finds, where the scene
     /// holds them: the wheel's lights, handle glow, wagon fade and special-win burst; the spin bar's bubbles; the
-    /// water and the full-screen quad at the main camera; the map's title; a floating-text system with its text
-    /// prefab; and the empty markers. What they draw is the engine stand-in's plain holders.
+    /// water and the full-screen quad at the main camera; the map's title, the pirate its pool copies (with his
+    /// floating texts) and the pirate shop's slot icon; and the empty markers. What they draw is the engine
+    /// stand-in's plain holders.
     /// </summary>
     public static partial class Levels
     {
@@ -33,11 +34,17 @@ namespace Host
             Child(GameObject.Find("IslandMapPopup"), "MapTitle", typeof(exSpriteFont), typeof(GUIFader), typeof(MapTitle));
             Child(GameObject.Find("PirateShop"), "PirateSlot", typeof(MeshRenderer), typeof(tk2dSprite), typeof(PirateSlot));
 
-            // Floating texts: the system makes its copies of the text prefab, which stands switched on (its copies
-            // wake and hide themselves) in a holder that is switched off.
-            GameObject texts = Root("TextParticleSystem");
-            Child(Prefab(texts, "Prefabs"), "TextParticlePrefab", typeof(exSpriteFont), typeof(TextParticle));
-            texts.AddComponent<TextParticleSystem>();
+            // The map's pirate, which the pool copies: its animated sprite and the floating texts of its cash and of
+            // its sleep, each system with the text it copies (which stands switched on, in a holder switched off, so
+            // that its copies wake and hide themselves).
+            GameObject pirate = Prefab(GameObject.Find("MapPiratePool"), "MapPiratePrefab", typeof(MapPirate));
+            Child(pirate, "AnimatedSprite", typeof(MeshRenderer), typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+            foreach (string texts in new[] { "CashTextParticles", "SleepTextParticles" })
+            {
+                GameObject system = Child(pirate, texts);
+                Child(Prefab(system, "Prefabs"), "TextParticlePrefab", typeof(exSpriteFont), typeof(TextParticle));
+                system.AddComponent<TextParticleSystem>().PlayOnStart = false;
+            }
 
             Singletons(typeof(FBJS));
             Root("EditorInvis", typeof(EditorInvis));
