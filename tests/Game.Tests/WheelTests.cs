@@ -22,12 +22,19 @@ namespace Game.Tests
 
         private readonly object _ownDeviceId;
 
-        /// <summary>Each test plays on a phone of its own, so the server stand-in sees a new player.</summary>
+        /// <summary>
+        /// Each test plays on a phone of its own, so the server stand-in sees a new player, in an app started
+        /// anew (SaveManager reads its auto spin settings once an app run).
+        /// </summary>
         public WheelTests()
         {
             Phone.StartServer();
             _ownDeviceId = DeviceId.GetValue(null);
             DeviceId.SetValue(null, Guid.NewGuid().ToString("N"));
+            foreach (string read in new[] { "_hasShowAutoSpinTutorialPopupInitialized", "_isAutoSpinActiveUserCtrlInitialized" })
+            {
+                typeof(SaveManager).GetField(read, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            }
         }
 
         public void Dispose()
@@ -154,16 +161,26 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => Phone.TextOf("SpinBar/CenterTextBox") == string.Format("+{0}  EXTRA", spins + SpinBar.Instance.ExtraSpinsAmount - SpinBar.Instance.MaxSpins), 3f), Phone.Screen());
         }
 
+        /// <summary>Holds the spin button past auto spin's ignition time; answers whether auto spin runs.</summary>
+        private static bool HoldForAutoSpin(IAutoSpinController autoSpin)
+        {
+            Engine.Hold(Engine.FindActive("Button"), autoSpin.FullIgnitionTimeSecs + 0.5f);
+            return Phone.RunUntil(() => autoSpin.IsAutoSpinRunning, autoSpin.FullIgnitionTimeSecs + 5f);
+        }
+
         [Fact]
-        public void HoldingTheButtonPastTheIgnitionStartsAutoSpinUntilTheDarkBackgroundIsTapped()
+        public void TheFirstHoldPastTheIgnitionExplainsAutoSpinThenItRunsUntilTheDarkBackgroundIsTapped()
         {
             PlayerPastTheTutorial();
             IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
-            int spins = GameManager.Instance.Spins;
             Phone.Tap("Cheat0");
 
-            Engine.Hold(Engine.FindActive("Button"), autoSpin.FullIgnitionTimeSecs + 0.5f);
-            Assert.True(Phone.RunUntil(() => autoSpin.IsAutoSpinRunning, autoSpin.FullIgnitionTimeSecs + 5f), Phone.Screen());
+            Assert.False(HoldForAutoSpin(autoSpin));
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, 10f), Phone.Screen());
+            Assert.Equal("AUTO SPIN", Phone.TextOf("TitleText"));
+            Phone.Tap("OkButton");
+            Assert.True(Phone.RunUntil(() => autoSpin.IsAutoSpinRunning, 5f), Phone.Screen());
+            int spins = GameManager.Instance.Spins;
             Assert.True(Phone.RunUntil(() => GameManager.Instance.Spins <= spins - 3, 15f));
 
             Phone.Tap("AutoSpinVignette");
@@ -172,6 +189,41 @@ namespace Game.Tests
             int stopped = GameManager.Instance.Spins;
             Engine.Run(2f, true);
             Assert.Equal(stopped, GameManager.Instance.Spins);
+        }
+
+        [Fact]
+        public void TheSettingsSwitchTurnsAutoSpinOff()
+        {
+            PlayerPastTheTutorial();
+            IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
+            autoSpin.HasShownTutorialPopup = true;
+            Phone.Tap("AutoSpinToggle");
+            Assert.False(autoSpin.IsAutoSpinActive);
+
+            Phone.Tap("Cheat0");
+            Assert.False(HoldForAutoSpin(autoSpin));
+        }
+
+        [Fact]
+        public void AutoSpinStopsWhenTheSpinsRunOutAndThenATapShowsTheOutOfSpinsOffer()
+        {
+            PlayerPastTheTutorial();
+            IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
+            autoSpin.HasShownTutorialPopup = true;
+            Phone.Tap("Cheat0");
+
+            Assert.True(HoldForAutoSpin(autoSpin), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => !autoSpin.IsAutoSpinRunning, 120f), Phone.Screen());
+
+            Assert.Equal(0, GameManager.Instance.Spins);
+            Assert.Equal(string.Format("0/{0}", SpinBar.Instance.MaxSpins), Phone.TextOf("SpinBar/SpinsText"));
+            Assert.False(GUIManager.Instance.MessagePopup.IsOpen);
+
+            Phone.RunUntil(() => false, 1f);
+            Phone.Tap("Button");
+            Assert.True(Phone.RunUntil(() => GUIManager.Instance.MessagePopup.IsOpen, 5f), Phone.Screen());
+            Assert.Equal(Color.red, (Color)SpinBar.Instance.SpinsText.topColor);
+            Assert.Equal(MessagePopup.PopupType.OutOfSpins, GUIManager.Instance.MessagePopup.CurrentPopupType);
         }
     }
 }
