@@ -191,12 +191,19 @@ namespace Game.Tests
             Assert.Equal(stopped, GameManager.Instance.Spins);
         }
 
-        [Fact]
-        public void TheSettingsSwitchTurnsAutoSpinOff()
+        /// <summary>A player past the tutorial who has seen auto spin's popup; answers auto spin's controller.</summary>
+        private static IAutoSpinController PlayerWhoKnowsAutoSpin()
         {
             PlayerPastTheTutorial();
             IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
             autoSpin.HasShownTutorialPopup = true;
+            return autoSpin;
+        }
+
+        [Fact]
+        public void TheSettingsSwitchTurnsAutoSpinOff()
+        {
+            IAutoSpinController autoSpin = PlayerWhoKnowsAutoSpin();
             Phone.Tap("AutoSpinToggle");
             Assert.False(autoSpin.IsAutoSpinActive);
 
@@ -207,9 +214,7 @@ namespace Game.Tests
         [Fact]
         public void AutoSpinStopsWhenTheSpinsRunOutAndThenATapShowsTheOutOfSpinsOffer()
         {
-            PlayerPastTheTutorial();
-            IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
-            autoSpin.HasShownTutorialPopup = true;
+            IAutoSpinController autoSpin = PlayerWhoKnowsAutoSpin();
             Phone.Tap("Cheat0");
 
             Assert.True(HoldForAutoSpin(autoSpin), Phone.Screen());
