@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 41-51: the background services and libraries, joined to the running game as the start joins them,
+    /// against the server stand-in and the SDK stand-ins.
+    /// </summary>
+    public class ServicesTests : IDisposable
+    {
+        public ServicesTests()
+        {
+            Phone.StartServer();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        /// <summary>The lines a stand-in service wrote to its log under the persistent data path.</summary>
+        private static string[] ServiceLogLines(string service)
+        {
+            string path = Path.Combine(Application.persistentDataPath, "services", service + ".log");
+            return File.Exists(path) ? File.ReadAllLines(path) : new string[0];
+        }
+
+        /// <summary>
+        /// True once the main level is shown and its input manager takes taps (no transition, no server call).
+        /// </summary>
+        private static bool TakesTaps()
+        {
+            return Phone.InMainLevel() && Object.FindObjectOfType<GameMidLoad>() == null &&
+                !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService;
+        }
+
+        /// <summary>What the game writes to standard output (its log) while the action runs.</summary>
+        private static string Captured(Action action)
+        {
+            TextWriter original = Console.Out;
+            var writer = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(writer));
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(original);
+            }
+            return writer.ToString();
+        }
+
+        [Fact]
+        public void QuittingSchedulesTheComeBackNotificationsAndTheNextStartClearsThem()
+        {
+            Phone.NewGuestInMainLevel();
+            Engine.Quit();
+
+            JArray scheduled = JArray.Parse(PlayerPrefs.GetString(ELANManager.PrefsKey, "[]"));
+            double[] comeBackHours = scheduled.Where(n => ((string)n["Id"]).StartsWith("LocalGeneral_"))
+                .Select(n => Math.Round((long)n["DelaySeconds"] / 3600.0)).ToArray();
+            Assert.Equal(new double[] { 24, 48, 168 }, comeBackHours);
+
+            Phone.Boot(false);
+            Assert.Equal("[]", PlayerPrefs.GetString(ELANManager.PrefsKey, string.Empty));
+        }
+
+        [Fact]
+        public void TheLoginSendsTheRegistrationIdThatGcmGaveForTheTestingSender()
+        {
+            string output = Captured(Phone.NewGuestInMainLevel);
+
+            JObject register = JObject.Parse(ServiceLogLines("gcm").Last());
+            Assert.Equal("YOUR_GCM_TESTING_SENDER_ID", (string)register["payload"]["sender"]);
+            Assert.Contains("with device token " + (string)register["payload"]["registrationId"], output);
+        }
+
+        [Fact]
+        public void TheSessionStartReachesEverySenderThatTheLoginEnables()
+        {
+            string[] senders = { "mixpanel", "cloudfront", "sqs", "kinesis" };
+            int[] before = senders.Select(s => ServiceLogLines(s).Length).ToArray();
+
+            Phone.NewGuestInMainLevel();
+
+            for (int i = 0; i < senders.Length; i++)
+            {
+                int skip = before[i];
+                string sender = senders[i];
+                Assert.True(Phone.RunUntil(() => ServiceLogLines(sender).Skip(skip).Any(line => line.Contains("General_New_Session")), 10f), sender);
+            }
+        }
+
+        [Fact]
+        public void AnInstallFromAnAdGivesItsAttributionToTheServer()
+        {
+            string folder = Path.Combine(Application.persistentDataPath, "appsflyer");
+            Directory.CreateDirectory(folder);
+            string conversion = Path.Combine(folder, "conversion.json");
+            File.WriteAllText(conversion, "{\"af_status\":\"Non-organic\",\"media_source\":\"localads\",\"campaign\":\"spring\"}");
+            try
+            {
+                Phone.NewGuestInMainLevel();
+                Assert.True(Phone.RunUntil(() => AppsFlyerTrackerCallbacks.Instance.IsLoginResponseProcessed, 10f));
+                Phone.Boot(false);
+                Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            }
+            finally
+            {
+                File.Delete(conversion);
+            }
+
+            var attribution = LoginResponseContainer.LoginResponse.AttributionData.ToDictionary(p => p.Name, p => p.Value);
+            Assert.Contains("localads", attribution["RawAttributionData"]);
+            Assert.Equal("localads", attribution["Referral"]);
+            Assert.Equal("spring", attribution["SubPublisher"]);
+        }
+
+        [Fact]
+        public void AnErrorIsPostedToTheQueueThatThePreloginDataNames()
+        {
+            Phone.NewGuestInMainLevel();
+            int before = ServiceLogLines("sqs-reports").Length;
+
+            Debug.LogError("The cannon jammed");
+            Debug.LogWarning("The wind turned");
+            Engine.Run(3 * Engine.DefaultFrameSeconds, true);
+
+            string[] posted = ServiceLogLines("sqs-reports").Skip(before).ToArray();
+            JObject report = JObject.Parse(Assert.Single(posted));
+            Assert.Equal(PreloginManager.Instance.Data.LogURL, (string)report["payload"]["queue"]);
+            Assert.Equal("The cannon jammed", (string)report["payload"]["report"]["ErrorName"]);
+        }
+
+        [Fact]
+        public void SupportGetsTheTraceLogOfThisSession()
+        {
+            // A player back after the tutorial, whose taps no tutorial step holds.
+            Phone.NewGuestInMainLevel();
+            SaveManager.FinishedTutorial();
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(TakesTaps, Phone.LoginSeconds));
+            int before = ServiceLogLines("sendgrid").Length;
+
+            Phone.Tap("SupportButton");
+            Phone.RunUntil(() => ServiceLogLines("sendgrid").Length > before, 2f);
+
+            JObject mail = JObject.Parse(ServiceLogLines("sendgrid").Skip(before).Single());
+            Assert.StartsWith("TraceLog ", (string)mail["payload"]["subject"]);
+            Assert.Contains("Login: name: " + LoginResponseContainer.LoginResponse.PlayerMetaData.Name, (string)mail["payload"]["body"]);
+        }
+
+        [Fact]
+        public void TheNextRunReadsThePlayerThatThisRunSaved()
+        {
+            Phone.NewGuestInMainLevel();
+            LoginResponse login = LoginResponseContainer.LoginResponse;
+            Engine.Quit();
+            Engine.Reset();
+
+            Assert.True(SaveManager.IsConnectedRegular);
+            Assert.Equal(login.Key, SaveManager.RegularSecretKey);
+            Assert.Contains(login.Key + ";", SaveManager.AllSecretKeys);
+            Assert.Equal(login.PlayerMetaData.Name, SaveManager.LastPlayerName);
+            Assert.Equal(login.PlayerState.Cash, SaveManager.LoadPlayerImage().Cash);
+            Assert.Equal(login.Island.Level, SaveManager.LoadPlayerIslandImage().Level);
+        }
+    }
+}
