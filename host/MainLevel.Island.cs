@@ -12,9 +12,6 @@ namespace Host
 
         static partial void WireIsland()
         {
-            // The scene's sound effects (none here: the list is empty, so each effect is silent).
-            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
-
             // The side menu's buttons send their function to the side menu.
             GameObject sideMenu = GameObject.Find("SideMenu");
             MenuButton(sideMenu, "WheelMenuButton", "ButtonClickWheel");
@@ -38,8 +35,13 @@ namespace Host
             // The star of a built item flies to the counter along its curve.
             GameObject.Find("FlyingStar").GetComponent<FlyingStar>().TweenEffect = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 
-            // The finished-island message, whose button asks GUIManager to sail to the next island.
+            // The navigation buttons ask GUIManager for their view; the finished-island message's button asks it
+            // to sail to the next island.
             GameObject gui = GameObject.Find("GUIManager");
+            NavButton(gui, "WheelNavButton", "GoToWheel");
+            NavButton(gui, "IslandNavButton", "GoToIsland");
+            NavButton(gui, "SlotNavButton", "GoToSlotMachine");
+            NavButton(gui, "MapNavButton", "OnMapNavPress");
             GameObject finished = Part(gui, "FinishedIsland", typeof(GUIFader));
             GameObject nextIsland = Child(finished, "NextIslandButton", typeof(BoxCollider), typeof(UIButton));
             Target(nextIsland.GetComponent<UIButton>(), gui, "MoveToNextIsland");
@@ -53,6 +55,13 @@ namespace Host
             SideMenuButton button = go.GetComponent<SideMenuButton>();
             button.Receiver = sideMenu;
             button.Function = function;
+        }
+
+        /// <summary>A navigation button of GUIManager that sends that function to it.</summary>
+        private static void NavButton(GameObject gui, string name, string function)
+        {
+            GameObject go = Child(gui, name, typeof(BoxCollider), typeof(NavigationButton));
+            Target(go.GetComponent<NavigationButton>(), gui, function);
         }
 
         /// <summary>A button that sends that function to the target.</summary>
