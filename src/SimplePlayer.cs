@@ -8,7 +8,7 @@ using System;
 /// flag, Facebook id and rank points.
 /// </summary>
 [Serializable]
-public class SimplePlayer : IFilterable
+public class SimplePlayer : IFilterable, IComparable<SimplePlayer>
 {
     #region Enums
 
@@ -54,6 +54,14 @@ public class SimplePlayer : IFilterable
     public bool IncludedInFilter(string filter)
     {
         return !string.IsNullOrEmpty(Name) && Name.ToLower().Contains(filter);
+    }
+
+    /// <summary>
+    /// The leaderboards' order: more rank points first.
+    /// </summary>
+    public int CompareTo(SimplePlayer other)
+    {
+        return other.RankPoints.CompareTo(RankPoints);
     }
 
     public override string ToString()

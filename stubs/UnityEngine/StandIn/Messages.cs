@@ -103,7 +103,12 @@ namespace UnityStandIn
             {
                 return false;
             }
-            Invoke(best, target, best.GetParameters().Length == 1 ? new object[] { argument } : null);
+            // A method that is a coroutine is started as one, as Unity's messages do.
+            IEnumerator routine = Invoke(best, target, best.GetParameters().Length == 1 ? new object[] { argument } : null) as IEnumerator;
+            if (routine != null && target is MonoBehaviour)
+            {
+                ((MonoBehaviour)target).StartCoroutine(routine);
+            }
             return true;
         }
 

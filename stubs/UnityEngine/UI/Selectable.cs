@@ -81,8 +81,8 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A UI text field: setting text calls onValueChange.</summary>
-    public class InputField : Selectable
+    /// <summary>A UI text field: setting text calls onValueChange; a tap opens the on-screen keyboard, whose text comes into the field.</summary>
+    public class InputField : Selectable, IPointerClickHandler
     {
         /// <summary>The listeners of a change of text.</summary>
         public class OnChangeEvent : UnityEvent<string>
@@ -91,6 +91,7 @@ namespace UnityEngine.UI
 
         private string _text = string.Empty;
         private OnChangeEvent _onValueChange = new OnChangeEvent();
+        private TouchScreenKeyboard _keyboard;
 
         public string text
         {
@@ -111,6 +112,20 @@ namespace UnityEngine.UI
         {
             get { return _onValueChange; }
             set { _onValueChange = value; }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            _keyboard = TouchScreenKeyboard.Open(_text);
+        }
+
+        private void Update()
+        {
+            if (_keyboard != null)
+            {
+                text = _keyboard.text;
+                _keyboard = _keyboard.done ? null : _keyboard;
+            }
         }
     }
 
