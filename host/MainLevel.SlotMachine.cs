@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The slot machine of the ship's interior: the side menu's daily-slot button, the token stack and its coin, the
-    /// free coin, the reels' result, the treasure chest, the paytable with its close button and, for development
+    /// The slot machine of the ship's interior (the side menu's daily-slot button leads there): the token stack and
+    /// its coin, the free coin, the reels' result, the treasure chest, the paytable with its close button and, for development
     /// servers, the paytable's cheat buttons.
     /// </summary>
     public static partial class Levels
@@ -20,12 +20,6 @@ namespace Host
 
         static partial void WireSlotMachine()
         {
-            // The scene's sound effects, a hidden list no script fills: none here, so each effect plays nothing.
-            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
-
-            GameObject sideMenu = GameObject.Find("SideMenu");
-            SlotButton(sideMenu, "DailySlotButton", sideMenu, "ButtonClickDailySlot");
-
             GameObject slot = GameObject.Find("SlotMachine");
             SlotMachine slotMachine = slot.GetComponent<SlotMachine>();
             GameObject stacks = Child(slot, "CoinStacks", typeof(BoxCollider), typeof(CoinStacks));
@@ -35,14 +29,17 @@ namespace Host
             stacks.GetComponent<CoinStacks>().CoinPrefab = SlotCoin(prefabs, "Coin").gameObject;
             slotMachine.FreeCoin = SlotCoin(slot, "FreeCoin");
             slotMachine.FreeCoin.gameObject.AddComponent<BoxCollider>();
-            SlotButton(slot, "TreasureChest", slot, "OpenTreasureChest");
+            Button(slot, "TreasureChest", slot, "OpenTreasureChest");
 
             GameObject daily = GameObject.Find("DailySpin");
-            daily.GetComponent<DailySpin>().Paytable = SlotButton(daily, "Paytable", daily, "OpenPaytable").AddComponent<MeshRenderer>();
+            daily.GetComponent<DailySpin>().Paytable = Button(daily, "Paytable", daily, "OpenPaytable").GetComponent<MeshRenderer>();
 
+            // The coin-already-inserted and locked-chest messages show in the simple text popup's own text.
             GameObject gui = GameObject.Find("GUIManager");
+            Child(gui.transform.Find("SimpleTextPopup").gameObject, "Text", typeof(exSpriteFont));
+
             GameObject paytable = gui.transform.Find("PaytablePopup").gameObject;
-            paytable.GetComponent<PaytablePopup>().CloseButton = SlotButton(paytable, "CloseButton", gui, "ClosePaytable").GetComponent<UIButton>();
+            paytable.GetComponent<PaytablePopup>().CloseButton = Button(paytable, "CloseButton", gui, "ClosePaytable").GetComponent<UIButton>();
             PaytableCheat cheat = Child(paytable, "PaytableCheat", typeof(PaytableCheat)).GetComponent<PaytableCheat>();
             cheat.CheatButtons = new System.Collections.Generic.List<GameObject>();
             for (int i = 0; i < SlotResultCount; i++)
@@ -60,16 +57,6 @@ namespace Host
             Coin coin = Child(parent, name, typeof(Coin)).GetComponent<Coin>();
             coin.Model = Child(coin.gameObject, "Model", typeof(Animation));
             return coin;
-        }
-
-        /// <summary>A tk2d button that sends a function to a target when released on it.</summary>
-        private static GameObject SlotButton(GameObject parent, string name, GameObject target, string function)
-        {
-            GameObject go = Child(parent, name, typeof(BoxCollider), typeof(UIButton));
-            UIButton button = go.GetComponent<UIButton>();
-            button.Target = target;
-            button.Function = function;
-            return go;
         }
 
         #endregion

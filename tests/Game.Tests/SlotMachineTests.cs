@@ -1,10 +1,11 @@
 using System;
 using System.Linq;
-using System.Linq;
+using System.Reflection;
 using Assets.Scripts.Web_Service.ServerObjects;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using PirateKings.Input;
+using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
@@ -17,34 +18,45 @@ namespace Game.Tests
     /// </summary>
     public class SlotMachineTests : IDisposable
     {
+        /// <summary>The stand-in's device id, which the login sends as the player's UID.</summary>
+        private static readonly FieldInfo DeviceId = typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
+
+        private readonly object _ownDeviceId;
+
+        /// <summary>Each test plays on a phone of its own, so the server stand-in sees a new player with his free coin.</summary>
         public SlotMachineTests()
         {
             Phone.StartServer();
+            _ownDeviceId = DeviceId.GetValue(null);
+            DeviceId.SetValue(null, Guid.NewGuid().ToString("N"));
         }
 
         public void Dispose()
         {
             Engine.Reset();
+            DeviceId.SetValue(null, _ownDeviceId);
         }
 
-        /// <summary>A new guest, moved to the slot machine by the side menu's daily-slot button.</summary>
-        private static void NewGuestAtTheSlotMachine()
+        /// <summary>
+        /// A new guest back after the tutorial, moved to the slot machine by the side menu's daily-slot button once
+        /// the countdown to his free coin ended and asked the server (taps wait for its answer).
+        /// </summary>
+        private static void NewPlayerAtTheSlotMachine()
         {
             Phone.NewGuestInMainLevel();
-            Assert.True(Phone.RunUntil(() => LegacyInputManager.Instance.CurrentInputMode == InputMode.All, 5f), Phone.Screen());
-            // The first tap closes the new player's first-time message.
-            Phone.Tap("DailySlotButton");
+            SaveManager.FinishedTutorial();
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && LegacyInputManager.Instance.CurrentInputMode == InputMode.All
+                && Phone.TextOf("TokenCountdown/TimeText") == "00:00:00" && !CKMClient.Instance.IsCallingWebService, Phone.LoginSeconds), Phone.Screen());
             Phone.Tap("DailySlotButton");
             Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.SlotMachine, 10f),
-                TransitionManager.Instance.CurrentState + "\n" + Phone.Screen());
-            // The countdown to the free coin ends at once (the new player has it) and asks the server; taps wait for it.
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("TokenCountdown/TimeText") == "00:00:00" && !CKMClient.Instance.IsCallingWebService, 5f));
+                Phone.Screen());
         }
 
         [Fact]
         public void TheFreeCoinSpinsTheResultThePaytableCheatAsksAndPaysItToTheHud()
         {
-            NewGuestAtTheSlotMachine();
+            NewPlayerAtTheSlotMachine();
             Phone.Tap("Paytable");
             Assert.True(Phone.RunUntil(() => GUIManager.Instance.PaytablePopup.IsOpen, 5f), Phone.Screen());
             Assert.Equal("$5,000,000", Phone.TextOf("PaytablePopup/Text1"));
@@ -152,7 +164,7 @@ namespace Game.Tests
         [Fact]
         public void ALockedChestTellsHowManyFreeSpinsOpenIt()
         {
-            NewGuestAtTheSlotMachine();
+            NewPlayerAtTheSlotMachine();
             Phone.Tap("TreasureChest");
 
             Assert.Equal("Win 10 free spins\nto open the treasure chest", Phone.TextOf("SimpleTextPopup/Text"));
