@@ -336,8 +336,12 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
         UpdateButton();
     }
 
+    /// <summary>
+    /// Also keeps the count for the next start's summary of this session.
+    /// </summary>
     private void RaiseCoinAmountChange()
     {
+        SaveManager.LastSlotMachineTokenCount = CoinCount;
         if (OnCoinAmountChange != null)
         {
             OnCoinAmountChange(CoinCount);
