@@ -44,6 +44,15 @@ namespace Host
             // The message popup's purchase button (out of spins, out of cash) confirms the popup.
             GameObject messagePopup = GameObject.Find("GUIManager/MessagePopup");
             Button(Child(messagePopup, "PurchaseContainer"), "PurchaseButton", messagePopup, "ConfirmAction");
+
+            // The tutorial's first-time message waits hidden until the tutorial shows it (until then its check of
+            // every tap would take the taps of a player past the tutorial).
+            Child(GameObject.Find("TutorialAssets"), "FirstTimeMessage", typeof(BoxCollider), typeof(FirstTimeMessage)).SetActive(false);
+
+            // The rewarded video's popup: its confirm button (the popup sets its function) and its close button.
+            GameObject spinPromotion = GameObject.Find("SpinPromotionPopup");
+            Child(spinPromotion, "ConfirmButton", typeof(BoxCollider), typeof(DynamicButton)).GetComponent<DynamicButton>().Target = spinPromotion;
+            Button(spinPromotion, "CloseButton", spinPromotion, "CloseClicked");
         }
 
         /// <summary>A button that sends the function to the target.</summary>

@@ -28,7 +28,7 @@ public static class SupersonicJellyProxy
     #region Public Properties
 
     /// <summary>
-    /// The ad agent. The plain agent has no video to show, ever.
+    /// The ad agent. The plain agent's rewarded video plays in no time.
     /// </summary>
     public static SupersonicIAgent Agent
     {

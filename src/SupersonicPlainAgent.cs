@@ -1,15 +1,18 @@
-// Stand-in for the Supersonic ad SDK's native agent: it initialises and never has an ad or a video to show.
+// Stand-in for the Supersonic ad SDK's native agent: once initialised it always has a rewarded video, which plays in no time and is reported watched; it never has an interstitial or an offerwall.
 using UnityEngine;
 
 /// <summary>
-/// The Supersonic agent of a device with no ad network: every call is accepted and logged, and no
-/// rewarded video, interstitial or offerwall is ever available, so no video result is ever reported.
+/// The Supersonic agent of a device with no ad network: every call is accepted and logged. A rewarded
+/// video is available once the rewarded videos are initialised; showing it reports at once, through
+/// SupersonicJellyProxy, that it was watched and then closed. No interstitial or offerwall is ever
+/// available.
 /// </summary>
 public class SupersonicPlainAgent : SupersonicIAgent
 {
     #region Variables
 
     private bool _isPaused;
+    private bool _isRewardedVideoInit;
     #endregion
 
     #region SupersonicIAgent
@@ -39,7 +42,8 @@ public class SupersonicPlainAgent : SupersonicIAgent
 
     public void initRewardedVideo(string appKey, string userId)
     {
-        Debug.Log("Supersonic: rewarded video initialised, no video available");
+        _isRewardedVideoInit = true;
+        Debug.Log("Supersonic: rewarded video initialised");
     }
 
     public void showRewardedVideo()
@@ -49,12 +53,20 @@ public class SupersonicPlainAgent : SupersonicIAgent
 
     public bool isRewardedVideoAvailable()
     {
-        return false;
+        return _isRewardedVideoInit;
     }
 
     public void showRewardedVideo(string placementName)
     {
-        Debug.Log("Supersonic: no rewarded video to show");
+        if (!_isRewardedVideoInit)
+        {
+            Debug.Log("Supersonic: no rewarded video to show");
+            return;
+        }
+
+        Debug.Log("Supersonic: rewarded video " + placementName + " watched");
+        SupersonicJellyProxy.ReportVideoRewarded();
+        SupersonicJellyProxy.ReportVideoClosed();
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -12,15 +13,20 @@ namespace Game.Tests
     /// </summary>
     public class StoreTests : IDisposable
     {
+        /// <summary>The stand-in's device id (the login's UID): each test plays on a phone of its own, as a new player.</summary>
+        private static readonly FieldInfo DeviceId = typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
+
         public StoreTests()
         {
             Phone.StartServer();
+            DeviceId.SetValue(null, "store-" + Guid.NewGuid().ToString("N"));
         }
 
         public void Dispose()
         {
             GooglePlayBilling.IsPaid = false;
             Engine.Reset();
+            DeviceId.SetValue(null, null);
         }
 
         private static CKMClient Client
@@ -62,17 +68,55 @@ namespace Game.Tests
             Assert.Equal(spins + bought, Client.LatestPlayerImage.Spins);
         }
 
+        [Fact]
+        public void AfterEnoughSpinsTheBottleOffersAVideoAndTheServerGivesItsBonusSpins()
+        {
+            PlayerPastTheTutorial();
+            while (!Engine.FindActive("FloatingSpinBottle"))
+            {
+                Assert.True(Client.LatestPlayerImage.TotalSpins < 40, Phone.Screen());
+                SpinOnACashSlot();
+            }
+            int spins = Client.LatestPlayerImage.Spins;
+
+            Phone.Tap("FloatingSpinBottle");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SpinPromotionPopup/TextLineTwo") != null && Idle(), 5f), Phone.Screen());
+            Assert.Equal("get 10 free spins!", Phone.TextOf("SpinPromotionPopup/TextLineTwo"));
+            Phone.Tap("ConfirmButton");
+
+            Assert.True(Phone.RunUntil(() => Client.LatestPlayerImage.Spins == spins + 10, 5f), Phone.Screen());
+        }
+
         #endregion
 
         #region Helpers
 
+        /// <summary>A spin that the wheel's cheat lands on its first slot (cash), run until it is over.</summary>
+        private static void SpinOnACashSlot()
+        {
+            global::Button button = Wheel.Instance.WheelButton;
+            SpinWheelResponse before = button.LastSpinResponse;
+            Wheel.Instance.Cheat = 0;
+            Phone.Tap("Button");
+            DateTime end = DateTime.UtcNow.AddSeconds(20);
+            while (!(button.LastSpinResponse != before && !Wheel.Instance.IsSpinning && Idle()) && DateTime.UtcNow < end)
+            {
+                Engine.Run(0.5f, false);
+            }
+            Assert.True(button.LastSpinResponse != before, Phone.Screen());
+        }
+
         /// <summary>
-        /// A player past the tutorial (a new guest who bought the tutorial's item on this phone, started again),
-        /// once the main level is his to tap.
+        /// A player past the tutorial: a new guest who made his first spin (closing the first-time message) and
+        /// bought the tutorial's item on this phone, started again, once the main level is his to tap.
         /// </summary>
         private static void PlayerPastTheTutorial()
         {
             Phone.NewGuestInMainLevel();
+            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, 5f), Phone.Screen());
+            Wheel.Instance.Cheat = 0;
+            Phone.Tap("FirstTimeMessage");
+            Assert.True(Phone.RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning, 10f), Phone.Screen());
             SaveManager.BoughtTutorialItem = true;
             Phone.Boot(false);
             Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && Idle(), Phone.LoginSeconds), Phone.Screen());
