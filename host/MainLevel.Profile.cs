@@ -55,10 +55,13 @@ namespace Host
             avatarFlagSelector.FlagPrefab = SelectablePrefab(prefabs, "FlagPrefab", typeof(SelectableFlag));
             prefabs.SetActive(false);
 
-            // A new player's name popup: the name field opens the keyboard; save, skip and the avatar arrows.
+            // A new player's name popup: its colours, the name field that opens the keyboard; save, skip and the avatar arrows.
             GameObject namePopup = GameObject.Find("EnterPirateNamePopup");
             Avatar(namePopup, "Avatar");
             Child(namePopup, "PlayerNameTxt", typeof(exSpriteFont));
+            EnterPirateNamePopup enterName = namePopup.GetComponent<EnterPirateNamePopup>();
+            enterName.RandomNameColor = Color.grey;
+            enterName.PirateNameColor = Color.white;
             Child(namePopup, "EnterPirateName", typeof(BoxCollider), typeof(EnterPirateName));
             Buttons(namePopup, namePopup, "SaveBtn", "SaveButtonClicked", "SkipBtn", "SkipButtonClicked",
                 "NextAvatarBtn", "ShowNextAvatar", "PrevAvatarBtn", "ShowPrevAvatar");
@@ -189,6 +192,7 @@ namespace Host
         private static GameObject SelectablePrefab(GameObject parent, string name, Type itemType)
         {
             GameObject go = Child(parent, name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(UIButton), itemType);
+            go.GetComponent<UIButton>().Target = go;
             go.GetComponent<UIButton>().Function = "SelectItem";
             go.GetComponent<SelectableProfileItem>().Renderer = go.GetComponent<MeshRenderer>();
             return go;

@@ -1,0 +1,330 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using GameServer;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 35-40: the pirate name, the avatar and flag, the settings, the promo code, the rating and the back
+    /// button, played through the start's builders against the server stand-in; and the server's rules for names
+    /// and promo codes.
+    /// </summary>
+    public class ProfileTests : IDisposable
+    {
+        private const string PromoCodes = "GOLD=Cash:10000,SPINS=Spins:25";
+
+        public ProfileTests()
+        {
+            Phone.StartServer();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+        }
+
+        /// <summary>The server stand-in of the tests gives out these promo codes.</summary>
+        [ModuleInitializer]
+        internal static void SetPromoCodes()
+        {
+            Environment.SetEnvironmentVariable(PlayerStore.PromoCodesVariable, PromoCodes);
+        }
+
+        #region Jobs
+
+        [Fact]
+        public void ATypedNameIsSavedByTheServerAndShownOnTheHud()
+        {
+            Phone.NewGuestInMainLevel();
+            CloseFirstMessage();
+            TutorialAssets.Instance.ShowEnterNamePopup();
+            Assert.True(Phone.RunUntil(() => Engine.TypeText("Blackbeard"), 5f));
+            Engine.Run(0.5f, true);
+            Phone.Tap("SaveBtn");
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SideMenu/PlayerName") == "Blackbeard", 5f), Phone.Screen());
+            Assert.Equal("Blackbeard", SaveManager.RegularUserName);
+            Assert.Equal("Blackbeard", SaveManager.LastPlayerName);
+            Assert.False(TutorialManager.Instance.InTutorial);
+            Assert.False(EnterPirateNamePopup.Instance.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ANameThatIsTakenOrTooShortIsNotSaved()
+        {
+            Phone.NewGuestInMainLevel();
+            CloseFirstMessage();
+            TutorialAssets.Instance.ShowEnterNamePopup();
+            Assert.True(Phone.RunUntil(() => Engine.TypeText("Jo"), 5f));
+            Engine.Run(0.5f, true);
+            Assert.Null(Engine.FindActive("SaveBtn"));
+
+            Phone.Tap("EnterPirateName");
+            Engine.TypeText("Mary Read");
+            Engine.Run(0.5f, true);
+            Phone.Tap("SaveBtn");
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("ErrorTxtBox") == "Name already exists", 5f), Phone.Screen());
+            Assert.Equal(LoginResponseContainer.LoginResponse.GeneratedName, Phone.TextOf("EnterPirateNamePopup/PlayerNameTxt"));
+            Assert.NotEqual("Mary Read", Phone.TextOf("SideMenu/PlayerName"));
+        }
+
+        [Fact]
+        public void TheChosenAvatarAndFlagAreSavedByTheServer()
+        {
+            Phone.NewGuestInMainLevel();
+            OpenSideMenu("ProfileButton");
+            Phone.Tap("Scroll");
+            Phone.RunUntil(() => false, 1f);
+            Phone.Tap("AvatarFlagSelector/AvatarContainer/Page 1/Line 2/AvatarPrefab(Clone)");
+            Phone.Tap("FlagButton");
+            Phone.Tap("AvatarFlagSelector/FlagContainer/Page 1/Line 1/FlagPrefab(Clone)");
+            Phone.Tap("SaveButton");
+
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("SaveButton") == null, 5f), Phone.Screen());
+            Assert.Equal(5, GUIManager.Instance.SavedAvatarIndex);
+            Assert.Equal(0, GUIManager.Instance.SavedFlagIndex);
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            Assert.Equal(5, LoginResponseContainer.LoginResponse.PlayerMetaData.Avatar);
+            Assert.Equal(0, LoginResponseContainer.LoginResponse.PlayerMetaData.Flag);
+        }
+
+        [Fact]
+        public void TheSettingsOpenTheirPagesSetTheVolumeAndTurnNotificationsOff()
+        {
+            Phone.NewGuestInMainLevel();
+            OpenSideMenu("SettingsButton");
+
+            string opened = OpenedUrls(() =>
+            {
+                Phone.Tap("SupportButton");
+                Phone.Tap("HelpButton");
+                Phone.Tap("FanPageButton");
+                Phone.Tap("CreditsButton");
+                Phone.RunUntil(() => Engine.FindActive("Link") != null, 2f);
+                Phone.Tap("Link");
+            });
+            Assert.Equal(4, opened.Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
+            Assert.Contains("SK=" + LoginResponseContainer.LoginResponse.Key, opened);
+            Assert.Equal(LoginResponseContainer.LoginResponse.Key, Phone.TextOf("CreditsPopup/UserId"));
+
+            Phone.Tap("CloseButton");
+            Phone.Tap("MusicVolumeSlider");
+            Assert.Equal(0.5f, AudioManager.Instance.MusicVolume);
+
+            Assert.True(LoginResponseContainer.LoginResponse.IsLocalPushEnabled);
+            Phone.Tap("NotificationsToggle");
+            Phone.RunUntil(() => false, 1f);
+            Assert.False(SaveManager.AreClientSideNotificationsEnabled);
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            Assert.False(LoginResponseContainer.LoginResponse.IsLocalPushEnabled);
+        }
+
+        [Fact]
+        public void APromoCodeGivesItsRewardOnceAndAnUnknownOneNothing()
+        {
+            Phone.NewGuestInMainLevel();
+            OpenSideMenu("SettingsButton");
+
+            UsePromoCode("gold");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Amount") == "+10,000", 5f), Phone.Screen());
+            Assert.Equal("YOU WON:", Phone.TextOf("MessagePopup/Title"));
+            Phone.Tap("CancelButton");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == null, 2f), Phone.Screen());
+
+            Phone.Tap("SubmitPromoCode");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Text") == "You've already used this code", 5f), Phone.Screen());
+            Phone.Tap("CancelButton");
+            Phone.RunUntil(() => false, 1f);
+
+            UsePromoCode("nope");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Text") == "That code doesn't exist", 5f), Phone.Screen());
+            Assert.Equal(PlayerStore.StartingCash + 10000, CKMClient.Instance.LatestPlayerImage.Cash);
+        }
+
+        [Fact]
+        public void LowMarksOpenSupportAndHighOnesTheStore()
+        {
+            Phone.NewGuestInMainLevel();
+            CloseFirstMessage();
+            GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating);
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("Star2") != null, 2f));
+            Phone.Tap("Star2");
+            string support = OpenedUrls(() => Phone.Tap("RatingSupportButton"));
+
+            Phone.RunUntil(() => false, 1f);
+            GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating);
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("Star5") != null, 2f));
+            Phone.Tap("Star5");
+            Assert.Equal("GOOGLE PLAY", Phone.TextOf("RatingPopup/RateUsText"));
+            string store = OpenedUrls(() => Phone.Tap("RatingStoreButton"));
+
+            Assert.Equal("https://help.example/Support.aspx\n", support);
+            Assert.Equal("market://details?id=com.example.islandgame\n", store);
+        }
+
+        [Fact]
+        public void BackClosesTheMenusFirstThenAsksBeforeQuitting()
+        {
+            Phone.NewGuestInMainLevel();
+            OpenSideMenu("SettingsButton");
+
+            Back();
+            Assert.False(SideMenu.Instance.LeftMenuIsOpen);
+            Assert.True(SideMenu.Instance.DraggbleUI.IsOpen);
+            Back();
+            Assert.False(SideMenu.Instance.DraggbleUI.IsOpen);
+            Assert.False(ExitPopup.Instance.gameObject.activeSelf);
+
+            Back();
+            Assert.Equal("EXIT", Phone.TextOf("ExitPopup/ExitButton"));
+            Back();
+            Assert.Null(Phone.TextOf("ExitPopup/ExitButton"));
+            Back();
+            Phone.Tap("PlayButton");
+            Phone.RunUntil(() => false, 1f);
+            Assert.Null(Phone.TextOf("ExitPopup/ExitButton"));
+            Assert.False(Engine.QuitRequested);
+
+            Back();
+            Phone.Tap("ExitButton");
+            Assert.True(Phone.RunUntil(() => Engine.QuitRequested, 3f));
+        }
+
+        #endregion
+
+        #region Server rules
+
+        [Fact]
+        public void TheServerRefusesAnEmptyTakenOrCursingName()
+        {
+            PlayerStore store = new PlayerStore();
+            string key = NewPlayer(store, "a");
+            NewPlayer(store, "b");
+            string other = store.Login(JObject.FromObject(new { UDID = "b", GameVersion = 250 })).PlayerMetaData.Name;
+
+            Assert.Equal(ErrorCodeType.MustInputName, ChangeName(store, key, " ").ErrorCode);
+            Assert.Equal(ErrorCodeType.NameAlreadyInUse, ChangeName(store, key, other.ToUpperInvariant()).ErrorCode);
+            Assert.Equal(ErrorCodeType.NameAlreadyInUse, ChangeName(store, key, "Anne Bonny").ErrorCode);
+            Assert.Equal(ErrorCodeType.NameContainsSwearWord, ChangeName(store, key, "Damnit").ErrorCode);
+            Assert.Equal(ErrorCodeType.InvalidRequest, Call(store, "v3.2/change/name", new { secretKey = key, NewName = "Flint", NewAvatar = "19" }).ErrorCode);
+            Assert.Equal(ErrorCodeType.OK, ChangeName(store, key, "Flint").ErrorCode);
+            Assert.Equal("Flint", store.FindByKey(key).Meta.Name);
+            Assert.Equal(ErrorCodeType.InvalidRequest, ChangeName(store, "unknown", "Silver").ErrorCode);
+        }
+
+        [Fact]
+        public void ThePromoCodesOfTheSettingGiveTheirRewardOncePerPlayer()
+        {
+            PlayerStore store = new PlayerStore();
+            store.SetPromoCodes("GOLD=Cash:100, SPINS=Spins:5,BAD=Pearls:1,ALSOBAD");
+            string first = NewPlayer(store, "a");
+            string second = NewPlayer(store, "b");
+
+            PromoCodeResponse gold = UsePromo(store, first, "gold");
+            Assert.Equal(ErrorCodeType.OK, gold.ErrorCode);
+            Assert.Equal(PromoType.Cash, gold.PromoType);
+            Assert.Equal(PlayerStore.StartingCash + 100, gold.PlayerState.Cash);
+            Assert.Equal(ErrorCodeType.PlayerAlreadyUsedPromo, UsePromo(store, first, "GOLD").ErrorCode);
+            Assert.Equal(PlayerStore.StartingSpins + 5, UsePromo(store, first, "SPINS").PlayerState.Spins);
+            Assert.Equal(ErrorCodeType.OK, UsePromo(store, second, "GOLD").ErrorCode);
+            Assert.Equal(ErrorCodeType.PromoDoesntExist, UsePromo(store, second, "BAD").ErrorCode);
+            Assert.Equal(ErrorCodeType.PromoDoesntExist, UsePromo(store, second, "ALSOBAD").ErrorCode);
+            Assert.Equal(ErrorCodeType.InvalidRequest, UsePromo(store, "unknown", "GOLD").ErrorCode);
+            Assert.True(new PromoCodeResponse { ErrorCode = ErrorCodeType.PlayerAlreadyUsedPromo }.IsValid);
+            Assert.False(new PromoCodeResponse { ErrorCode = ErrorCodeType.SessionExpired }.IsValid);
+        }
+
+        #endregion
+
+        #region Helpers
+
+        /// <summary>Opens the side menu (the first tap closes the new player's first message), then that button's menu.</summary>
+        private static void OpenSideMenu(string button)
+        {
+            CloseFirstMessage();
+            Phone.Tap("SideMenu");
+            Assert.True(Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1, 3f));
+            Phone.Tap(button);
+            Assert.True(Phone.RunUntil(() => SideMenu.Instance.LeftMenuIsOpen, 2f));
+            Phone.RunUntil(() => false, 1f);
+        }
+
+        /// <summary>A tap closes a new player's first message, once the game's first calls are answered.</summary>
+        private static void CloseFirstMessage()
+        {
+            Phone.RunUntil(() => false, 2f);
+            Phone.Tap("SideMenu");
+            Phone.RunUntil(() => false, 1f);
+        }
+
+        private static void UsePromoCode(string code)
+        {
+            Phone.Tap("PromoCode");
+            Engine.TypeText(code);
+            Engine.Run(0.2f, true);
+            Phone.Tap("SubmitPromoCode");
+        }
+
+        private static void Back()
+        {
+            Engine.PressKey(KeyCode.Escape);
+            Phone.RunUntil(() => false, 1f);
+        }
+
+        /// <summary>The addresses that the engine stand-in printed as opened while the action ran, one a line.</summary>
+        private static string OpenedUrls(Action action)
+        {
+            TextWriter console = Console.Out;
+            StringWriter printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            string urls = string.Empty;
+            foreach (string line in printed.ToString().Split('\n'))
+            {
+                if (line.StartsWith("[Application] OpenURL "))
+                {
+                    urls += line.Substring("[Application] OpenURL ".Length) + "\n";
+                }
+            }
+            return urls;
+        }
+
+        private static string NewPlayer(PlayerStore store, string uid)
+        {
+            return store.Login(JObject.FromObject(new { UDID = uid, GameVersion = 250 })).Key;
+        }
+
+        private static BaseServerResponse ChangeName(PlayerStore store, string key, string name)
+        {
+            return Call(store, "v3.2/change/name", new { secretKey = key, NewName = name, NewAvatar = "3" });
+        }
+
+        private static PromoCodeResponse UsePromo(PlayerStore store, string key, string code)
+        {
+            string path = "promo/use/" + key + "/" + code;
+            return (PromoCodeResponse)store.FindRule(path)(null, path);
+        }
+
+        private static BaseServerResponse Call(PlayerStore store, string path, object request)
+        {
+            return store.FindRule(path)(JObject.FromObject(request), path);
+        }
+
+        #endregion
+    }
+}
