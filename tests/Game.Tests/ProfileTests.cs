@@ -40,11 +40,7 @@ namespace Game.Tests
         [Fact]
         public void ATypedNameIsSavedByTheServerAndShownOnTheHud()
         {
-            Phone.NewGuestInMainLevel();
-            CloseFirstMessage();
-            TutorialAssets.Instance.ShowEnterNamePopup();
-            Assert.True(Phone.RunUntil(() => Engine.TypeText("Blackbeard"), 5f));
-            Engine.Run(0.5f, true);
+            TypeNameInTheNamePopup("Blackbeard");
             Phone.Tap("SaveBtn");
 
             Assert.True(Phone.RunUntil(() => Phone.TextOf("SideMenu/PlayerName") == "Blackbeard", 5f), Phone.Screen());
@@ -57,11 +53,7 @@ namespace Game.Tests
         [Fact]
         public void ANameThatIsTakenOrTooShortIsNotSaved()
         {
-            Phone.NewGuestInMainLevel();
-            CloseFirstMessage();
-            TutorialAssets.Instance.ShowEnterNamePopup();
-            Assert.True(Phone.RunUntil(() => Engine.TypeText("Jo"), 5f));
-            Engine.Run(0.5f, true);
+            TypeNameInTheNamePopup("Jo");
             Assert.Null(Engine.FindActive("SaveBtn"));
 
             Phone.Tap("EnterPirateName");
@@ -255,6 +247,16 @@ namespace Game.Tests
             Phone.Tap(button);
             Assert.True(Phone.RunUntil(() => SideMenu.Instance.LeftMenuIsOpen, 2f));
             Phone.RunUntil(() => false, 1f);
+        }
+
+        /// <summary>A new player's name popup, as the tutorial's end shows it, and the name typed on its keyboard.</summary>
+        private static void TypeNameInTheNamePopup(string name)
+        {
+            Phone.NewGuestInMainLevel();
+            CloseFirstMessage();
+            TutorialAssets.Instance.ShowEnterNamePopup();
+            Assert.True(Phone.RunUntil(() => Engine.TypeText(name), 5f));
+            Engine.Run(0.5f, true);
         }
 
         /// <summary>A tap closes a new player's first message, once the game's first calls are answered.</summary>
