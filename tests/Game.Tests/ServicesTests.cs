@@ -173,5 +173,24 @@ namespace Game.Tests
             Assert.Equal(login.PlayerState.Cash, SaveManager.LoadPlayerImage().Cash);
             Assert.Equal(login.Island.Level, SaveManager.LoadPlayerIslandImage().Level);
         }
+
+        [Fact]
+        public void ANewPlayerSeesTheIntroUntilHeTapsTheFirstTimeMessage()
+        {
+            Phone.NewGuestInMainLevel();
+            IslandManager islands = IslandManager.Instance;
+            Assert.True(Phone.RunUntil(() => islands.VisibleWorld == IslandManager.WorldType.Intro, 5f));
+            Assert.False(islands.PlayerIslandContainer.activeSelf);
+
+            // The intro's timeline damages its island item on the way.
+            IntroIslandItem item = islands.GetComponentInChildren<IntroIslandItem>();
+            string damaged = ItemContainerBase.GetItemName(item.ItemType, item.Level, true);
+            Assert.True(Phone.RunUntil(() => item.Sprite.SpriteName == damaged, 10f));
+
+            Phone.Tap("FirstTimeMessage");
+            Assert.Equal(IslandManager.WorldType.Game, islands.VisibleWorld);
+            Assert.True(islands.PlayerIslandContainer.activeSelf);
+            Assert.Null(islands.GetComponentInChildren<Intro>());
+        }
     }
 }

@@ -1,14 +1,28 @@
 // Stand-in for the uSequencer SDK (WellFired): a cut-scene sequence that plays for its duration on the engine's clock (nothing is animated).
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// A uSequencer sequence. <see cref="Play"/> runs it for <see cref="Duration"/> seconds of engine time (0 by
 /// default: it ends on the next frame), then raises <see cref="PlaybackFinished"/>; a looping sequence starts
-/// over instead of stopping. <see cref="Stop"/> stops and rewinds it.
+/// over instead of stopping. <see cref="Stop"/> stops and rewinds it. On the way it sends its timeline's
+/// <see cref="Events"/> (a message to an object under the sequence's parent, by path) as their times pass.
 /// </summary>
 public class USSequencer : MonoBehaviour
 {
+    /// <summary>An event of the sequence's timeline: a message sent to an object when the time is reached.</summary>
+    [Serializable]
+    public class TimelineEvent
+    {
+        public float FireTime;
+        public string ReceiverPath;
+        public string Message;
+    }
+
+    /// <summary>The timeline's events, as the scene set them.</summary>
+    public List<TimelineEvent> Events = new List<TimelineEvent>();
+
     /// <summary>Length of the sequence in seconds.</summary>
     [SerializeField]
     private float _duration;
@@ -75,7 +89,19 @@ public class USSequencer : MonoBehaviour
             return;
         }
 
+        float before = _runningTime;
         _runningTime += Time.deltaTime;
+        foreach (TimelineEvent e in Events)
+        {
+            if (e.FireTime >= before && e.FireTime < _runningTime)
+            {
+                Transform receiver = transform.parent == null ? null : transform.parent.Find(e.ReceiverPath);
+                if (receiver != null)
+                {
+                    receiver.gameObject.SendMessage(e.Message, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
         if (_runningTime < _duration)
         {
             return;
