@@ -4,7 +4,7 @@ namespace Host
 {
     /// <summary>
     /// What the background services need of the main scene: the settings menu's support button, which sends the
-    /// trace log to support, and the intro that IslandManager plays for a new player: its sequence, whose timeline
+    /// trace log to support, the tutorial's first-island message, and the intro that IslandManager plays for a new player: its sequence, whose timeline
     /// sets the intro's ship, parrot and island item going, and its camera, clouds, island and cannon ball.
     /// </summary>
     public static partial class Levels
@@ -27,6 +27,12 @@ namespace Host
             support.GetComponent<SideMenuButton>().Function = "OpenSupport";
 
             GameObject.Find("IslandManager").GetComponent<IslandManager>().IntroPrefab = IntroPrefab();
+
+            // The first-island message is hidden until the tutorial raises the player's island.
+            GameObject tutorialAssets = GameObject.Find("TutorialAssets");
+            GameObject firstIslandMessage = Child(tutorialAssets, "FirstIslandMessage", typeof(FirstIslandMessage));
+            firstIslandMessage.SetActive(false);
+            tutorialAssets.GetComponent<TutorialAssets>().FirstIslandMessage = firstIslandMessage.GetComponent<FirstIslandMessage>();
         }
 
         /// <summary>The intro as its prefab holds it, switched off: IslandManager shows a copy.</summary>

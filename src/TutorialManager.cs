@@ -331,12 +331,21 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
         island.InitializeFlag(false);
         CurrentState = TutorialState.BuildMines;
         EnableTutorialHandAnimation(TutorialAssets.HandAnimations.ClickToShowIsland, 1f);
+        TutorialAssets assets = TutorialAssets.Instance;
+        if (assets != null)
+        {
+            assets.FirstIslandMessage.Show();
+        }
 
         // The shop is pointed at once the player reached the island.
         TransitionManager transitions = TransitionManager.Instance;
         while (transitions.CurrentState != TransitionManager.TransitionState.MyIslandView || transitions.IsTransitioning)
         {
             yield return null;
+        }
+        if (assets != null)
+        {
+            assets.FirstIslandMessage.Hide();
         }
 
         if (CurrentState == TutorialState.BuildMines)

@@ -192,5 +192,27 @@ namespace Game.Tests
             Assert.True(islands.PlayerIslandContainer.activeSelf);
             Assert.Null(islands.GetComponentInChildren<Intro>());
         }
+
+        [Fact]
+        public void TheFirstIslandMessageShowsWhileTheTutorialRaisesTheIsland()
+        {
+            Phone.NewGuestInMainLevel();
+            FirstIslandMessage message = TutorialAssets.Instance.FirstIslandMessage;
+            Assert.True(Phone.RunUntil(() => TutorialAssets.Instance.FirstTimeMessage.gameObject.activeSelf, 10f));
+            Assert.False(message.gameObject.activeSelf);
+
+            Phone.Tap("FirstTimeMessage");
+            for (int spin = 1; spin < 20 && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame; spin++)
+            {
+                Assert.True(Phone.RunUntil(() => !Wheel.Instance.IsSpinning && !WheelAnimationManager.Instance.IsPlaying() && TakesTaps(), 10f));
+                if (TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame)
+                {
+                    Phone.Tap("Button");
+                }
+            }
+
+            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BuildMines, 10f), TutorialManager.Instance.CurrentState + " " + GameManager.Instance.Spins + " " + WheelAnimationManager.Instance.IsPlaying());
+            Assert.True(message.gameObject.activeSelf);
+        }
     }
 }
