@@ -214,5 +214,23 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BuildMines, 10f), TutorialManager.Instance.CurrentState + " " + GameManager.Instance.Spins + " " + WheelAnimationManager.Instance.IsPlaying());
             Assert.True(message.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void ConnectingWithFacebookUnlocksItsAchievementForTheSignedInPlayer()
+        {
+            PlayGamesSignIn.SignInLocalPlayer("g-1", "Captain");
+            try
+            {
+                Phone.FreshInstallUpToTheChoice();
+                Phone.Tap("LoginButton");
+                Assert.True(Phone.RunUntil(() => PlayGamesSignIn.GetAchievementProgress("achievement_facebook_connect") == 100, Phone.LoginSeconds), Phone.Screen());
+                Assert.True(LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+            }
+            finally
+            {
+                PlayGamesSignIn.RemoveLocalPlayer();
+                PlayGamesSignIn.ResetAchievements();
+            }
+        }
     }
 }
