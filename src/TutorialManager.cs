@@ -145,6 +145,7 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
             Wheel.Instance.HideWheelForTutorial();
             assets.FirstTimeMessage.Show();
         }
+        StartCoroutine(ShowIntroBehindFirstTimeMessage());
     }
 
     /// <summary>
@@ -177,6 +178,10 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
 
     public void OnCloseFirstTimeMessage()
     {
+        if (IslandManager.Instance.VisibleWorld == IslandManager.WorldType.Intro)
+        {
+            IslandManager.Instance.ShowGameWorld();
+        }
         if (CurrentState == TutorialState.BeforeBasicGame)
         {
             CurrentState = TutorialState.BasicGame;
@@ -283,6 +288,22 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
 
     #region Private Methods
 
+    /// <summary>
+    /// The intro plays over and over behind the first-time message, once the player's island is set up (hiding
+    /// the islands before would stop the island's own set-up); the message's tap shows the game world.
+    /// </summary>
+    private IEnumerator ShowIntroBehindFirstTimeMessage()
+    {
+        while (IslandManager.Instance.PlayerIsland.IslandData == null)
+        {
+            yield return null;
+        }
+        if (CurrentState == TutorialState.BeforeBasicGame)
+        {
+            IslandManager.Instance.ShowIntro(true);
+        }
+    }
+
     private int GetIslandHintSpins()
     {
         LoginResponse login = LoginResponseContainer.LoginResponse;
@@ -310,12 +331,21 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
         island.InitializeFlag(false);
         CurrentState = TutorialState.BuildMines;
         EnableTutorialHandAnimation(TutorialAssets.HandAnimations.ClickToShowIsland, 1f);
+        TutorialAssets assets = TutorialAssets.Instance;
+        if (assets != null)
+        {
+            assets.FirstIslandMessage.Show();
+        }
 
         // The shop is pointed at once the player reached the island.
         TransitionManager transitions = TransitionManager.Instance;
         while (transitions.CurrentState != TransitionManager.TransitionState.MyIslandView || transitions.IsTransitioning)
         {
             yield return null;
+        }
+        if (assets != null)
+        {
+            assets.FirstIslandMessage.Hide();
         }
 
         if (CurrentState == TutorialState.BuildMines)

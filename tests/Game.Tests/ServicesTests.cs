@@ -173,5 +173,64 @@ namespace Game.Tests
             Assert.Equal(login.PlayerState.Cash, SaveManager.LoadPlayerImage().Cash);
             Assert.Equal(login.Island.Level, SaveManager.LoadPlayerIslandImage().Level);
         }
+
+        [Fact]
+        public void ANewPlayerSeesTheIntroUntilHeTapsTheFirstTimeMessage()
+        {
+            Phone.NewGuestInMainLevel();
+            IslandManager islands = IslandManager.Instance;
+            Assert.True(Phone.RunUntil(() => islands.VisibleWorld == IslandManager.WorldType.Intro, 5f));
+            Assert.False(islands.PlayerIslandContainer.activeSelf);
+
+            // The intro's timeline damages its island item on the way.
+            IntroIslandItem item = islands.GetComponentInChildren<IntroIslandItem>();
+            string damaged = ItemContainerBase.GetItemName(item.ItemType, item.Level, true);
+            Assert.True(Phone.RunUntil(() => item.Sprite.SpriteName == damaged, 10f));
+
+            Phone.Tap("FirstTimeMessage");
+            Assert.Equal(IslandManager.WorldType.Game, islands.VisibleWorld);
+            Assert.True(islands.PlayerIslandContainer.activeSelf);
+            Assert.Null(islands.GetComponentInChildren<Intro>());
+        }
+
+        [Fact]
+        public void TheFirstIslandMessageShowsWhileTheTutorialRaisesTheIsland()
+        {
+            Phone.NewGuestInMainLevel();
+            FirstIslandMessage message = TutorialAssets.Instance.FirstIslandMessage;
+            Assert.True(Phone.RunUntil(() => TutorialAssets.Instance.FirstTimeMessage.gameObject.activeSelf, 10f));
+            Assert.False(message.gameObject.activeSelf);
+
+            Phone.Tap("FirstTimeMessage");
+            for (int spin = 1; spin < 20 && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame; spin++)
+            {
+                Assert.True(Phone.RunUntil(() => !Wheel.Instance.IsSpinning && !WheelAnimationManager.Instance.IsPlaying() && TakesTaps(), 10f));
+                if (TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame)
+                {
+                    Phone.Tap("Button");
+                }
+            }
+
+            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BuildMines, 10f), TutorialManager.Instance.CurrentState + " " + GameManager.Instance.Spins + " " + WheelAnimationManager.Instance.IsPlaying());
+            Assert.True(message.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ConnectingWithFacebookUnlocksItsAchievementForTheSignedInPlayer()
+        {
+            PlayGamesSignIn.SignInLocalPlayer("g-1", "Captain");
+            try
+            {
+                Phone.FreshInstallUpToTheChoice();
+                Phone.Tap("LoginButton");
+                Assert.True(Phone.RunUntil(() => PlayGamesSignIn.GetAchievementProgress("achievement_facebook_connect") == 100, Phone.LoginSeconds), Phone.Screen());
+                Assert.True(LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+            }
+            finally
+            {
+                PlayGamesSignIn.RemoveLocalPlayer();
+                PlayGamesSignIn.ResetAchievements();
+            }
+        }
     }
 }
