@@ -31,7 +31,7 @@ namespace Host
             GameObject topMenu = GameObject.Find("TopMenu");
             TopMenu menu = topMenu.GetComponent<TopMenu>();
             menu.Scroll = Child(topMenu, "TopMenuScroll", typeof(BoxCollider), typeof(MoveTween)).transform;
-            menu.Title = Label(topMenu, "TopMenuTitle");
+            menu.Title = ChildText(topMenu, "TopMenuTitle");
             menu.IconBackground = Child(topMenu, "TopMenuIconBackground", typeof(MeshRenderer), typeof(tk2dSprite));
             Transform scrollFold = topMenu.transform.Find("ScrollFold");
             scrollFold.localPosition = new Vector3(0f, -TopMenuListHeight, 0f);
@@ -47,9 +47,9 @@ namespace Host
             PlayerAvatar avatar;
             ScoreItem score = ListRow(leaderboards, "ScoreItemPrefab", typeof(ScoreItem), out avatar).GetComponent<ScoreItem>();
             score.Avatar = avatar;
-            score.NameText = Label(score.gameObject, "NameLabel");
-            score.PointsText = Label(score.gameObject, "PointsLabel");
-            score.RankText = Label(score.gameObject, "RankLabel");
+            score.NameText = ChildText(score.gameObject, "NameLabel");
+            score.PointsText = ChildText(score.gameObject, "PointsLabel");
+            score.RankText = ChildText(score.gameObject, "RankLabel");
             Child(score.gameObject, "RankFill", typeof(MeshRenderer), typeof(tk2dSprite));
             Child(score.gameObject, "Trophy", typeof(MeshRenderer), typeof(tk2dSprite));
 
@@ -59,31 +59,22 @@ namespace Host
             facebookDisplay.transform.SetParent(topMenu.transform, false);
             TopFacebookDisplay display = facebookDisplay.GetComponent<TopFacebookDisplay>();
             GameObject notConnected = Child(facebookDisplay, "NotConnectedScreen");
-            display.SpinRewardText = Label(notConnected, "SpinRewardLabel");
-            display.CashRewardText = Label(notConnected, "CashRewardLabel");
-            display.StarRewardText = Label(notConnected, "StarRewardLabel");
-            display.BottleSpinLabel = Label(notConnected, "BottleSpinsLabel");
+            display.SpinRewardText = ChildText(notConnected, "SpinRewardLabel");
+            display.CashRewardText = ChildText(notConnected, "CashRewardLabel");
+            display.StarRewardText = ChildText(notConnected, "StarRewardLabel");
+            display.BottleSpinLabel = ChildText(notConnected, "BottleSpinsLabel");
             Button(notConnected, "ConnectButton", typeof(UIButton), topMenu, "LoginToFacebook");
             GameObject noFriends = Child(facebookDisplay, "NoFriendsScreen");
-            display.SpinAmount = Label(noFriends, "InviteSpinsLabel");
+            display.SpinAmount = ChildText(noFriends, "InviteSpinsLabel");
             Button(noFriends, "InviteFriendsButton", typeof(UIButton), topMenu, "InviteFriends");
 
             // The news: a row of one news item.
             NewsMenuItem news = ListRow(GameObject.Find("NewsMenu"), "NewsItemPrefab", typeof(NewsMenuItem), out avatar).GetComponent<NewsMenuItem>();
             news.Avatar = avatar;
-            news.NameText = Label(news.gameObject, "NameLabel");
-            news.TimeText = Label(news.gameObject, "TimeLabel");
-            news.DescriptionText = Label(news.gameObject, "DescriptionLabel");
+            news.NameText = ChildText(news.gameObject, "NameLabel");
+            news.TimeText = ChildText(news.gameObject, "TimeLabel");
+            news.DescriptionText = ChildText(news.gameObject, "DescriptionLabel");
             news.Icon = Child(news.gameObject, "NewsIcon", typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>();
-        }
-
-        /// <summary>A side menu button that sends the function to the side menu when released.</summary>
-        private static void SideMenuButton(GameObject sideMenu, string name, string function)
-        {
-            GameObject go = Child(sideMenu, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(ValueToTween), typeof(SideMenuButton));
-            SideMenuButton button = go.GetComponent<SideMenuButton>();
-            button.Receiver = sideMenu;
-            button.Function = function;
         }
 
         /// <summary>A button (UIButton or a kind of it) that sends the function to the target when released.</summary>
@@ -105,13 +96,13 @@ namespace Host
         {
             GameObject row = Child(Prefab(parent, name + "Holder"), name, typeof(BoxCollider), typeof(Resizable3Slice), type);
             avatar = Avatar(row, "Avatar").GetComponent<PlayerAvatar>();
-            avatar.RankText = Label(avatar.gameObject, "AvatarRankLabel");
-            avatar.Name = Label(avatar.gameObject, "AvatarNameLabel");
+            avatar.RankText = ChildText(avatar.gameObject, "AvatarRankLabel");
+            avatar.Name = ChildText(avatar.gameObject, "AvatarNameLabel");
             return row;
         }
 
         /// <summary>A text under a parent.</summary>
-        private static exSpriteFont Label(GameObject parent, string name)
+        private static exSpriteFont ChildText(GameObject parent, string name)
         {
             return Child(parent, name, typeof(exSpriteFont)).GetComponent<exSpriteFont>();
         }
