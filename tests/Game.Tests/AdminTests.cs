@@ -28,22 +28,24 @@ namespace Game.Tests
         public void ThePreloginPanelChangesTheServerAndSimulatesALoginFailure()
         {
             Phone.FreshInstallUpToTheChoice();
-            Phone.Tap("AdminButton");
-            Phone.Tap("ChangeServerAdminPanelButton");
-            Phone.Tap("ServerDevelopment");
+            TapWhenShown("AdminButton");
+            TapWhenShown("ChangeServerAdminPanelButton");
+            TapWhenShown("ServerDevelopment");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("CurrentServerText") == "Development", 5f), Phone.Screen());
             Assert.Equal(CKMClient.ServerType.Development, JellySingletonHolder<ICKMClient, CKMClient>.Instance.TargetServer);
-            Phone.Tap("CustomServerInputField");
-            Assert.True(Engine.TypeText(LocalAddress));
-            Phone.RunUntil(() => false, 0.2f);
-            Phone.Tap("CustomServerButton");
-            Assert.Equal(LocalAddress, Phone.TextOf("CurrentServerText"));
+            TapWhenShown("CustomServerInputField");
+            Assert.True(Phone.RunUntil(() => Engine.TypeText(LocalAddress), 5f));
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("CustomServerInputField") == LocalAddress, 5f), Phone.Screen());
+            TapWhenShown("CustomServerButton");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("CurrentServerText") == LocalAddress, 5f), Phone.Screen());
             Assert.Equal(LocalAddress, JellySingletonHolder<PreloginManager, PreloginManager>.Instance.Data.OverrideConnectionString);
 
-            Phone.Tap("ChangeServerAdminPanelButton");
-            Phone.Tap("ServerDebugAdminPanelButton");
-            Phone.Tap("OnDebugActivateToggle");
-            Phone.Tap("OnLoginConnectionFailureToggle");
-            Phone.Tap("PlayButton");
+            TapWhenShown("ChangeServerAdminPanelButton");
+            TapWhenShown("ServerDebugAdminPanelButton");
+            TapWhenShown("OnDebugActivateToggle");
+            TapWhenShown("OnLoginConnectionFailureToggle");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("OnLoginConnectionFailureToggle").GetComponent<UnityEngine.UI.Toggle>().isOn, 5f));
+            TapWhenShown("PlayButton");
 
             // The simulated failure offers a retry; the retry reaches the custom address.
             Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, Phone.LoginSeconds), Phone.Screen());
@@ -58,12 +60,12 @@ namespace Game.Tests
             Phone.NewGuestInMainLevel();
             Assert.True(SaveManager.IsConnectedRegular);
 
-            Phone.Tap("AdminButton");
-            Assert.Equal("Close", Phone.TextOf("OpenPanelButtonText"));
+            TapWhenShown("AdminButton");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("OpenPanelButtonText") == "Close", 5f), Phone.Screen());
             Assert.Equal(LoginResponseContainer.LoginResponse.Key, Phone.TextOf("SecretKeyInputField"));
-            Phone.Tap("ClearPlayerPrefs");
+            TapWhenShown("ClearPlayerPrefs");
 
-            Assert.False(SaveManager.IsConnectedRegular);
+            Assert.True(Phone.RunUntil(() => !SaveManager.IsConnectedRegular, 5f));
         }
 
         [Fact]
@@ -73,9 +75,9 @@ namespace Game.Tests
             string key = LoginResponseContainer.LoginResponse.Key;
             bool canUseCheat = GameManager.Instance.CanUseCheat;
 
-            Phone.Tap("AdminButton");
-            Phone.Tap("ResetButton");
-            Assert.NotEqual(canUseCheat, GameManager.Instance.CanUseCheat);
+            TapWhenShown("AdminButton");
+            TapWhenShown("ResetButton");
+            Assert.True(Phone.RunUntil(() => GameManager.Instance.CanUseCheat != canUseCheat, 5f));
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == "ARE YOU SURE?", 5f), Phone.Screen());
             Phone.RunUntil(() => false, 1f);
             Phone.Tap("ConfirmButton");
@@ -83,6 +85,13 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => Application.loadedLevel == 0, 10f), Phone.Screen());
             Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             Assert.NotEqual(key, LoginResponseContainer.LoginResponse.Key);
+        }
+
+        /// <summary>Taps the control once it shows (a panel opens on the frame after its button's click).</summary>
+        private static void TapWhenShown(string name)
+        {
+            Assert.True(Phone.RunUntil(() => Engine.FindActive(name) != null, 5f), Phone.Screen());
+            Phone.Tap(name);
         }
     }
 }
