@@ -4,8 +4,8 @@ namespace Host
 {
     /// <summary>
     /// The slot machine of the ship's interior (the side menu's daily-slot button leads there): the token stack and
-    /// its coin, the free coin, the reels' result, the treasure chest, the paytable with its close button and, for development
-    /// servers, the paytable's cheat buttons.
+    /// its coin, the free coin, the reels' result, the treasure chest, the paytable with its close button and, for
+    /// development servers, the paytable's cheat buttons.
     /// </summary>
     public static partial class Levels
     {
@@ -32,20 +32,23 @@ namespace Host
             Button(slot, "TreasureChest", slot, "OpenTreasureChest");
 
             GameObject daily = GameObject.Find("DailySpin");
-            daily.GetComponent<DailySpin>().Paytable = Button(daily, "Paytable", daily, "OpenPaytable").GetComponent<MeshRenderer>();
+            GameObject paytableBoard = Button(daily, "Paytable", daily, "OpenPaytable");
+            daily.GetComponent<DailySpin>().Paytable = paytableBoard.GetComponent<MeshRenderer>();
 
             // The coin-already-inserted and locked-chest messages show in the simple text popup's own text.
             GameObject gui = GameObject.Find("GUIManager");
             Child(gui.transform.Find("SimpleTextPopup").gameObject, "Text", typeof(exSpriteFont));
 
             GameObject paytable = gui.transform.Find("PaytablePopup").gameObject;
-            paytable.GetComponent<PaytablePopup>().CloseButton = Button(paytable, "CloseButton", gui, "ClosePaytable").GetComponent<UIButton>();
+            GameObject close = Button(paytable, "CloseButton", gui, "ClosePaytable");
+            paytable.GetComponent<PaytablePopup>().CloseButton = close.GetComponent<UIButton>();
             PaytableCheat cheat = Child(paytable, "PaytableCheat", typeof(PaytableCheat)).GetComponent<PaytableCheat>();
             cheat.CheatButtons = new System.Collections.Generic.List<GameObject>();
             for (int i = 0; i < SlotResultCount; i++)
             {
                 string id = i.ToString();
-                GameObject button = Child(cheat.gameObject, "CheatWin" + (i + 1), typeof(RectTransform), typeof(UnityEngine.UI.Button));
+                GameObject button = Child(cheat.gameObject, "CheatWin" + (i + 1), typeof(RectTransform),
+                    typeof(UnityEngine.UI.Button));
                 button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => cheat.SetCheatResult(id));
                 cheat.CheatButtons.Add(button);
             }

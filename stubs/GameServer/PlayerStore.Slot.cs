@@ -106,7 +106,9 @@ namespace GameServer
             SlotRecord slot = Slot(record);
             response.SlotSpinTokens = slot.Tokens;
             response.HasFreeSlotSpin = slot.HasFreeToken;
-            response.NextFreeSlotSpinSeconds = slot.HasFreeToken ? 0 : (int)Math.Ceiling((slot.FreeTokenTime - DateTime.Now).TotalSeconds);
+            response.NextFreeSlotSpinSeconds = slot.HasFreeToken
+                ? 0
+                : (int)Math.Ceiling((slot.FreeTokenTime - DateTime.Now).TotalSeconds);
             response.FreeSpinsToOpenChest = FreeSpinsToOpenChest(record);
         }
 
