@@ -71,6 +71,11 @@ namespace Game.Tests
             {
                 PlayerPrefs.DeleteAll();
                 PlayerPrefs.Save();
+                string facebookSession = Path.Combine(Application.persistentDataPath, "facebook");
+                if (Directory.Exists(facebookSession))
+                {
+                    Directory.Delete(facebookSession, true);
+                }
             }
             Host.Levels.Register();
             Engine.LoadLevel(0);

@@ -35,14 +35,14 @@ namespace Facebook.Unity
 
         #region Init and login
 
-        /// <summary>Initialises the SDK, takes up the saved session if there is one, and calls back.</summary>
+        /// <summary>
+        /// Initialises the SDK, takes up the saved session if there is one (the same as the current one within a run,
+        /// so a game started again in the same process, as the tests do, finds what a new process would), and calls back.
+        /// </summary>
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            if (!IsInitialized)
-            {
-                IsInitialized = true;
-                AccessToken.CurrentAccessToken = LocalAccount.LoadSession();
-            }
+            IsInitialized = true;
+            AccessToken.CurrentAccessToken = LocalAccount.LoadSession();
 
             if (onInitComplete != null)
             {
