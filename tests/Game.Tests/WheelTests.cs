@@ -98,7 +98,8 @@ namespace Game.Tests
             SpinWheelResponse answer = FirstSpin();
             WheelSegmentEconomy segment = CKMClient.Instance.LatestWheelEconomy.GetEconomyForSlot(answer.SlotId);
             Assert.Equal(spins - 1 + (segment.EconomyType == WheelEconomyType.Spins ? segment.Amount : 0), answer.PlayerState.Spins);
-            Assert.Equal(answer.PlayerState.Spins.ToString("N0"), Phone.TextOf("SideMenu/SpinsText"));
+            Assert.Equal(answer.PlayerState.Spins, GameManager.Instance.Spins);
+            Assert.Equal(string.Format("{0}/{1}", Math.Min(answer.PlayerState.Spins, SpinBar.FAKE_SPINS), SpinBar.FAKE_SPINS), Phone.TextOf("SpinBar/SpinsText"));
             Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == answer.PlayerState.Cash.ToString("N0"), 5f), Phone.Screen());
             Assert.Equal(answer.SlotId * 30f, Wheel.Instance.WheelMesh.localEulerAngles.z, 1);
             Assert.Equal(TutorialManager.TutorialState.BasicGame, TutorialManager.Instance.CurrentState);
@@ -168,18 +169,51 @@ namespace Game.Tests
             return Phone.RunUntil(() => autoSpin.IsAutoSpinRunning, autoSpin.FullIgnitionTimeSecs + 5f);
         }
 
-        [Fact]
-        public void TheFirstHoldPastTheIgnitionExplainsAutoSpinThenItRunsUntilTheDarkBackgroundIsTapped()
+        /// <summary>Flips the settings menu's auto spin switch: the side menu opened, the settings, the switch, closed again.</summary>
+        private static void FlipAutoSpinSwitch()
+        {
+            Phone.Tap("SideMenu");
+            Assert.True(Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1, 3f));
+            Phone.Tap("SettingsButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("AutoSpinToggle") != null, 3f), Phone.Screen());
+            Phone.Tap("AutoSpinToggle");
+            Phone.Tap("SideMenu");
+            Assert.True(Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress <= 0, 3f));
+        }
+
+        /// <summary>
+        /// A player past the tutorial (which left auto spin off) who switched it on in the settings; answers auto
+        /// spin's controller.
+        /// </summary>
+        private static IAutoSpinController PlayerWithAutoSpinOn()
         {
             PlayerPastTheTutorial();
             IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
-            Phone.Tap("Cheat0");
+            Assert.False(autoSpin.IsAutoSpinActive);
+            FlipAutoSpinSwitch();
+            Assert.True(autoSpin.IsAutoSpinActive);
+            return autoSpin;
+        }
 
+        /// <summary>
+        /// Auto spin started as a player first does it: the hold spins once and opens auto spin's popup, whose OK
+        /// starts auto spin.
+        /// </summary>
+        private static void StartAutoSpin(IAutoSpinController autoSpin)
+        {
+            Phone.Tap("Cheat0");
             Assert.False(HoldForAutoSpin(autoSpin));
             Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, 10f), Phone.Screen());
             Assert.Equal("AUTO SPIN", Phone.TextOf("TitleText"));
             Phone.Tap("OkButton");
             Assert.True(Phone.RunUntil(() => autoSpin.IsAutoSpinRunning, 5f), Phone.Screen());
+        }
+
+        [Fact]
+        public void TheFirstHoldPastTheIgnitionExplainsAutoSpinThenItRunsUntilTheDarkBackgroundIsTapped()
+        {
+            IAutoSpinController autoSpin = PlayerWithAutoSpinOn();
+            StartAutoSpin(autoSpin);
             int spins = GameManager.Instance.Spins;
             Assert.True(Phone.RunUntil(() => GameManager.Instance.Spins <= spins - 3, 15f));
 
@@ -191,33 +225,23 @@ namespace Game.Tests
             Assert.Equal(stopped, GameManager.Instance.Spins);
         }
 
-        /// <summary>A player past the tutorial who has seen auto spin's popup; answers auto spin's controller.</summary>
-        private static IAutoSpinController PlayerWhoKnowsAutoSpin()
-        {
-            PlayerPastTheTutorial();
-            IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
-            autoSpin.HasShownTutorialPopup = true;
-            return autoSpin;
-        }
-
         [Fact]
         public void TheSettingsSwitchTurnsAutoSpinOff()
         {
-            IAutoSpinController autoSpin = PlayerWhoKnowsAutoSpin();
-            Phone.Tap("AutoSpinToggle");
+            IAutoSpinController autoSpin = PlayerWithAutoSpinOn();
+            FlipAutoSpinSwitch();
             Assert.False(autoSpin.IsAutoSpinActive);
 
             Phone.Tap("Cheat0");
             Assert.False(HoldForAutoSpin(autoSpin));
+            Assert.Null(Engine.FindActive("OkButton"));
         }
 
         [Fact]
         public void AutoSpinStopsWhenTheSpinsRunOutAndThenATapShowsTheOutOfSpinsOffer()
         {
-            IAutoSpinController autoSpin = PlayerWhoKnowsAutoSpin();
-            Phone.Tap("Cheat0");
-
-            Assert.True(HoldForAutoSpin(autoSpin), Phone.Screen());
+            IAutoSpinController autoSpin = PlayerWithAutoSpinOn();
+            StartAutoSpin(autoSpin);
             Assert.True(Phone.RunUntil(() => !autoSpin.IsAutoSpinRunning, 120f), Phone.Screen());
 
             Assert.Equal(0, GameManager.Instance.Spins);
