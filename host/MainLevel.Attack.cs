@@ -1,0 +1,56 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Level 1's attack and steal: the top menu's icon background that the attack menu sizes itself by, the
+    /// camera's clips to the attacked island and the steal islands, the
+    /// numbered buttons over the steal islands, and the action popup's OK, small OK and brag buttons.
+    /// </summary>
+    public static partial class Levels
+    {
+        #region Constants
+
+        /// <summary>The camera's clips to and from the attacked island and the steal islands.</summary>
+        private static readonly string[] AttackCameraClips = { "WheelToAttack", "WheelToAttack (Return)", "WheelToIslandsPoint", "PointToWheel" };
+
+        /// <summary>Length of each of those camera clips, in seconds.</summary>
+        private const float AttackCameraSeconds = 1.5f;
+
+        #endregion
+
+        #region Attack
+
+        static partial void WireAttack()
+        {
+            Child(GameObject.Find("TopMenu"), "IconBackground", typeof(MeshRenderer), typeof(tk2dSprite));
+            Animation camera = GameObject.Find("CameraManager").GetComponent<Animation>();
+            foreach (string clip in AttackCameraClips)
+            {
+                camera.GetClip(clip).length = AttackCameraSeconds;
+            }
+
+            GameObject gui = GameObject.Find("GUIManager");
+            StealButton[] stealButtons = new StealButton[StealIslandCount];
+            for (int i = 0; i < stealButtons.Length; i++)
+            {
+                stealButtons[i] = Child(gui, "StealButton" + (i + 1), typeof(BoxCollider), typeof(StealButton)).GetComponent<StealButton>();
+            }
+            gui.GetComponent<GUIManager>().StealButtons = stealButtons;
+            GameObject islandAvatars = GameObject.Find("IslandAvatars");
+            PlayerAvatar[] stealAvatars = new PlayerAvatar[StealIslandCount];
+            for (int i = 0; i < stealAvatars.Length; i++)
+            {
+                stealAvatars[i] = Avatar(islandAvatars, "StealAvatar" + (i + 1)).GetComponent<PlayerAvatar>();
+            }
+            islandAvatars.GetComponent<IslandAvatars>().StealAvatars = stealAvatars;
+
+            GameObject actionPopup = GameObject.Find("ActionPopup");
+            Button(actionPopup, "OKButton", actionPopup, "Hide");
+            Button(actionPopup, "SmallOKButton", actionPopup, "Hide");
+            Button(actionPopup, "BragButton", actionPopup, "Brag");
+        }
+
+        #endregion
+    }
+}
