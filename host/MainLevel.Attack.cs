@@ -37,6 +37,7 @@ namespace Host
                 stealButtons[i] = Child(gui, "StealButton" + (i + 1), typeof(BoxCollider), typeof(StealButton)).GetComponent<StealButton>();
             }
             gui.GetComponent<GUIManager>().StealButtons = stealButtons;
+            Prefab(gui, "FoundCashKing", typeof(GUIFader));
             GameObject islandAvatars = GameObject.Find("IslandAvatars");
             PlayerAvatar[] stealAvatars = new PlayerAvatar[StealIslandCount];
             for (int i = 0; i < stealAvatars.Length; i++)

@@ -138,19 +138,29 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The answer to a request the player may not make now (InvalidRequest), or to one of no known player.
+        /// </summary>
+        private static BaseServerResponse Refused(BaseServerResponse response, PlayerRecord record)
+        {
+            if (record != null)
+            {
+                response.ErrorCode = ErrorCodeType.InvalidRequest;
+            }
+            return response;
+        }
+
+        /// <summary>
         /// "v3.2/island/view/revenge" and "v3.2/island/view/news": the island of the player chosen from the
         /// revenge list or the news, who becomes the target of the player's attack.
         /// </summary>
         private BaseServerResponse ViewIsland(JObject request, string path)
         {
-            ErrorCodeType error;
-            PlayerRecord record = Authenticate(request, out error);
-            var response = new ViewIslandResponse { ErrorCode = error };
+            ViewIslandResponse response;
+            PlayerRecord record = Player(request, out response);
             PlayerRecord chosen = record == null ? null : ChosenPlayer(record, request);
-            if (record == null || chosen == null)
+            if (chosen == null)
             {
-                response.ErrorCode = record == null ? error : ErrorCodeType.InvalidRequest;
-                return response;
+                return Refused(response, record);
             }
             _targets[record] = chosen;
             response.WantedIsland = chosen.Island;
@@ -166,20 +176,14 @@ namespace GameServer
         /// </summary>
         private BaseServerResponse Attack(JObject request, string path)
         {
-            ErrorCodeType error;
-            PlayerRecord record = Authenticate(request, out error);
-            var response = new AttackResponse { ErrorCode = error };
-            if (record == null)
-            {
-                return response;
-            }
-            PlayerRecord target = path.EndsWith("random") ? null : ChosenPlayer(record, request);
+            AttackResponse response;
+            PlayerRecord record = Player(request, out response);
+            PlayerRecord target = record == null || path.EndsWith("random") ? null : ChosenPlayer(record, request);
             IslandItemType itemType;
-            if ((target == null && !_targets.TryGetValue(record, out target))
+            if ((target == null && (record == null || !_targets.TryGetValue(record, out target)))
                 || !Enum.TryParse(GetString(request, "ItemType"), out itemType))
             {
-                response.ErrorCode = ErrorCodeType.InvalidRequest;
-                return response;
+                return Refused(response, record);
             }
 
             int level = Math.Max(1, target.Island.Level);
@@ -206,29 +210,24 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A steal from one of the three islands the spin offered: it takes StealPercent of the owner's cash, and
-        /// tells who owned each island, with how much cash, and which one was the Cash King's.
+        /// A steal from one of the three islands the spin offered: it takes StealPercent of the owner's cash, all of
+        /// it when he is the Cash King, and tells who owned each island, with how much cash, and which one was the
+        /// Cash King's.
         /// </summary>
         private BaseServerResponse Steal(JObject request, string path)
         {
-            ErrorCodeType error;
-            PlayerRecord record = Authenticate(request, out error);
-            var response = new StealResponse { ErrorCode = error };
-            if (record == null)
-            {
-                return response;
-            }
-            PlayerRecord[] owners;
+            StealResponse response;
+            PlayerRecord record = Player(request, out response);
+            PlayerRecord[] owners = null;
             int index = GetInt(request, "StealIndex");
-            if (!_stealOwners.TryGetValue(record, out owners) || index < 0 || index >= owners.Length)
+            if (record == null || !_stealOwners.TryGetValue(record, out owners) || index < 0 || index >= owners.Length)
             {
-                response.ErrorCode = ErrorCodeType.InvalidRequest;
-                return response;
+                return Refused(response, record);
             }
 
             response.CashKingIndex = Array.IndexOf(owners, CashKing());
             PlayerRecord victim = owners[index];
-            response.StolenAmount = victim.State.Cash * StealPercent / 100;
+            response.StolenAmount = index == response.CashKingIndex ? victim.State.Cash : victim.State.Cash * StealPercent / 100;
             victim.State.Cash -= response.StolenAmount;
             record.State.Cash += response.StolenAmount;
             response.IslandIdentities = owners.Select(o => Copy(o.Meta, SimplePlayer.SimplePlayerType.Random)).ToArray();

@@ -28,28 +28,41 @@ namespace Game.Tests
         /// </summary>
         public WheelTests()
         {
+            _ownDeviceId = NewPhone();
+        }
+
+        public void Dispose()
+        {
+            BackToOwnPhone(_ownDeviceId);
+        }
+
+        /// <summary>The server stand-in started, and a phone of a new player; answers this machine's device id.</summary>
+        internal static object NewPhone()
+        {
             Phone.StartServer();
-            _ownDeviceId = DeviceId.GetValue(null);
+            object own = DeviceId.GetValue(null);
             DeviceId.SetValue(null, Guid.NewGuid().ToString("N"));
             foreach (string read in new[] { "_hasShowAutoSpinTutorialPopupInitialized", "_isAutoSpinActiveUserCtrlInitialized" })
             {
                 typeof(SaveManager).GetField(read, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             }
+            return own;
         }
 
-        public void Dispose()
+        /// <summary>The app stopped and this machine's own device id back.</summary>
+        internal static void BackToOwnPhone(object ownDeviceId)
         {
             Engine.Reset();
-            DeviceId.SetValue(null, _ownDeviceId);
+            DeviceId.SetValue(null, ownDeviceId);
         }
 
-        private static Button SpinButton
+        internal static Button SpinButton
         {
             get { return Wheel.Instance.WheelButton; }
         }
 
         /// <summary>A new guest, up to the tutorial's first-time message; answers the spins he has.</summary>
-        private static int NewGuestAtTheFirstTimeMessage()
+        internal static int NewGuestAtTheFirstTimeMessage()
         {
             Phone.NewGuestInMainLevel();
             Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, 5f), Phone.Screen());
@@ -57,7 +70,7 @@ namespace Game.Tests
         }
 
         /// <summary>The first spin: the tap that closes the first-time message; answers the server's answer.</summary>
-        private static SpinWheelResponse FirstSpin()
+        internal static SpinWheelResponse FirstSpin()
         {
             Phone.Tap("FirstTimeMessage");
             Assert.True(Phone.RunUntil(() => SpinButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning, 10f), Phone.Screen());
@@ -68,7 +81,7 @@ namespace Game.Tests
         /// A new guest who made his first spin (on the first slot, a cash one, as the cheat colliders set it) and
         /// finished the tutorial on this phone, started again.
         /// </summary>
-        private static void PlayerPastTheTutorial()
+        internal static void PlayerPastTheTutorial()
         {
             NewGuestAtTheFirstTimeMessage();
             Wheel.Instance.Cheat = 0;
@@ -81,7 +94,7 @@ namespace Game.Tests
         }
 
         /// <summary>Taps the spin button and runs until the server's answer has landed; answers it.</summary>
-        private static SpinWheelResponse Spin()
+        internal static SpinWheelResponse Spin()
         {
             SpinWheelResponse before = SpinButton.LastSpinResponse;
             Phone.Tap("Button");

@@ -1,0 +1,168 @@
+using System;
+using System.Linq;
+using GameServer;
+using Newtonsoft.Json.Linq;
+using PirateKings.Input;
+using Scripts.Web_Service;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 8, 12 and 13: the steal and the attack that a spin leads to, through the game's views and the server
+    /// stand-in, the replay of one left unplayed, and the server's rules they rest on (shields, the Cash King's
+    /// island, the revenge list's index).
+    /// </summary>
+    public class AttackTests : IDisposable
+    {
+        private readonly object _ownDeviceId = WheelTests.NewPhone();
+
+        public void Dispose()
+        {
+            WheelTests.BackToOwnPhone(_ownDeviceId);
+        }
+
+        /// <summary>The slots of the server stand-in's wheel that give an attack and a steal.</summary>
+        private const int AttackSlot = 1;
+        private const int StealSlot = 3;
+
+        /// <summary>The last answer of that type from the server, as the game received it.</summary>
+        private static Func<T> Last<T>() where T : BaseServerResponse
+        {
+            T last = null;
+            CKMClient.Instance.OnServerResponse += response => last = response as T ?? last;
+            return () => last;
+        }
+
+        /// <summary>Spins onto that slot with its cheat collider.</summary>
+        private static void SpinTo(int slot)
+        {
+            Phone.Tap("Cheat" + slot);
+            Phone.Tap("Button");
+        }
+
+        /// <summary>Runs until the attacked island's targets take taps.</summary>
+        private static void AtTheAttackedIsland()
+        {
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("AttackButtonShips") != null
+                && LegacyInputManager.Instance.CurrentInputMode == InputMode.GuiOnly, 20f), Phone.Screen());
+        }
+
+        /// <summary>Closes the action popup and runs until the game is back at the wheel.</summary>
+        private static void BackToTheWheel()
+        {
+            Phone.Tap("OKButton");
+            Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel
+                && !TransitionManager.Instance.IsTransitioning, 10f), Phone.Screen());
+        }
+
+        [Fact]
+        public void AStealSpinOffersThreeIslandsAndATapStealsFromItsOwnerAmongThemTheCashKing()
+        {
+            WheelTests.PlayerPastTheTutorial();
+            Func<StealResponse> steal = Last<StealResponse>();
+            string cashKing = CKMClient.Instance.LatestPlayerImage.CashKing.Name;
+            int cashKingCash = CKMClient.Instance.LatestPlayerImage.CashKingCash;
+
+            SpinTo(StealSlot);
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("StealButton1") != null
+                && TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Steal, 20f), Phone.Screen());
+            Phone.Tap("StealButton1");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
+
+            StealResponse answer = steal();
+            SimplePlayer victim = answer.IslandIdentities[0];
+            Assert.Equal(string.Format("You stole ${0:n0}\nfrom {1}!", answer.StolenAmount, victim.Name), Phone.TextOf("ActionPopup/MessageText"));
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == answer.PlayerState.Cash.ToString("N0"), 5f), Phone.Screen());
+            Assert.Equal(victim.Name, Phone.TextOf("IslandAvatars/StealAvatar1/Name"));
+            Assert.Equal(cashKing, answer.IslandIdentities[answer.CashKingIndex].Name);
+            Assert.Equal(answer.CashKingIndex == 0, answer.StolenAmount == cashKingCash);
+            Assert.Equal(answer.CashKingIndex == 0, GUIManager.Instance.FoundCashKing.IsVisible);
+            BackToTheWheel();
+        }
+
+        [Fact]
+        public void AnAttackSpinLeadsToTheTargetsIslandAndATapOnAnItemFiresAtIt()
+        {
+            WheelTests.PlayerPastTheTutorial();
+            Func<AttackResponse> attack = Last<AttackResponse>();
+
+            SpinTo(AttackSlot);
+            AtTheAttackedIsland();
+            string target = Phone.TextOf("AttackMenu/TargetName");
+            Phone.Tap("AttackButtonShips");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
+
+            AttackResponse answer = attack();
+            string message = Phone.TextOf("ActionPopup/MessageText");
+            string[] starts = { target + " blocked your", "You damaged " + target, "You destroyed " + target };
+            Assert.StartsWith(starts[(int)answer.Result], message);
+            Assert.Contains(answer.GoldGained.ToString("N0"), message);
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == answer.PlayerState.Cash.ToString("N0"), 5f), Phone.Screen());
+            BackToTheWheel();
+        }
+
+        [Fact]
+        public void AnAttackLeftUnplayedIsReplayedAtTheNextLoginAndNotAfterItIsPlayed()
+        {
+            WheelTests.PlayerPastTheTutorial();
+            SpinTo(AttackSlot);
+            AtTheAttackedIsland();
+            string target = Phone.TextOf("AttackMenu/TargetName");
+
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            Assert.NotNull(LoginResponseContainer.LoginResponse.StoredAttackOrSteal);
+            AtTheAttackedIsland();
+            Assert.Equal(target, Phone.TextOf("AttackMenu/TargetName"));
+            Phone.Tap("AttackButtonShips");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
+
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            Assert.Null(LoginResponseContainer.LoginResponse.StoredAttackOrSteal);
+        }
+
+        [Fact]
+        public void AShieldBlocksOneAttackTheStealNamesTheCashKingsIslandAndTheRevengeIndexPicksFromTheNews()
+        {
+            var store = new PlayerStore();
+            string key = store.Login(new JObject { ["UDID"] = "rules", ["GameVersion"] = 250 }).Key;
+            Func<string, JObject, BaseServerResponse> call = (path, request) =>
+            {
+                request["secretKey"] = key;
+                return store.FindRule(path)(request, path);
+            };
+            foreach (PlayerStore.PlayerRecord other in store.OtherPlayers)
+            {
+                other.State.Shields = 1;
+            }
+
+            var spin = (SpinWheelResponse)call("v3.3/spin/wheel", new JObject { ["ExpectedResult"] = AttackSlot });
+            PlayerStore.PlayerRecord target = store.OtherPlayers.Single(o => o.Meta.Name == spin.RandomAttackTarget.Name);
+            var blocked = (AttackResponse)call("v3.2/attack/random", new JObject { ["ItemType"] = "Ships" });
+            Assert.Equal(AttackResult.Shield, blocked.Result);
+            Assert.Equal(0, target.State.Shields);
+            Assert.Equal(ErrorCodeType.InvalidRequest, call("v3.2/attack/random", new JObject { ["ItemType"] = "Ships" }).ErrorCode);
+
+            call("v3.3/spin/wheel", new JObject { ["ExpectedResult"] = StealSlot });
+            PlayerStore.PlayerRecord king = store.OtherPlayers.OrderByDescending(o => o.State.Cash).First();
+            int kingCash = king.State.Cash;
+            var steal = (StealResponse)call("v3.2/attack/steal", new JObject { ["StealIndex"] = 0 });
+            Assert.Equal(king.Meta.Name, steal.IslandIdentities[steal.CashKingIndex].Name);
+            Assert.Equal(steal.CashKingIndex == 0 ? kingCash : steal.CashAmounts[0] / 3, steal.StolenAmount);
+
+            PlayerStore.PlayerRecord player = store.FindByKey(key);
+            player.News.Add(new NewsItem { Type = NewsType.Attack, ByWhom = store.OtherPlayers[3].Meta });
+            player.News.Add(new NewsItem { Type = NewsType.Steal, ByWhom = store.OtherPlayers[4].Meta });
+            target = store.OtherPlayers[3];
+            target.State.Shields = 0;
+            var view = (ViewIslandResponse)call("v3.2/island/view/revenge", new JObject { ["RevengeIndex"] = 1 });
+            Assert.Same(target.Island, view.WantedIsland);
+            var hit = (AttackResponse)call("v3.2/attack/revenge", new JObject { ["RevengeIndex"] = 1, ["ItemType"] = "Ships" });
+            Assert.Equal(AttackResult.DamagedItem, hit.Result);
+            Assert.True(target.Island[IslandItemType.Ships].IsDamaged);
+        }
+    }
+}
