@@ -128,6 +128,13 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
             return;
         }
 
+        // The hand's animations need the assets set up, also for a player who comes back mid-tutorial.
+        TutorialAssets assets = TutorialAssets.Instance;
+        if (assets != null)
+        {
+            assets.Initialize();
+        }
+
         if (player != null && player.TotalSpins > 0)
         {
             CurrentState = TutorialState.BasicGame;
@@ -138,10 +145,8 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
         CurrentState = TutorialState.BeforeBasicGame;
         AnalyticsManager.LogSimpleEvent(AnalyticsManager.SimpleEventType.Tutorial_Started, true);
 
-        TutorialAssets assets = TutorialAssets.Instance;
         if (assets != null)
         {
-            assets.Initialize();
             Wheel.Instance.HideWheelForTutorial();
             assets.FirstTimeMessage.Show();
         }
