@@ -14,11 +14,11 @@ namespace Host
         {
             // The side menu's buttons send their function to the side menu.
             GameObject sideMenu = GameObject.Find("SideMenu");
-            MenuButton(sideMenu, "WheelMenuButton", "ButtonClickWheel");
-            MenuButton(sideMenu, "MyIslandButton", "ButtonClickMyIsland");
-            MenuButton(sideMenu, "IslandShopButton", "ButtonClickIslandShop");
-            MenuButton(sideMenu, "DailySlotButton", "ButtonClickDailySlot");
-            MenuButton(sideMenu, "MapButton", "ButtonClickMap");
+            SideMenuButton(sideMenu, "WheelMenuButton", "ButtonClickWheel");
+            SideMenuButton(sideMenu, "MyIslandButton", "ButtonClickMyIsland");
+            SideMenuButton(sideMenu, "IslandShopButton", "ButtonClickIslandShop");
+            SideMenuButton(sideMenu, "DailySlotButton", "ButtonClickDailySlot");
+            SideMenuButton(sideMenu, "MapButton", "ButtonClickMap");
 
             // The shop's prefabs lie under a switched-off holder, so that their copies are on once the shop
             // places them in its rows.
@@ -38,37 +38,11 @@ namespace Host
             // The navigation buttons ask GUIManager for their view; the finished-island message's button asks it
             // to sail to the next island.
             GameObject gui = GameObject.Find("GUIManager");
-            NavButton(gui, "WheelNavButton", "GoToWheel");
-            NavButton(gui, "IslandNavButton", "GoToIsland");
-            NavButton(gui, "SlotNavButton", "GoToSlotMachine");
-            NavButton(gui, "MapNavButton", "OnMapNavPress");
-            GameObject finished = Part(gui, "FinishedIsland", typeof(GUIFader));
-            GameObject nextIsland = Child(finished, "NextIslandButton", typeof(BoxCollider), typeof(UIButton));
-            Target(nextIsland.GetComponent<UIButton>(), gui, "MoveToNextIsland");
-        }
-
-        /// <summary>A button of the side menu that sends that function to the menu.</summary>
-        private static void MenuButton(GameObject sideMenu, string name, string function)
-        {
-            GameObject go = Child(sideMenu, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite),
-                typeof(ValueToTween), typeof(SideMenuButton));
-            SideMenuButton button = go.GetComponent<SideMenuButton>();
-            button.Receiver = sideMenu;
-            button.Function = function;
-        }
-
-        /// <summary>A navigation button of GUIManager that sends that function to it.</summary>
-        private static void NavButton(GameObject gui, string name, string function)
-        {
-            GameObject go = Child(gui, name, typeof(BoxCollider), typeof(NavigationButton));
-            Target(go.GetComponent<NavigationButton>(), gui, function);
-        }
-
-        /// <summary>A button that sends that function to the target.</summary>
-        private static void Target(UIButton button, GameObject target, string function)
-        {
-            button.Target = target;
-            button.Function = function;
+            Button(gui, "WheelNavButton", typeof(NavigationButton), gui, "GoToWheel");
+            Button(gui, "IslandNavButton", typeof(NavigationButton), gui, "GoToIsland");
+            Button(gui, "SlotNavButton", typeof(NavigationButton), gui, "GoToSlotMachine");
+            Button(gui, "MapNavButton", typeof(NavigationButton), gui, "OnMapNavPress");
+            Button(Part(gui, "FinishedIsland", typeof(GUIFader)), "NextIslandButton", typeof(UIButton), gui, "MoveToNextIsland");
         }
 
         #endregion

@@ -1,0 +1,210 @@
+using System;
+using System.Collections;
+using GameServer;
+using PirateKings.Input;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 17-21: the player's own island, against the server stand-in: build and repair an item, finish the island,
+    /// move between the views, view another player's island; and the rules they rest on (item prices, the completion
+    /// check, the transition guards).
+    /// </summary>
+    public class IslandTests : IDisposable
+    {
+        public IslandTests()
+        {
+            Phone.StartServer();
+        }
+
+        public void Dispose()
+        {
+            PlayerStore.FirstRaidSeconds = 120;
+            Engine.Reset();
+        }
+
+        private static Island PlayerIsland
+        {
+            get { return IslandManager.Instance.PlayerIsland; }
+        }
+
+        /// <summary>
+        /// A new player who has finished the tutorial, back in the main level on the wheel: the server forgets the
+        /// device's player (the reset's call), a new guest logs in, is marked as done with the tutorial, and starts
+        /// the game again.
+        /// </summary>
+        private static void PlayerPastTheTutorial()
+        {
+            Phone.NewGuestInMainLevel();
+            bool forgotten = false;
+            CKMClient.Instance.Cheat(response => forgotten = true);
+            Assert.True(Phone.RunUntil(() => forgotten, 5f), Phone.Screen());
+            Phone.NewGuestInMainLevel();
+            SaveManager.FinishedTutorial();
+            SaveManager.BoughtTutorialItem = true;
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            Assert.False(TutorialManager.Instance.InTutorial);
+        }
+
+        /// <summary>Taps once the game takes input again (no transition, no call to the server).</summary>
+        private static void TapWhenIdle(string name)
+        {
+            LegacyInputManager input = LegacyInputManager.Instance;
+            Assert.True(Phone.RunUntil(() => input.enabled && input.CurrentInputMode != InputMode.None
+                && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
+            Phone.Tap(name);
+        }
+
+        /// <summary>Opens the island shop from the side menu, on the island view.</summary>
+        private static void OpenShop()
+        {
+            TapWhenIdle("IslandShopButton");
+            Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.MyIslandView
+                && IslandShop.Instance.DraggbleUI.IsOpen && !TransitionManager.Instance.IsTransitioning, 5f), Phone.Screen());
+        }
+
+        /// <summary>Taps the shop's item of that type and level, and waits for the server's answer.</summary>
+        private static void TapShopItem(IslandItemType type, int level)
+        {
+            LegacyInputManager input = LegacyInputManager.Instance;
+            Assert.True(Phone.RunUntil(() => input.CurrentInputMode != InputMode.None && !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
+            Engine.Tap(IslandShop.Instance.ReturnItem(type, level - 1).gameObject);
+            Assert.True(Phone.RunUntil(() => !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
+        }
+
+        private static int ItemLevel(IslandItemType type)
+        {
+            return PlayerIsland.IslandObject[type].Level;
+        }
+
+        [Fact]
+        public void BuildingAnItemTakesItsPriceAndRaisesItsLevel()
+        {
+            PlayerPastTheTutorial();
+            OpenShop();
+            int price = IslandManager.GetItemPrice(1, IslandItemType.Ships, 1);
+
+            TapShopItem(IslandItemType.Ships, 1);
+
+            Assert.True(Phone.RunUntil(() => ItemLevel(IslandItemType.Ships) == 1, 5f), Phone.Screen());
+            string cash = (PlayerStore.StartingCash - price).ToString("N0");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == cash, 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuStars") == "1", 5f), Phone.Screen());
+        }
+
+        [Fact]
+        public void BuildingWithoutTheCashKeepsTheItemAndOffersCash()
+        {
+            PlayerPastTheTutorial();
+            OpenShop();
+            TapShopItem(IslandItemType.Animals, 1);
+            Assert.True(Phone.RunUntil(() => ItemLevel(IslandItemType.Animals) == 1, 5f), Phone.Screen());
+            int cash = CKMClient.Instance.LatestPlayerImage.Cash;
+            Assert.True(IslandManager.GetItemPrice(1, IslandItemType.Building, 1) > cash);
+
+            OpenShop();
+            TapShopItem(IslandItemType.Building, 1);
+
+            Assert.True(Phone.RunUntil(() => GUIManager.Instance.MessagePopup.CurrentPopupType == MessagePopup.PopupType.OutOfCash
+                || GUIManager.Instance.SimpleTextPopup.gameObject.activeInHierarchy, 5f), Phone.Screen());
+            Assert.Equal(0, ItemLevel(IslandItemType.Building));
+            Assert.Equal(cash, CKMClient.Instance.LatestPlayerImage.Cash);
+        }
+
+        [Fact]
+        public void RepairingADamagedItemTakesHalfItsPrice()
+        {
+            PlayerPastTheTutorial();
+            OpenShop();
+            TapShopItem(IslandItemType.Ships, 1);
+            Assert.True(Phone.RunUntil(() => ItemLevel(IslandItemType.Ships) == 1, 5f), Phone.Screen());
+
+            // Four raids while the player was away: two steals, an attack on his shield, and one on his ship.
+            PlayerStore.FirstRaidSeconds = -3 * PlayerStore.RaidIntervalSeconds;
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            PlayerStore.FirstRaidSeconds = 120;
+            Assert.True(Phone.RunUntil(() => PlayerIsland.IslandObject != null && PlayerIsland.IslandObject.Ship.IsDamaged, 5f), Phone.Screen());
+            int cash = CKMClient.Instance.LatestPlayerImage.Cash;
+
+            OpenShop();
+            TapShopItem(IslandItemType.Ships, 1);
+
+            Assert.True(Phone.RunUntil(() => !PlayerIsland.IslandObject.Ship.IsDamaged, 5f), Phone.Screen());
+            Assert.Equal(1, ItemLevel(IslandItemType.Ships));
+            string left = (cash - IslandManager.GetItemPrice(1, IslandItemType.Ships, 1) / 2).ToString("N0");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == left, 5f), Phone.Screen());
+        }
+
+        [Fact]
+        public void TheSideMenuMovesBetweenTheViews()
+        {
+            PlayerPastTheTutorial();
+            foreach (var step in new[]
+            {
+                Tuple.Create("MyIslandButton", TransitionManager.TransitionState.MyIslandView),
+                Tuple.Create("DailySlotButton", TransitionManager.TransitionState.SlotMachine),
+                Tuple.Create("WheelMenuButton", TransitionManager.TransitionState.Wheel)
+            })
+            {
+                TapWhenIdle(step.Item1);
+                Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == step.Item2
+                    && !TransitionManager.Instance.IsTransitioning, 5f), step.Item1 + ": " + Phone.Screen());
+            }
+        }
+
+        [Fact]
+        public void ATransitionAskedForDuringAnotherWaitsForItsEnd()
+        {
+            PlayerPastTheTutorial();
+            TransitionManager transitions = TransitionManager.Instance;
+            var order = new System.Collections.Generic.List<TransitionManager.TransitionState>();
+            GameManager.Instance.StartCoroutine(transitions.TransitionTo(TransitionManager.TransitionState.MyIslandView,
+                TransitionManager.TransitionTrigger.None, () => order.Add(transitions.CurrentState)));
+            GameManager.Instance.StartCoroutine(transitions.TransitionTo(TransitionManager.TransitionState.SlotMachine,
+                TransitionManager.TransitionTrigger.None, () => order.Add(transitions.CurrentState)));
+            GameManager.Instance.StartCoroutine(transitions.TransitionTo(TransitionManager.TransitionState.SlotMachine,
+                TransitionManager.TransitionTrigger.None, () => order.Add(transitions.CurrentState)));
+
+            Assert.True(Phone.RunUntil(() => order.Count == 3, 10f), Phone.Screen());
+            Assert.Equal(new[]
+            {
+                TransitionManager.TransitionState.MyIslandView, TransitionManager.TransitionState.SlotMachine,
+                TransitionManager.TransitionState.SlotMachine
+            }, order);
+            Assert.False(transitions.IsTransitioning);
+        }
+
+        [Fact]
+        public void ItemPricesRiseByTheirStepFromTheServersBasePrice()
+        {
+            new GameObject("IslandManager").AddComponent<IslandManager>().UpdateShopPrices(new Assets.Scripts.Web_Service.ServerObjects.IslandShopPrices
+            {
+                BasePrices = new[] { 100, 200, 300, 400, 500 },
+                PriceSteps = new[] { 0.5f, 0.25f, 0f, 1f, 0.5f }
+            });
+
+            Assert.Equal(100, IslandManager.GetItemPrice(1, IslandItemType.Artifacts, 1));
+            Assert.Equal(300, IslandManager.GetItemPrice(1, IslandItemType.Artifacts, 5));
+            Assert.Equal(400, IslandManager.GetItemPrice(7, IslandItemType.Nature, 5));
+            Assert.Equal(300, IslandManager.GetItemPrice(1, IslandItemType.Ships, 4));
+            Assert.Equal(1200, IslandManager.GetItemPrice(1, IslandItemType.Building, 3));
+        }
+
+        [Fact]
+        public void AnIslandIsCompleteOnlyWithEveryItemAtTheTopUndamaged()
+        {
+            IslandManager manager = new GameObject("IslandManager").AddComponent<IslandManager>();
+            Func<int, bool, PlayerIsland> island = (shipLevel, shipDamaged) => new PlayerIsland(new IslandItem(false, 5),
+                new IslandItem(false, 5), new IslandItem(false, 5), new IslandItem(false, 5), new IslandItem(shipDamaged, shipLevel), 1);
+
+            Assert.True(manager.CheckIslandCompletion(island(5, false)));
+            Assert.False(manager.CheckIslandCompletion(island(4, false)));
+            Assert.False(manager.CheckIslandCompletion(island(5, true)));
+        }
+    }
+}
