@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using GameServer;
 using PirateKings.Input;
 using UnityEngine;
@@ -76,6 +75,15 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
         }
 
+        /// <summary>A new player past the tutorial who has built the first level of that item.</summary>
+        private static void NewPlayerWithAnItem(IslandItemType type)
+        {
+            PlayerPastTheTutorial();
+            OpenShop();
+            TapShopItem(type, 1);
+            Assert.True(Phone.RunUntil(() => ItemLevel(type) == 1, 5f), Phone.Screen());
+        }
+
         private static int ItemLevel(IslandItemType type)
         {
             return PlayerIsland.IslandObject[type].Level;
@@ -99,10 +107,7 @@ namespace Game.Tests
         [Fact]
         public void BuildingWithoutTheCashKeepsTheItemAndOffersCash()
         {
-            PlayerPastTheTutorial();
-            OpenShop();
-            TapShopItem(IslandItemType.Animals, 1);
-            Assert.True(Phone.RunUntil(() => ItemLevel(IslandItemType.Animals) == 1, 5f), Phone.Screen());
+            NewPlayerWithAnItem(IslandItemType.Animals);
             int cash = CKMClient.Instance.LatestPlayerImage.Cash;
             Assert.True(IslandManager.GetItemPrice(1, IslandItemType.Building, 1) > cash);
 
@@ -118,10 +123,7 @@ namespace Game.Tests
         [Fact]
         public void RepairingADamagedItemTakesHalfItsPrice()
         {
-            PlayerPastTheTutorial();
-            OpenShop();
-            TapShopItem(IslandItemType.Ships, 1);
-            Assert.True(Phone.RunUntil(() => ItemLevel(IslandItemType.Ships) == 1, 5f), Phone.Screen());
+            NewPlayerWithAnItem(IslandItemType.Ships);
 
             // Four raids while the player was away: two steals, an attack on his shield, and one on his ship.
             PlayerStore.FirstRaidSeconds = -3 * PlayerStore.RaidIntervalSeconds;
