@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Assets.Scripts.Web_Service.ServerObjects;
+using Newtonsoft.Json.Linq;
 #endregion
 
 namespace GameServer
@@ -96,6 +97,104 @@ namespace GameServer
         #endregion
 
         #region Private Functions
+
+        partial void AddCompletedIslandRules()
+        {
+            AddRule("v3.2/island/completed/claim", ClaimBucket);
+            AddRule("v3.2/island/completed/upgrade", BuyPirate);
+        }
+
+        /// <summary>
+        /// The login's completed islands: the feature is on and unlocks past the first island; the economy of each
+        /// island left behind, its pirates, and the bucket as of now.
+        /// </summary>
+        partial void FillCompletedIslandsLogin(LoginResponse response, PlayerRecord record)
+        {
+            CompletedIslands islands = GetCompletedIslands(record);
+            response.DynamicParameters = response.DynamicParameters.Concat(new[]
+            {
+                new DynamicParameter { Name = DynamicParameterStrings.IS_COMPLETED_ISLANDS_ENABLED, Value = "1" },
+                new DynamicParameter { Name = DynamicParameterStrings.COMPLETED_ISLAND_UNLOCK_LEVEL, Value = "1" }
+            }).ToArray();
+            response.CompletedIslandEconomies = Enumerable.Range(1, record.Island.Level - 1).Select(NewCompletedIslandEconomy).ToArray();
+            response.CompletedIslandsData = islands.Pirates.Select(p => new CompletedIslandData((byte)p.Key, (byte)p.Value)).ToArray();
+            response.CompletedIslandsROIDays = RoiDays;
+            response.CurrentBucketCashAmount = CountBucket(islands);
+        }
+
+        /// <summary>
+        /// "v3.2/island/completed/claim": the bucket's cash goes to the player, and the bucket starts again empty.
+        /// </summary>
+        private BaseServerResponse ClaimBucket(JObject request, string path)
+        {
+            ErrorCodeType error;
+            PlayerRecord record = Authenticate(request, out error);
+            var response = new ClaimCompleteIslandsBucketResponse { ErrorCode = error };
+            if (record == null)
+            {
+                return response;
+            }
+            CompletedIslands islands = GetCompletedIslands(record);
+            response.ClaimAmount = CountBucket(islands);
+            record.State.Cash += response.ClaimAmount;
+            islands.BucketCash = 0;
+            response.NewBucketAmount = 0;
+            FillState(response, record);
+            return response;
+        }
+
+        /// <summary>
+        /// "v3.2/island/completed/upgrade": one more pirate on a completed island, for the price of that pirate;
+        /// the bucket keeps what it held at the old rate.
+        /// </summary>
+        private BaseServerResponse BuyPirate(JObject request, string path)
+        {
+            ErrorCodeType error;
+            PlayerRecord record = Authenticate(request, out error);
+            var response = new UpgradeCompleteIslandResponse { ErrorCode = error };
+            if (record == null)
+            {
+                return response;
+            }
+            CompletedIslands islands = GetCompletedIslands(record);
+            int island = GetInt(request, "islandIndex");
+            int pirates;
+            if (!islands.Pirates.TryGetValue(island, out pirates) || pirates >= MaxPirates)
+            {
+                response.ErrorCode = ErrorCodeType.InvalidRequest;
+            }
+            else
+            {
+                int price = NewCompletedIslandEconomy(island).UpgradePrices[pirates + 1];
+                if (record.State.Cash < price)
+                {
+                    response.ErrorCode = ErrorCodeType.NotEnoughCash;
+                }
+                else
+                {
+                    CountBucket(islands);
+                    record.State.Cash -= price;
+                    islands.Pirates[island] = pirates + 1;
+                }
+            }
+            response.CurrentBucketCashAmount = CountBucket(islands);
+            FillState(response, record);
+            return response;
+        }
+
+        /// <summary>
+        /// What the bucket holds now: its last count plus what the pirates produced since, never above its cap. The
+        /// count is kept as of now.
+        /// </summary>
+        private static int CountBucket(CompletedIslands islands)
+        {
+            int rate = islands.Pirates.Sum(p => NewCompletedIslandEconomy(p.Key).ProductionRates[p.Value]);
+            int cap = islands.Pirates.Sum(p => NewCompletedIslandEconomy(p.Key).BucketCaps[p.Value]);
+            DateTime now = DateTime.Now;
+            islands.BucketCash = Math.Min(cap, islands.BucketCash + rate * (now - islands.BucketTime).TotalHours);
+            islands.BucketTime = now;
+            return (int)islands.BucketCash;
+        }
 
         /// <summary>
         /// The island of that level is completed: it joins the player's completed islands with no pirates.
