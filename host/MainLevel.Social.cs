@@ -68,6 +68,19 @@ namespace Host
             display.SpinAmount = Label(noFriends, "InviteSpinsLabel");
             Button(noFriends, "InviteFriendsButton", typeof(UIButton), topMenu, "InviteFriends");
 
+            // Facebook from inside the game: the settings' connect and disconnect buttons, and the message popup's
+            // buttons that confirm or cancel the disconnect.
+            GameObject gui = GameObject.Find("GUIManager");
+            GameObject settings = GameObject.Find("SettingsMenu");
+            SettingsMenu settingsMenu = settings.GetComponent<SettingsMenu>();
+            settingsMenu.LoginButton = Button(settings, "FacebookLoginButton", typeof(UIButton), gui, "ConnectToFacebook").GetComponent<UIButton>();
+            settingsMenu.DisconnectButton = Button(settings, "FacebookDisconnectButton", typeof(UIButton), gui, "ShowFacebookDisconnectPopup").GetComponent<UIButton>();
+            GameObject messagePopup = gui.transform.Find("MessagePopup").gameObject;
+            MessagePopup message = messagePopup.GetComponent<MessagePopup>();
+            message.ConfirmButton = LabelledButton(messagePopup, "MessageConfirmButton", "ConfirmAction");
+            message.CancelButton = LabelledButton(messagePopup, "MessageCancelButton", "CancelClicked");
+            message.CloseButton = Button(messagePopup, "MessageCloseButton", typeof(UIButton), messagePopup, "CloseClicked").GetComponent<UIButton>();
+
             // The news: a row of one news item.
             NewsMenuItem news = ListRow(GameObject.Find("NewsMenu"), "NewsItemPrefab", typeof(NewsMenuItem), out avatar).GetComponent<NewsMenuItem>();
             news.Avatar = avatar;
@@ -94,6 +107,14 @@ namespace Host
             button.Target = target;
             button.Function = function;
             return go;
+        }
+
+        /// <summary>A button whose label the game sets, sending the function to its parent when released.</summary>
+        private static DynamicButton LabelledButton(GameObject parent, string name, string function)
+        {
+            DynamicButton button = Button(parent, name, typeof(DynamicButton), parent, function).GetComponent<DynamicButton>();
+            button.Text = Label(button.gameObject, name + "Label");
+            return button;
         }
 
         /// <summary>
