@@ -15,6 +15,12 @@ namespace Host
         /// <summary>How far below the top menu's content its fold sits: room for six rows of a list.</summary>
         private const float TopMenuListHeight = 700f;
 
+        /// <summary>The rows the invite popup's content has room for (a row is as tall as a sprite).</summary>
+        private const float InviteListRows = 6f;
+
+        /// <summary>The side of the invite popup's middle area, where a tap on a friend's row marks him.</summary>
+        private const float InviteAreaSize = 2000f;
+
         #endregion
 
         #region Social
@@ -77,9 +83,32 @@ namespace Host
             settingsMenu.DisconnectButton = Button(settings, "FacebookDisconnectButton", typeof(UIButton), gui, "ShowFacebookDisconnectPopup").GetComponent<UIButton>();
             GameObject messagePopup = gui.transform.Find("MessagePopup").gameObject;
             MessagePopup message = messagePopup.GetComponent<MessagePopup>();
-            message.ConfirmButton = LabelledButton(messagePopup, "MessageConfirmButton", "ConfirmAction");
-            message.CancelButton = LabelledButton(messagePopup, "MessageCancelButton", "CancelClicked");
+            message.ConfirmButton = LabelledButton(messagePopup, "MessageConfirmButton", messagePopup, "ConfirmAction");
+            message.CancelButton = LabelledButton(messagePopup, "MessageCancelButton", messagePopup, "CancelClicked");
             message.CloseButton = Button(messagePopup, "MessageCloseButton", typeof(UIButton), messagePopup, "CloseClicked").GetComponent<UIButton>();
+
+            // The invite popup: the friends list in its content (tall enough for the stand-in's friends), the area
+            // where a tap marks a friend, the name filter with select all or none, the send and collect buttons,
+            // the present, and the row of one friend.
+            GameObject invite = GameObject.Find("InvitePopup");
+            InvitePopup popup = invite.GetComponent<InvitePopup>();
+            popup.ContentSprite = Child(invite, "InviteContent", typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+            popup.ContentSprite.scale = new Vector3(1f, InviteListRows, 1f);
+            BoxCollider middle = Child(invite, "InviteMiddleArea").AddComponent<BoxCollider>();
+            middle.size = new Vector3(InviteAreaSize, InviteAreaSize, InviteAreaSize);
+            popup.MiddleCollider = middle;
+            GameObject filter = Child(invite, "filterSectionContainer");
+            Child(filter, "listFilterTextInput", typeof(RectTransform), typeof(UnityEngine.UI.InputField));
+            Child(filter, "visibleInputText", typeof(RectTransform), typeof(UnityEngine.UI.Text));
+            Label(LabelledButton(filter, "selectAllNoneButton", invite, "ClickSelectAllNone").gameObject, "selectAllNoneButtonText");
+            popup.InviteButton = Button(invite, "SendInvitesButton", typeof(UIButton), invite, "SendClicked").GetComponent<UIButton>();
+            popup.CollectButton = LabelledButton(invite, "CollectGiftButton", invite, "Close");
+            popup.Present = Child(invite, "InvitePresent", typeof(ShakingObject));
+            GameObject friendRow = Child(Prefab(invite, "InviteItemPrefabHolder"), "InviteItemPrefab", typeof(BoxCollider), typeof(InviteItem));
+            InviteItem friend = friendRow.GetComponent<InviteItem>();
+            popup.InviteItemPrefab = friend;
+            friend.NameText = Child(friendRow, "FriendNameLabel", typeof(RectTransform), typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+            friend.SpinAmount = Label(friendRow, "FriendSpinsLabel");
 
             // The news: a row of one news item.
             NewsMenuItem news = ListRow(GameObject.Find("NewsMenu"), "NewsItemPrefab", typeof(NewsMenuItem), out avatar).GetComponent<NewsMenuItem>();
@@ -109,10 +138,10 @@ namespace Host
             return go;
         }
 
-        /// <summary>A button whose label the game sets, sending the function to its parent when released.</summary>
-        private static DynamicButton LabelledButton(GameObject parent, string name, string function)
+        /// <summary>A button whose label the game sets, sending the function to the target when released.</summary>
+        private static DynamicButton LabelledButton(GameObject parent, string name, GameObject target, string function)
         {
-            DynamicButton button = Button(parent, name, typeof(DynamicButton), parent, function).GetComponent<DynamicButton>();
+            DynamicButton button = Button(parent, name, typeof(DynamicButton), target, function).GetComponent<DynamicButton>();
             button.Text = Label(button.gameObject, name + "Label");
             return button;
         }
