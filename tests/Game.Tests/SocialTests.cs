@@ -24,6 +24,7 @@ namespace Game.Tests
         {
             PlayerStore.FirstRaidSeconds = 120;
             PlayerStore.RaidIntervalSeconds = 240;
+            Facebook.Unity.FB.LogOut();
             Engine.Reset();
         }
 
@@ -45,6 +46,14 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The settings' connect button: the game loads again and logs in with the Facebook stand-in's user.</summary>
+        private static void ConnectFacebook()
+        {
+            Assert.True(TapUntil("FacebookLoginButton", () => Application.loadedLevel == 0), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && FacebookProxy.Instance.IsLoggedIn, Phone.LoginSeconds), Phone.Screen());
+            NewGuestAtTheMenus(false);
+        }
+
         /// <summary>Taps once the game takes input (not while a transition or a server call holds it).</summary>
         private static void TapWhenIdle(string name)
         {
@@ -52,6 +61,20 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => input.enabled && input.CurrentInputMode != InputMode.None
                 && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
             Phone.Tap(name);
+        }
+
+        /// <summary>Taps (again, should the game have been busy) until the condition holds; answers whether it did.</summary>
+        private static bool TapUntil(string name, Func<bool> condition)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                TapWhenIdle(name);
+                if (Phone.RunUntil(condition, 5f))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>The text of the row of that index in a list, or null.</summary>
@@ -65,8 +88,7 @@ namespace Game.Tests
         {
             NewGuestAtTheMenus();
 
-            TapWhenIdle("ButtonLeaderboards");
-            Assert.True(Phone.RunUntil(() => RowText("Global", "ScoreItemPrefab", 0, "NameLabel") != null, 5f), Phone.Screen());
+            Assert.True(TapUntil("ButtonLeaderboards", () => RowText("Global", "ScoreItemPrefab", 0, "NameLabel") != null), Phone.Screen());
             SimplePlayer[] top = LoginResponseContainer.LoginResponse.GlobalHighScores;
             for (int i = 0; i < top.Length; i++)
             {
@@ -93,8 +115,7 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => SideMenu.Instance.NewsCounter.NotificationCount >= 2, 5f), Phone.Screen());
             int rows = SideMenu.Instance.NewsCounter.NotificationCount;
 
-            TapWhenIdle("ButtonIslandNews");
-            Assert.True(Phone.RunUntil(() => RowText("News Items", "NewsItemPrefab", rows - 1, "DescriptionLabel") != null, 5f), Phone.Screen());
+            Assert.True(TapUntil("ButtonIslandNews", () => RowText("News Items", "NewsItemPrefab", rows - 1, "DescriptionLabel") != null), Phone.Screen());
             Assert.Equal(news[1].ByWhom.Name, RowText("News Items", "NewsItemPrefab", rows - 2, "NameLabel"));
             Assert.Equal(news[0].ByWhom.Name, RowText("News Items", "NewsItemPrefab", rows - 1, "NameLabel"));
             Assert.Equal("4m ago", RowText("News Items", "NewsItemPrefab", rows - 1, "TimeLabel"));
@@ -106,6 +127,62 @@ namespace Game.Tests
             TapWhenIdle("FooterCloseButton");
             Assert.True(Phone.RunUntil(() => SaveManager.GetLastReadNews() != DateTime.MinValue, 5f), Phone.Screen());
             Assert.Equal(0, NewsManager.Instance.UnreadNewsCount);
+        }
+
+        [Fact]
+        public void ConnectingFacebookInTheSettingsLogsInAgainWithTheBonusAndDisconnectingLogsOut()
+        {
+            NewGuestAtTheMenus();
+            LoginResponse guest = LoginResponseContainer.LoginResponse;
+
+            // The guest's account takes the Facebook user (and the bonus) unless the user has an account already.
+            ConnectFacebook();
+            LoginResponse login = LoginResponseContainer.LoginResponse;
+            Assert.True(login.IsConnectedToFacebook);
+            Assert.Equal(login.DidReceiveFBBonus, login.Key == guest.Key);
+            if (login.DidReceiveFBBonus)
+            {
+                Assert.Equal(guest.PlayerState.Spins + guest.Variables.fb_connect_spin_bonus, login.PlayerState.Spins);
+                Assert.Equal(guest.PlayerState.Cash + guest.Variables.fb_connect_cash_bonus, login.PlayerState.Cash);
+            }
+
+            Assert.True(TapUntil("FacebookDisconnectButton", () => Phone.TextOf("MessageConfirmButtonLabel") == "DISCONNECT"), Phone.Screen());
+            TapWhenIdle("MessageConfirmButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PlayButton") != null, Phone.LoginSeconds), Phone.Screen());
+            Assert.False(SaveManager.IsConnectedToFacebook);
+        }
+
+        [Fact]
+        public void InvitingAllFriendsSavesThemAndTheServerGivesTheBonusSpins()
+        {
+            NewGuestAtTheMenus();
+            ConnectFacebook();
+            int spins = CKMClient.Instance.LatestPlayerImage.Spins;
+            string[] friends = FacebookProxy.Instance.NonPlayingFriends.Select(friend => friend.FullName).OrderBy(name => name).ToArray();
+            Assert.True(TapUntil("ButtonInvite", () => RowText("Content Holder", "InviteItemPrefab", friends.Length - 1, "FriendNameLabel") != null), Phone.Screen());
+            for (int i = 0; i < friends.Length; i++)
+            {
+                Assert.Equal(friends[i], RowText("Content Holder", "InviteItemPrefab", i, "FriendNameLabel"));
+            }
+
+            TapWhenIdle("InviteItemPrefab(Clone)#1");
+            Assert.Equal("1 selected", Phone.TextOf("InvitePopup/SelectedAmount"));
+            TapWhenIdle("listFilterTextInput");
+            Engine.TypeText(friends[0].Substring(0, 3).ToUpper());
+            Assert.True(Phone.RunUntil(() => RowText("Content Holder", "InviteItemPrefab", 1, "FriendNameLabel") == null, 5f), Phone.Screen());
+            Assert.Equal(friends[0], RowText("Content Holder", "InviteItemPrefab", 0, "FriendNameLabel"));
+            TapWhenIdle("listFilterTextInput");
+            Engine.TypeText(string.Empty);
+            Assert.True(Phone.RunUntil(() => RowText("Content Holder", "InviteItemPrefab", friends.Length - 1, "FriendNameLabel") != null, 5f), Phone.Screen());
+            TapWhenIdle("selectAllNoneButton");
+            Assert.Equal(friends.Length + " selected", Phone.TextOf("InvitePopup/SelectedAmount"));
+
+            TapWhenIdle("SendInvitesButton");
+            Assert.True(Phone.RunUntil(() => CKMClient.Instance.LatestPlayerImage.Spins > spins, 10f), Phone.Screen());
+            Assert.Equal(spins + LoginResponseContainer.LoginResponse.Variables.invite_all_spins_amount_bonus, CKMClient.Instance.LatestPlayerImage.Spins);
+            Assert.Equal(friends, SaveManager.InvitedFriends.OrderBy(name => name).ToArray());
+            Assert.True(InvitePopup.Instance.DidInviteAll);
+            Assert.Equal(friends.Length + "/" + friends.Length + " Friends", Phone.TextOf("InvitePopup/SelectedFriendsText"));
         }
 
         [Fact]
