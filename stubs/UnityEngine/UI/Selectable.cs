@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Selectable and the UI controls built on it (Button, Toggle, InputField, Slider, Scrollbar).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityStandIn;
 
 namespace UnityEngine.UI
 {
@@ -81,8 +82,8 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A UI text field: setting text calls onValueChange; a tap opens the on-screen keyboard, whose text comes into the field.</summary>
-    public class InputField : Selectable, IPointerClickHandler
+    /// <summary>A UI text field, shown with its text: setting text calls onValueChange. A click opens the on-screen keyboard, whose text it takes.</summary>
+    public class InputField : Selectable, IPointerClickHandler, ITextDisplay
     {
         /// <summary>The listeners of a change of text.</summary>
         public class OnChangeEvent : UnityEvent<string>
@@ -91,7 +92,6 @@ namespace UnityEngine.UI
 
         private string _text = string.Empty;
         private OnChangeEvent _onValueChange = new OnChangeEvent();
-        private TouchScreenKeyboard _keyboard;
 
         public string text
         {
@@ -114,17 +114,31 @@ namespace UnityEngine.UI
             set { _onValueChange = value; }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        private TouchScreenKeyboard _keyboard;
+
+        string ITextDisplay.DisplayedText
         {
-            _keyboard = TouchScreenKeyboard.Open(_text);
+            get { return _text; }
         }
 
-        private void Update()
+        public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (_keyboard != null)
+            if (IsInteractable())
             {
-                text = _keyboard.text;
-                _keyboard = _keyboard.done ? null : _keyboard;
+                _keyboard = TouchScreenKeyboard.Open(_text);
+            }
+        }
+
+        private void LateUpdate()
+        {
+            if (_keyboard == null)
+            {
+                return;
+            }
+            text = _keyboard.text;
+            if (_keyboard.done || !_keyboard.active)
+            {
+                _keyboard = null;
             }
         }
     }

@@ -1,0 +1,76 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// Level 1's store, purchases and offers: the side menu's store button, the premium store's icons and the
+    /// item it lists, with its price button.
+    /// </summary>
+    public static partial class Levels
+    {
+        #region Level 1: Store
+
+        /// <summary>Where the top menu's fold sits: the room of five store rows.</summary>
+        private const float ScrollFoldY = -560f;
+
+        static partial void WireStore()
+        {
+            // The side menu's store button opens the spin store.
+            GameObject sideMenu = GameObject.Find("SideMenu");
+            SideMenuButton storeButton = SideMenuButtonObject(sideMenu, "StoreButton");
+            storeButton.Receiver = sideMenu;
+            storeButton.Function = "ButtonClickStore";
+
+            // The store's tabs (each releases the other) switch between the cash and the spin rows; the balance
+            // icons (placed beside the balance by their sprite's size) and the listed item: its price button sends
+            // Purchase to the item.
+            GameObject store = GameObject.Find("PremiumStore");
+            TopButton cashTab = TabButton(store, "CashButton", "ShowCashStore");
+            TopButton spinsTab = TabButton(store, "SpinsButton", "ShowSpinStore");
+            cashTab.ConnectedButtons = new[] { spinsTab };
+            spinsTab.ConnectedButtons = new[] { cashTab };
+            Child(store, "CashIcon", typeof(MeshRenderer), typeof(tk2dSprite));
+            Child(store, "SpinsIcon", typeof(MeshRenderer), typeof(tk2dSprite));
+            GameObject item = Prefab(store, "PremiumStoreItemPrefab", typeof(PremiumStoreItem));
+            Button(item, "PriceButton", item, "Purchase");
+
+            // The top menu that shows the store: its fold sits at the bottom of the list's room (the rows of a
+            // list below it are hidden) and holds the footer's button, which closes the menu.
+            GameObject topMenu = GameObject.Find("TopMenu");
+            GameObject fold = GameObject.Find("TopMenu/ScrollFold");
+            fold.transform.localPosition = new Vector3(0f, ScrollFoldY, 0f);
+            Button(fold, "FooterCloseButton", topMenu, "Close");
+
+            // The message popup's purchase button (out of spins, out of cash) confirms the popup.
+            GameObject messagePopup = GameObject.Find("GUIManager/MessagePopup");
+            Button(Child(messagePopup, "PurchaseContainer"), "PurchaseButton", messagePopup, "ConfirmAction");
+
+            // The tutorial's first-time message waits hidden until the tutorial shows it (until then its check of
+            // every tap would take the taps of a player past the tutorial).
+            Child(GameObject.Find("TutorialAssets"), "FirstTimeMessage", typeof(BoxCollider), typeof(FirstTimeMessage)).SetActive(false);
+
+            // The rewarded video's popup: its confirm button (the popup sets its function) and its close button.
+            GameObject spinPromotion = GameObject.Find("SpinPromotionPopup");
+            Child(spinPromotion, "ConfirmButton", typeof(BoxCollider), typeof(DynamicButton)).GetComponent<DynamicButton>().Target = spinPromotion;
+            Button(spinPromotion, "CloseButton", spinPromotion, "CloseClicked");
+        }
+
+        /// <summary>A tab of the store, which sends the function to the store.</summary>
+        private static TopButton TabButton(GameObject store, string name, string function)
+        {
+            TopButton tab = Child(store, name, typeof(BoxCollider), typeof(TopButton)).GetComponent<TopButton>();
+            tab.Target = store;
+            tab.Function = function;
+            return tab;
+        }
+
+        /// <summary>A side menu button: its sprite shrinks and tints while pressed.</summary>
+        private static SideMenuButton SideMenuButtonObject(GameObject parent, string name)
+        {
+            return Child(parent, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(ValueToTween),
+                typeof(SideMenuButton)).GetComponent<SideMenuButton>();
+        }
+
+        #endregion
+    }
+}
