@@ -22,8 +22,8 @@ namespace Host
             storeButton.Function = "ButtonClickStore";
 
             // The store's tabs (each releases the other) switch between the cash and the spin rows; the balance
-            // icons (placed beside the balance by their sprite's size) and the listed item: its price button sends
-            // Purchase to the item.
+            // icons (placed beside the balance by their sprite's size), the balance's colours and the listed item:
+            // its price button sends Purchase to the item.
             GameObject store = GameObject.Find("PremiumStore");
             TopButton cashTab = TabButton(store, "CashButton", "ShowCashStore");
             TopButton spinsTab = TabButton(store, "SpinsButton", "ShowSpinStore");
@@ -31,6 +31,9 @@ namespace Host
             spinsTab.ConnectedButtons = new[] { cashTab };
             Child(store, "CashIcon", typeof(MeshRenderer), typeof(tk2dSprite));
             Child(store, "SpinsIcon", typeof(MeshRenderer), typeof(tk2dSprite));
+            PremiumStore premiumStore = store.GetComponent<PremiumStore>();
+            premiumStore.SpinBalanceTopColor = premiumStore.SpinBalanceBotColor = premiumStore.SpinBalanceOutlineColor = Color.white;
+            premiumStore.CashBalanceTopColor = premiumStore.CashBalanceBotColor = premiumStore.CashBalanceOutlineColor = Color.yellow;
             GameObject item = Prefab(store, "PremiumStoreItemPrefab", typeof(PremiumStoreItem));
             Button(item, "PriceButton", item, "Purchase");
 
@@ -41,9 +44,14 @@ namespace Host
             fold.transform.localPosition = new Vector3(0f, ScrollFoldY, 0f);
             Button(fold, "FooterCloseButton", topMenu, "Close");
 
-            // The message popup's purchase button (out of spins, out of cash) confirms the popup.
+            // The message popup's purchase button (out of spins, out of cash) confirms the popup; its own text (not
+            // a button's) and its amount's colours are the scene's.
             GameObject messagePopup = GameObject.Find("GUIManager/MessagePopup");
             Button(Child(messagePopup, "PurchaseContainer"), "PurchaseButton", messagePopup, "ConfirmAction");
+            MessagePopup popup = messagePopup.GetComponent<MessagePopup>();
+            popup.Text = Child(messagePopup, "MessageText", typeof(exSpriteFont)).GetComponent<exSpriteFont>();
+            popup.SpinTextColor = popup.SpinOutlineColor = Color.white;
+            popup.CashTextTopColor = popup.CashTextBotColor = popup.CashOutlineColor = Color.yellow;
 
             // The tutorial's first-time message waits hidden until the tutorial shows it (until then its check of
             // every tap would take the taps of a player past the tutorial).

@@ -69,6 +69,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OutOfSpinsThePopupQuickBuysItsPackage()
+        {
+            PlayerPastTheTutorial();
+            while (Client.LatestPlayerImage.Spins > 0)
+            {
+                SpinOnACashSlot();
+            }
+            GooglePlayBilling.IsPaid = true;
+
+            Phone.Tap("Button");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PurchaseButton") != null && Idle(), 5f), Phone.Screen());
+            Assert.Equal("You are out of spins", Phone.TextOf("MessagePopup/Title"));
+            Assert.Equal("+100", Phone.TextOf("MessagePopup/Amount"));
+            Phone.Tap("PurchaseButton");
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SimpleTextPopup/Text") != null, 10f), Phone.Screen());
+            Assert.Equal(100, Client.LatestPlayerImage.Spins);
+        }
+
+        [Fact]
         public void AfterEnoughSpinsTheBottleOffersAVideoAndTheServerGivesItsBonusSpins()
         {
             PlayerPastTheTutorial();
@@ -85,6 +105,29 @@ namespace Game.Tests
             Phone.Tap("ConfirmButton");
 
             Assert.True(Phone.RunUntil(() => Client.LatestPlayerImage.Spins == spins + 10, 5f), Phone.Screen());
+        }
+
+        #endregion
+
+        #region Rules
+
+        [Theory]
+        [InlineData(false, "Not enough cash!", "+40,000")]
+        [InlineData(true, "OH NO!", null)]
+        public void NotEnoughCashOffersThePackThatCoversTheShortfallUnlessTheNewsHoldAThefts(bool theft, string title, string amount)
+        {
+            PlayerPastTheTutorial();
+            var response = new BaseServerResponse { ErrorCode = ErrorCodeType.NotEnoughCash, PlayerState = Client.LatestPlayerImage, News = new NewsItem[0] };
+            if (theft)
+            {
+                response.News = new[] { new NewsItem { Type = NewsType.Steal, ByWhom = new SimplePlayer { Name = "Anne Bonny" }, StealData = new StealNewsData { StolenAmount = 1500 } } };
+            }
+
+            Assert.False(ShopManager.Instance.CheckPurchaseResponse(response, 30000));
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == title, 5f), Phone.Screen());
+            Assert.Equal(amount, Phone.TextOf("MessagePopup/Amount"));
+            Assert.Equal(theft ? "Anne Bonny just stole\n$1,500 from you!" : null, Phone.TextOf("MessagePopup/MessageText"));
         }
 
         #endregion
