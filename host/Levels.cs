@@ -90,6 +90,8 @@ namespace Host
         {
             Engine.RegisterLevel(PreloaderLevel, BuildPreloaderLevel);
             Engine.RegisterLevel(MainLevel, BuildMainLevel);
+            Engine.RegisterLevel(StressTestLevel, BuildStressTestLevel);
+            Engine.RegisterLevel(PrototypesLevel, BuildPrototypesLevel);
         }
 
         #endregion

@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -29,6 +30,15 @@ namespace Game.Tests
         {
             string path = Path.Combine(Application.persistentDataPath, "services", service + ".log");
             return File.Exists(path) ? File.ReadAllLines(path) : new string[0];
+        }
+
+        /// <summary>
+        /// True once the main level is shown and its input manager takes taps (no transition, no server call).
+        /// </summary>
+        private static bool TakesTaps()
+        {
+            return Phone.InMainLevel() && Object.FindObjectOfType<GameMidLoad>() == null &&
+                !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService;
         }
 
         /// <summary>What the game writes to standard output (its log) while the action runs.</summary>
@@ -83,7 +93,9 @@ namespace Game.Tests
 
             for (int i = 0; i < senders.Length; i++)
             {
-                Assert.Contains(ServiceLogLines(senders[i]).Skip(before[i]), line => line.Contains("General_New_Session"));
+                int skip = before[i];
+                string sender = senders[i];
+                Assert.True(Phone.RunUntil(() => ServiceLogLines(sender).Skip(skip).Any(line => line.Contains("General_New_Session")), 10f), sender);
             }
         }
 
@@ -110,6 +122,115 @@ namespace Game.Tests
             Assert.Contains("localads", attribution["RawAttributionData"]);
             Assert.Equal("localads", attribution["Referral"]);
             Assert.Equal("spring", attribution["SubPublisher"]);
+        }
+
+        [Fact]
+        public void AnErrorIsPostedToTheQueueThatThePreloginDataNames()
+        {
+            Phone.NewGuestInMainLevel();
+            int before = ServiceLogLines("sqs-reports").Length;
+
+            Debug.LogError("The cannon jammed");
+            Debug.LogWarning("The wind turned");
+            Engine.Run(3 * Engine.DefaultFrameSeconds, true);
+
+            string[] posted = ServiceLogLines("sqs-reports").Skip(before).ToArray();
+            JObject report = JObject.Parse(Assert.Single(posted));
+            Assert.Equal(PreloginManager.Instance.Data.LogURL, (string)report["payload"]["queue"]);
+            Assert.Equal("The cannon jammed", (string)report["payload"]["report"]["ErrorName"]);
+        }
+
+        [Fact]
+        public void SupportGetsTheTraceLogOfThisSession()
+        {
+            // A player back after the tutorial, whose taps no tutorial step holds.
+            Phone.NewGuestInMainLevel();
+            SaveManager.FinishedTutorial();
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(TakesTaps, Phone.LoginSeconds));
+            int before = ServiceLogLines("sendgrid").Length;
+
+            Phone.Tap("SupportButton");
+            Phone.RunUntil(() => ServiceLogLines("sendgrid").Length > before, 2f);
+
+            JObject mail = JObject.Parse(ServiceLogLines("sendgrid").Skip(before).Single());
+            Assert.StartsWith("TraceLog ", (string)mail["payload"]["subject"]);
+            Assert.Contains("Login: name: " + LoginResponseContainer.LoginResponse.PlayerMetaData.Name, (string)mail["payload"]["body"]);
+        }
+
+        [Fact]
+        public void TheNextRunReadsThePlayerThatThisRunSaved()
+        {
+            Phone.NewGuestInMainLevel();
+            LoginResponse login = LoginResponseContainer.LoginResponse;
+            Engine.Quit();
+            Engine.Reset();
+
+            Assert.True(SaveManager.IsConnectedRegular);
+            Assert.Equal(login.Key, SaveManager.RegularSecretKey);
+            Assert.Contains(login.Key + ";", SaveManager.AllSecretKeys);
+            Assert.Equal(login.PlayerMetaData.Name, SaveManager.LastPlayerName);
+            Assert.Equal(login.PlayerState.Cash, SaveManager.LoadPlayerImage().Cash);
+            Assert.Equal(login.Island.Level, SaveManager.LoadPlayerIslandImage().Level);
+        }
+
+        [Fact]
+        public void ANewPlayerSeesTheIntroUntilHeTapsTheFirstTimeMessage()
+        {
+            Phone.NewGuestInMainLevel();
+            IslandManager islands = IslandManager.Instance;
+            Assert.True(Phone.RunUntil(() => islands.VisibleWorld == IslandManager.WorldType.Intro, 5f));
+            Assert.False(islands.PlayerIslandContainer.activeSelf);
+
+            // The intro's timeline damages its island item on the way.
+            IntroIslandItem item = islands.GetComponentInChildren<IntroIslandItem>();
+            string damaged = ItemContainerBase.GetItemName(item.ItemType, item.Level, true);
+            Assert.True(Phone.RunUntil(() => item.Sprite.SpriteName == damaged, 10f));
+
+            Phone.Tap("FirstTimeMessage");
+            Assert.Equal(IslandManager.WorldType.Game, islands.VisibleWorld);
+            Assert.True(islands.PlayerIslandContainer.activeSelf);
+            Assert.Null(islands.GetComponentInChildren<Intro>());
+        }
+
+        [Fact]
+        public void TheFirstIslandMessageShowsWhileTheTutorialRaisesTheIsland()
+        {
+            Phone.NewGuestInMainLevel();
+            FirstIslandMessage message = TutorialAssets.Instance.FirstIslandMessage;
+            Assert.True(Phone.RunUntil(() => TutorialAssets.Instance.FirstTimeMessage.gameObject.activeSelf, 10f));
+            Assert.False(message.gameObject.activeSelf);
+
+            Phone.Tap("FirstTimeMessage");
+            for (int spin = 1; spin < 20 && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame; spin++)
+            {
+                Assert.True(Phone.RunUntil(() => !Wheel.Instance.IsSpinning && !WheelAnimationManager.Instance.IsPlaying() && TakesTaps(), 10f));
+                if (TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame)
+                {
+                    Phone.Tap("Button");
+                }
+            }
+
+            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BuildMines, 10f), TutorialManager.Instance.CurrentState + " " + GameManager.Instance.Spins + " " + WheelAnimationManager.Instance.IsPlaying());
+            Assert.True(message.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ConnectingWithFacebookUnlocksItsAchievementForTheSignedInPlayer()
+        {
+            PlayGamesSignIn.SignInLocalPlayer("g-1", "Captain");
+            try
+            {
+                Phone.FreshInstallUpToTheChoice();
+                Phone.Tap("LoginButton");
+                Assert.True(Phone.RunUntil(() => PlayGamesSignIn.GetAchievementProgress("achievement_facebook_connect") == 100, Phone.LoginSeconds), Phone.Screen());
+                Assert.True(LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+            }
+            finally
+            {
+                PlayGamesSignIn.RemoveLocalPlayer();
+                PlayGamesSignIn.ResetAchievements();
+            }
         }
     }
 }
