@@ -53,6 +53,15 @@ namespace Host
             popup.SpinTextColor = popup.SpinOutlineColor = Color.white;
             popup.CashTextTopColor = popup.CashTextBotColor = popup.CashOutlineColor = Color.yellow;
 
+            // The promotional popup, hidden until a promotion shows: the server's two pictures, the button (which
+            // runs the promotion's action) and the close button.
+            GameObject imagePopup = Part(GameObject.Find("GUIManager"), "ImagePopup", typeof(ImagePopup));
+            imagePopup.SetActive(false);
+            ImagePopup promotion = imagePopup.GetComponent<ImagePopup>();
+            promotion.Content = Child(imagePopup, "PromoContent", typeof(tk2dSpriteFromTexture)).GetComponent<tk2dSpriteFromTexture>();
+            promotion.Button = Button(imagePopup, "PromoButton", imagePopup, "Clicked").AddComponent<tk2dSpriteFromTexture>();
+            promotion.CloseButton = Button(imagePopup, "PromoCloseButton", imagePopup, "Close").GetComponent<UIButton>();
+
             // The tutorial's first-time message waits hidden until the tutorial shows it (until then its check of
             // every tap would take the taps of a player past the tutorial).
             Child(GameObject.Find("TutorialAssets"), "FirstTimeMessage", typeof(BoxCollider), typeof(FirstTimeMessage)).SetActive(false);

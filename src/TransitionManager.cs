@@ -132,6 +132,9 @@ public class TransitionManager : JellySingleton<TransitionManager, TransitionMan
         {
             OnTransitionEnd(TransitionState.Finished);
         }
+
+        // The popups queued at login (news, promotion, daily bonus) show once the player is on his island.
+        GUIManager.Instance.ShowQueuedPopups();
     }
 
     #endregion

@@ -82,6 +82,16 @@ namespace GameServer
             }
             path = string.Join("/", path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries));
 
+            byte[] image = store.GetImage(path);
+            if (image != null)
+            {
+                Console.WriteLine("{0:HH:mm:ss} {1} {2} -> image", DateTime.Now, context.Request.HttpMethod, path);
+                context.Response.ContentType = "image/png";
+                context.Response.OutputStream.Write(image, 0, image.Length);
+                context.Response.Close();
+                return;
+            }
+
             string summary;
             int status = 200;
             string json;

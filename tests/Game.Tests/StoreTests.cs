@@ -89,6 +89,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLoginsPromotionShowsItsPicturesAndItsButtonOpensTheCashStore()
+        {
+            PlayerPastTheTutorial();
+            Phone.Tap("MyIslandButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoButton") != null && GUIManager.Instance.ImagePopup.Content.texture != null, 10f), Phone.Screen());
+            Assert.True(GUIManager.Instance.PromoIcon.gameObject.activeSelf);
+
+            Phone.Tap("PromoButton");
+
+            Assert.True(Phone.RunUntil(() => StoreTexts("Amount").Length > 0, 5f), Phone.Screen());
+            Assert.Equal(LoginResponseContainer.LoginResponse.CashStorePremiumPackage.Items.Select(i => "$" + i.Amount.ToString("N0")), StoreTexts("Amount"));
+        }
+
+        [Fact]
         public void AfterEnoughSpinsTheBottleOffersAVideoAndTheServerGivesItsBonusSpins()
         {
             PlayerPastTheTutorial();
