@@ -55,7 +55,6 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             Console.Out.WriteLine("[" + type + "] " + text.Replace("\r\n", "\\n").Replace("\n", "\\n"));
-            if (type == LogType.Exception && Environment.GetEnvironmentVariable("STORE_DEBUG") != null) Console.Out.WriteLine(stackTrace);
             Application.LogCallback callback = Application._logCallback;
             if (callback == null || _inCallback)
             {
