@@ -24,12 +24,21 @@ namespace Host
         /// <summary>Frames run after a key press: down in one, up in the next.</summary>
         private const int KeyFrames = 2;
 
+        /// <summary>The command-line argument that names the platform (Android when not given).</summary>
+        private const string PlatformArgument = "platform=";
+
         #endregion
 
         #region Entry point
 
         public static int Main(string[] args)
         {
+            // platform=NAME runs the game as on that platform (a RuntimePlatform name, e.g. WebGLPlayer).
+            string platform = Array.Find(args, a => a.StartsWith(PlatformArgument, StringComparison.Ordinal));
+            if (platform != null)
+            {
+                Engine.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform.Substring(PlatformArgument.Length));
+            }
             Levels.Register();
             Engine.LoadLevel(Levels.FirstLevel(args));
 

@@ -502,6 +502,8 @@ public partial class CKMClient : JellySingleton<ICKMClient, CKMClient>, ICKMClie
     public void GetFacebookPurchaseStatus(string purchaseRequestId, bool isLongPoll, Action<InAppPurchaseResponse> callback = null)
     {
         var request = new FBPremiumStatusRequest(SecretKey, SessionToken, BusinessToken, purchaseRequestId);
+
+        StartCoroutine(_serverCommunicator.WebServiceCall("v3.2/facebook/purchase/status", SerializeRequest(request), GenerateCallbacksList(GenericResponseHandler<InAppPurchaseResponse>, callback), 0));
     }
 
     /// <summary>

@@ -502,6 +502,7 @@ public class FacebookProxy : JBSingleton<FacebookProxy>
 
     public void BuyItem(string itemUrl, string requestId, FacebookDelegate<FBResult> callback)
     {
+        FB.Canvas.Pay(itemUrl, requestId: requestId, callback: result => callback(new FBResult(result.RawResult, result.Error)));
     }
 
     public void PostToOpenGraph(

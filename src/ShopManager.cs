@@ -75,7 +75,7 @@ public class ShopManager : JellySingleton<ShopManager, ShopManager>
         SetProductIdsToLowerCase();
 
         //init the IAP manager
-        IAPManager = new AndroidIAPManager();
+        IAPManager = PirateKings.Managers.Helpers.RuntimePlatformHelper.IsWeb ? (IAPManagerBase)new FacebookIAPManager() : new AndroidIAPManager();
 
         IAPManager.Initialize();
         // The response handler is attached after Initialize, so a response raised during

@@ -24,6 +24,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            Engine.Platform = RuntimePlatform.Android;
             GooglePlayBilling.IsPaid = false;
             Engine.Reset();
             DeviceId.SetValue(null, null);
@@ -86,6 +87,25 @@ namespace Game.Tests
 
             Assert.True(Phone.RunUntil(() => Phone.TextOf("SimpleTextPopup/Text") != null, 10f), Phone.Screen());
             Assert.Equal(100, Client.LatestPlayerImage.Spins);
+        }
+
+        [Fact]
+        public void OnTheWebTheStoreSellsThroughFacebooksPayDialogWhichAnUnpaidPurchaseFails()
+        {
+            Engine.Platform = RuntimePlatform.WebGLPlayer;
+            Phone.FreshInstallUpToTheChoice();
+            Phone.Tap("LoginButton");
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, Phone.LoginSeconds), Phone.Screen());
+            Phone.Tap("FirstTimeMessage");
+            Assert.True(Phone.RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning && Idle(), 10f), Phone.Screen());
+            Phone.Tap("StoreButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
+            Assert.IsType<FacebookIAPManager>(ShopManager.Instance.IAPManager);
+            Assert.Equal("1.00", StoreTexts("CurrentPrice")[0]);
+
+            Phone.Tap("PriceButton");
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SimpleTextPopup/Text") == "The purchase\ndid not go through", 5f), Phone.Screen());
         }
 
         [Fact]

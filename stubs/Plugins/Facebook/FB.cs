@@ -111,6 +111,48 @@ namespace Facebook.Unity
 
         #endregion
 
+        #region Canvas
+
+        /// <summary>
+        /// The web (Canvas) calls: the pay dialog. It answers unpaid (the payment fails) unless a test's own call
+        /// sets it paid.
+        /// </summary>
+        public static class Canvas
+        {
+            /// <summary>The error code of a payment that failed.</summary>
+            public const int PaymentFailedCode = 1383003;
+
+            private static int _paymentCount;
+
+            /// <summary>The test-only switch: when true, the player pays in the dialog. Off by default; the game never sets it.</summary>
+            public static bool IsPaid { get; set; }
+
+            /// <summary>The pay dialog for a product (the URL of its description), bound to the request id.</summary>
+            public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
+                string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
+            {
+                var raw = new Dictionary<string, object> { { "request_id", requestId } };
+                if (IsPaid)
+                {
+                    _paymentCount++;
+                    raw["payment_id"] = _paymentCount.ToString(CultureInfo.InvariantCulture);
+                    raw["quantity"] = quantity.ToString(CultureInfo.InvariantCulture);
+                    raw["status"] = "completed";
+                }
+                else
+                {
+                    raw["error_code"] = PaymentFailedCode;
+                    raw["error_message"] = "The payment failed.";
+                }
+                if (callback != null)
+                {
+                    callback(new StandInResult(Json.Serialize(raw)));
+                }
+            }
+        }
+
+        #endregion
+
         #region Graph, requests and sharing
 
         /// <summary>A Graph request, answered from the local account.</summary>

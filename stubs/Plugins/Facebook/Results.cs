@@ -31,6 +31,11 @@ namespace Facebook.Unity
         Texture2D Texture { get; }
     }
 
+    /// <summary>The answer of the pay dialog (Canvas).</summary>
+    public interface IPayResult : IResult
+    {
+    }
+
     /// <summary>The answer of a login.</summary>
     public interface ILoginResult : IResult
     {
@@ -58,7 +63,7 @@ namespace Facebook.Unity
     /// <summary>
     /// The stand-in's answer to any call: the raw JSON, its dictionary or list, and the call's own values.
     /// </summary>
-    internal class StandInResult : IGraphResult, ILoginResult, IAppRequestResult, IShareResult
+    internal class StandInResult : IGraphResult, ILoginResult, IAppRequestResult, IShareResult, IPayResult
     {
         public StandInResult(string rawResult, string error = null, bool cancelled = false)
         {
