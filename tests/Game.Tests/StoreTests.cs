@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts.Web_Service.ServerObjects;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -162,6 +164,42 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == title, 5f), Phone.Screen());
             Assert.Equal(amount, Phone.TextOf("MessagePopup/Amount"));
             Assert.Equal(theft ? "Anne Bonny just stole\n$1,500 from you!" : null, Phone.TextOf("MessagePopup/MessageText"));
+        }
+
+        [Fact]
+        public void TheServerCreditsAGooglePlayReceiptOnlyWhenItsSignatureHoldsAndOnlyOnce()
+        {
+            var server = new GameServer.PlayerStore();
+            LoginResponse login = server.Login(new JObject { ["UDID"] = "receipts", ["GameVersion"] = 250 });
+            int cash = login.PlayerState.Cash;
+            string receipt = new JObject { ["orderId"] = "GPA.1", ["productId"] = "cash_store_2" }.ToString();
+            Func<string, string, string, InAppPurchaseResponse> buy = (item, body, signature) => (InAppPurchaseResponse)server.FindRule("v3.2/googlestore")(
+                new JObject { ["secretKey"] = login.Key, ["ItemId"] = item, ["ReceiptSignature"] = body + "-!-!-!" + signature }, "v3.2/googlestore");
+
+            Assert.False(buy("cash_store_2", receipt, "forged").IsValid);
+            Assert.False(buy("spin_store_5", receipt, GooglePlayBilling.Sign(receipt)).IsValid);
+            InAppPurchaseResponse paid = buy("CASH_STORE_2", receipt, GooglePlayBilling.Sign(receipt));
+            Assert.False(buy("cash_store_2", receipt, GooglePlayBilling.Sign(receipt)).IsValid);
+
+            Assert.True(paid.IsValid);
+            Assert.Equal(InAppType.Cash, paid.PurchaseType);
+            Assert.Equal(login.CashStorePremiumPackage.Items[1].Amount, paid.Amount);
+            Assert.Equal(cash + paid.Amount, paid.PlayerState.Cash);
+        }
+
+        [Fact]
+        public void TheDaysPromotionGoesWithItsFirstLoginAndTheSessionsOneWithTheOthers()
+        {
+            var server = new GameServer.PlayerStore();
+            var request = new JObject { ["UDID"] = "promotions", ["GameVersion"] = 250 };
+
+            PromotionalPopupData first = server.Login(request).PromotionalData;
+            PromotionalPopupData second = server.Login(request).PromotionalData;
+
+            Assert.Equal(PromotionalBehaviorType.PerDay, first.Behavior);
+            Assert.Equal(PromotionalPopupType.SpinStore, first.PromotionalPopupType);
+            Assert.Equal(PromotionalBehaviorType.PerSession, second.Behavior);
+            Assert.Equal(PromotionalPopupType.CashStore, second.PromotionalPopupType);
         }
 
         #endregion
