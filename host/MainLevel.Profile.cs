@@ -22,8 +22,8 @@ namespace Host
             WireInnerMenu(settings, profile);
 
             // Settings: each control sends its message to the settings menu (the fan page to the GUI manager).
-            Buttons(settings, settings, "SupportButton", "OpenSupport", "HelpButton", "OpenHelp", "CreditsButton", "OpenCredits",
-                "GooglePlayService", "GooglePlayClicked", "SubmitPromoCode", "SubmitPromiCode");
+            Buttons(settings, settings, "HelpButton", "OpenHelp", "CreditsButton", "OpenCredits", "GooglePlayService", "GooglePlayClicked",
+                "SubmitPromoCode", "SubmitPromiCode");
             Button(settings, "FanPageButton", gui, "VisitFanPage");
             Child(settings, "PromoText", typeof(exSpriteFont));
             Child(settings, "PromoCode", typeof(BoxCollider), typeof(PromoCode));
@@ -35,8 +35,6 @@ namespace Host
             GUIManager guiManager = gui.GetComponent<GUIManager>();
             guiManager.AudioVolumeSlider = VolumeSlider(settings, "AudioVolumeSlider");
             guiManager.MusicVolumeSlider = VolumeSlider(settings, "MusicVolumeSlider");
-            // The sound effects are set by code that is not in the scene: none here (PlayFX then plays nothing).
-            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
             GameObject sound = Child(settings, "SoundController", typeof(SoundController));
             Child(sound, "SFXMuted", typeof(MeshRenderer), typeof(tk2dSprite)).SetActive(false);
             Child(sound, "MusicMuted", typeof(MeshRenderer), typeof(tk2dSprite)).SetActive(false);
@@ -108,7 +106,7 @@ namespace Host
 
         /// <summary>
         /// The side menu's inner menu holds the settings and the profile, each shown by its side menu button once
-        /// the side menu is open; all three are hidden until then.
+        /// the side menu is open; closing the inner menu hides all three.
         /// </summary>
         private static void WireInnerMenu(GameObject settings, GameObject profile)
         {
@@ -117,23 +115,11 @@ namespace Host
             SideMenu sideMenu = sideMenuObject.GetComponent<SideMenu>();
             sideMenu.Settings = innerMenu.GetComponent<InnerMenu>().Settings = settings;
             sideMenu.Profile = profile;
-            SideMenuButton(sideMenuObject, "SettingsButton", "ButtonClickSettings");
-            SideMenuButton(sideMenuObject, "ProfileButton", "ButtonClickEditProfile");
+            MenuButton(sideMenuObject, "SettingsButton", "ButtonClickSettings");
+            MenuButton(sideMenuObject, "ProfileButton", "ButtonClickEditProfile");
             innerMenu.AddComponent<BoxCollider>();
             settings.transform.SetParent(innerMenu.transform, false);
             profile.transform.SetParent(innerMenu.transform, false);
-            settings.SetActive(false);
-            profile.SetActive(false);
-            innerMenu.SetActive(false);
-        }
-
-        /// <summary>A button of the side menu, which sends its message to the side menu.</summary>
-        private static void SideMenuButton(GameObject sideMenu, string name, string function)
-        {
-            GameObject go = Child(sideMenu, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(ValueToTween), typeof(SideMenuButton));
-            SideMenuButton button = go.GetComponent<SideMenuButton>();
-            button.Receiver = sideMenu;
-            button.Function = function;
         }
 
         /// <summary>Buttons of the parent that send their functions to the target: pairs of name and function.</summary>

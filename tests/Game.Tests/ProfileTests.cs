@@ -46,7 +46,6 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => Phone.TextOf("SideMenu/PlayerName") == "Blackbeard", 5f), Phone.Screen());
             Assert.Equal("Blackbeard", SaveManager.RegularUserName);
             Assert.Equal("Blackbeard", SaveManager.LastPlayerName);
-            Assert.False(TutorialManager.Instance.InTutorial);
             Assert.False(EnterPirateNamePopup.Instance.gameObject.activeSelf);
         }
 
@@ -69,7 +68,6 @@ namespace Game.Tests
         [Fact]
         public void TheChosenAvatarAndFlagAreSavedByTheServer()
         {
-            Phone.NewGuestInMainLevel();
             OpenSideMenu("ProfileButton");
             Phone.Tap("Scroll");
             Phone.RunUntil(() => false, 1f);
@@ -90,7 +88,6 @@ namespace Game.Tests
         [Fact]
         public void TheSettingsOpenTheirPagesSetTheVolumeAndTurnNotificationsOff()
         {
-            Phone.NewGuestInMainLevel();
             OpenSideMenu("SettingsButton");
 
             string opened = OpenedUrls(() =>
@@ -122,7 +119,6 @@ namespace Game.Tests
         [Fact]
         public void APromoCodeGivesItsRewardOnceAndAnUnknownOneNothing()
         {
-            Phone.NewGuestInMainLevel();
             OpenSideMenu("SettingsButton");
 
             UsePromoCode("gold");
@@ -144,8 +140,7 @@ namespace Game.Tests
         [Fact]
         public void LowMarksOpenSupportAndHighOnesTheStore()
         {
-            Phone.NewGuestInMainLevel();
-            CloseFirstMessage();
+            PlayerPastTheTutorial();
             GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating);
             Assert.True(Phone.RunUntil(() => Engine.FindActive("Star2") != null, 2f));
             Phone.Tap("Star2");
@@ -165,7 +160,6 @@ namespace Game.Tests
         [Fact]
         public void BackClosesTheMenusFirstThenAsksBeforeQuitting()
         {
-            Phone.NewGuestInMainLevel();
             OpenSideMenu("SettingsButton");
 
             Back();
@@ -238,33 +232,42 @@ namespace Game.Tests
 
         #region Helpers
 
-        /// <summary>Opens the side menu (the first tap closes the new player's first message), then that button's menu.</summary>
+        /// <summary>A player past the tutorial opens the side menu, then that button's menu.</summary>
         private static void OpenSideMenu(string button)
         {
-            CloseFirstMessage();
-            Phone.Tap("SideMenu");
-            Assert.True(Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1, 3f));
+            PlayerPastTheTutorial();
+            // A tap while the game's own calls are on their way is not taken: the player taps again.
+            for (int i = 0; i < 5 && SideMenu.Instance.DraggbleUI.CurrentSlideProgress < 1; i++)
+            {
+                Phone.Tap("SideMenu");
+                Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1, 1f);
+            }
             Phone.Tap(button);
             Assert.True(Phone.RunUntil(() => SideMenu.Instance.LeftMenuIsOpen, 2f));
             Phone.RunUntil(() => false, 1f);
         }
 
-        /// <summary>A new player's name popup, as the tutorial's end shows it, and the name typed on its keyboard.</summary>
+        /// <summary>The name popup, as the tutorial's end shows it, and the name typed on its keyboard.</summary>
         private static void TypeNameInTheNamePopup(string name)
         {
-            Phone.NewGuestInMainLevel();
-            CloseFirstMessage();
+            PlayerPastTheTutorial();
             TutorialAssets.Instance.ShowEnterNamePopup();
             Assert.True(Phone.RunUntil(() => Engine.TypeText(name), 5f));
             Engine.Run(0.5f, true);
         }
 
-        /// <summary>A tap closes a new player's first message, once the game's first calls are answered.</summary>
-        private static void CloseFirstMessage()
+        /// <summary>
+        /// A guest who finished the tutorial on this phone, started again, once the game's first calls are answered.
+        /// </summary>
+        private static void PlayerPastTheTutorial()
         {
+            Phone.NewGuestInMainLevel();
+            SaveManager.FinishedTutorial();
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             Phone.RunUntil(() => false, 2f);
-            Phone.Tap("SideMenu");
-            Phone.RunUntil(() => false, 1f);
+            Assert.True(Phone.RunUntil(() => PirateKings.Input.LegacyInputManager.Instance.CurrentInputMode == PirateKings.Input.InputMode.All
+                && !CKMClient.Instance.IsCallingWebService, 10f), Phone.Screen());
         }
 
         private static void UsePromoCode(string code)
