@@ -115,11 +115,20 @@ namespace Host
             SideMenu sideMenu = sideMenuObject.GetComponent<SideMenu>();
             sideMenu.Settings = innerMenu.GetComponent<InnerMenu>().Settings = settings;
             sideMenu.Profile = profile;
-            MenuButton(sideMenuObject, "SettingsButton", "ButtonClickSettings");
-            MenuButton(sideMenuObject, "ProfileButton", "ButtonClickEditProfile");
+            SideMenuButton(sideMenuObject, "SettingsButton", "ButtonClickSettings");
+            SideMenuButton(sideMenuObject, "ProfileButton", "ButtonClickEditProfile");
             innerMenu.AddComponent<BoxCollider>();
             settings.transform.SetParent(innerMenu.transform, false);
             profile.transform.SetParent(innerMenu.transform, false);
+        }
+
+        /// <summary>A button of the side menu, which sends its message to the side menu.</summary>
+        private static void SideMenuButton(GameObject sideMenu, string name, string function)
+        {
+            GameObject go = Child(sideMenu, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(ValueToTween), typeof(SideMenuButton));
+            SideMenuButton button = go.GetComponent<SideMenuButton>();
+            button.Receiver = sideMenu;
+            button.Function = function;
         }
 
         /// <summary>Buttons of the parent that send their functions to the target: pairs of name and function.</summary>
