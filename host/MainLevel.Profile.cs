@@ -22,8 +22,8 @@ namespace Host
             WireInnerMenu(settings, profile);
 
             // Settings: each control sends its message to the settings menu (the fan page to the GUI manager).
-            Buttons(settings, settings, "HelpButton", "OpenHelp", "CreditsButton", "OpenCredits", "GooglePlayService", "GooglePlayClicked",
-                "SubmitPromoCode", "SubmitPromiCode");
+            Buttons(settings, settings, "SupportButton", "OpenSupport", "HelpButton", "OpenHelp", "CreditsButton", "OpenCredits",
+                "GooglePlayService", "GooglePlayClicked", "SubmitPromoCode", "SubmitPromiCode");
             Button(settings, "FanPageButton", gui, "VisitFanPage");
             Child(settings, "PromoText", typeof(exSpriteFont));
             Child(settings, "PromoCode", typeof(BoxCollider), typeof(PromoCode));
