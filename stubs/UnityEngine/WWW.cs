@@ -93,7 +93,7 @@ namespace UnityEngine
             get { return _isDone ? 1f : 0f; }
         }
 
-        /// <summary>A blank texture (images are not decoded here).</summary>
+        /// <summary>A blank texture of the downloaded image's size and format (its pixels are not decoded here).</summary>
         public Texture2D texture
         {
             get
@@ -101,6 +101,7 @@ namespace UnityEngine
                 if (_texture == null)
                 {
                     _texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+                    _texture.LoadImage(bytes);
                 }
                 return _texture;
             }

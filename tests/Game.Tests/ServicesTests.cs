@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading;
+using MideRel;
+using PirateKings.Managers.Caching;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
@@ -231,6 +235,69 @@ namespace Game.Tests
                 PlayGamesSignIn.RemoveLocalPlayer();
                 PlayGamesSignIn.ResetAchievements();
             }
+        }
+
+        [Fact]
+        public void ATextureIsFetchedOnceThenServedFromTheCacheUntilTheCacheIsCleared()
+        {
+            Phone.NewGuestInMainLevel();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:8181/pictures/");
+            listener.Start();
+            int requests = 0;
+            var picture = new Texture2D(4, 2).EncodeToPNG();
+            listener.BeginGetContext(Serve, null);
+            void Serve(IAsyncResult result)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.EndGetContext(result);
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
+                Interlocked.Increment(ref requests);
+                context.Response.OutputStream.Write(picture, 0, picture.Length);
+                context.Response.Close();
+                listener.BeginGetContext(Serve, null);
+            }
+            try
+            {
+                var cache = (MobileFileCacheManager)JellyServiceLocator.FileCacheManager;
+                string url = "http://localhost:8181/pictures/promo-art.png";
+                Assert.Equal(4, LoadTexture(cache, url).width);
+                Assert.True(cache.IsFileCached("promo-art.png"));
+                Assert.Equal(4, LoadTexture(cache, url).width);
+                Assert.Equal(1, requests);
+
+                // A file nobody read for longer than the days kept is cleared, on the cache's own thread.
+                string path = cache.TranslateRemotePathToLocalCachePath(url);
+                File.SetLastAccessTime(path, DateTime.Now.AddDays(-MobileFileCacheManager.CACHE_DAYS - 1));
+                int cleared = -1;
+                cache.ClearCachedFiles(MobileFileCacheManager.CACHE_DAYS, count => cleared = count);
+                Assert.True(Phone.RunUntil(() => cleared >= 0, 5f));
+                Assert.False(File.Exists(path));
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+
+        /// <summary>The texture the cache gives for the address, waited for.</summary>
+        private static Texture2D LoadTexture(IFileCacheManager cache, string url)
+        {
+            Texture2D loaded = null;
+            bool done = false;
+            GameManager.Instance.StartCoroutine(cache.GetTexture(url, (texture, ok) =>
+            {
+                loaded = ok ? texture : null;
+                done = true;
+            }));
+            Assert.True(Phone.RunUntil(() => done, 10f));
+            return loaded;
         }
     }
 }
