@@ -299,5 +299,27 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => done, 10f));
             return loaded;
         }
+
+        [Fact]
+        public void AnAnswerReachesTheLevelsListenersUntilTheNextLevelLoads()
+        {
+            Phone.NewGuestInMainLevel();
+            var client = (CKMClient)CKMClient.Instance;
+            int stateChanges = 0;
+            GetStatisticsResponse answer = null;
+            client.OnPlayerStateChanged += player => stateChanges++;
+            client.GetStatistics(response => answer = response);
+            Assert.True(Phone.RunUntil(() => answer != null, 5f));
+            Assert.True(answer.IsValid);
+            Assert.NotNull(answer.Statistics);
+            Assert.Equal(1, stateChanges);
+
+            Application.LoadLevel(Host.Levels.PreloaderLevel);
+            Engine.Run(3 * Engine.DefaultFrameSeconds, true);
+            answer = null;
+            client.GetStatistics(response => answer = response);
+            Assert.True(Phone.RunUntil(() => answer != null, 5f));
+            Assert.Equal(1, stateChanges);
+        }
     }
 }
