@@ -106,16 +106,25 @@ public class ResourceManager : JellySingleton<ResourceManager, ResourceManager>
     }
 
     /// <summary>
-    /// Hands the decals of the named bundle to the callback. No decal bundle is here: the package
-    /// is empty, so no decal is placed.
+    /// Hands the decals of the named bundle to the callback: no bundle art is here, so each decal is a blank
+    /// placeholder named after the bundle, kept under a switched-off holder (the copies placed are switched on).
     /// </summary>
     public IEnumerator GetDecals(string bundleName, int bundleVersion, Action<DecalAssetPackage> callback)
     {
-        Debugger.Log(string.Format("ResourceManager: decal bundle {0} v{1} is not available, no decals", bundleName, bundleVersion),
-            Debugger.LogLevelType.Log);
+        var holder = new GameObject(string.Format("Decals {0} v{1}", bundleName, bundleVersion));
+        holder.transform.parent = transform;
+        holder.SetActive(false);
+        var package = new DecalAssetPackage
+        {
+            IslandDecal = Decal(holder, "IslandDecal"),
+            CameraDecal = Decal(holder, "CameraDecal"),
+            ButtonDecal = Decal(holder, "ButtonDecal"),
+            WheelDecal = Decal(holder, "WheelDecal"),
+            DailyDecal = Decal(holder, "DailyDecal")
+        };
         if (callback != null)
         {
-            callback(new DecalAssetPackage());
+            callback(package);
         }
         yield break;
     }
@@ -132,6 +141,13 @@ public class ResourceManager : JellySingleton<ResourceManager, ResourceManager>
         {
             onPlayerIslandLoaded();
         }
+    }
+
+    private static GameObject Decal(GameObject holder, string name)
+    {
+        var decal = new GameObject(holder.name + " " + name);
+        decal.transform.parent = holder.transform;
+        return decal;
     }
 
     /// <summary>

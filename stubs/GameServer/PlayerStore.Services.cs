@@ -27,7 +27,7 @@ namespace GameServer
 
         /// <summary>
         /// The login's dynamic parameters: the analytics senders this server enables (Mixpanel, CloudFront, an SQS
-        /// queue and a Kinesis stream on this machine).
+        /// queue and a Kinesis stream on this machine) and the season's decal bundle.
         /// </summary>
         private static DynamicParameter[] NewDynamicParameters()
         {
@@ -38,7 +38,9 @@ namespace GameServer
                 new DynamicParameter { Name = DynamicParameterStrings.SQS_TRACKING_URL, Value = "http://localhost/sqs/analytics" },
                 new DynamicParameter { Name = DynamicParameterStrings.KINESIS_TRACKING_STREAM, Value = "analytics" },
                 new DynamicParameter { Name = DynamicParameterStrings.KINESIS_ACCESS_KEY, Value = "local-access-key" },
-                new DynamicParameter { Name = DynamicParameterStrings.KINESIS_SECRET_KEY, Value = "local-secret-key" }
+                new DynamicParameter { Name = DynamicParameterStrings.KINESIS_SECRET_KEY, Value = "local-secret-key" },
+                new DynamicParameter { Name = DynamicParameterStrings.DECAL_BUNDLE_NAME, Value = "winter" },
+                new DynamicParameter { Name = DynamicParameterStrings.DECAL_BUNDLE_VERSION, Value = "2" }
             };
         }
 

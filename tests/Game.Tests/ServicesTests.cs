@@ -321,5 +321,22 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => answer != null, 5f));
             Assert.Equal(1, stateChanges);
         }
+
+        [Fact]
+        public void TheLoginLoadsThePlayersIslandAndPlacesTheDecalsOfTheBundleItNames()
+        {
+            Phone.NewGuestInMainLevel();
+            Assert.Equal(1f, ResourceManager.Instance.GetIslandLoadProgress(LoginResponseContainer.LoginResponse.Island.Level));
+
+            Transform island = IslandManager.Instance.PlayerIsland.transform;
+            Transform wheelButtonParent = Wheel.Instance.WheelButton.transform.parent;
+            Assert.True(Phone.RunUntil(() => HasChildNamed(island, "Decals winter v2 IslandDecal") &&
+                HasChildNamed(wheelButtonParent, "Decals winter v2 ButtonDecal"), 10f));
+        }
+
+        private static bool HasChildNamed(Transform parent, string prefix)
+        {
+            return parent.Cast<Transform>().Any(child => child.name.StartsWith(prefix) && child.gameObject.activeSelf);
+        }
     }
 }
