@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using MideRel;
+using MideRel.SaveManger;
 using PirateKings.Managers.Caching;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -337,6 +338,27 @@ namespace Game.Tests
         private static bool HasChildNamed(Transform parent, string prefix)
         {
             return parent.Cast<Transform>().Any(child => child.name.StartsWith(prefix) && child.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AFacebookLoginKeepsItsGrantedScopeAndPacksThePlayingFriendsPicturesInOneAtlas()
+        {
+            Phone.FreshInstallUpToTheChoice();
+            Phone.Tap("LoginButton");
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+
+            FacebookProxy facebook = FacebookProxy.Instance;
+            Assert.True(facebook.IsLoggedIn);
+            Assert.Contains("user_friends", JellySaveManager.Load("savedPermissions", string.Empty).Split(','));
+            Assert.NotEmpty(facebook.Friends);
+            Assert.True(Phone.RunUntil(() => facebook.FriendsAtlas != null, 10f));
+            string[] playing = facebook.Friends.Keys.Except(facebook.NonPlayingFriends.Select(f => f.ScopedId)).ToArray();
+            Assert.NotEmpty(playing);
+            foreach (string friend in playing)
+            {
+                Assert.True(facebook.GetPictureRect(friend).width > 0, friend);
+            }
+            Assert.Contains(ServiceLogLines("facebook"), line => line.Contains("fb_mobile_activate_app"));
         }
     }
 }
