@@ -100,7 +100,7 @@ namespace Host
             GameObject filter = Child(invite, "filterSectionContainer");
             Child(filter, "listFilterTextInput", typeof(RectTransform), typeof(UnityEngine.UI.InputField));
             Child(filter, "visibleInputText", typeof(RectTransform), typeof(UnityEngine.UI.Text));
-            Label(LabelledButton(filter, "selectAllNoneButton", invite, "ClickSelectAllNone").gameObject, "selectAllNoneButtonText");
+            ChildText(LabelledButton(filter, "selectAllNoneButton", invite, "ClickSelectAllNone").gameObject, "selectAllNoneButtonText");
             popup.InviteButton = Button(invite, "SendInvitesButton", typeof(UIButton), invite, "SendClicked").GetComponent<UIButton>();
             popup.CollectButton = LabelledButton(invite, "CollectGiftButton", invite, "Close");
             popup.Present = Child(invite, "InvitePresent", typeof(ShakingObject));
@@ -108,7 +108,7 @@ namespace Host
             InviteItem friend = friendRow.GetComponent<InviteItem>();
             popup.InviteItemPrefab = friend;
             friend.NameText = Child(friendRow, "FriendNameLabel", typeof(RectTransform), typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
-            friend.SpinAmount = Label(friendRow, "FriendSpinsLabel");
+            friend.SpinAmount = ChildText(friendRow, "FriendSpinsLabel");
 
             // The news: a row of one news item.
             NewsMenuItem news = ListRow(GameObject.Find("NewsMenu"), "NewsItemPrefab", typeof(NewsMenuItem), out avatar).GetComponent<NewsMenuItem>();
@@ -133,7 +133,7 @@ namespace Host
         private static DynamicButton LabelledButton(GameObject parent, string name, GameObject target, string function)
         {
             DynamicButton button = Button(parent, name, typeof(DynamicButton), target, function).GetComponent<DynamicButton>();
-            button.Text = Label(button.gameObject, name + "Label");
+            button.Text = ChildText(button.gameObject, name + "Label");
             return button;
         }
 
