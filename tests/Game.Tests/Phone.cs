@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -63,12 +64,21 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>A fresh world: the app is started again, on a new install when fresh is set.</summary>
+        /// <summary>
+        /// A fresh world: the app is started again (SaveManager's values that it reads once a run are read anew),
+        /// on a new install when fresh is set, which here is a new phone too, so the server stand-in sees a new player.
+        /// </summary>
         public static void Boot(bool freshInstall)
         {
             Engine.Reset();
+            foreach (string readOnce in new[] { "_hasShowAutoSpinTutorialPopupInitialized", "_isAutoSpinActiveUserCtrlInitialized" })
+            {
+                typeof(SaveManager).GetField(readOnce, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            }
             if (freshInstall)
             {
+                typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static)
+                    .SetValue(null, Guid.NewGuid().ToString("N"));
                 PlayerPrefs.DeleteAll();
                 PlayerPrefs.Save();
                 string facebookSession = Path.Combine(Application.persistentDataPath, "facebook");
