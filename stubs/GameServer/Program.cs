@@ -61,7 +61,15 @@ namespace GameServer
             while (listener.IsListening)
             {
                 HttpListenerContext context = listener.GetContext();
-                Handle(context, basePath, store);
+                try
+                {
+                    Handle(context, basePath, store);
+                }
+                catch (Exception e) when (e is HttpListenerException || e is IOException)
+                {
+                    // The client went away before its answer was written (an app closed mid-call): serve the next one.
+                    Console.WriteLine("{0:HH:mm:ss} answer not delivered: {1}", DateTime.Now, e.Message);
+                }
             }
         }
 
