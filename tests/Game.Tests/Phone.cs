@@ -65,7 +65,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A fresh world: the app is started again (SaveManager's values that it reads once a run are read anew),
+        /// A fresh world: the app is started again (SaveManager's values that it reads once a run are read anew, the
+        /// Facebook SDK is not yet initialised),
         /// on a new install when fresh is set, which here is a new phone too, so the server stand-in sees a new player.
         /// </summary>
         public static void Boot(bool freshInstall)
@@ -75,6 +76,8 @@ namespace Game.Tests
             {
                 typeof(SaveManager).GetField(readOnce, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             }
+            typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
+            typeof(Facebook.Unity.AccessToken).GetProperty("CurrentAccessToken").SetValue(null, null);
             if (freshInstall)
             {
                 typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static)
