@@ -46,6 +46,10 @@ namespace Host
             }
             islandAvatars.GetComponent<IslandAvatars>().StealAvatars = stealAvatars;
 
+            // The attack list's row: its button makes its player the target.
+            GameObject attackItem = GameObject.Find("AttackMenu").transform.Find("AttackItemPrefab").gameObject;
+            Button(attackItem, "AttackButton", attackItem, "Attack");
+
             GameObject actionPopup = GameObject.Find("ActionPopup");
             Button(actionPopup, "OKButton", actionPopup, "Hide");
             Button(actionPopup, "SmallOKButton", actionPopup, "Hide");

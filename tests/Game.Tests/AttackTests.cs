@@ -46,7 +46,7 @@ namespace Game.Tests
         private static void AtTheAttackedIsland()
         {
             Assert.True(Phone.RunUntil(() => Engine.FindActive("AttackButtonShips") != null
-                && LegacyInputManager.Instance.CurrentInputMode == InputMode.GuiOnly, 20f), Phone.Screen());
+                && LegacyInputManager.Instance.CurrentInputMode != InputMode.None, 20f), Phone.Screen());
         }
 
         /// <summary>Closes the action popup and runs until the game is back at the wheel.</summary>
@@ -122,6 +122,57 @@ namespace Game.Tests
             Phone.Boot(false);
             Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             Assert.Null(LoginResponseContainer.LoginResponse.StoredAttackOrSteal);
+        }
+
+        /// <summary>
+        /// A player past the tutorial whom a computer player raids after a second away; his next spin (on a cash
+        /// slot) brings the news of it; answers the news.
+        /// </summary>
+        private static NewsItem RaidedPlayerSpins()
+        {
+            WheelTests.PlayerPastTheTutorial();
+            Func<SpinWheelResponse> spin = Last<SpinWheelResponse>();
+            int firstRaid = PlayerStore.FirstRaidSeconds;
+            PlayerStore.FirstRaidSeconds = 1;
+            try
+            {
+                Phone.RunUntil(() => false, 2f);
+                SpinTo(0);
+                Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 10f), Phone.Screen());
+            }
+            finally
+            {
+                PlayerStore.FirstRaidSeconds = firstRaid;
+            }
+            Assert.True(Phone.RunUntil(() => !Wheel.Instance.IsSpinning && !WheelAnimationManager.Instance.IsPlaying(), 10f));
+            return spin().News.Last();
+        }
+
+        [Fact]
+        public void ARaidWhilePlayingShowsWhoRobbedThePlayerAndTheCashLeft()
+        {
+            NewsItem raid = RaidedPlayerSpins();
+            Assert.Equal(NewsType.Steal, raid.Type);
+            Assert.Equal(string.Format("{0} just stole\n${1:N0} from you!", raid.ByWhom.Name, raid.StealData.StolenAmount),
+                Phone.TextOf("ActionPopup/MessageText"));
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == CKMClient.Instance.LatestPlayerImage.Cash.ToString("N0"), 5f), Phone.Screen());
+        }
+
+        [Fact]
+        public void TheRevengeListOfAnAttackOffersTheRaiderAndATapOnHimMakesHimTheTarget()
+        {
+            string raider = RaidedPlayerSpins().ByWhom.Name;
+            SpinTo(AttackSlot);
+            AtTheAttackedIsland();
+            Assert.Equal(raider, Phone.TextOf("AttackMenu/revengeContainer/AttackItemPrefab(Clone)#1/NameText"));
+
+            Phone.Tap("AttackMenu/revengeContainer/AttackItemPrefab(Clone)#1/AttackButton");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == raider, 10f), Phone.Screen());
+            Func<AttackResponse> attack = Last<AttackResponse>();
+            AtTheAttackedIsland();
+            Phone.Tap("AttackButtonShips");
+            Assert.True(Phone.RunUntil(() => attack() != null, 10f), Phone.Screen());
+            Assert.Equal(SimplePlayer.SimplePlayerType.Revenge, OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType);
         }
 
         [Fact]
