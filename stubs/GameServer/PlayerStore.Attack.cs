@@ -178,10 +178,13 @@ namespace GameServer
         {
             AttackResponse response;
             PlayerRecord record = Player(request, out response);
-            PlayerRecord target = record == null || path.EndsWith("random") ? null : ChosenPlayer(record, request);
+            PlayerRecord target = null;
+            if (record != null)
+            {
+                target = path.EndsWith("random") ? (_targets.TryGetValue(record, out target) ? target : null) : ChosenPlayer(record, request);
+            }
             IslandItemType itemType;
-            if ((target == null && (record == null || !_targets.TryGetValue(record, out target)))
-                || !Enum.TryParse(GetString(request, "ItemType"), out itemType))
+            if (target == null || !Enum.TryParse(GetString(request, "ItemType"), out itemType))
             {
                 return Refused(response, record);
             }
