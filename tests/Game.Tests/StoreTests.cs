@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts.Web_Service.ServerObjects;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -24,6 +26,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            Engine.Platform = RuntimePlatform.Android;
             GooglePlayBilling.IsPaid = false;
             Engine.Reset();
             DeviceId.SetValue(null, null);
@@ -69,6 +72,59 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OutOfSpinsThePopupQuickBuysItsPackage()
+        {
+            PlayerPastTheTutorial();
+            while (Client.LatestPlayerImage.Spins > 0)
+            {
+                SpinOnACashSlot();
+            }
+            GooglePlayBilling.IsPaid = true;
+
+            Phone.Tap("Button");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PurchaseButton") != null && Idle(), 5f), Phone.Screen());
+            Assert.Equal("You are out of spins", Phone.TextOf("MessagePopup/Title"));
+            Assert.Equal("+100", Phone.TextOf("MessagePopup/Amount"));
+            Phone.Tap("PurchaseButton");
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SimpleTextPopup/Text") != null, 10f), Phone.Screen());
+            Assert.Equal(100, Client.LatestPlayerImage.Spins);
+        }
+
+        [Fact]
+        public void OnTheWebTheStoreSellsThroughFacebooksPayDialogWhichAnUnpaidPurchaseFails()
+        {
+            Engine.Platform = RuntimePlatform.WebGLPlayer;
+            Phone.FreshInstallUpToTheChoice();
+            Phone.Tap("LoginButton");
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, Phone.LoginSeconds), Phone.Screen());
+            Phone.Tap("FirstTimeMessage");
+            Assert.True(Phone.RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning && Idle(), 10f), Phone.Screen());
+            Phone.Tap("StoreButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
+            Assert.IsType<FacebookIAPManager>(ShopManager.Instance.IAPManager);
+            Assert.Equal("1.00", StoreTexts("CurrentPrice")[0]);
+
+            Phone.Tap("PriceButton");
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SimpleTextPopup/Text") == "The purchase\ndid not go through", 5f), Phone.Screen());
+        }
+
+        [Fact]
+        public void TheLoginsPromotionShowsItsPicturesAndItsButtonOpensTheCashStore()
+        {
+            PlayerPastTheTutorial();
+            Phone.Tap("MyIslandButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoButton") != null && GUIManager.Instance.ImagePopup.Content.texture != null, 10f), Phone.Screen());
+            Assert.True(GUIManager.Instance.PromoIcon.gameObject.activeSelf);
+
+            Phone.Tap("PromoButton");
+
+            Assert.True(Phone.RunUntil(() => StoreTexts("Amount").Length > 0, 5f), Phone.Screen());
+            Assert.Equal(LoginResponseContainer.LoginResponse.CashStorePremiumPackage.Items.Select(i => "$" + i.Amount.ToString("N0")), StoreTexts("Amount"));
+        }
+
+        [Fact]
         public void AfterEnoughSpinsTheBottleOffersAVideoAndTheServerGivesItsBonusSpins()
         {
             PlayerPastTheTutorial();
@@ -85,6 +141,65 @@ namespace Game.Tests
             Phone.Tap("ConfirmButton");
 
             Assert.True(Phone.RunUntil(() => Client.LatestPlayerImage.Spins == spins + 10, 5f), Phone.Screen());
+        }
+
+        #endregion
+
+        #region Rules
+
+        [Theory]
+        [InlineData(false, "Not enough cash!", "+40,000")]
+        [InlineData(true, "OH NO!", null)]
+        public void NotEnoughCashOffersThePackThatCoversTheShortfallUnlessTheNewsHoldAThefts(bool theft, string title, string amount)
+        {
+            PlayerPastTheTutorial();
+            var response = new BaseServerResponse { ErrorCode = ErrorCodeType.NotEnoughCash, PlayerState = Client.LatestPlayerImage, News = new NewsItem[0] };
+            if (theft)
+            {
+                response.News = new[] { new NewsItem { Type = NewsType.Steal, ByWhom = new SimplePlayer { Name = "Anne Bonny" }, StealData = new StealNewsData { StolenAmount = 1500 } } };
+            }
+
+            Assert.False(ShopManager.Instance.CheckPurchaseResponse(response, 30000));
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == title, 5f), Phone.Screen());
+            Assert.Equal(amount, Phone.TextOf("MessagePopup/Amount"));
+            Assert.Equal(theft ? "Anne Bonny just stole\n$1,500 from you!" : null, Phone.TextOf("MessagePopup/MessageText"));
+        }
+
+        [Fact]
+        public void TheServerCreditsAGooglePlayReceiptOnlyWhenItsSignatureHoldsAndOnlyOnce()
+        {
+            var server = new GameServer.PlayerStore();
+            LoginResponse login = server.Login(new JObject { ["UDID"] = "receipts", ["GameVersion"] = 250 });
+            int cash = login.PlayerState.Cash;
+            string receipt = new JObject { ["orderId"] = "GPA.1", ["productId"] = "cash_store_2" }.ToString();
+            Func<string, string, string, InAppPurchaseResponse> buy = (item, body, signature) => (InAppPurchaseResponse)server.FindRule("v3.2/googlestore")(
+                new JObject { ["secretKey"] = login.Key, ["ItemId"] = item, ["ReceiptSignature"] = body + "-!-!-!" + signature }, "v3.2/googlestore");
+
+            Assert.False(buy("cash_store_2", receipt, "forged").IsValid);
+            Assert.False(buy("spin_store_5", receipt, GooglePlayBilling.Sign(receipt)).IsValid);
+            InAppPurchaseResponse paid = buy("CASH_STORE_2", receipt, GooglePlayBilling.Sign(receipt));
+            Assert.False(buy("cash_store_2", receipt, GooglePlayBilling.Sign(receipt)).IsValid);
+
+            Assert.True(paid.IsValid);
+            Assert.Equal(InAppType.Cash, paid.PurchaseType);
+            Assert.Equal(login.CashStorePremiumPackage.Items[1].Amount, paid.Amount);
+            Assert.Equal(cash + paid.Amount, paid.PlayerState.Cash);
+        }
+
+        [Fact]
+        public void TheDaysPromotionGoesWithItsFirstLoginAndTheSessionsOneWithTheOthers()
+        {
+            var server = new GameServer.PlayerStore();
+            var request = new JObject { ["UDID"] = "promotions", ["GameVersion"] = 250 };
+
+            PromotionalPopupData first = server.Login(request).PromotionalData;
+            PromotionalPopupData second = server.Login(request).PromotionalData;
+
+            Assert.Equal(PromotionalBehaviorType.PerDay, first.Behavior);
+            Assert.Equal(PromotionalPopupType.SpinStore, first.PromotionalPopupType);
+            Assert.Equal(PromotionalBehaviorType.PerSession, second.Behavior);
+            Assert.Equal(PromotionalPopupType.CashStore, second.PromotionalPopupType);
         }
 
         #endregion
