@@ -50,7 +50,10 @@ namespace Host
             GameObject attackItem = GameObject.Find("AttackMenu").transform.Find("AttackItemPrefab").gameObject;
             Button(attackItem, "AttackButton", attackItem, "Attack");
 
+            // The action popup's own texts (other popups hold texts of the same names).
             GameObject actionPopup = GameObject.Find("ActionPopup");
+            Child(actionPopup, "MessageText", typeof(exSpriteFont));
+            Child(actionPopup, "MessageText2", typeof(exSpriteFont));
             Button(actionPopup, "OKButton", actionPopup, "Hide");
             Button(actionPopup, "SmallOKButton", actionPopup, "Hide");
             Button(actionPopup, "BragButton", actionPopup, "Brag");

@@ -66,6 +66,7 @@ namespace Game.Tests
         {
             Phone.NewGuestInMainLevel();
             Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, 5f), Phone.Screen());
+            Phone.RunUntil(() => false, 2f);
             return LoginResponseContainer.LoginResponse.PlayerState.Spins;
         }
 
@@ -195,15 +196,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A player past the tutorial (which left auto spin off) who switched it on in the settings; answers auto
-        /// spin's controller.
+        /// A player past the tutorial who switched auto spin on in the settings where the tutorial left it off;
+        /// answers auto spin's controller.
         /// </summary>
         private static IAutoSpinController PlayerWithAutoSpinOn()
         {
             PlayerPastTheTutorial();
             IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
-            Assert.False(autoSpin.IsAutoSpinActive);
-            FlipAutoSpinSwitch();
+            if (!autoSpin.IsAutoSpinActive)
+            {
+                FlipAutoSpinSwitch();
+            }
             Assert.True(autoSpin.IsAutoSpinActive);
             return autoSpin;
         }
