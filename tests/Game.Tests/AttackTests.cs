@@ -16,11 +16,14 @@ namespace Game.Tests
     /// </summary>
     public class AttackTests : IDisposable
     {
-        private readonly object _ownDeviceId = WheelTests.NewPhone();
+        public AttackTests()
+        {
+            Phone.StartServer();
+        }
 
         public void Dispose()
         {
-            WheelTests.BackToOwnPhone(_ownDeviceId);
+            Engine.Reset();
         }
 
         /// <summary>The slots of the server stand-in's wheel that give an attack and a steal.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using PirateKings.Game.AutoSpin;
 using PirateKings.GUI.Darkbackground;
 using MideRel;
@@ -17,43 +16,14 @@ namespace Game.Tests
     /// </summary>
     public class WheelTests : IDisposable
     {
-        /// <summary>The stand-in's device id, which the login sends as the player's UID.</summary>
-        private static readonly FieldInfo DeviceId = typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
-
-        private readonly object _ownDeviceId;
-
-        /// <summary>
-        /// Each test plays on a phone of its own, so the server stand-in sees a new player, in an app started
-        /// anew (SaveManager reads its auto spin settings once an app run).
-        /// </summary>
         public WheelTests()
         {
-            _ownDeviceId = NewPhone();
+            Phone.StartServer();
         }
 
         public void Dispose()
         {
-            BackToOwnPhone(_ownDeviceId);
-        }
-
-        /// <summary>The server stand-in started, and a phone of a new player; answers this machine's device id.</summary>
-        internal static object NewPhone()
-        {
-            Phone.StartServer();
-            object own = DeviceId.GetValue(null);
-            DeviceId.SetValue(null, Guid.NewGuid().ToString("N"));
-            foreach (string read in new[] { "_hasShowAutoSpinTutorialPopupInitialized", "_isAutoSpinActiveUserCtrlInitialized" })
-            {
-                typeof(SaveManager).GetField(read, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            }
-            return own;
-        }
-
-        /// <summary>The app stopped and this machine's own device id back.</summary>
-        internal static void BackToOwnPhone(object ownDeviceId)
-        {
             Engine.Reset();
-            DeviceId.SetValue(null, ownDeviceId);
         }
 
         internal static Button SpinButton
