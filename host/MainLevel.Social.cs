@@ -12,9 +12,6 @@ namespace Host
     {
         #region Constants
 
-        /// <summary>How far below the top menu's content its fold sits: room for six rows of a list.</summary>
-        private const float TopMenuListHeight = 700f;
-
         /// <summary>The rows the invite popup's content has room for (a row is as tall as a sprite).</summary>
         private const float InviteListRows = 6f;
 
@@ -32,17 +29,12 @@ namespace Host
             SideMenuButton(sideMenu, "ButtonIslandNews", "ButtonClickIslandNews");
             SideMenuButton(sideMenu, "ButtonInvite", "ButtonClickInvite");
 
-            // The top menu: its scroll, title and icon background, its fold below the list's room, with the footer
-            // button that closes it. Opening and switching its content plays sounds (no clips here).
+            // The top menu: its scroll, title and icon background (its fold and footer button are the store's).
             GameObject topMenu = GameObject.Find("TopMenu");
             TopMenu menu = topMenu.GetComponent<TopMenu>();
             menu.Scroll = Child(topMenu, "TopMenuScroll", typeof(BoxCollider), typeof(MoveTween)).transform;
             menu.Title = ChildText(topMenu, "TopMenuTitle");
             menu.IconBackground = Child(topMenu, "TopMenuIconBackground", typeof(MeshRenderer), typeof(tk2dSprite));
-            Transform scrollFold = topMenu.transform.Find("ScrollFold");
-            scrollFold.localPosition = new Vector3(0f, -TopMenuListHeight, 0f);
-            Button(scrollFold.gameObject, "FooterCloseButton", typeof(UIButton), topMenu, "Close");
-            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
 
             // The leaderboards: the friends and global tabs, and the row of a ranked player.
             GameObject leaderboards = GameObject.Find("Leaderboards");
@@ -74,18 +66,13 @@ namespace Host
             display.SpinAmount = ChildText(noFriends, "InviteSpinsLabel");
             Button(noFriends, "InviteFriendsButton", typeof(UIButton), topMenu, "InviteFriends");
 
-            // Facebook from inside the game: the settings' connect and disconnect buttons, and the message popup's
-            // buttons that confirm or cancel the disconnect.
+            // Facebook from inside the game: the settings' connect and disconnect buttons (the message popup's confirm
+            // button, the profile's, disconnects).
             GameObject gui = GameObject.Find("GUIManager");
             GameObject settings = GameObject.Find("SettingsMenu");
             SettingsMenu settingsMenu = settings.GetComponent<SettingsMenu>();
             settingsMenu.LoginButton = Button(settings, "FacebookLoginButton", typeof(UIButton), gui, "ConnectToFacebook").GetComponent<UIButton>();
             settingsMenu.DisconnectButton = Button(settings, "FacebookDisconnectButton", typeof(UIButton), gui, "ShowFacebookDisconnectPopup").GetComponent<UIButton>();
-            GameObject messagePopup = gui.transform.Find("MessagePopup").gameObject;
-            MessagePopup message = messagePopup.GetComponent<MessagePopup>();
-            message.ConfirmButton = LabelledButton(messagePopup, "MessageConfirmButton", messagePopup, "ConfirmAction");
-            message.CancelButton = LabelledButton(messagePopup, "MessageCancelButton", messagePopup, "CancelClicked");
-            message.CloseButton = Button(messagePopup, "MessageCloseButton", typeof(UIButton), messagePopup, "CloseClicked").GetComponent<UIButton>();
 
             // The invite popup: the friends list in its content (tall enough for the stand-in's friends), the area
             // where a tap marks a friend, the name filter with select all or none, the send and collect buttons,
@@ -100,7 +87,7 @@ namespace Host
             GameObject filter = Child(invite, "filterSectionContainer");
             Child(filter, "listFilterTextInput", typeof(RectTransform), typeof(UnityEngine.UI.InputField));
             Child(filter, "visibleInputText", typeof(RectTransform), typeof(UnityEngine.UI.Text));
-            Label(LabelledButton(filter, "selectAllNoneButton", invite, "ClickSelectAllNone").gameObject, "selectAllNoneButtonText");
+            ChildText(LabelledButton(filter, "selectAllNoneButton", invite, "ClickSelectAllNone").gameObject, "selectAllNoneButtonText");
             popup.InviteButton = Button(invite, "SendInvitesButton", typeof(UIButton), invite, "SendClicked").GetComponent<UIButton>();
             popup.CollectButton = LabelledButton(invite, "CollectGiftButton", invite, "Close");
             popup.Present = Child(invite, "InvitePresent", typeof(ShakingObject));
@@ -108,7 +95,7 @@ namespace Host
             InviteItem friend = friendRow.GetComponent<InviteItem>();
             popup.InviteItemPrefab = friend;
             friend.NameText = Child(friendRow, "FriendNameLabel", typeof(RectTransform), typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
-            friend.SpinAmount = Label(friendRow, "FriendSpinsLabel");
+            friend.SpinAmount = ChildText(friendRow, "FriendSpinsLabel");
 
             // The news: a row of one news item.
             NewsMenuItem news = ListRow(GameObject.Find("NewsMenu"), "NewsItemPrefab", typeof(NewsMenuItem), out avatar).GetComponent<NewsMenuItem>();
@@ -133,7 +120,7 @@ namespace Host
         private static DynamicButton LabelledButton(GameObject parent, string name, GameObject target, string function)
         {
             DynamicButton button = Button(parent, name, typeof(DynamicButton), target, function).GetComponent<DynamicButton>();
-            button.Text = Label(button.gameObject, name + "Label");
+            button.Text = ChildText(button.gameObject, name + "Label");
             return button;
         }
 

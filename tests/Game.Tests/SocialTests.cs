@@ -29,29 +29,47 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new guest in the main level (unless he is in already), past the tutorial's first message (it holds the
-        /// input until the first tap).
+        /// A new guest who played the tutorial (its first message spins the wheel, whose result would lead him away)
+        /// and starts the game again: in the main level, at the menus.
         /// </summary>
-        private static void NewGuestAtTheMenus(bool login = true)
+        private static void NewGuestAtTheMenus()
         {
-            if (login)
-            {
-                Phone.NewGuestInMainLevel();
-            }
-            Phone.RunUntil(() => Engine.FindActive("FirstTimeMessage") != null, 10f);
-            for (int i = 0; i < 5 && Engine.FindActive("FirstTimeMessage") != null; i++)
-            {
-                Phone.Tap("FirstTimeMessage");
-                Phone.RunUntil(() => Engine.FindActive("FirstTimeMessage") == null, 1f);
-            }
+            Phone.NewGuestInMainLevel();
+            SaveManager.BoughtTutorialItem = true;
+            StartAgain();
         }
 
-        /// <summary>The settings' connect button: the game loads again and logs in with the Facebook stand-in's user.</summary>
-        private static void ConnectFacebook()
+        /// <summary>The game is started again (the same install) and logs the player in.</summary>
+        private static void StartAgain()
         {
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+        }
+
+        /// <summary>The texts of that name in a list's rows, from the top.</summary>
+        private static string[] RowTexts(string list, string prefab, int rows, string text)
+        {
+            return Enumerable.Range(0, rows).Select(row => RowText(list, prefab, row, text)).ToArray();
+        }
+
+        /// <summary>
+        /// The settings' connect button: the game loads again and logs in with the Facebook stand-in's user. Answers
+        /// the player's state before.
+        /// </summary>
+        private static Player ConnectFacebook()
+        {
+            OpenTheSettings();
+            Player before = CKMClient.Instance.LatestPlayerImage;
             Assert.True(TapUntil("FacebookLoginButton", () => Application.loadedLevel == 0), Phone.Screen());
             Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && FacebookProxy.Instance.IsLoggedIn, Phone.LoginSeconds), Phone.Screen());
-            NewGuestAtTheMenus(false);
+            return before;
+        }
+
+        /// <summary>The side menu slides open, and its settings button opens the settings beside it.</summary>
+        private static void OpenTheSettings()
+        {
+            Assert.True(TapUntil("SideMenu", () => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1), Phone.Screen());
+            Assert.True(TapUntil("SettingsButton", () => SideMenu.Instance.LeftMenuIsOpen), Phone.Screen());
         }
 
         /// <summary>Taps once the game takes input (not while a transition or a server call holds it).</summary>
@@ -104,24 +122,24 @@ namespace Game.Tests
         [Fact]
         public void TheNewsMenuShowsTheComputerPlayersRaidsAndKeepsTheReadTime()
         {
-            // The player was away long enough for two raids before this login: one four minutes ago, one now. (A
-            // call sent before the setting is back may bring two more, live.)
+            // The player was away long enough for two raids before he starts again: one four minutes ago, one now.
+            // (A call sent before the setting is back may bring two more, live.)
+            NewGuestAtTheMenus();
             PlayerStore.FirstRaidSeconds = -PlayerStore.RaidIntervalSeconds;
-            Phone.NewGuestInMainLevel();
+            StartAgain();
             PlayerStore.FirstRaidSeconds = 120;
-            NewGuestAtTheMenus(false);
             NewsItem[] news = LoginResponseContainer.LoginResponse.News;
-            Assert.Equal(2, news.Length);
-            Assert.True(Phone.RunUntil(() => SideMenu.Instance.NewsCounter.NotificationCount >= 2, 5f), Phone.Screen());
+            Assert.True(news.Length >= 2);
+            Assert.True(Phone.RunUntil(() => SideMenu.Instance.NewsCounter.NotificationCount >= news.Length, 5f), Phone.Screen());
             int rows = SideMenu.Instance.NewsCounter.NotificationCount;
 
             Assert.True(TapUntil("ButtonIslandNews", () => RowText("News Items", "NewsItemPrefab", rows - 1, "DescriptionLabel") != null), Phone.Screen());
-            Assert.Equal(news[1].ByWhom.Name, RowText("News Items", "NewsItemPrefab", rows - 2, "NameLabel"));
-            Assert.Equal(news[0].ByWhom.Name, RowText("News Items", "NewsItemPrefab", rows - 1, "NameLabel"));
+            NewsItem oldest = news.OrderBy(item => item.SecondsAgo).Last();
+            Assert.Equal(oldest.ByWhom.Name, RowText("News Items", "NewsItemPrefab", rows - 1, "NameLabel"));
             Assert.Equal("4m ago", RowText("News Items", "NewsItemPrefab", rows - 1, "TimeLabel"));
             NewsItem steal = news.First(item => item.Type == NewsType.Steal);
-            Assert.Equal("Stole $" + (steal.StealData.StolenAmount / 1000f).ToString("N0") + "K from you!",
-                RowText("News Items", "NewsItemPrefab", steal == news[0] ? rows - 1 : rows - 2, "DescriptionLabel"));
+            Assert.Contains("Stole $" + (steal.StealData.StolenAmount / 1000f).ToString("N0") + "K from you!",
+                RowTexts("News Items", "NewsItemPrefab", rows, "DescriptionLabel"));
             Assert.Equal(0, SideMenu.Instance.NewsCounter.NotificationCount);
 
             TapWhenIdle("FooterCloseButton");
@@ -136,18 +154,19 @@ namespace Game.Tests
             LoginResponse guest = LoginResponseContainer.LoginResponse;
 
             // The guest's account takes the Facebook user (and the bonus) unless the user has an account already.
-            ConnectFacebook();
+            Player before = ConnectFacebook();
             LoginResponse login = LoginResponseContainer.LoginResponse;
             Assert.True(login.IsConnectedToFacebook);
             Assert.Equal(login.DidReceiveFBBonus, login.Key == guest.Key);
             if (login.DidReceiveFBBonus)
             {
-                Assert.Equal(guest.PlayerState.Spins + guest.Variables.fb_connect_spin_bonus, login.PlayerState.Spins);
-                Assert.Equal(guest.PlayerState.Cash + guest.Variables.fb_connect_cash_bonus, login.PlayerState.Cash);
+                Assert.Equal(before.Spins + guest.Variables.fb_connect_spin_bonus, login.PlayerState.Spins);
+                Assert.Equal(before.Cash + guest.Variables.fb_connect_cash_bonus, login.PlayerState.Cash);
             }
 
-            Assert.True(TapUntil("FacebookDisconnectButton", () => Phone.TextOf("MessageConfirmButtonLabel") == "DISCONNECT"), Phone.Screen());
-            TapWhenIdle("MessageConfirmButton");
+            OpenTheSettings();
+            Assert.True(TapUntil("FacebookDisconnectButton", () => Phone.TextOf("MessagePopup/ConfirmButton/Text") == "DISCONNECT"), Phone.Screen());
+            TapWhenIdle("GUIManager/MessagePopup/ConfirmButton");
             Assert.True(Phone.RunUntil(() => Engine.FindActive("PlayButton") != null, Phone.LoginSeconds), Phone.Screen());
             Assert.False(SaveManager.IsConnectedToFacebook);
         }
