@@ -1,6 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading;
+using MideRel;
+using MideRel.SaveManger;
+using PirateKings.Managers.Caching;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
@@ -231,6 +236,129 @@ namespace Game.Tests
                 PlayGamesSignIn.RemoveLocalPlayer();
                 PlayGamesSignIn.ResetAchievements();
             }
+        }
+
+        [Fact]
+        public void ATextureIsFetchedOnceThenServedFromTheCacheUntilTheCacheIsCleared()
+        {
+            Phone.NewGuestInMainLevel();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:8181/pictures/");
+            listener.Start();
+            int requests = 0;
+            var picture = new Texture2D(4, 2).EncodeToPNG();
+            listener.BeginGetContext(Serve, null);
+            void Serve(IAsyncResult result)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.EndGetContext(result);
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
+                Interlocked.Increment(ref requests);
+                context.Response.OutputStream.Write(picture, 0, picture.Length);
+                context.Response.Close();
+                listener.BeginGetContext(Serve, null);
+            }
+            try
+            {
+                var cache = (MobileFileCacheManager)JellyServiceLocator.FileCacheManager;
+                string url = "http://localhost:8181/pictures/promo-art.png";
+                Assert.Equal(4, LoadTexture(cache, url).width);
+                Assert.True(cache.IsFileCached("promo-art.png"));
+                Assert.Equal(4, LoadTexture(cache, url).width);
+                Assert.Equal(1, requests);
+
+                // A file nobody read for longer than the days kept is cleared, on the cache's own thread.
+                string path = cache.TranslateRemotePathToLocalCachePath(url);
+                File.SetLastAccessTime(path, DateTime.Now.AddDays(-MobileFileCacheManager.CACHE_DAYS - 1));
+                int cleared = -1;
+                cache.ClearCachedFiles(MobileFileCacheManager.CACHE_DAYS, count => cleared = count);
+                Assert.True(Phone.RunUntil(() => cleared >= 0, 5f));
+                Assert.False(File.Exists(path));
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+
+        /// <summary>The texture the cache gives for the address, waited for.</summary>
+        private static Texture2D LoadTexture(IFileCacheManager cache, string url)
+        {
+            Texture2D loaded = null;
+            bool done = false;
+            GameManager.Instance.StartCoroutine(cache.GetTexture(url, (texture, ok) =>
+            {
+                loaded = ok ? texture : null;
+                done = true;
+            }));
+            Assert.True(Phone.RunUntil(() => done, 10f));
+            return loaded;
+        }
+
+        [Fact]
+        public void AnAnswerReachesTheLevelsListenersUntilTheNextLevelLoads()
+        {
+            Phone.NewGuestInMainLevel();
+            var client = (CKMClient)CKMClient.Instance;
+            int stateChanges = 0;
+            GetStatisticsResponse answer = null;
+            client.OnPlayerStateChanged += player => stateChanges++;
+            client.GetStatistics(response => answer = response);
+            Assert.True(Phone.RunUntil(() => answer != null, 5f));
+            Assert.True(answer.IsValid);
+            Assert.NotNull(answer.Statistics);
+            Assert.Equal(1, stateChanges);
+
+            Application.LoadLevel(Host.Levels.PreloaderLevel);
+            Engine.Run(3 * Engine.DefaultFrameSeconds, true);
+            answer = null;
+            client.GetStatistics(response => answer = response);
+            Assert.True(Phone.RunUntil(() => answer != null, 5f));
+            Assert.Equal(1, stateChanges);
+        }
+
+        [Fact]
+        public void TheLoginLoadsThePlayersIslandAndPlacesTheDecalsOfTheBundleItNames()
+        {
+            Phone.NewGuestInMainLevel();
+            Assert.Equal(1f, ResourceManager.Instance.GetIslandLoadProgress(LoginResponseContainer.LoginResponse.Island.Level));
+
+            Transform island = IslandManager.Instance.PlayerIsland.transform;
+            Transform wheelButtonParent = Wheel.Instance.WheelButton.transform.parent;
+            Assert.True(Phone.RunUntil(() => HasChildNamed(island, "Decals winter v2 IslandDecal") &&
+                HasChildNamed(wheelButtonParent, "Decals winter v2 ButtonDecal"), 10f));
+        }
+
+        private static bool HasChildNamed(Transform parent, string prefix)
+        {
+            return parent.Cast<Transform>().Any(child => child.name.StartsWith(prefix) && child.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AFacebookLoginKeepsItsGrantedScopeAndPacksThePlayingFriendsPicturesInOneAtlas()
+        {
+            Phone.FreshInstallUpToTheChoice();
+            Phone.Tap("LoginButton");
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+
+            FacebookProxy facebook = FacebookProxy.Instance;
+            Assert.True(facebook.IsLoggedIn);
+            Assert.Contains("user_friends", JellySaveManager.Load("savedPermissions", string.Empty).Split(','));
+            Assert.NotEmpty(facebook.Friends);
+            Assert.True(Phone.RunUntil(() => facebook.FriendsAtlas != null, 10f));
+            string[] playing = facebook.Friends.Keys.Except(facebook.NonPlayingFriends.Select(f => f.ScopedId)).ToArray();
+            Assert.NotEmpty(playing);
+            foreach (string friend in playing)
+            {
+                Assert.True(facebook.GetPictureRect(friend).width > 0, friend);
+            }
+            Assert.Contains(ServiceLogLines("facebook"), line => line.Contains("fb_mobile_activate_app"));
         }
     }
 }
