@@ -62,6 +62,11 @@ namespace Game.Tests
             Player before = CKMClient.Instance.LatestPlayerImage;
             Assert.True(TapUntil("FacebookLoginButton", () => Application.loadedLevel == 0), Phone.Screen());
             Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && FacebookProxy.Instance.IsLoggedIn, Phone.LoginSeconds), Phone.Screen());
+            // Should the tutorial's first message come again, it takes the first tap.
+            if (Phone.RunUntil(() => Engine.FindActive("FirstTimeMessage") != null, 5f))
+            {
+                Phone.Tap("FirstTimeMessage");
+            }
             return before;
         }
 
