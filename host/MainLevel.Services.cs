@@ -3,9 +3,9 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// What the background services need of the main scene: the settings menu's support button, which sends the
-    /// trace log to support, the tutorial's first-island message, and the intro that IslandManager plays for a new player: its sequence, whose timeline
-    /// sets the intro's ship, parrot and island item going, and its camera, clouds, island and cannon ball.
+    /// What the background services need of the main scene: the tutorial's first-island message, and the intro
+    /// that IslandManager plays for a new player: its sequence, whose timeline sets the intro's ship, parrot and
+    /// island item going, and its camera, clouds, island and cannon ball.
     /// </summary>
     public static partial class Levels
     {
@@ -20,12 +20,6 @@ namespace Host
 
         static partial void WireServices()
         {
-            GameObject settings = GameObject.Find("SideMenu").GetComponent<SideMenu>().Settings;
-            GameObject support = Child(settings, "SupportButton", typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite),
-                typeof(ValueToTween), typeof(SideMenuButton));
-            support.GetComponent<SideMenuButton>().Receiver = settings;
-            support.GetComponent<SideMenuButton>().Function = "OpenSupport";
-
             GameObject.Find("IslandManager").GetComponent<IslandManager>().IntroPrefab = IntroPrefab();
 
             // The first-island message is hidden until the tutorial raises the player's island.

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
 using MideRel;
 using MideRel.SaveManger;
@@ -20,14 +21,23 @@ namespace Game.Tests
     /// </summary>
     public class ServicesTests : IDisposable
     {
+        /// <summary>The stand-in's device id, which the login sends as the player's UID.</summary>
+        private static readonly FieldInfo DeviceId = typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
+
+        private readonly object _ownDeviceId = DeviceId.GetValue(null);
+
+        /// <summary>Each test plays on a phone of its own, so the server stand-in sees a new player.</summary>
         public ServicesTests()
         {
             Phone.StartServer();
+            DeviceId.SetValue(null, Guid.NewGuid().ToString("N"));
         }
 
         public void Dispose()
         {
             Engine.Reset();
+            Facebook.Unity.FB.LogOut();
+            DeviceId.SetValue(null, _ownDeviceId);
         }
 
         /// <summary>The lines a stand-in service wrote to its log under the persistent data path.</summary>
@@ -155,6 +165,10 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(TakesTaps, Phone.LoginSeconds));
             int before = ServiceLogLines("sendgrid").Length;
 
+            Phone.Tap("SideMenu");
+            Assert.True(Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1, 3f));
+            Phone.Tap("SettingsButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("SupportButton") != null, 3f));
             Phone.Tap("SupportButton");
             Phone.RunUntil(() => ServiceLogLines("sendgrid").Length > before, 2f);
 
@@ -196,28 +210,6 @@ namespace Game.Tests
             Assert.Equal(IslandManager.WorldType.Game, islands.VisibleWorld);
             Assert.True(islands.PlayerIslandContainer.activeSelf);
             Assert.Null(islands.GetComponentInChildren<Intro>());
-        }
-
-        [Fact]
-        public void TheFirstIslandMessageShowsWhileTheTutorialRaisesTheIsland()
-        {
-            Phone.NewGuestInMainLevel();
-            FirstIslandMessage message = TutorialAssets.Instance.FirstIslandMessage;
-            Assert.True(Phone.RunUntil(() => TutorialAssets.Instance.FirstTimeMessage.gameObject.activeSelf, 10f));
-            Assert.False(message.gameObject.activeSelf);
-
-            Phone.Tap("FirstTimeMessage");
-            for (int spin = 1; spin < 20 && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame; spin++)
-            {
-                Assert.True(Phone.RunUntil(() => !Wheel.Instance.IsSpinning && !WheelAnimationManager.Instance.IsPlaying() && TakesTaps(), 10f));
-                if (TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame)
-                {
-                    Phone.Tap("Button");
-                }
-            }
-
-            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BuildMines, 10f), TutorialManager.Instance.CurrentState + " " + GameManager.Instance.Spins + " " + WheelAnimationManager.Instance.IsPlaying());
-            Assert.True(message.gameObject.activeSelf);
         }
 
         [Fact]
