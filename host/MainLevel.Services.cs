@@ -11,7 +11,7 @@ namespace Host
     {
         #region Constants
 
-        /// <summary>Length of the intro sequence in seconds (it loops while the first-time message is up).</summary>
+        /// <summary>Length of the intro sequence in seconds.</summary>
         private const float IntroSeconds = 6f;
 
         #endregion

@@ -194,11 +194,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewPlayerSeesTheIntroUntilHeTapsTheFirstTimeMessage()
+        public void TheIntroPlaysItsTimelineInPlaceOfTheIslandsUntilTheGameWorldIsShown()
         {
             Phone.NewGuestInMainLevel();
             IslandManager islands = IslandManager.Instance;
-            Assert.True(Phone.RunUntil(() => islands.VisibleWorld == IslandManager.WorldType.Intro, 5f));
+            islands.ShowIntro();
+            Assert.Equal(IslandManager.WorldType.Intro, islands.VisibleWorld);
             Assert.False(islands.PlayerIslandContainer.activeSelf);
 
             // The intro's timeline damages its island item on the way.
@@ -206,8 +207,7 @@ namespace Game.Tests
             string damaged = ItemContainerBase.GetItemName(item.ItemType, item.Level, true);
             Assert.True(Phone.RunUntil(() => item.Sprite.SpriteName == damaged, 10f));
 
-            Phone.Tap("FirstTimeMessage");
-            Assert.Equal(IslandManager.WorldType.Game, islands.VisibleWorld);
+            islands.ShowGameWorld();
             Assert.True(islands.PlayerIslandContainer.activeSelf);
             Assert.Null(islands.GetComponentInChildren<Intro>());
         }
