@@ -208,6 +208,7 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => item.Sprite.SpriteName == damaged, 10f));
 
             islands.ShowGameWorld();
+            Engine.Run(Engine.DefaultFrameSeconds, true);
             Assert.True(islands.PlayerIslandContainer.activeSelf);
             Assert.Null(islands.GetComponentInChildren<Intro>());
         }
