@@ -1,4 +1,5 @@
 using MideRel.Utils;
+using PirateKings.Managers.Helpers;
 using UnityEngine;
 
 /// <summary>
@@ -21,10 +22,10 @@ public class UserTrackingManager : JellySingleton<UserTrackingManager, UserTrack
 
     public void Initialize()
     {
-        // Repeat calls are ignored, so only one AppsFlyerTracker is ever created.
+        // Repeat calls are ignored, so only one tracker is ever created (AppsFlyer's, or the web's in a browser).
         if (_isInitialized) return;
         _isInitialized = true;
-        _userTracker = new AppsFlyerTracker();
+        _userTracker = RuntimePlatformHelper.IsWeb ? (UserTrackerBase)new WebTracker() : new AppsFlyerTracker();
 
         _userTracker.Initialize();
     }

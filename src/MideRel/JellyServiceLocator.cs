@@ -7,6 +7,7 @@ using MideRel.Logs;
 using PirateKings.Game.AutoSpin;
 using PirateKings.Game.FastSpin;
 using PirateKings.Managers.Caching;
+using PirateKings.Managers.Helpers;
 using PirateKings.MideRel.Textures;
 #endregion
 
@@ -89,6 +90,10 @@ namespace MideRel {
 
 		#region Boot
 		private static void RegisterFileCacheManager() {
+			if (RuntimePlatformHelper.IsWeb) {
+				IocContainer.Register<IFileCacheManager, WebFileCacheManager>();
+				return;
+			}
 			IocContainer.Register<IFileCacheManager, MobileFileCacheManager>();
 		}
 
