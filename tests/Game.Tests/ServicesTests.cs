@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Threading;
 using MideRel;
 using MideRel.SaveManger;
@@ -21,23 +20,16 @@ namespace Game.Tests
     /// </summary>
     public class ServicesTests : IDisposable
     {
-        /// <summary>The stand-in's device id, which the login sends as the player's UID.</summary>
-        private static readonly FieldInfo DeviceId = typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
-
-        private readonly object _ownDeviceId = DeviceId.GetValue(null);
-
-        /// <summary>Each test plays on a phone of its own, so the server stand-in sees a new player.</summary>
         public ServicesTests()
         {
             Phone.StartServer();
-            DeviceId.SetValue(null, Guid.NewGuid().ToString("N"));
         }
 
+        /// <summary>The phone's Facebook session ends with the test, so no later player inherits it.</summary>
         public void Dispose()
         {
             Engine.Reset();
             Facebook.Unity.FB.LogOut();
-            DeviceId.SetValue(null, _ownDeviceId);
         }
 
         /// <summary>The lines a stand-in service wrote to its log under the persistent data path.</summary>
@@ -165,8 +157,9 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(TakesTaps, Phone.LoginSeconds));
             int before = ServiceLogLines("sendgrid").Length;
 
+            Engine.Run(1f, true);
             Phone.Tap("SideMenu");
-            Assert.True(Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1, 3f));
+            Assert.True(Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1, 3f), Phone.Screen());
             Phone.Tap("SettingsButton");
             Assert.True(Phone.RunUntil(() => Engine.FindActive("SupportButton") != null, 3f));
             Phone.Tap("SupportButton");
