@@ -3,14 +3,15 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// What the background services need of the main scene: the tutorial's first-island message, and the intro that IslandManager plays for a new player: its sequence, whose timeline
-    /// sets the intro's ship, parrot and island item going, and its camera, clouds, island and cannon ball.
+    /// What the background services need of the main scene: the tutorial's first-island message, and the intro
+    /// that IslandManager plays for a new player: its sequence, whose timeline sets the intro's ship, parrot and
+    /// island item going, and its camera, clouds, island and cannon ball.
     /// </summary>
     public static partial class Levels
     {
         #region Constants
 
-        /// <summary>Length of the intro sequence in seconds (it loops while the first-time message is up).</summary>
+        /// <summary>Length of the intro sequence in seconds.</summary>
         private const float IntroSeconds = 6f;
 
         #endregion

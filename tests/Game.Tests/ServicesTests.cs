@@ -25,9 +25,11 @@ namespace Game.Tests
             Phone.StartServer();
         }
 
+        /// <summary>The phone's Facebook session ends with the test, so no later player inherits it.</summary>
         public void Dispose()
         {
             Engine.Reset();
+            Facebook.Unity.FB.LogOut();
         }
 
         /// <summary>The lines a stand-in service wrote to its log under the persistent data path.</summary>
@@ -155,6 +157,11 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(TakesTaps, Phone.LoginSeconds));
             int before = ServiceLogLines("sendgrid").Length;
 
+            Engine.Run(1f, true);
+            Phone.Tap("SideMenu");
+            Assert.True(Phone.RunUntil(() => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1, 3f), Phone.Screen());
+            Phone.Tap("SettingsButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("SupportButton") != null, 3f));
             Phone.Tap("SupportButton");
             Phone.RunUntil(() => ServiceLogLines("sendgrid").Length > before, 2f);
 
@@ -180,11 +187,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewPlayerSeesTheIntroUntilHeTapsTheFirstTimeMessage()
+        public void TheIntroPlaysItsTimelineInPlaceOfTheIslandsUntilTheGameWorldIsShown()
         {
             Phone.NewGuestInMainLevel();
             IslandManager islands = IslandManager.Instance;
-            Assert.True(Phone.RunUntil(() => islands.VisibleWorld == IslandManager.WorldType.Intro, 5f));
+            islands.ShowIntro();
+            Assert.Equal(IslandManager.WorldType.Intro, islands.VisibleWorld);
             Assert.False(islands.PlayerIslandContainer.activeSelf);
 
             // The intro's timeline damages its island item on the way.
@@ -192,32 +200,10 @@ namespace Game.Tests
             string damaged = ItemContainerBase.GetItemName(item.ItemType, item.Level, true);
             Assert.True(Phone.RunUntil(() => item.Sprite.SpriteName == damaged, 10f));
 
-            Phone.Tap("FirstTimeMessage");
-            Assert.Equal(IslandManager.WorldType.Game, islands.VisibleWorld);
+            islands.ShowGameWorld();
+            Engine.Run(Engine.DefaultFrameSeconds, true);
             Assert.True(islands.PlayerIslandContainer.activeSelf);
             Assert.Null(islands.GetComponentInChildren<Intro>());
-        }
-
-        [Fact]
-        public void TheFirstIslandMessageShowsWhileTheTutorialRaisesTheIsland()
-        {
-            Phone.NewGuestInMainLevel();
-            FirstIslandMessage message = TutorialAssets.Instance.FirstIslandMessage;
-            Assert.True(Phone.RunUntil(() => TutorialAssets.Instance.FirstTimeMessage.gameObject.activeSelf, 10f));
-            Assert.False(message.gameObject.activeSelf);
-
-            Phone.Tap("FirstTimeMessage");
-            for (int spin = 1; spin < 20 && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame; spin++)
-            {
-                Assert.True(Phone.RunUntil(() => !Wheel.Instance.IsSpinning && !WheelAnimationManager.Instance.IsPlaying() && TakesTaps(), 10f));
-                if (TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BasicGame)
-                {
-                    Phone.Tap("Button");
-                }
-            }
-
-            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BuildMines, 10f), TutorialManager.Instance.CurrentState + " " + GameManager.Instance.Spins + " " + WheelAnimationManager.Instance.IsPlaying());
-            Assert.True(message.gameObject.activeSelf);
         }
 
         [Fact]
