@@ -197,9 +197,14 @@ namespace UnityStandIn
 
         #region Looking
 
-        /// <summary>The active object of that name (or at that path "a/b"; "name#3" is the third active one of that name, in creation order), else the first active object holding a component whose type has that name; null if none.</summary>
+        /// <summary>The active object of that name (or at that path "a/b"; "name#3", when no object has that name, is the third active one named "name", in creation order), else the first active object holding a component whose type has that name; null if none.</summary>
         public static GameObject FindActive(string name)
         {
+            GameObject found = World.FindGameObject(name);
+            if (found != null)
+            {
+                return found;
+            }
             int hash = name.LastIndexOf('#');
             int number;
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out number))
@@ -207,11 +212,6 @@ namespace UnityStandIn
                 string plain = name.Substring(0, hash);
                 GameObject[] named = Array.FindAll(World.LiveObjects(), go => go.activeInHierarchy && go.name == plain);
                 return number >= 1 && number <= named.Length ? named[number - 1] : null;
-            }
-            GameObject found = World.FindGameObject(name);
-            if (found != null)
-            {
-                return found;
             }
             foreach (GameObject go in World.LiveObjects())
             {
