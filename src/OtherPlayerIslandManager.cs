@@ -108,6 +108,7 @@ public class OtherPlayerIslandManager : JellySingleton<OtherPlayerIslandManager,
                 // Sinks instantly so the new island starts below the water and only rises once its
                 // items have loaded.
                 StartCoroutine(ChangeIslandState(true, true));
+                IslandManager.Instance.AttackIsland.gameObject.SetActive(true);
 
                 AudioManager.Instance.PlayFX(AudioManager.SoundFXType.FlyToOtherIsland);
 				StartCoroutine(IslandManager.Instance.AttackIsland.SetItems(_viewIslandResponse.WantedIsland, OnLoadedIslandItems));
