@@ -160,6 +160,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALeaderboardRowShowsThatPlayersIslandUntilTheBoardCloses()
+        {
+            PlayerPastTheTutorial();
+            TapWhenIdle("ButtonLeaderboards");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Global/ScoreItemPrefab(Clone)#1/NameLabel") != null, 5f), Phone.Screen());
+            string name = Phone.TextOf("Global/ScoreItemPrefab(Clone)#1/NameLabel");
+
+            TapWhenIdle("ScoreItemPrefab(Clone)#1");
+
+            Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.ViewIsland
+                && OtherPlayerIslandManager.Instance.ViewIslandLoaded && Phone.TextOf("IslandNameView/Name") == name, 10f), Phone.Screen());
+            PlayerIsland viewed = IslandManager.Instance.AttackIsland.IslandObject;
+            Assert.True(viewed.Level > 1 && viewed.Ship.Level > 0);
+            TapWhenIdle("FooterCloseButton");
+            Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel, 5f), Phone.Screen());
+        }
+
+        [Fact]
         public void ATransitionAskedForDuringAnotherWaitsForItsEnd()
         {
             PlayerPastTheTutorial();
