@@ -35,8 +35,6 @@ namespace Host
             GUIManager guiManager = gui.GetComponent<GUIManager>();
             guiManager.AudioVolumeSlider = VolumeSlider(settings, "AudioVolumeSlider");
             guiManager.MusicVolumeSlider = VolumeSlider(settings, "MusicVolumeSlider");
-            // The sound effects are set by code that is not in the scene: none here (PlayFX then plays nothing).
-            GameObject.Find("AudioManager").GetComponent<AudioManager>().SoundFX = new AudioClip[0];
             GameObject sound = Child(settings, "SoundController", typeof(SoundController));
             Child(sound, "SFXMuted", typeof(MeshRenderer), typeof(tk2dSprite)).SetActive(false);
             Child(sound, "MusicMuted", typeof(MeshRenderer), typeof(tk2dSprite)).SetActive(false);
@@ -108,7 +106,7 @@ namespace Host
 
         /// <summary>
         /// The side menu's inner menu holds the settings and the profile, each shown by its side menu button once
-        /// the side menu is open; all three are hidden until then.
+        /// the side menu is open; closing the inner menu hides all three.
         /// </summary>
         private static void WireInnerMenu(GameObject settings, GameObject profile)
         {
@@ -122,9 +120,6 @@ namespace Host
             innerMenu.AddComponent<BoxCollider>();
             settings.transform.SetParent(innerMenu.transform, false);
             profile.transform.SetParent(innerMenu.transform, false);
-            settings.SetActive(false);
-            profile.SetActive(false);
-            innerMenu.SetActive(false);
         }
 
         /// <summary>A button of the side menu, which sends its message to the side menu.</summary>

@@ -15,6 +15,12 @@ namespace Host
         /// <summary>How far below the top menu's content its fold sits: room for six rows of a list.</summary>
         private const float TopMenuListHeight = 700f;
 
+        /// <summary>The rows the invite popup's content has room for (a row is as tall as a sprite).</summary>
+        private const float InviteListRows = 6f;
+
+        /// <summary>The side of the invite popup's middle area, where a tap on a friend's row marks him.</summary>
+        private const float InviteAreaSize = 2000f;
+
         #endregion
 
         #region Social
@@ -68,6 +74,42 @@ namespace Host
             display.SpinAmount = ChildText(noFriends, "InviteSpinsLabel");
             Button(noFriends, "InviteFriendsButton", typeof(UIButton), topMenu, "InviteFriends");
 
+            // Facebook from inside the game: the settings' connect and disconnect buttons, and the message popup's
+            // buttons that confirm or cancel the disconnect.
+            GameObject gui = GameObject.Find("GUIManager");
+            GameObject settings = GameObject.Find("SettingsMenu");
+            SettingsMenu settingsMenu = settings.GetComponent<SettingsMenu>();
+            settingsMenu.LoginButton = Button(settings, "FacebookLoginButton", typeof(UIButton), gui, "ConnectToFacebook").GetComponent<UIButton>();
+            settingsMenu.DisconnectButton = Button(settings, "FacebookDisconnectButton", typeof(UIButton), gui, "ShowFacebookDisconnectPopup").GetComponent<UIButton>();
+            GameObject messagePopup = gui.transform.Find("MessagePopup").gameObject;
+            MessagePopup message = messagePopup.GetComponent<MessagePopup>();
+            message.ConfirmButton = LabelledButton(messagePopup, "MessageConfirmButton", messagePopup, "ConfirmAction");
+            message.CancelButton = LabelledButton(messagePopup, "MessageCancelButton", messagePopup, "CancelClicked");
+            message.CloseButton = Button(messagePopup, "MessageCloseButton", typeof(UIButton), messagePopup, "CloseClicked").GetComponent<UIButton>();
+
+            // The invite popup: the friends list in its content (tall enough for the stand-in's friends), the area
+            // where a tap marks a friend, the name filter with select all or none, the send and collect buttons,
+            // the present, and the row of one friend.
+            GameObject invite = GameObject.Find("InvitePopup");
+            InvitePopup popup = invite.GetComponent<InvitePopup>();
+            popup.ContentSprite = Child(invite, "InviteContent", typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+            popup.ContentSprite.scale = new Vector3(1f, InviteListRows, 1f);
+            BoxCollider middle = Child(invite, "InviteMiddleArea").AddComponent<BoxCollider>();
+            middle.size = new Vector3(InviteAreaSize, InviteAreaSize, InviteAreaSize);
+            popup.MiddleCollider = middle;
+            GameObject filter = Child(invite, "filterSectionContainer");
+            Child(filter, "listFilterTextInput", typeof(RectTransform), typeof(UnityEngine.UI.InputField));
+            Child(filter, "visibleInputText", typeof(RectTransform), typeof(UnityEngine.UI.Text));
+            ChildText(LabelledButton(filter, "selectAllNoneButton", invite, "ClickSelectAllNone").gameObject, "selectAllNoneButtonText");
+            popup.InviteButton = Button(invite, "SendInvitesButton", typeof(UIButton), invite, "SendClicked").GetComponent<UIButton>();
+            popup.CollectButton = LabelledButton(invite, "CollectGiftButton", invite, "Close");
+            popup.Present = Child(invite, "InvitePresent", typeof(ShakingObject));
+            GameObject friendRow = Child(Prefab(invite, "InviteItemPrefabHolder"), "InviteItemPrefab", typeof(BoxCollider), typeof(InviteItem));
+            InviteItem friend = friendRow.GetComponent<InviteItem>();
+            popup.InviteItemPrefab = friend;
+            friend.NameText = Child(friendRow, "FriendNameLabel", typeof(RectTransform), typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
+            friend.SpinAmount = ChildText(friendRow, "FriendSpinsLabel");
+
             // The news: a row of one news item.
             NewsMenuItem news = ListRow(GameObject.Find("NewsMenu"), "NewsItemPrefab", typeof(NewsMenuItem), out avatar).GetComponent<NewsMenuItem>();
             news.Avatar = avatar;
@@ -85,6 +127,14 @@ namespace Host
             button.Target = target;
             button.Function = function;
             return go;
+        }
+
+        /// <summary>A button whose label the game sets, sending the function to the target when released.</summary>
+        private static DynamicButton LabelledButton(GameObject parent, string name, GameObject target, string function)
+        {
+            DynamicButton button = Button(parent, name, typeof(DynamicButton), target, function).GetComponent<DynamicButton>();
+            button.Text = ChildText(button.gameObject, name + "Label");
+            return button;
         }
 
         /// <summary>
