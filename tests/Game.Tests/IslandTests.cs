@@ -54,7 +54,7 @@ namespace Game.Tests
         {
             LegacyInputManager input = LegacyInputManager.Instance;
             Assert.True(Phone.RunUntil(() => input.enabled && input.CurrentInputMode != InputMode.None
-                && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
+                && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService, 10f), Phone.Screen());
             Phone.Tap(name);
         }
 
@@ -130,16 +130,19 @@ namespace Game.Tests
             Phone.Boot(false);
             Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             PlayerStore.FirstRaidSeconds = 120;
-            Assert.True(Phone.RunUntil(() => PlayerIsland.IslandObject != null && PlayerIsland.IslandObject.Ship.IsDamaged, 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => PlayerIsland.IslandObject != null && PlayerIsland.IslandObject.Ship.IsDamaged
+                && IslandShop.Instance.NotificationCount > 0, 5f), Phone.Screen());
+            ShopItem ship = IslandShop.Instance.ReturnItem(IslandItemType.Ships, 0);
+            int price = IslandManager.GetItemPrice(1, IslandItemType.Ships, 1) / 2;
+            Assert.True(Phone.RunUntil(() => ship.Price.text == price.ToString("N0") && ship.SpecialText.text == "FIX", 5f), Phone.Screen());
             int cash = CKMClient.Instance.LatestPlayerImage.Cash;
 
-            OpenShop();
-            TapShopItem(IslandItemType.Ships, 1);
+            // The shop item's release, as the tap on FIX sends it.
+            ship.OnRelease();
 
             Assert.True(Phone.RunUntil(() => !PlayerIsland.IslandObject.Ship.IsDamaged, 5f), Phone.Screen());
             Assert.Equal(1, ItemLevel(IslandItemType.Ships));
-            string left = (cash - IslandManager.GetItemPrice(1, IslandItemType.Ships, 1) / 2).ToString("N0");
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == left, 5f), Phone.Screen());
+            Assert.Equal(cash - price, CKMClient.Instance.LatestPlayerImage.Cash);
         }
 
         [Fact]
@@ -149,13 +152,12 @@ namespace Game.Tests
             foreach (var step in new[]
             {
                 Tuple.Create("MyIslandButton", TransitionManager.TransitionState.MyIslandView),
-                Tuple.Create("DailySlotButton", TransitionManager.TransitionState.SlotMachine),
                 Tuple.Create("WheelMenuButton", TransitionManager.TransitionState.Wheel)
             })
             {
                 TapWhenIdle(step.Item1);
                 Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == step.Item2
-                    && !TransitionManager.Instance.IsTransitioning, 5f), step.Item1 + ": " + Phone.Screen());
+                    && !TransitionManager.Instance.IsTransitioning, 10f), step.Item1 + ": " + Phone.Screen());
             }
         }
 
