@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// Level 1's completed islands: the map's pirate bar, the pirate shop's five pirates (each sends its press to
+    /// Level 1's completed islands: the map's pirate bar (its own button), the pirate shop's five pirates (each sends its press to
     /// itself, as the scene's button does), and the claim menu's button.
     /// </summary>
     public static partial class Levels
@@ -20,7 +20,8 @@ namespace Host
         static partial void WireCompletedIslands()
         {
             GameObject map = GameObject.Find("GUIManager/IslandMapPopup/IslandMap");
-            Child(map, "PirateBar", typeof(BoxCollider), typeof(PirateBar));
+            GameObject pirateBar = Child(map, "PirateBar", typeof(BoxCollider), typeof(PirateBar));
+            pirateBar.GetComponent<PirateBar>().Button = pirateBar;
             GameObject shop = GameObject.Find("GUIManager/IslandMapPopup/IslandMap/PirateShop");
             shop.AddComponent<GUIFader>();
             PirateShop pirateShop = shop.GetComponent<PirateShop>();
