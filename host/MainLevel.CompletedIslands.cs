@@ -4,7 +4,7 @@ namespace Host
 {
     /// <summary>
     /// Level 1's completed islands: the map's pirate bar (its own button), the pirate shop's five pirates (each sends its press to
-    /// itself, as the scene's button does), and the claim menu's button.
+    /// itself, as the scene's button does), the claim menu's button, and the locked bucket's button that tells where the feature unlocks.
     /// </summary>
     public static partial class Levels
     {
@@ -19,6 +19,8 @@ namespace Host
 
         static partial void WireCompletedIslands()
         {
+            GameObject popup = GameObject.Find("GUIManager/IslandMapPopup");
+            Button(popup, "BucketLockButton", typeof(DynamicButton), popup, "ShowLockedFeaturePopup");
             GameObject map = GameObject.Find("GUIManager/IslandMapPopup/IslandMap");
             GameObject pirateBar = Child(map, "PirateBar", typeof(BoxCollider), typeof(PirateBar));
             pirateBar.GetComponent<PirateBar>().Button = pirateBar;

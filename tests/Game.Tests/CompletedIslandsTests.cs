@@ -17,6 +17,22 @@ namespace Game.Tests
             Engine.Reset();
         }
 
+        [Fact]
+        public void OnTheFirstIslandTheMapsBucketIsLockedUntilTheSecond()
+        {
+            Phone.StartServer();
+            IslandTests.PlayerPastTheTutorial();
+            IslandMapPopup map = GUIManager.Instance.IslandMapPopup;
+
+            IslandTests.TapWhenIdle("MapButton");
+            Assert.True(Phone.RunUntil(() => map.IsOpen, 5f), Phone.Screen());
+            Assert.True(IslandCashCollector.Instance.IsEnabled && IslandCashCollector.Instance.IsLocked);
+            Assert.Equal("Unlock on island 2", Phone.TextOf("IslandMapPopup/BucketLockText"));
+
+            IslandTests.TapWhenIdle("BucketLockButton");
+            Assert.True(Phone.RunUntil(() => map.LockedPopup.gameObject.activeSelf && map.LockedPopupText.text == "ISLAND 2", 5f), Phone.Screen());
+        }
+
         private static CompletedIslandEconomy Economy(int[] rates, int[] prices, int[] caps)
         {
             return new CompletedIslandEconomy { ProductionRates = rates, UpgradePrices = prices, BucketCaps = caps };

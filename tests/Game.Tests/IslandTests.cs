@@ -35,7 +35,7 @@ namespace Game.Tests
         /// device's player (the reset's call), a new guest logs in, is marked as done with the tutorial, and starts
         /// the game again.
         /// </summary>
-        private static void PlayerPastTheTutorial()
+        internal static void PlayerPastTheTutorial()
         {
             Phone.NewGuestInMainLevel();
             bool forgotten = false;
@@ -50,7 +50,7 @@ namespace Game.Tests
         }
 
         /// <summary>Taps once the game takes input again (no transition, no call to the server).</summary>
-        private static void TapWhenIdle(string name)
+        internal static void TapWhenIdle(string name)
         {
             LegacyInputManager input = LegacyInputManager.Instance;
             Assert.True(Phone.RunUntil(() => input.enabled && input.CurrentInputMode != InputMode.None
