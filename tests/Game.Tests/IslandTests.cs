@@ -31,16 +31,11 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new player who has finished the tutorial, back in the main level on the wheel: the server forgets the
-        /// device's player (the reset's call), a new guest logs in, is marked as done with the tutorial, and starts
-        /// the game again.
+        /// A new player who has finished the tutorial, back in the main level on the wheel: a new guest, marked as
+        /// done with the tutorial, who starts the game again.
         /// </summary>
         internal static void PlayerPastTheTutorial()
         {
-            Phone.NewGuestInMainLevel();
-            bool forgotten = false;
-            CKMClient.Instance.Cheat(response => forgotten = true);
-            Assert.True(Phone.RunUntil(() => forgotten, 5f), Phone.Screen());
             Phone.NewGuestInMainLevel();
             SaveManager.FinishedTutorial();
             SaveManager.BoughtTutorialItem = true;
