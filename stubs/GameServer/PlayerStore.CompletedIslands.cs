@@ -53,6 +53,12 @@ namespace GameServer
 
         #region Variables
 
+        /// <summary>
+        /// Whether the login turns the completed islands on (the map's bucket, its pirates and claim). A plain
+        /// setting: off by default, on for a test of the feature.
+        /// </summary>
+        public static bool CompletedIslandsEnabled;
+
         private readonly Dictionary<PlayerRecord, CompletedIslands> _completedIslands = new Dictionary<PlayerRecord, CompletedIslands>();
 
         #endregion
@@ -105,7 +111,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The login's completed islands: the feature is on and unlocks past the first island; the economy of each
+        /// The login's completed islands: the feature, on as set, unlocks past the first island; the economy of each
         /// island left behind, its pirates, and the bucket as of now.
         /// </summary>
         partial void FillCompletedIslandsLogin(LoginResponse response, PlayerRecord record)
@@ -113,7 +119,7 @@ namespace GameServer
             CompletedIslands islands = GetCompletedIslands(record);
             response.DynamicParameters = response.DynamicParameters.Concat(new[]
             {
-                new DynamicParameter { Name = DynamicParameterStrings.IS_COMPLETED_ISLANDS_ENABLED, Value = "1" },
+                new DynamicParameter { Name = DynamicParameterStrings.IS_COMPLETED_ISLANDS_ENABLED, Value = CompletedIslandsEnabled ? "1" : "0" },
                 new DynamicParameter { Name = DynamicParameterStrings.COMPLETED_ISLAND_UNLOCK_LEVEL, Value = "1" }
             }).ToArray();
             response.CompletedIslandEconomies = Enumerable.Range(1, record.Island.Level - 1).Select(NewCompletedIslandEconomy).ToArray();

@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Web_Service.ServerObjects;
+using GameServer;
 using UnityStandIn;
 using Xunit;
 
@@ -13,6 +14,7 @@ namespace Game.Tests
     {
         public void Dispose()
         {
+            PlayerStore.CompletedIslandsEnabled = false;
             CompletedIslandsDataManager.Init(null, 0f, null, 0);
             Engine.Reset();
         }
@@ -21,6 +23,7 @@ namespace Game.Tests
         public void OnTheFirstIslandTheMapsBucketIsLockedUntilTheSecond()
         {
             Phone.StartServer();
+            PlayerStore.CompletedIslandsEnabled = true;
             IslandTests.PlayerPastTheTutorial();
             IslandMapPopup map = GUIManager.Instance.IslandMapPopup;
 
