@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Web_Service.ServerObjects;
+using GameServer;
 using UnityStandIn;
 using Xunit;
 
@@ -13,8 +14,26 @@ namespace Game.Tests
     {
         public void Dispose()
         {
+            PlayerStore.CompletedIslandsEnabled = false;
             CompletedIslandsDataManager.Init(null, 0f, null, 0);
             Engine.Reset();
+        }
+
+        [Fact]
+        public void OnTheFirstIslandTheMapsBucketIsLockedUntilTheSecond()
+        {
+            Phone.StartServer();
+            PlayerStore.CompletedIslandsEnabled = true;
+            IslandTests.PlayerPastTheTutorial();
+            IslandMapPopup map = GUIManager.Instance.IslandMapPopup;
+
+            IslandTests.TapWhenIdle("MapButton");
+            Assert.True(Phone.RunUntil(() => map.IsOpen, 5f), Phone.Screen());
+            Assert.True(IslandCashCollector.Instance.IsEnabled && IslandCashCollector.Instance.IsLocked);
+            Assert.Equal("Unlock on island 2", Phone.TextOf("IslandMapPopup/BucketLockText"));
+
+            IslandTests.TapWhenIdle("BucketLockButton");
+            Assert.True(Phone.RunUntil(() => map.LockedPopup.gameObject.activeSelf && map.LockedPopupText.text == "ISLAND 2", 5f), Phone.Screen());
         }
 
         private static CompletedIslandEconomy Economy(int[] rates, int[] prices, int[] caps)

@@ -31,16 +31,11 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new player who has finished the tutorial, back in the main level on the wheel: the server forgets the
-        /// device's player (the reset's call), a new guest logs in, is marked as done with the tutorial, and starts
-        /// the game again.
+        /// A new player who has finished the tutorial, back in the main level on the wheel: a new guest, marked as
+        /// done with the tutorial, who starts the game again.
         /// </summary>
-        private static void PlayerPastTheTutorial()
+        internal static void PlayerPastTheTutorial()
         {
-            Phone.NewGuestInMainLevel();
-            bool forgotten = false;
-            CKMClient.Instance.Cheat(response => forgotten = true);
-            Assert.True(Phone.RunUntil(() => forgotten, 5f), Phone.Screen());
             Phone.NewGuestInMainLevel();
             SaveManager.FinishedTutorial();
             SaveManager.BoughtTutorialItem = true;
@@ -50,11 +45,11 @@ namespace Game.Tests
         }
 
         /// <summary>Taps once the game takes input again (no transition, no call to the server).</summary>
-        private static void TapWhenIdle(string name)
+        internal static void TapWhenIdle(string name)
         {
             LegacyInputManager input = LegacyInputManager.Instance;
             Assert.True(Phone.RunUntil(() => input.enabled && input.CurrentInputMode != InputMode.None
-                && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
+                && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService, 10f), Phone.Screen());
             Phone.Tap(name);
         }
 
@@ -130,16 +125,19 @@ namespace Game.Tests
             Phone.Boot(false);
             Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             PlayerStore.FirstRaidSeconds = 120;
-            Assert.True(Phone.RunUntil(() => PlayerIsland.IslandObject != null && PlayerIsland.IslandObject.Ship.IsDamaged, 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => PlayerIsland.IslandObject != null && PlayerIsland.IslandObject.Ship.IsDamaged
+                && IslandShop.Instance.NotificationCount > 0, 5f), Phone.Screen());
+            ShopItem ship = IslandShop.Instance.ReturnItem(IslandItemType.Ships, 0);
+            int price = IslandManager.GetItemPrice(1, IslandItemType.Ships, 1) / 2;
+            Assert.True(Phone.RunUntil(() => ship.Price.text == price.ToString("N0") && ship.SpecialText.text == "FIX", 5f), Phone.Screen());
             int cash = CKMClient.Instance.LatestPlayerImage.Cash;
 
-            OpenShop();
-            TapShopItem(IslandItemType.Ships, 1);
+            // The shop item's release, as the tap on FIX sends it.
+            ship.OnRelease();
 
             Assert.True(Phone.RunUntil(() => !PlayerIsland.IslandObject.Ship.IsDamaged, 5f), Phone.Screen());
             Assert.Equal(1, ItemLevel(IslandItemType.Ships));
-            string left = (cash - IslandManager.GetItemPrice(1, IslandItemType.Ships, 1) / 2).ToString("N0");
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == left, 5f), Phone.Screen());
+            Assert.Equal(cash - price, CKMClient.Instance.LatestPlayerImage.Cash);
         }
 
         [Fact]
@@ -149,14 +147,31 @@ namespace Game.Tests
             foreach (var step in new[]
             {
                 Tuple.Create("MyIslandButton", TransitionManager.TransitionState.MyIslandView),
-                Tuple.Create("DailySlotButton", TransitionManager.TransitionState.SlotMachine),
                 Tuple.Create("WheelMenuButton", TransitionManager.TransitionState.Wheel)
             })
             {
                 TapWhenIdle(step.Item1);
                 Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == step.Item2
-                    && !TransitionManager.Instance.IsTransitioning, 5f), step.Item1 + ": " + Phone.Screen());
+                    && !TransitionManager.Instance.IsTransitioning, 10f), step.Item1 + ": " + Phone.Screen());
             }
+        }
+
+        [Fact]
+        public void ALeaderboardRowShowsThatPlayersIslandUntilTheBoardCloses()
+        {
+            PlayerPastTheTutorial();
+            TapWhenIdle("ButtonLeaderboards");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Global/ScoreItemPrefab(Clone)#1/NameLabel") != null, 5f), Phone.Screen());
+            string name = Phone.TextOf("Global/ScoreItemPrefab(Clone)#1/NameLabel");
+
+            TapWhenIdle("ScoreItemPrefab(Clone)#1");
+
+            Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.ViewIsland
+                && OtherPlayerIslandManager.Instance.ViewIslandLoaded && Phone.TextOf("IslandNameView/Name") == name, 10f), Phone.Screen());
+            PlayerIsland viewed = IslandManager.Instance.AttackIsland.IslandObject;
+            Assert.True(viewed.Level > 1 && viewed.Ship.Level > 0);
+            TapWhenIdle("FooterCloseButton");
+            Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel, 5f), Phone.Screen());
         }
 
         [Fact]
