@@ -79,6 +79,8 @@ namespace Game.Tests
             int spins = NewGuestAtTheFirstTimeMessage();
             Assert.False(SpinButton.gameObject.activeInHierarchy);
 
+            // A cash slot, as the cheat collider sets it: an attack or steal slot would leave the wheel.
+            Wheel.Instance.Cheat = 0;
             SpinWheelResponse answer = FirstSpin();
             WheelSegmentEconomy segment = CKMClient.Instance.LatestWheelEconomy.GetEconomyForSlot(answer.SlotId);
             Assert.Equal(spins - 1 + (segment.EconomyType == WheelEconomyType.Spins ? segment.Amount : 0), answer.PlayerState.Spins);
