@@ -3,8 +3,9 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// Level 1's store, purchases and offers: the side menu's store button, the premium store's icons and the
-    /// item it lists, with its price button.
+    /// Level 1's store, purchases and offers: the side menu's store button, the premium store's tabs, icons and
+    /// the item it lists with its price button, the top menu's fold, the message popup's purchase button, the
+    /// promotional popup, the rewarded video's popup, and the first-time message hidden until the tutorial shows it.
     /// </summary>
     public static partial class Levels
     {
