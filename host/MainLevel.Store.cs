@@ -67,9 +67,12 @@ namespace Host
             // every tap would take the taps of a player past the tutorial).
             Child(GameObject.Find("TutorialAssets"), "FirstTimeMessage", typeof(BoxCollider), typeof(FirstTimeMessage)).SetActive(false);
 
-            // The rewarded video's popup: its confirm button (the popup sets its function) and its close button.
+            // The rewarded video's popup: its confirm button with its own label (the popup sets its function and
+            // text) and its close button.
             GameObject spinPromotion = GameObject.Find("SpinPromotionPopup");
-            Child(spinPromotion, "ConfirmButton", typeof(BoxCollider), typeof(DynamicButton)).GetComponent<DynamicButton>().Target = spinPromotion;
+            GameObject confirm = Child(spinPromotion, "ConfirmButton", typeof(BoxCollider), typeof(DynamicButton));
+            confirm.GetComponent<DynamicButton>().Target = spinPromotion;
+            confirm.GetComponent<DynamicButton>().Text = Child(confirm, "ButtonLabel", typeof(exSpriteFont)).GetComponent<exSpriteFont>();
             Button(spinPromotion, "CloseButton", spinPromotion, "CloseClicked");
         }
 

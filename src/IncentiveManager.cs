@@ -215,6 +215,9 @@ public class IncentiveManager : JellySingleton<IncentiveManager, IncentiveManage
         }
 
         AnalyticsManager.LogIncentiveRewards(response.IncentivizedResults);
+
+        // The bonus spins show on the spin bar (and the side menu).
+        JellySingletonHolder<SpinBar, SpinBar>.Instance.UpdateSpinsBarVisual(response.PlayerState.Spins);
     }
     #endregion
 }

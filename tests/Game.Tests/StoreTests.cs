@@ -138,9 +138,10 @@ namespace Game.Tests
             Phone.Tap("FloatingSpinBottle");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("SpinPromotionPopup/TextLineTwo") != null && Idle(), 5f), Phone.Screen());
             Assert.Equal("get 10 free spins!", Phone.TextOf("SpinPromotionPopup/TextLineTwo"));
+            Assert.Equal("GET SPINS", Phone.TextOf("ConfirmButton/ButtonLabel"));
             Phone.Tap("ConfirmButton");
 
-            Assert.True(Phone.RunUntil(() => Client.LatestPlayerImage.Spins == spins + 10, 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SideMenu/SpinsText") == (spins + 10).ToString(), 5f), Phone.Screen());
         }
 
         #endregion
