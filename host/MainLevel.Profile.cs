@@ -65,17 +65,10 @@ namespace Host
                 "NextAvatarBtn", "ShowNextAvatar", "PrevAvatarBtn", "ShowPrevAvatar");
             namePopup.SetActive(false);
 
-            // The message popup's text, its buttons, its fader and the colours of a promo code's reward.
+            // The message popup fades as a whole, so that its texts go with it when it closes (the store's and the
+            // social wiring make its text, colours and buttons).
             GameObject message = GameObject.Find("MessagePopup");
-            Child(message, "Text", typeof(exSpriteFont));
-            PopupButton(message, "CancelButton", "CancelClicked");
-            PopupButton(message, "ConfirmButton", "ConfirmAction");
-            PopupButton(message, "CloseBigButton", "CloseClicked");
-            Button(message, "CloseButton", message, "CloseClicked");
-            MessagePopup messagePopup = message.GetComponent<MessagePopup>();
-            messagePopup.FadingObject = message.AddComponent<GUIFader>();
-            messagePopup.CashTextTopColor = messagePopup.CashTextBotColor = messagePopup.SpinTextColor = Color.white;
-            messagePopup.CashOutlineColor = messagePopup.SpinOutlineColor = Color.black;
+            message.GetComponent<MessagePopup>().FadingObject = message.AddComponent<GUIFader>();
 
             // The message popup's rating screen: five stars, then support or the store.
             GameObject rating = Child(message, "RatingPopup", typeof(RatingPopup));

@@ -124,16 +124,16 @@ namespace Game.Tests
             UsePromoCode("gold");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Amount") == "+10,000", 5f), Phone.Screen());
             Assert.Equal("YOU WON:", Phone.TextOf("MessagePopup/Title"));
-            Phone.Tap("CancelButton");
+            Phone.Tap("MessageCancelButton");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == null, 2f), Phone.Screen());
 
             Phone.Tap("SubmitPromoCode");
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Text") == "You've already used this code", 5f), Phone.Screen());
-            Phone.Tap("CancelButton");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/MessageText") == "You've already used this code", 5f), Phone.Screen());
+            Phone.Tap("MessageCancelButton");
             Phone.RunUntil(() => false, 1f);
 
             UsePromoCode("nope");
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Text") == "That code doesn't exist", 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/MessageText") == "That code doesn't exist", 5f), Phone.Screen());
             Assert.Equal(PlayerStore.StartingCash + 10000, CKMClient.Instance.LatestPlayerImage.Cash);
         }
 
