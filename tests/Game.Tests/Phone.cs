@@ -67,7 +67,8 @@ namespace Game.Tests
         /// <summary>
         /// A fresh world: the app is started again (SaveManager's values that it reads once a run are read anew, the
         /// Facebook SDK is not yet initialised),
-        /// on a new install when fresh is set, which here is a new phone too, so the server stand-in sees a new player.
+        /// on a new install when fresh is set, which here is a new phone of a new Facebook user too, so the server
+        /// stand-in sees a new player.
         /// </summary>
         public static void Boot(bool freshInstall)
         {
@@ -89,6 +90,8 @@ namespace Game.Tests
                 {
                     Directory.Delete(facebookSession, true);
                 }
+                typeof(Facebook.Unity.FB).Assembly.GetType("Facebook.Unity.LocalAccount")
+                    .GetField("_userId", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
             Host.Levels.Register();
             Engine.LoadLevel(0);
