@@ -66,7 +66,7 @@ namespace Game.Tests
 
         /// <summary>
         /// A fresh world: the app is started again (SaveManager's values that it reads once a run are read anew, the
-        /// Facebook SDK is not yet initialised),
+        /// Facebook SDK is not yet initialised and the game's Facebook connector is a new one),
         /// on a new install when fresh is set, which here is a new phone of a new Facebook user too, so the server
         /// stand-in sees a new player.
         /// </summary>
@@ -79,6 +79,7 @@ namespace Game.Tests
             }
             typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
             typeof(Facebook.Unity.AccessToken).GetProperty("CurrentAccessToken").SetValue(null, null);
+            MideRel.JellyServiceLocator.RegisterFacebook();
             if (freshInstall)
             {
                 typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static)

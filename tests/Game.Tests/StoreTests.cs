@@ -98,6 +98,7 @@ namespace Game.Tests
             Phone.FreshInstallUpToTheChoice();
             Phone.Tap("LoginButton");
             Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, Phone.LoginSeconds), Phone.Screen());
+            Wheel.Instance.Cheat = 0;
             Phone.Tap("FirstTimeMessage");
             Assert.True(Phone.RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning && Idle(), 10f), Phone.Screen());
             Phone.Tap("StoreButton");
