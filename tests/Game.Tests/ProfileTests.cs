@@ -124,12 +124,12 @@ namespace Game.Tests
             UsePromoCode("gold");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Amount") == "+10,000", 5f), Phone.Screen());
             Assert.Equal("YOU WON:", Phone.TextOf("MessagePopup/Title"));
-            Phone.Tap("MessageCancelButton");
+            Phone.Tap("GUIManager/MessagePopup/CancelButton");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == null, 2f), Phone.Screen());
 
             Phone.Tap("SubmitPromoCode");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/MessageText") == "You've already used this code", 5f), Phone.Screen());
-            Phone.Tap("MessageCancelButton");
+            Phone.Tap("GUIManager/MessagePopup/CancelButton");
             Phone.RunUntil(() => false, 1f);
 
             UsePromoCode("nope");
