@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts.Web_Service.ServerObjects;
 using GameServer;
 using Newtonsoft.Json.Linq;
@@ -18,23 +17,14 @@ namespace Game.Tests
     /// </summary>
     public class SlotMachineTests : IDisposable
     {
-        /// <summary>The stand-in's device id, which the login sends as the player's UID.</summary>
-        private static readonly FieldInfo DeviceId = typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
-
-        private readonly object _ownDeviceId;
-
-        /// <summary>Each test plays on a phone of its own, so the server stand-in sees a new player with his free coin.</summary>
         public SlotMachineTests()
         {
             Phone.StartServer();
-            _ownDeviceId = DeviceId.GetValue(null);
-            DeviceId.SetValue(null, Guid.NewGuid().ToString("N"));
         }
 
         public void Dispose()
         {
             Engine.Reset();
-            DeviceId.SetValue(null, _ownDeviceId);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts.Web_Service.ServerObjects;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -15,13 +14,9 @@ namespace Game.Tests
     /// </summary>
     public class StoreTests : IDisposable
     {
-        /// <summary>The stand-in's device id (the login's UID): each test plays on a phone of its own, as a new player.</summary>
-        private static readonly FieldInfo DeviceId = typeof(SystemInfo).GetField("_deviceUniqueIdentifier", BindingFlags.NonPublic | BindingFlags.Static);
-
         public StoreTests()
         {
             Phone.StartServer();
-            DeviceId.SetValue(null, "store-" + Guid.NewGuid().ToString("N"));
         }
 
         public void Dispose()
@@ -29,7 +24,6 @@ namespace Game.Tests
             Engine.Platform = RuntimePlatform.Android;
             GooglePlayBilling.IsPaid = false;
             Engine.Reset();
-            DeviceId.SetValue(null, null);
         }
 
         private static CKMClient Client
