@@ -45,7 +45,7 @@ public class ClientSideNotifications : JellySingleton<ClientSideNotifications, C
             return;
         }        
 
-        if (this == null || gameObject == null || !GameManager.Instance.IsInit)
+        if (this == null || gameObject == null || GameManager.Instance == null || !GameManager.Instance.IsInit)
         {          
             return;
         }
