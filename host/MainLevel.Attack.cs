@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// Level 1's attack and steal: the top menu's icon background that the attack menu sizes itself by, the
-    /// camera's clips to the attacked island and the steal islands, the
+    /// Level 1's attack and steal: the top menu's icon background that the attack menu sizes itself by, the attack
+    /// menu's friends and revenge tabs and lists, the camera's clips to the attacked island and the steal islands, the
     /// numbered buttons over the steal islands, and the action popup's OK, small OK and brag buttons.
     /// </summary>
     public static partial class Levels
@@ -46,8 +46,16 @@ namespace Host
             }
             islandAvatars.GetComponent<IslandAvatars>().StealAvatars = stealAvatars;
 
-            // The attack list's row: its button makes its player the target.
-            GameObject attackItem = GameObject.Find("AttackMenu").transform.Find("AttackItemPrefab").gameObject;
+            // The attack menu's friends and revenge tabs, each list in the holder that the top menu switches in, and
+            // the list's row: its button makes its player the target.
+            GameObject attackMenu = GameObject.Find("AttackMenu");
+            TopButton friends = Button(attackMenu, "FriendsButton", typeof(TopButton), attackMenu, "ShowFriends").GetComponent<TopButton>();
+            TopButton revenge = Button(attackMenu, "RevengeButton", typeof(TopButton), attackMenu, "ShowRevenge").GetComponent<TopButton>();
+            friends.ConnectedButtons = new[] { revenge };
+            revenge.ConnectedButtons = new[] { friends };
+            Child(Child(attackMenu, "FriendsHolder"), "friendsContainer", typeof(ListItemContainer2));
+            Child(Child(attackMenu, "RevengeHolder"), "revengeContainer", typeof(ListItemContainer2));
+            GameObject attackItem = attackMenu.transform.Find("AttackItemPrefab").gameObject;
             Button(attackItem, "AttackButton", attackItem, "Attack");
 
             // The action popup's own texts (other popups hold texts of the same names).

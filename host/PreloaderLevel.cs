@@ -17,7 +17,10 @@ namespace Host
 
         private static void BuildPreloaderLevel()
         {
-            // Services first: the server client and the prelogin data outlive the scene (DontDestroyOnLoad).
+            // Services first: the server client and the prelogin data outlive the scene (DontDestroyOnLoad). The
+            // Facebook proxy shares the client's object (whose copy in a later level CKMClient removes whole), so
+            // the login's publish permissions still hold in the main level, for its Open Graph posts.
+            Singleton(typeof(CKMClient)).AddComponent<FacebookProxy>();
             Singletons(Services);
 
             // The preloader's cameras: the tk2d one draws the loading screen, the loading camera is dropped by

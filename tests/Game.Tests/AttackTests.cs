@@ -10,9 +10,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 8, 12 and 13: the steal and the attack that a spin leads to, through the game's views and the server
-    /// stand-in, the replay of one left unplayed, and the server's rules they rest on (shields, the Cash King's
-    /// island, the revenge list's index).
+    /// Jobs 8, 12 to 14: the steal and the attack that a spin leads to, through the game's views and the server
+    /// stand-in, the replay of one left unplayed, the attack on a Facebook friend with its story and brag, and the
+    /// server's rules they rest on (shields, the Cash King's island, the revenge list's index).
     /// </summary>
     public class AttackTests : IDisposable
     {
@@ -24,6 +24,7 @@ namespace Game.Tests
         public void Dispose()
         {
             Engine.Reset();
+            Facebook.Unity.FB.LogOut();
         }
 
         /// <summary>The slots of the server stand-in's wheel that give an attack and a steal.</summary>
@@ -167,15 +168,54 @@ namespace Game.Tests
             string raider = RaidedPlayerSpins().ByWhom.Name;
             SpinTo(AttackSlot);
             AtTheAttackedIsland();
-            Assert.Equal(raider, Phone.TextOf("AttackMenu/revengeContainer/AttackItemPrefab(Clone)#1/NameText"));
+            Assert.Equal(raider, Phone.TextOf("AttackMenu/RevengeHolder/revengeContainer/AttackItemPrefab(Clone)#1/NameText"));
 
-            Phone.Tap("AttackMenu/revengeContainer/AttackItemPrefab(Clone)#1/AttackButton");
+            Phone.Tap("AttackMenu/RevengeHolder/revengeContainer/AttackItemPrefab(Clone)#1/AttackButton");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == raider, 10f), Phone.Screen());
             Func<AttackResponse> attack = Last<AttackResponse>();
             AtTheAttackedIsland();
             Phone.Tap("AttackButtonShips");
             Assert.True(Phone.RunUntil(() => attack() != null, 10f), Phone.Screen());
             Assert.Equal(SimplePlayer.SimplePlayerType.Revenge, OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType);
+        }
+
+        [Fact]
+        public void TheFriendsListOfAnAttackOffersTheFacebookFriendsAndATapOnOneAttacksHimWithAStoryAndABrag()
+        {
+            Phone.FreshInstallUpToTheChoice();
+            Phone.Tap("LoginButton");
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && FacebookProxy.Instance.IsLoggedIn, Phone.LoginSeconds), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("FirstTimeMessage") != null, 5f), Phone.Screen());
+            Wheel.Instance.Cheat = 0;
+            WheelTests.FirstSpin();
+            SpinTo(AttackSlot);
+            AtTheAttackedIsland();
+
+            Phone.Tap("FriendsButton");
+            string me = GameManager.Instance.PlayerMetadata.Name;
+            string rows = "AttackMenu/FriendsHolder/friendsContainer/AttackItemPrefab(Clone)#";
+            Assert.True(Phone.RunUntil(() => Phone.TextOf(rows + "0/NameText") != null && TopMenu.Instance.IsContentOpen, 5f), Phone.Screen());
+            string row = Enumerable.Range(0, LoginResponseContainer.LoginResponse.FriendScores.Length)
+                .Select(i => rows + i + "/").First(path => Phone.TextOf(path + "NameText") != me);
+            string friend = Phone.TextOf(row + "NameText");
+            Phone.Tap(row + "AttackButton");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == friend, 10f), Phone.Screen());
+            Assert.Equal(SimplePlayer.SimplePlayerType.Friend, OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType);
+            AtTheAttackedIsland();
+            int before = ServicesTests.ServiceLogLines("facebook").Length;
+            Phone.Tap("AttackButtonShips");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("BragButton") != null, 20f), Phone.Screen());
+            Assert.Contains(friend, Phone.TextOf("ActionPopup/MessageText"));
+
+            // The attack's Open Graph story, then the brag on the friend's wall, through the Facebook stand-in.
+            Func<string, JObject> lastPost = call => ServicesTests.ServiceLogLines("facebook").Skip(before).Select(JObject.Parse)
+                .LastOrDefault(line => (string)line["call"] == call);
+            Assert.True(Phone.RunUntil(() => lastPost("opengraph") != null, 5f));
+            Assert.EndsWith(":attack", (string)lastPost("opengraph")["payload"]["action"]);
+            Assert.Equal(friend.Replace(" ", "%20"), (string)lastPost("opengraph")["payload"]["parameters"]["target"]);
+            Phone.Tap("BragButton");
+            Assert.True(Phone.RunUntil(() => lastPost("feedshare") != null, 5f));
+            Assert.Equal(OtherPlayerIslandManager.Instance.CurrentPlayer.FBID.ToString(), (string)lastPost("feedshare")["payload"]["to"]);
         }
 
         [Fact]

@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         /// <summary>The lines a stand-in service wrote to its log under the persistent data path.</summary>
-        private static string[] ServiceLogLines(string service)
+        internal static string[] ServiceLogLines(string service)
         {
             string path = Path.Combine(Application.persistentDataPath, "services", service + ".log");
             return File.Exists(path) ? File.ReadAllLines(path) : new string[0];
