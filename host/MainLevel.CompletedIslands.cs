@@ -20,12 +20,16 @@ namespace Host
         static partial void WireCompletedIslands()
         {
             GameObject popup = GameObject.Find("GUIManager/IslandMapPopup");
+            Child(popup, "MapTitle", typeof(exSpriteFont), typeof(GUIFader), typeof(MapTitle));
             Button(popup, "BucketLockButton", typeof(DynamicButton), popup, "ShowLockedFeaturePopup");
             GameObject map = GameObject.Find("GUIManager/IslandMapPopup/IslandMap");
             GameObject pirateBar = Child(map, "PirateBar", typeof(BoxCollider), typeof(PirateBar));
             pirateBar.GetComponent<PirateBar>().Button = pirateBar;
+            pirateBar.SetActive(false);
             GameObject shop = GameObject.Find("GUIManager/IslandMapPopup/IslandMap/PirateShop");
             shop.AddComponent<GUIFader>();
+            Child(shop, "PirateSlot", typeof(MeshRenderer), typeof(tk2dSprite), typeof(PirateSlot));
+            shop.SetActive(false);
             PirateShop pirateShop = shop.GetComponent<PirateShop>();
             for (int i = 0; i < PirateButtonCount; i++)
             {
@@ -36,6 +40,7 @@ namespace Host
 
             GameObject claimMenu = GameObject.Find("ClaimMenu");
             Button(claimMenu, "ClaimButton", typeof(DynamicButton), claimMenu, "OnPressClaimButton").AddComponent<ScaleAnimation>();
+            popup.SetActive(false);
         }
 
         #endregion

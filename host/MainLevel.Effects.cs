@@ -31,9 +31,6 @@ namespace Host
             Child(mainCamera, "FullScreenQuad", typeof(MeshRenderer), typeof(FillScreen));
             Root("IntroCamera", typeof(Camera), typeof(IntroCamera));
 
-            Child(GameObject.Find("IslandMapPopup"), "MapTitle", typeof(exSpriteFont), typeof(GUIFader), typeof(MapTitle));
-            Child(GameObject.Find("PirateShop"), "PirateSlot", typeof(MeshRenderer), typeof(tk2dSprite), typeof(PirateSlot));
-
             // The map's pirate, which the pool copies: its animated sprite and the floating texts of its cash and of
             // its sleep, each system with the text it copies (which stands switched on, in a holder switched off, so
             // that its copies wake and hide themselves).

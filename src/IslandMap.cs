@@ -77,7 +77,7 @@ public class IslandMap : MonoBehaviour, ITouchable
         transform.localPosition = _initialPosition;
 
         int completedIslands = Mathf.Max(0, IslandManager.Instance.PlayerIsland.CurrentLevel - 1);
-        SnapToIsland(Mathf.Max(0, completedIslands - 1), 0, Easing.EaseType.Linear);
+        SnapToIsland(Mathf.Max(1, completedIslands), 0, Easing.EaseType.Linear);
 
         yield return new WaitForSeconds(FoldingTime);
 
@@ -126,14 +126,14 @@ public class IslandMap : MonoBehaviour, ITouchable
     }
 
     /// <summary>
-    /// Brings the given island (0 is the first island) to the centre of the map.
+    /// Brings the island of that level (1 is the first island) to the centre of the map.
     /// </summary>
     public void SnapToIsland(int islandIndex, float time, Easing.EaseType ease)
     {
-        _selectedIslandIndex = Mathf.Max(0, islandIndex);
+        _selectedIslandIndex = Mathf.Max(1, islandIndex);
         if (Content != null)
         {
-            Content.localPosition = _contentPosition + Vector3.left * IslandSpacing * _selectedIslandIndex;
+            Content.localPosition = _contentPosition + Vector3.left * IslandSpacing * (_selectedIslandIndex - 1);
         }
     }
 
@@ -162,7 +162,7 @@ public class IslandMap : MonoBehaviour, ITouchable
         {
             return;
         }
-        StartCoroutine(PirateShop.Show(_selectedIslandIndex + 1));
+        StartCoroutine(PirateShop.Show(_selectedIslandIndex));
     }
 
     public void SetCoinEmissionActive(bool isActive)

@@ -111,6 +111,14 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
     {
         _tutorialSpins = 0;
 
+        // The hand's animations need the assets set up, also for a player who comes back mid-tutorial or past it
+        // (the completed-islands tutorial).
+        TutorialAssets assets = TutorialAssets.Instance;
+        if (assets != null)
+        {
+            assets.Initialize();
+        }
+
         if (SaveManager.DidFinishTutorial)
         {
             CurrentState = TutorialState.Ended;
@@ -126,13 +134,6 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
             CurrentState = TutorialState.Ended;
             SaveManager.FinishedTutorial();
             return;
-        }
-
-        // The hand's animations need the assets set up, also for a player who comes back mid-tutorial.
-        TutorialAssets assets = TutorialAssets.Instance;
-        if (assets != null)
-        {
-            assets.Initialize();
         }
 
         if (player != null && player.TotalSpins > 0)

@@ -23,7 +23,7 @@ namespace GameServer
         /// <summary>
         /// Cash an hour that one pirate on the first island produces; later islands produce more.
         /// </summary>
-        public const int PirateCashPerHour = 500;
+        public const int PirateCashPerHour = 100;
 
         /// <summary>
         /// Hours of production the bucket holds.
@@ -34,6 +34,11 @@ namespace GameServer
         /// Days a pirate takes to pay back its price.
         /// </summary>
         public const float RoiDays = 1f;
+
+        /// <summary>
+        /// The environment variable that names the island a new player starts on (a number; 1 when unset).
+        /// </summary>
+        public const string StartIslandVariable = "GAME_SERVER_START_ISLAND";
 
         #endregion
 
@@ -54,10 +59,10 @@ namespace GameServer
         #region Variables
 
         /// <summary>
-        /// Whether the login turns the completed islands on (the map's bucket, its pirates and claim). A plain
-        /// setting: off by default, on for a test of the feature.
+        /// The island a new player starts on, the islands before it completed with no pirates (from
+        /// GAME_SERVER_START_ISLAND; a test may set it).
         /// </summary>
-        public static bool CompletedIslandsEnabled;
+        public static int StartIslandLevel = 1;
 
         private readonly Dictionary<PlayerRecord, CompletedIslands> _completedIslands = new Dictionary<PlayerRecord, CompletedIslands>();
 
@@ -108,10 +113,28 @@ namespace GameServer
         {
             AddRule("v3.2/island/completed/claim", ClaimBucket);
             AddRule("v3.2/island/completed/upgrade", BuyPirate);
+            int level;
+            if (int.TryParse(Environment.GetEnvironmentVariable(StartIslandVariable), out level))
+            {
+                StartIslandLevel = level;
+            }
         }
 
         /// <summary>
-        /// The login's completed islands: the feature, on as set, unlocks past the first island; the economy of each
+        /// A new player starts on the island of StartIslandLevel, each island before it completed.
+        /// </summary>
+        partial void StartOnIsland(PlayerRecord record)
+        {
+            int level = Math.Max(1, Math.Min(StartIslandLevel, MaxIslandLevel));
+            for (int completed = 1; completed < level; completed++)
+            {
+                CompleteIsland(record, completed);
+            }
+            record.Island = NewIsland(level, 0);
+        }
+
+        /// <summary>
+        /// The login's completed islands: the feature is on and unlocks past the first island; the economy of each
         /// island left behind, its pirates, and the bucket as of now.
         /// </summary>
         partial void FillCompletedIslandsLogin(LoginResponse response, PlayerRecord record)
@@ -119,7 +142,7 @@ namespace GameServer
             CompletedIslands islands = GetCompletedIslands(record);
             response.DynamicParameters = response.DynamicParameters.Concat(new[]
             {
-                new DynamicParameter { Name = DynamicParameterStrings.IS_COMPLETED_ISLANDS_ENABLED, Value = CompletedIslandsEnabled ? "1" : "0" },
+                new DynamicParameter { Name = DynamicParameterStrings.IS_COMPLETED_ISLANDS_ENABLED, Value = "1" },
                 new DynamicParameter { Name = DynamicParameterStrings.COMPLETED_ISLAND_UNLOCK_LEVEL, Value = "1" }
             }).ToArray();
             response.CompletedIslandEconomies = Enumerable.Range(1, record.Island.Level - 1).Select(NewCompletedIslandEconomy).ToArray();
@@ -150,8 +173,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// "v3.2/island/completed/upgrade": one more pirate on a completed island, for the price of that pirate;
-        /// the bucket keeps what it held at the old rate.
+        /// "v3.2/island/completed/upgrade": one more pirate on a completed island, for the price of that pirate (the
+        /// first pirate free, with a full bucket); the bucket keeps what it held at the old rate.
         /// </summary>
         private BaseServerResponse BuyPirate(JObject request, string path)
         {
@@ -171,7 +194,10 @@ namespace GameServer
             }
             else
             {
-                int price = NewCompletedIslandEconomy(island).UpgradePrices[pirates + 1];
+                // The player's first pirate is the completed-islands tutorial's, which shows it free and the bucket
+                // full, to be claimed.
+                bool isFirstPirate = islands.Pirates.Values.Sum() == 0;
+                int price = isFirstPirate ? 0 : NewCompletedIslandEconomy(island).UpgradePrices[pirates + 1];
                 if (record.State.Cash < price)
                 {
                     response.ErrorCode = ErrorCodeType.NotEnoughCash;
@@ -181,6 +207,10 @@ namespace GameServer
                     CountBucket(islands);
                     record.State.Cash -= price;
                     islands.Pirates[island] = pirates + 1;
+                    if (isFirstPirate)
+                    {
+                        islands.BucketCash = NewCompletedIslandEconomy(island).BucketCaps[1];
+                    }
                 }
             }
             response.CurrentBucketCashAmount = CountBucket(islands);

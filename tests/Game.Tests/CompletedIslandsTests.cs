@@ -14,7 +14,7 @@ namespace Game.Tests
     {
         public void Dispose()
         {
-            PlayerStore.CompletedIslandsEnabled = false;
+            PlayerStore.StartIslandLevel = 1;
             CompletedIslandsDataManager.Init(null, 0f, null, 0);
             Engine.Reset();
         }
@@ -23,7 +23,6 @@ namespace Game.Tests
         public void OnTheFirstIslandTheMapsBucketIsLockedUntilTheSecond()
         {
             Phone.StartServer();
-            PlayerStore.CompletedIslandsEnabled = true;
             IslandTests.PlayerPastTheTutorial();
             IslandMapPopup map = GUIManager.Instance.IslandMapPopup;
 
@@ -34,6 +33,76 @@ namespace Game.Tests
 
             IslandTests.TapWhenIdle("BucketLockButton");
             Assert.True(Phone.RunUntil(() => map.LockedPopup.gameObject.activeSelf && map.LockedPopupText.text == "ISLAND 2", 5f), Phone.Screen());
+        }
+
+        /// <summary>
+        /// A new player who starts on the second island, the first completed: at login the completed-islands tutorial
+        /// leads him through the map to its free pirate and the claim of the full bucket.
+        /// </summary>
+        private static void PlayerThroughTheIslandsTutorial()
+        {
+            Phone.StartServer();
+            PlayerStore.StartIslandLevel = 2;
+            Phone.NewGuestInMainLevel();
+            IslandMap map = GUIManager.Instance.IslandMapPopup.IslandMap;
+
+            IslandTests.TapWhenIdle("MapNavButton");
+            Assert.True(Phone.RunUntil(() => map.PirateShop.ShowTutorialPrices, 10f), Phone.Screen());
+            Assert.False(map.CloseButtonRibbon.activeSelf);
+            OpenPirateShop();
+            Assert.Equal("FREE", Phone.TextOf("PirateShop/PriceText"));
+
+            Phone.Tap("PirateButton1");
+            int bucket = PlayerStore.NewCompletedIslandEconomy(1).BucketCaps[1];
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("ClaimBar/CurrentAmountText") == "$" + bucket.ToString("N0"), 5f), Phone.Screen());
+            Assert.Equal(1, CompletedIslandsDataManager.GetCompletedIslandUpgradeLevel(1));
+            Assert.Equal(PlayerStore.StartingCash, CKMClient.Instance.LatestPlayerImage.Cash);
+
+            Phone.Tap("ClaimButton");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == (PlayerStore.StartingCash + bucket).ToString("N0")
+                && Phone.TextOf("ClaimBar/CurrentAmountText") == "$0", 5f), Phone.Screen());
+            Assert.True(map.CloseButtonRibbon.activeSelf);
+        }
+
+        /// <summary>Once the pirate shop has faded out, taps the map's pirate bar and waits until the shop has faded in.</summary>
+        private static void OpenPirateShop()
+        {
+            PirateShop shop = GUIManager.Instance.IslandMapPopup.IslandMap.PirateShop;
+            Assert.True(Phone.RunUntil(() => !shop.IsFading, 5f), Phone.Screen());
+            IslandTests.TapWhenIdle("PirateBar");
+            Assert.True(Phone.RunUntil(() => shop.IsVisible && !shop.IsFading, 5f), Phone.Screen());
+        }
+
+        [Fact]
+        public void AfterTheFirstIslandTheTutorialGivesAFreePirateAndClaimsTheFullBucket()
+        {
+            PlayerThroughTheIslandsTutorial();
+        }
+
+        [Fact]
+        public void APirateCostsItsPriceUntilTheCashRunsOutAndTheOutOfCashPopupOpens()
+        {
+            PlayerThroughTheIslandsTutorial();
+            int price = PlayerStore.NewCompletedIslandEconomy(1).UpgradePrices[2];
+            int cash = CKMClient.Instance.LatestPlayerImage.Cash;
+
+            OpenPirateShop();
+            Assert.Equal(price.ToString("N0"), Phone.TextOf("PirateShop/PriceText"));
+            Phone.Tap("PirateButton2");
+            Assert.True(Phone.RunUntil(() => CompletedIslandsDataManager.GetCompletedIslandUpgradeLevel(1) == 2, 5f), Phone.Screen());
+            Assert.Equal(cash - price, CKMClient.Instance.LatestPlayerImage.Cash);
+
+            for (int pirate = 3; cash - (pirate - 2) * price >= price; pirate++)
+            {
+                OpenPirateShop();
+                IslandTests.TapWhenIdle("PirateButton" + pirate);
+            }
+            OpenPirateShop();
+            int pirates = CompletedIslandsDataManager.GetCompletedIslandUpgradeLevel(1);
+            IslandTests.TapWhenIdle("PirateButton" + (pirates + 1));
+            Assert.True(Phone.RunUntil(() => GUIManager.Instance.MessagePopup.CurrentPopupType == MessagePopup.PopupType.OutOfCash
+                && GUIManager.Instance.MessagePopup.IsOpen, 5f), Phone.Screen());
+            Assert.Equal(pirates, CompletedIslandsDataManager.GetCompletedIslandUpgradeLevel(1));
         }
 
         private static CompletedIslandEconomy Economy(int[] rates, int[] prices, int[] caps)
