@@ -22,6 +22,7 @@ namespace Host
             GameObject popup = GameObject.Find("GUIManager/IslandMapPopup");
             Child(popup, "MapTitle", typeof(exSpriteFont), typeof(GUIFader), typeof(MapTitle));
             Button(popup, "BucketLockButton", typeof(DynamicButton), popup, "ShowLockedFeaturePopup");
+            Child(popup, "LockedPopup", typeof(GUIFader)).SetActive(false);
             GameObject map = GameObject.Find("GUIManager/IslandMapPopup/IslandMap");
             GameObject pirateBar = Child(map, "PirateBar", typeof(BoxCollider), typeof(PirateBar));
             pirateBar.GetComponent<PirateBar>().Button = pirateBar;
