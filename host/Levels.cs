@@ -85,13 +85,15 @@ namespace Host
 
         #region Public Methods
 
-        /// <summary>Registers the builders of both levels with the engine.</summary>
+        /// <summary>Registers the builders of the levels with the engine, and the page a web build runs in.</summary>
         public static void Register()
         {
             Engine.RegisterLevel(PreloaderLevel, BuildPreloaderLevel);
             Engine.RegisterLevel(MainLevel, BuildMainLevel);
             Engine.RegisterLevel(StressTestLevel, BuildStressTestLevel);
             Engine.RegisterLevel(PrototypesLevel, BuildPrototypesLevel);
+            // A web build runs in its page, whose script talks to Facebook.
+            Engine.WebPage = PirateKings.Managers.Helpers.RuntimePlatformHelper.IsWeb ? Facebook.Unity.WebPage.Call : (Action<string, object[]>)null;
         }
 
         #endregion

@@ -150,6 +150,7 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
             Wheel.Instance.HideWheelForTutorial();
             assets.FirstTimeMessage.Show();
         }
+        StartCoroutine(ShowIntroBehindFirstTimeMessage());
     }
 
     /// <summary>
@@ -182,6 +183,10 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
 
     public void OnCloseFirstTimeMessage()
     {
+        if (IslandManager.Instance.VisibleWorld == IslandManager.WorldType.Intro)
+        {
+            IslandManager.Instance.ShowGameWorld();
+        }
         if (CurrentState == TutorialState.BeforeBasicGame)
         {
             CurrentState = TutorialState.BasicGame;
@@ -287,6 +292,22 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
     #endregion
 
     #region Private Methods
+
+    /// <summary>
+    /// The intro plays over and over behind the first-time message, once the player's island is set up (hiding
+    /// the islands before would stop the island's own set-up); the message's tap shows the game world.
+    /// </summary>
+    private IEnumerator ShowIntroBehindFirstTimeMessage()
+    {
+        while (IslandManager.Instance.PlayerIsland.IslandData == null)
+        {
+            yield return null;
+        }
+        if (CurrentState == TutorialState.BeforeBasicGame)
+        {
+            IslandManager.Instance.ShowIntro(true);
+        }
+    }
 
     private int GetIslandHintSpins()
     {

@@ -106,7 +106,11 @@ namespace MideRel {
 		// facebook
 
 		public static void RegisterFacebook() {
-			JalsaVio.Log( "JellyServiceLocator: Instantiating concrete FB implementation for: {0}", JalsaVio.LogLevelType.Trace, "Mobile" );
+			JalsaVio.Log( "JellyServiceLocator: Instantiating concrete FB implementation for: {0}", JalsaVio.LogLevelType.Trace, RuntimePlatformHelper.IsWeb ? "Web" : "Mobile" );
+			if (RuntimePlatformHelper.IsWeb) {
+				IocContainer.Register<AbstractFacebookConnector, WebFacebookConnector>();
+				return;
+			}
 			IocContainer.Register<AbstractFacebookConnector, MobileFacebookConnector>();
 		}
 		#endregion

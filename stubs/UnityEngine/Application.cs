@@ -77,10 +77,14 @@ namespace UnityEngine
             Console.WriteLine("[Application] OpenURL " + url);
         }
 
-        /// <summary>No web page hosts the program: the call is written to the output.</summary>
+        /// <summary>The call is written to the output, and runs on the web page that hosts the program, if one does.</summary>
         public static void ExternalCall(string functionName, params object[] args)
         {
             Console.WriteLine("[Application] ExternalCall " + functionName + "(" + (args == null ? string.Empty : string.Join(", ", args)) + ")");
+            if (UnityStandIn.Engine.WebPage != null)
+            {
+                UnityStandIn.Engine.WebPage(functionName, args);
+            }
         }
 
         /// <summary>Sets the one callback that receives every log line (null removes it).</summary>

@@ -187,12 +187,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheIntroPlaysItsTimelineInPlaceOfTheIslandsUntilTheGameWorldIsShown()
+        public void ANewPlayerSeesTheIntroUntilHeTapsTheFirstTimeMessage()
         {
             Phone.NewGuestInMainLevel();
             IslandManager islands = IslandManager.Instance;
-            islands.ShowIntro();
-            Assert.Equal(IslandManager.WorldType.Intro, islands.VisibleWorld);
+            Assert.True(Phone.RunUntil(() => islands.VisibleWorld == IslandManager.WorldType.Intro, 5f));
             Assert.False(islands.PlayerIslandContainer.activeSelf);
 
             // The intro's timeline damages its island item on the way.
@@ -200,10 +199,29 @@ namespace Game.Tests
             string damaged = ItemContainerBase.GetItemName(item.ItemType, item.Level, true);
             Assert.True(Phone.RunUntil(() => item.Sprite.SpriteName == damaged, 10f));
 
-            islands.ShowGameWorld();
-            Engine.Run(Engine.DefaultFrameSeconds, true);
+            Phone.Tap("FirstTimeMessage");
+            Assert.Equal(IslandManager.WorldType.Game, islands.VisibleWorld);
             Assert.True(islands.PlayerIslandContainer.activeSelf);
             Assert.Null(islands.GetComponentInChildren<Intro>());
+        }
+
+        [Fact]
+        public void OnTheWebTheFacebookLoginGoesThroughThePagesScript()
+        {
+            Engine.Platform = RuntimePlatform.WebGLPlayer;
+            try
+            {
+                Phone.FreshInstallUpToTheChoice();
+                Assert.IsType<MideRel.FacebookConnector.Concrete.WebFacebookConnector>(JellyServiceLocator.FB);
+                Phone.Tap("LoginButton");
+                Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+                Assert.True(LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+                Assert.Equal(Facebook.Unity.AccessToken.CurrentAccessToken.UserId, LoginResponseContainer.LoginResponse.PlayerMetaData.FBID.ToString());
+            }
+            finally
+            {
+                Engine.Platform = RuntimePlatform.Android;
+            }
         }
 
         [Fact]

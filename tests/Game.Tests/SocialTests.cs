@@ -153,9 +153,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ConnectingFacebookInTheSettingsLogsInAgainWithTheBonusAndDisconnectingLogsOut()
+        public void ConnectingFacebookInTheSettingsLogsInAgainAndTheIslandShowsTheBonusTheServerGranted()
         {
-            NewGuestAtTheMenus();
+            // A guest who spun, so the login that grants the bonus queues its popup for his island.
+            WheelTests.PlayerPastTheTutorial();
             LoginResponse guest = LoginResponseContainer.LoginResponse;
 
             // The guest's account takes the Facebook user (and the bonus) unless the user has an account already.
@@ -167,8 +168,16 @@ namespace Game.Tests
             {
                 Assert.Equal(before.Spins + guest.Variables.fb_connect_spin_bonus, login.PlayerState.Spins);
                 Assert.Equal(before.Cash + guest.Variables.fb_connect_cash_bonus, login.PlayerState.Cash);
+                Assert.True(TapUntil("IslandNavButton", () => Phone.TextOf("FacebookConnectPopup/SpinRewardText") != null), Phone.Screen());
+                Assert.Equal(guest.Variables.fb_connect_spin_bonus + " Spins added!", Phone.TextOf("FacebookConnectPopup/SpinRewardText"));
             }
+        }
 
+        [Fact]
+        public void DisconnectingFacebookInTheSettingsLogsOut()
+        {
+            NewGuestAtTheMenus();
+            ConnectFacebook();
             OpenTheSettings();
             Assert.True(TapUntil("FacebookDisconnectButton", () => Phone.TextOf("MessagePopup/ConfirmButton/Text") == "DISCONNECT"), Phone.Screen());
             TapWhenIdle("GUIManager/MessagePopup/ConfirmButton");

@@ -36,6 +36,9 @@ namespace UnityStandIn
             set { Application._platform = value; }
         }
 
+        /// <summary>The web page that hosts a web build: it takes Application.ExternalCall's calls (none unless set).</summary>
+        public static Action<string, object[]> WebPage { get; set; }
+
         /// <summary>Loads a level: now when no frame is running, else at the end of the current frame.</summary>
         public static void LoadLevel(int level)
         {
