@@ -104,6 +104,20 @@ namespace Host
             news.TimeText = ChildText(news.gameObject, "TimeLabel");
             news.DescriptionText = ChildText(news.gameObject, "DescriptionLabel");
             news.Icon = Child(news.gameObject, "NewsIcon", typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+
+            // The Facebook connect popup's buttons: connect, play on (once connected, with the bonus) and close. The
+            // popup waits until no dark background shows: as in the scene, they start hidden, and so does the popup.
+            GameObject darkBackgrounds = GameObject.Find("DarkBackgrounds");
+            foreach (string background in new[] { "mapBackground", "popupBackground", "blackBackground" })
+            {
+                Child(darkBackgrounds, background, typeof(MeshRenderer), typeof(tk2dSprite), typeof(GUIFader)).SetActive(false);
+            }
+            GameObject connectPopup = GameObject.Find("FacebookConnectPopup");
+            FacebookConnect connect = connectPopup.GetComponent<FacebookConnect>();
+            connect.FacebookButton = Button(connectPopup, "FacebookButton", typeof(DynamicButton), connectPopup, "ConnectClicked").GetComponent<DynamicButton>();
+            connect.PlayButton = Button(connectPopup, "PlayButton", typeof(DynamicButton), connectPopup, "CloseClicked").GetComponent<DynamicButton>();
+            connect.CloseButton = Button(connectPopup, "CloseButton", typeof(UIButton), connectPopup, "CloseClicked").GetComponent<UIButton>();
+            connectPopup.SetActive(false);
         }
 
         /// <summary>A button (UIButton or a kind of it) that sends the function to the target when released.</summary>

@@ -170,6 +170,7 @@ namespace Game.Tests
                 Assert.Equal(before.Cash + guest.Variables.fb_connect_cash_bonus, login.PlayerState.Cash);
                 Assert.True(TapUntil("IslandNavButton", () => Phone.TextOf("FacebookConnectPopup/SpinRewardText") != null), Phone.Screen());
                 Assert.Equal(guest.Variables.fb_connect_spin_bonus + " Spins added!", Phone.TextOf("FacebookConnectPopup/SpinRewardText"));
+                Assert.True(TapUntil("GUIManager/FacebookConnectPopup/PlayButton", () => Phone.TextOf("FacebookConnectPopup/SpinRewardText") == null), Phone.Screen());
             }
         }
 

@@ -73,6 +73,7 @@ public class USSequencer : MonoBehaviour
     public void Play()
     {
         _isPlaying = true;
+        Debug.Log("uSequencer: " + (transform.parent == null ? name : transform.parent.name) + " plays for " + _duration + " s" + (_isLooping ? ", looping" : string.Empty));
     }
 
     /// <summary>Stops the sequence and rewinds it to its start.</summary>
