@@ -106,13 +106,6 @@ namespace Host
                 typeof(DarkBackgrounds),
                 typeof(UguiDarkBackgrounds));
 
-            // The dim layers behind maps and popups, each a fading sprite.
-            GameObject darkBackgrounds = GameObject.Find("DarkBackgrounds");
-            foreach (string background in new[] { "MapBackground", "PopupBackground", "BlackBackground" })
-            {
-                Child(darkBackgrounds, background, typeof(MeshRenderer), typeof(tk2dSprite), typeof(GUIFader));
-            }
-
             // GUIManager's popups, the flying star and the shield icons (HUD and profile).
             GameObject gui = GameObject.Find("GUIManager");
             Part(gui, "MessagePopup", typeof(MessagePopup));
