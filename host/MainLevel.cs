@@ -151,7 +151,8 @@ namespace Host
             GameObject attackItem = Prefab(attackMenu, "AttackItemPrefab", typeof(BoxCollider), typeof(AttackItem));
             Avatar(attackItem, "Avatar");
             Avatar(GameObject.Find("IslandNameView"), "Avatar");
-            Avatar(GameObject.Find("CashKingBar"), "Avatar");
+            // The Cash King's avatar moves aside for the steal particles.
+            Avatar(GameObject.Find("CashKingBar"), "Avatar").AddComponent<MoveTween>();
 
             // The world and its effects.
             Singletons(
