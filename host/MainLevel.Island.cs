@@ -36,13 +36,15 @@ namespace Host
             GameObject.Find("FlyingStar").GetComponent<FlyingStar>().TweenEffect = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 
             // The navigation buttons ask GUIManager for their view; the finished-island message's button asks it
-            // to sail to the next island.
+            // to sail to the next island. The message is hidden until an island is finished.
             GameObject gui = GameObject.Find("GUIManager");
             Button(gui, "WheelNavButton", typeof(NavigationButton), gui, "GoToWheel");
             Button(gui, "IslandNavButton", typeof(NavigationButton), gui, "GoToIsland");
             Button(gui, "SlotNavButton", typeof(NavigationButton), gui, "GoToSlotMachine");
             Button(gui, "MapNavButton", typeof(NavigationButton), gui, "OnMapNavPress");
-            Button(Part(gui, "FinishedIsland", typeof(GUIFader)), "NextIslandButton", typeof(UIButton), gui, "MoveToNextIsland");
+            GameObject finishedIsland = Part(gui, "FinishedIsland", typeof(GUIFader));
+            Button(finishedIsland, "NextIslandButton", typeof(UIButton), gui, "MoveToNextIsland");
+            finishedIsland.SetActive(false);
         }
 
         #endregion

@@ -53,6 +53,16 @@ namespace Game.Tests
             Phone.Tap(name);
         }
 
+        /// <summary>The login's promotion, queued until the player first reaches his island, holds the taps until closed.</summary>
+        private static void CloseThePromotionIfShown()
+        {
+            if (Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") != null, 5f))
+            {
+                TapWhenIdle("PromoCloseButton");
+                Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") == null, 5f), Phone.Screen());
+            }
+        }
+
         /// <summary>Opens the island shop from the side menu, on the island view.</summary>
         private static void OpenShop()
         {
@@ -61,9 +71,17 @@ namespace Game.Tests
                 && IslandShop.Instance.DraggbleUI.IsOpen && !TransitionManager.Instance.IsTransitioning, 5f), Phone.Screen());
         }
 
-        /// <summary>Taps the shop's item of that type and level, and waits for the server's answer.</summary>
+        /// <summary>
+        /// Taps the shop's item of that type and level, and waits for the server's answer; the shop's tab first opens
+        /// the drawer, which each build closes.
+        /// </summary>
         private static void TapShopItem(IslandItemType type, int level)
         {
+            if (!IslandShop.Instance.DraggbleUI.IsOpen)
+            {
+                TapWhenIdle("IslandShop");
+                Assert.True(Phone.RunUntil(() => IslandShop.Instance.DraggbleUI.CurrentSlideProgress >= 1, 5f), Phone.Screen());
+            }
             LegacyInputManager input = LegacyInputManager.Instance;
             Assert.True(Phone.RunUntil(() => input.CurrentInputMode != InputMode.None && !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
             Engine.Tap(IslandShop.Instance.ReturnItem(type, level - 1).gameObject);
@@ -141,18 +159,60 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSideMenuMovesBetweenTheViews()
+        public void BuildingTheLastItemFinishesTheIslandAndTheNextIslandFollows()
+        {
+            PlayerPastTheTutorial();
+            // The slot machine's free coin, on the paytable's top cash win, pays for the island's 25 builds.
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("TokenCountdown/TimeText") == "00:00:00", 5f), Phone.Screen());
+            TapWhenIdle("DailySlotButton");
+            Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.SlotMachine, 10f), Phone.Screen());
+            TapWhenIdle("Paytable");
+            Assert.True(Phone.RunUntil(() => GUIManager.Instance.PaytablePopup.IsOpen, 5f), Phone.Screen());
+            Phone.Tap("CheatWin6");
+            Phone.Tap("GUIManager/PaytablePopup/CloseButton");
+            Phone.Tap("FreeCoin");
+            Assert.True(Phone.RunUntil(() => CKMClient.Instance.LatestPlayerImage.Cash > 100000, 15f), Phone.Screen());
+            OpenShop();
+            CloseThePromotionIfShown();
+
+            foreach (IslandItemType type in Enum.GetValues(typeof(IslandItemType)))
+            {
+                for (int level = 1; level <= IslandManager.ITEM_MAX_LEVEL; level++)
+                {
+                    TapShopItem(type, level);
+                    Assert.True(Phone.RunUntil(() => ItemLevel(type) == level, 5f), type + " " + level + ": " + Phone.Screen());
+                }
+            }
+            // The last build closes the shop's drawer, and the finished island's message shows.
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("NextIslandButton") != null, 10f), Phone.Screen());
+            TapWhenIdle("NextIslandButton");
+
+            Assert.True(Phone.RunUntil(() => CKMClient.Instance.LatestPlayerIslandImage.Level == 2, 10f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => PlayerIsland.IslandObject.Level == 2 && ItemLevel(IslandItemType.Ships) == 0, 30f), Phone.Screen());
+            Assert.Equal(PlayerStore.NewShopPrices(2).BasePrices[(int)IslandItemType.Ships], IslandManager.GetItemPrice(2, IslandItemType.Ships, 1));
+        }
+
+        [Fact]
+        public void TheSideMenuAndTheNavigationButtonsMoveBetweenTheViews()
         {
             PlayerPastTheTutorial();
             foreach (var step in new[]
             {
+                Tuple.Create("DailySlotButton", TransitionManager.TransitionState.SlotMachine),
                 Tuple.Create("MyIslandButton", TransitionManager.TransitionState.MyIslandView),
+                Tuple.Create("SlotNavButton", TransitionManager.TransitionState.SlotMachine),
+                Tuple.Create("WheelNavButton", TransitionManager.TransitionState.Wheel),
+                Tuple.Create("IslandNavButton", TransitionManager.TransitionState.MyIslandView),
                 Tuple.Create("WheelMenuButton", TransitionManager.TransitionState.Wheel)
             })
             {
                 TapWhenIdle(step.Item1);
                 Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == step.Item2
                     && !TransitionManager.Instance.IsTransitioning, 10f), step.Item1 + ": " + Phone.Screen());
+                if (step.Item2 == TransitionManager.TransitionState.MyIslandView)
+                {
+                    CloseThePromotionIfShown();
+                }
             }
         }
 
