@@ -5,7 +5,7 @@ namespace Host
     /// <summary>
     /// Level 1's store, purchases and offers: the side menu's store button, the premium store's tabs, icons and
     /// the item it lists with its price button, the top menu's fold, the message popup's purchase button, the
-    /// promotional popup, the rewarded video's popup, and the first-time message hidden until the tutorial shows it.
+    /// promotional popup and icon, the rewarded video's popup, and the first-time message hidden until the tutorial shows it.
     /// </summary>
     public static partial class Levels
     {
@@ -62,6 +62,9 @@ namespace Host
             promotion.Content = Child(imagePopup, "PromoContent", typeof(tk2dSpriteFromTexture)).GetComponent<tk2dSpriteFromTexture>();
             promotion.Button = Button(imagePopup, "PromoButton", imagePopup, "Clicked").AddComponent<tk2dSpriteFromTexture>();
             promotion.CloseButton = Button(imagePopup, "PromoCloseButton", imagePopup, "Close").GetComponent<UIButton>();
+
+            // The promotion's icon, hidden until the login's promotion shows it; a tap opens its store.
+            Child(GameObject.Find("GUIManager"), "PromoIcon", typeof(BoxCollider), typeof(PromotionalIcon)).SetActive(false);
 
             // The tutorial's first-time message waits hidden until the tutorial shows it (until then its check of
             // every tap would take the taps of a player past the tutorial).

@@ -4,10 +4,17 @@ using UnityEngine;
 
 /// <summary>
 /// The promotion icon of the island view (an image, the cash store or the spin store, as the
-/// login's promotion data says): shown when there is a promotion, hidden otherwise.
+/// login's promotion data says): shown when there is a promotion, hidden otherwise. A tap on a
+/// store's icon opens that store.
 /// </summary>
-public class PromotionalIcon : MonoBehaviour
+public class PromotionalIcon : MonoBehaviour, ITouchable
 {
+    #region Fields
+
+    private PromotionalIconType _type;
+
+    #endregion
+
     #region Public Methods
 
     /// <summary>
@@ -21,12 +28,31 @@ public class PromotionalIcon : MonoBehaviour
             yield break;
         }
 
+        _type = data.PromotionType;
         gameObject.SetActive(true);
     }
 
     public void Hide()
     {
         gameObject.SetActive(false);
+    }
+
+    public void OnTouch()
+    {
+    }
+
+    public void OnRelease()
+    {
+        string caller = PremiumStore.PremiumStoreAnalytics.OpenStoreButton.PromoIcon.ToString();
+        switch (_type)
+        {
+            case PromotionalIconType.CashStore:
+                GUIManager.Instance.ShowCashPremiumStore(caller);
+                break;
+            case PromotionalIconType.SpinStore:
+                GUIManager.Instance.ShowSpinPremiumStore(caller);
+                break;
+        }
     }
 
     #endregion

@@ -23,6 +23,7 @@ namespace Game.Tests
         {
             Engine.Platform = RuntimePlatform.Android;
             GooglePlayBilling.IsPaid = false;
+            Facebook.Unity.FB.Canvas.IsPaid = false;
             Engine.Reset();
         }
 
@@ -88,21 +89,27 @@ namespace Game.Tests
         [Fact]
         public void OnTheWebTheStoreSellsThroughFacebooksPayDialogWhichAnUnpaidPurchaseFails()
         {
-            Engine.Platform = RuntimePlatform.WebGLPlayer;
-            Phone.FreshInstallUpToTheChoice();
-            Phone.Tap("LoginButton");
-            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, Phone.LoginSeconds), Phone.Screen());
-            Wheel.Instance.Cheat = 0;
-            Phone.Tap("FirstTimeMessage");
-            Assert.True(Phone.RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning && Idle(), 10f), Phone.Screen());
-            Phone.Tap("StoreButton");
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
+            OpenWebStore();
             Assert.IsType<FacebookIAPManager>(ShopManager.Instance.IAPManager);
             Assert.Equal("1.00", StoreTexts("CurrentPrice")[0]);
 
             Phone.Tap("PriceButton");
 
             Assert.True(Phone.RunUntil(() => Phone.TextOf("SimpleTextPopup/Text") == "The purchase\ndid not go through", 5f), Phone.Screen());
+        }
+
+        [Fact]
+        public void OnTheWebAPurchasePaidInFacebooksDialogIsCreditedByTheServer()
+        {
+            OpenWebStore();
+            int spins = Client.LatestPlayerImage.Spins;
+            int bought = LoginResponseContainer.LoginResponse.SpinStorePremiumPackage.Items[0].Amount;
+            Facebook.Unity.FB.Canvas.IsPaid = true;
+
+            Phone.Tap("PriceButton");
+
+            Assert.True(Phone.RunUntil(() => (Phone.TextOf("SimpleTextPopup/Text") ?? "").Contains(bought.ToString()), 10f), Phone.Screen());
+            Assert.Equal(spins + bought, Client.LatestPlayerImage.Spins);
         }
 
         [Fact]
@@ -117,6 +124,21 @@ namespace Game.Tests
 
             Assert.True(Phone.RunUntil(() => StoreTexts("Amount").Length > 0, 5f), Phone.Screen());
             Assert.Equal(LoginResponseContainer.LoginResponse.CashStorePremiumPackage.Items.Select(i => "$" + i.Amount.ToString("N0")), StoreTexts("Amount"));
+        }
+
+        [Fact]
+        public void TheLoginsPromotionalIconOpensItsStore()
+        {
+            PlayerPastTheTutorial();
+            Phone.Tap("MyIslandButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") != null && Idle(), 10f), Phone.Screen());
+            Phone.Tap("PromoCloseButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") == null && Idle(), 5f), Phone.Screen());
+
+            Phone.Tap("PromoIcon");
+
+            Assert.True(Phone.RunUntil(() => StoreTexts("Amount").Length > 0, 5f), Phone.Screen());
+            Assert.Equal(LoginResponseContainer.LoginResponse.SpinStorePremiumPackage.Items.Select(i => i.Amount.ToString("N0") + " SPINS"), StoreTexts("Amount"));
         }
 
         [Fact]
@@ -246,6 +268,20 @@ namespace Game.Tests
         private static void OpenStore()
         {
             PlayerPastTheTutorial();
+            Phone.Tap("StoreButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
+        }
+
+        /// <summary>On the web build, a new Facebook player makes the tutorial's first spin and opens the store.</summary>
+        private static void OpenWebStore()
+        {
+            Engine.Platform = RuntimePlatform.WebGLPlayer;
+            Phone.FreshInstallUpToTheChoice();
+            Phone.Tap("LoginButton");
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, Phone.LoginSeconds), Phone.Screen());
+            Wheel.Instance.Cheat = 0;
+            Phone.Tap("FirstTimeMessage");
+            Assert.True(Phone.RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning && Idle(), 10f), Phone.Screen());
             Phone.Tap("StoreButton");
             Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
         }

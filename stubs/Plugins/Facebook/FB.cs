@@ -124,8 +124,21 @@ namespace Facebook.Unity
 
             private static int _paymentCount;
 
+            /// <summary>The payments completed in the dialog (payment id by request id), as Facebook keeps them for the app's server.</summary>
+            private static readonly Dictionary<string, string> _payments = new Dictionary<string, string>();
+
             /// <summary>The test-only switch: when true, the player pays in the dialog. Off by default; the game never sets it.</summary>
             public static bool IsPaid { get; set; }
+
+            /// <summary>The id of the payment completed for that request, or null when none was: what the app's server asks Facebook.</summary>
+            public static string PaymentOf(string requestId)
+            {
+                string paymentId;
+                lock (_payments)
+                {
+                    return requestId != null && _payments.TryGetValue(requestId, out paymentId) ? paymentId : null;
+                }
+            }
 
             /// <summary>The pay dialog for a product (the URL of its description), bound to the request id.</summary>
             public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
@@ -138,6 +151,10 @@ namespace Facebook.Unity
                     raw["payment_id"] = _paymentCount.ToString(CultureInfo.InvariantCulture);
                     raw["quantity"] = quantity.ToString(CultureInfo.InvariantCulture);
                     raw["status"] = "completed";
+                    lock (_payments)
+                    {
+                        _payments[requestId ?? string.Empty] = (string)raw["payment_id"];
+                    }
                 }
                 else
                 {
