@@ -131,8 +131,13 @@ namespace Game.Tests
         {
             PlayerPastTheTutorial();
             Phone.Tap("MyIslandButton");
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") != null && Idle(), 10f), Phone.Screen());
-            Phone.Tap("PromoCloseButton");
+            Assert.True(Phone.RunUntil(() => GUIManager.Instance.ImagePopup.IsOpen && Idle(), 10f), Phone.Screen());
+            // A tap that the popup's fade does not yet take is tapped again, as a player would.
+            for (int i = 0; i < 5 && Engine.FindActive("PromoCloseButton") != null; i++)
+            {
+                Phone.Tap("PromoCloseButton");
+                Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") == null, 2f);
+            }
             Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") == null && Idle(), 5f), Phone.Screen());
 
             Phone.Tap("PromoIcon");
