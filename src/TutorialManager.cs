@@ -111,6 +111,14 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
     {
         _tutorialSpins = 0;
 
+        // The hand's animations need the assets set up, also for a player who comes back mid-tutorial or past it
+        // (the completed-islands tutorial).
+        TutorialAssets assets = TutorialAssets.Instance;
+        if (assets != null)
+        {
+            assets.Initialize();
+        }
+
         if (SaveManager.DidFinishTutorial)
         {
             CurrentState = TutorialState.Ended;
@@ -128,13 +136,6 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
             return;
         }
 
-        // The hand's animations need the assets set up, also for a player who comes back mid-tutorial.
-        TutorialAssets assets = TutorialAssets.Instance;
-        if (assets != null)
-        {
-            assets.Initialize();
-        }
-
         if (player != null && player.TotalSpins > 0)
         {
             CurrentState = TutorialState.BasicGame;
@@ -150,6 +151,7 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
             Wheel.Instance.HideWheelForTutorial();
             assets.FirstTimeMessage.Show();
         }
+        StartCoroutine(ShowIntroBehindFirstTimeMessage());
     }
 
     /// <summary>
@@ -182,6 +184,10 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
 
     public void OnCloseFirstTimeMessage()
     {
+        if (IslandManager.Instance.VisibleWorld == IslandManager.WorldType.Intro)
+        {
+            IslandManager.Instance.ShowGameWorld();
+        }
         if (CurrentState == TutorialState.BeforeBasicGame)
         {
             CurrentState = TutorialState.BasicGame;
@@ -287,6 +293,22 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
     #endregion
 
     #region Private Methods
+
+    /// <summary>
+    /// The intro plays over and over behind the first-time message, once the player's island is set up (hiding
+    /// the islands before would stop the island's own set-up); the message's tap shows the game world.
+    /// </summary>
+    private IEnumerator ShowIntroBehindFirstTimeMessage()
+    {
+        while (IslandManager.Instance.PlayerIsland.IslandData == null)
+        {
+            yield return null;
+        }
+        if (CurrentState == TutorialState.BeforeBasicGame)
+        {
+            IslandManager.Instance.ShowIntro(true);
+        }
+    }
 
     private int GetIslandHintSpins()
     {
