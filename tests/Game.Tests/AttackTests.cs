@@ -199,8 +199,9 @@ namespace Game.Tests
                 .Select(i => rows + i + "/").First(path => Phone.TextOf(path + "NameText") != me);
             string friend = Phone.TextOf(row + "NameText");
             Phone.Tap(row + "AttackButton");
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == friend, 10f), Phone.Screen());
-            Assert.Equal(SimplePlayer.SimplePlayerType.Friend, OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType);
+            // The random target may bear the friend's name: the target is the friend once he is of that type.
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == friend
+                && OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType == SimplePlayer.SimplePlayerType.Friend, 10f), Phone.Screen());
             AtTheAttackedIsland();
             int before = ServicesTests.ServiceLogLines("facebook").Length;
             Phone.Tap("AttackButtonShips");
