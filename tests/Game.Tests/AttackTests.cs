@@ -171,12 +171,13 @@ namespace Game.Tests
             Assert.Equal(raider, Phone.TextOf("AttackMenu/RevengeHolder/revengeContainer/AttackItemPrefab(Clone)#1/NameText"));
 
             Phone.Tap("AttackMenu/RevengeHolder/revengeContainer/AttackItemPrefab(Clone)#1/AttackButton");
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == raider, 10f), Phone.Screen());
+            // The random target may bear the raider's name: the target is the raider once he is of the revenge type.
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == raider
+                && OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType == SimplePlayer.SimplePlayerType.Revenge, 10f), Phone.Screen());
             Func<AttackResponse> attack = Last<AttackResponse>();
             AtTheAttackedIsland();
             Phone.Tap("AttackButtonShips");
             Assert.True(Phone.RunUntil(() => attack() != null, 10f), Phone.Screen());
-            Assert.Equal(SimplePlayer.SimplePlayerType.Revenge, OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType);
         }
 
         [Fact]
