@@ -46,11 +46,17 @@ namespace Game.Tests
             Phone.Tap("Button");
         }
 
-        /// <summary>Runs until the attacked island's targets take taps.</summary>
-        private static void AtTheAttackedIsland()
+        /// <summary>
+        /// Runs until the attacked island's targets take taps; answers the name of one of them (the server stand-in's
+        /// players keep what earlier attacks destroyed, so not every item is there to attack).
+        /// </summary>
+        private static string AtTheAttackedIsland()
         {
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("AttackButtonShips") != null
+            Func<string> target = () => Enum.GetNames(typeof(IslandItemType)).Select(type => "AttackButton" + type)
+                .FirstOrDefault(name => Engine.FindActive(name) != null);
+            Assert.True(Phone.RunUntil(() => target() != null
                 && LegacyInputManager.Instance.CurrentInputMode != InputMode.None, 20f), Phone.Screen());
+            return target();
         }
 
         /// <summary>Closes the action popup and runs until the game is back at the wheel.</summary>
@@ -95,7 +101,7 @@ namespace Game.Tests
             SpinTo(AttackSlot);
             AtTheAttackedIsland();
             string target = Phone.TextOf("AttackMenu/TargetName");
-            Phone.Tap("AttackButtonShips");
+            Phone.Tap(AtTheAttackedIsland());
             Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
 
             AttackResponse answer = attack();
@@ -120,7 +126,7 @@ namespace Game.Tests
             Assert.NotNull(LoginResponseContainer.LoginResponse.StoredAttackOrSteal);
             AtTheAttackedIsland();
             Assert.Equal(target, Phone.TextOf("AttackMenu/TargetName"));
-            Phone.Tap("AttackButtonShips");
+            Phone.Tap(AtTheAttackedIsland());
             Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
 
             Phone.Boot(false);
@@ -176,7 +182,7 @@ namespace Game.Tests
                 && OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType == SimplePlayer.SimplePlayerType.Revenge, 10f), Phone.Screen());
             Func<AttackResponse> attack = Last<AttackResponse>();
             AtTheAttackedIsland();
-            Phone.Tap("AttackButtonShips");
+            Phone.Tap(AtTheAttackedIsland());
             Assert.True(Phone.RunUntil(() => attack() != null, 10f), Phone.Screen());
         }
 
@@ -205,7 +211,7 @@ namespace Game.Tests
                 && OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType == SimplePlayer.SimplePlayerType.Friend, 10f), Phone.Screen());
             AtTheAttackedIsland();
             int before = ServicesTests.ServiceLogLines("facebook").Length;
-            Phone.Tap("AttackButtonShips");
+            Phone.Tap(AtTheAttackedIsland());
             Assert.True(Phone.RunUntil(() => Engine.FindActive("BragButton") != null, 20f), Phone.Screen());
             Assert.Contains(friend, Phone.TextOf("ActionPopup/MessageText"));
 
