@@ -99,9 +99,9 @@ namespace Game.Tests
             Func<AttackResponse> attack = Last<AttackResponse>();
 
             SpinTo(AttackSlot);
-            AtTheAttackedIsland();
+            string item = AtTheAttackedIsland();
             string target = Phone.TextOf("AttackMenu/TargetName");
-            Phone.Tap(AtTheAttackedIsland());
+            Phone.Tap(item);
             Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
 
             AttackResponse answer = attack();
@@ -124,9 +124,9 @@ namespace Game.Tests
             Phone.Boot(false);
             Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             Assert.NotNull(LoginResponseContainer.LoginResponse.StoredAttackOrSteal);
-            AtTheAttackedIsland();
+            string replayedItem = AtTheAttackedIsland();
             Assert.Equal(target, Phone.TextOf("AttackMenu/TargetName"));
-            Phone.Tap(AtTheAttackedIsland());
+            Phone.Tap(replayedItem);
             Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
 
             Phone.Boot(false);
@@ -181,7 +181,6 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == raider
                 && OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType == SimplePlayer.SimplePlayerType.Revenge, 10f), Phone.Screen());
             Func<AttackResponse> attack = Last<AttackResponse>();
-            AtTheAttackedIsland();
             Phone.Tap(AtTheAttackedIsland());
             Assert.True(Phone.RunUntil(() => attack() != null, 10f), Phone.Screen());
         }
@@ -209,9 +208,9 @@ namespace Game.Tests
             // The random target may bear the friend's name: the target is the friend once he is of that type.
             Assert.True(Phone.RunUntil(() => Phone.TextOf("AttackMenu/TargetName") == friend
                 && OtherPlayerIslandManager.Instance.CurrentPlayer.PlayerType == SimplePlayer.SimplePlayerType.Friend, 10f), Phone.Screen());
-            AtTheAttackedIsland();
+            string friendsItem = AtTheAttackedIsland();
             int before = ServicesTests.ServiceLogLines("facebook").Length;
-            Phone.Tap(AtTheAttackedIsland());
+            Phone.Tap(friendsItem);
             Assert.True(Phone.RunUntil(() => Engine.FindActive("BragButton") != null, 20f), Phone.Screen());
             Assert.Contains(friend, Phone.TextOf("ActionPopup/MessageText"));
 
