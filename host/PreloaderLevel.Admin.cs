@@ -84,6 +84,7 @@ namespace Host
         /// <summary>
         /// The controls of the public methods a panel's own class declares, as the inspector wires them: a button
         /// for each method that takes nothing and a check box for each that takes a bool, named after the method.
+        /// A method's exception reaches the control's caller as itself, as from a method the inspector wired.
         /// </summary>
         private static void AdminControls(GameObject parent, Component panel)
         {
@@ -93,11 +94,11 @@ namespace Host
                 ParameterInfo[] parameters = method.GetParameters();
                 if (parameters.Length == 0)
                 {
-                    AdminButton(parent, method.Name, method.Name, () => call.Invoke(panel, null));
+                    AdminButton(parent, method.Name, method.Name, () => call.Invoke(panel, BindingFlags.DoNotWrapExceptions, null, null, null));
                 }
                 else if (parameters.Length == 1 && parameters[0].ParameterType == typeof(bool))
                 {
-                    AdminToggle(parent, method.Name, method.Name, isOn => call.Invoke(panel, new object[] { isOn }));
+                    AdminToggle(parent, method.Name, method.Name, isOn => call.Invoke(panel, BindingFlags.DoNotWrapExceptions, null, new object[] { isOn }, null));
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Threading;
 using UnityEngine;
 using UnityStandIn;
 
@@ -10,9 +11,9 @@ namespace Host
     /// The start: does Unity's part for the game. It registers the builders of the two scenes, loads the preloader
     /// scene and then reads the player's commands from standard input, one a line, printing each as it runs it:
     /// <c>tap NAME</c>, <c>hold NAME SECONDS</c>, <c>key KEYCODE</c>, <c>type TEXT</c>, <c>wait SECONDS</c>,
-    /// <c>screen</c>, <c>quit</c>. Time passes only in <c>wait</c> (frames in real time) and in the few frames a tap,
-    /// hold or key needs; between two commands the game stands still. At the end of input the game quits, and the
-    /// program also ends once the game itself calls Application.Quit.
+    /// <c>pause SECONDS</c>, <c>screen</c>, <c>quit</c>. Time passes only in <c>wait</c> (frames in real time), in
+    /// <c>pause</c> (no frames) and in the few frames a tap, hold or key needs; between two commands the game stands
+    /// still. At the end of input the game quits, and the program also ends once the game itself calls Application.Quit.
     /// </summary>
     public static class Program
     {
@@ -98,13 +99,16 @@ namespace Host
                 case "wait":
                     Wait(rest);
                     return true;
+                case "pause":
+                    Pause(rest);
+                    return true;
                 case "screen":
                     Screen();
                     return true;
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("# Unknown command: " + command + " (tap NAME, hold NAME SECONDS, key KEYCODE, type TEXT, wait SECONDS, screen, quit)");
+                    Console.WriteLine("# Unknown command: " + command + " (tap NAME, hold NAME SECONDS, key KEYCODE, type TEXT, wait SECONDS, pause SECONDS, screen, quit)");
                     return true;
             }
         }
@@ -173,6 +177,20 @@ namespace Host
                 return;
             }
             Engine.Run(seconds, true);
+        }
+
+        /// <summary>The phone leaves the app and comes back: paused, that much real time with no frames, resumed.</summary>
+        private static void Pause(string secondsText)
+        {
+            float seconds;
+            if (!float.TryParse(secondsText, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0)
+            {
+                Console.WriteLine("# Usage: pause SECONDS");
+                return;
+            }
+            Engine.Pause(true);
+            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+            Engine.Pause(false);
         }
 
         private static void Screen()

@@ -217,6 +217,10 @@ namespace Game.Tests
                 Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
                 Assert.True(LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
                 Assert.Equal(Facebook.Unity.AccessToken.CurrentAccessToken.UserId, LoginResponseContainer.LoginResponse.PlayerMetaData.FBID.ToString());
+
+                // The next start waits for the page's HTTP parameters, then logs the player in again.
+                Phone.Boot(false);
+                Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             }
             finally
             {

@@ -109,6 +109,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnOldServerSendsTheLoginToTheReviewServer()
+        {
+            Phone.FreshInstallUpToTheChoice();
+            ((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator()).IsOldGameServerError = true;
+            Phone.Tap("PlayButton");
+
+            // The review server cannot be reached from here: its login ends in the retry popup.
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, Phone.LoginSeconds), Phone.Screen());
+            Assert.StartsWith("PopupRetryConnectionMobile", Object.FindObjectOfType<TemplatePopupTemplate>().name);
+            Assert.Equal(CKMClient.ServerType.Review, Client.TargetServer);
+            Assert.Equal(0, Application.loadedLevel);
+        }
+
+        [Fact]
         public void BackOnThePreloaderQuits()
         {
             Phone.Boot(false);

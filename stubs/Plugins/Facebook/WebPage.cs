@@ -1,4 +1,4 @@
-// Stand-in for the web page that hosts the game's web build: its JavaScript functions, which the game calls through Application.ExternalCall and which hand on to the Facebook JS SDK (here, this stand-in's FB).
+// Stand-in for the web page that hosts the game's web build: its JavaScript functions, which the game calls through Application.ExternalCall and which hand on to the Facebook JS SDK (here, this stand-in's FB), and its answer to the game's request for the page's HTTP GET parameters.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +9,8 @@ namespace Facebook.Unity
 {
     /// <summary>
     /// The page's Facebook functions. Each answers as the SDK's callback would, at once: it sends
-    /// "id&lt;separator&gt;reply" to the receiver object that FacebookInit named.
+    /// "id&lt;separator&gt;reply" to the receiver object that FacebookInit named. GetReferral answers the game's
+    /// request for the page's HTTP GET parameters.
     /// </summary>
     public static class WebPage
     {
@@ -48,6 +49,11 @@ namespace Facebook.Unity
                 case "FacebookPurchase":
                     var purchase = (Dictionary<string, object>)Json.Deserialize((string)args[0]);
                     FB.Canvas.Pay((string)purchase["product"], (string)purchase["action"], requestId: (string)purchase["request_id"], callback: result => Answer(args[1], result.RawResult));
+                    break;
+                case "GetReferral":
+                    // The page's HTTP GET parameters, to the object and method the game named; the page that hosts
+                    // the game here has no address, so no query: an empty one.
+                    GameObject.Find((string)args[0]).SendMessage((string)args[1], string.Empty);
                     break;
                 case "LogFacebookEvent":
                     FB.LogAppEvent((string)args[0], (float?)args[1], args[2] == null ? null : (Dictionary<string, object>)Json.Deserialize((string)args[2]));

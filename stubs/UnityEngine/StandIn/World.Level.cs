@@ -22,13 +22,17 @@ namespace UnityStandIn
         }
 
         private static LevelBuild _build;
+
+        /// <summary>True once a level was loaded: Unity sends OnLevelWasLoaded for the loads after the first only.</summary>
+        private static bool _levelLoaded;
         internal static readonly Dictionary<int, Action> _builders = new Dictionary<int, Action>();
 
         #region Level load
 
         /// <summary>
         /// Destroys every object not kept by DontDestroyOnLoad, runs the level's builder, fills the serialized
-        /// fields of what it added, then Awake/OnEnable for all of the level and OnLevelWasLoaded on all objects.
+        /// fields of what it added, then Awake/OnEnable for all of the level and, unless it is the first level
+        /// loaded, OnLevelWasLoaded on all objects.
         /// </summary>
         internal static void LoadLevelNow(int level)
         {
@@ -62,7 +66,11 @@ namespace UnityStandIn
                 _build = null;
                 EndDefer();
             }
-            Broadcast("OnLevelWasLoaded", level, true);
+            if (_levelLoaded)
+            {
+                Broadcast("OnLevelWasLoaded", level, true);
+            }
+            _levelLoaded = true;
         }
 
         #endregion

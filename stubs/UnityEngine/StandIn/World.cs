@@ -719,6 +719,7 @@ namespace UnityStandIn
             _deferred.Clear();
             _deferDepth = 0;
             _build = null;
+            _levelLoaded = false;
         }
 
         #endregion

@@ -35,6 +35,7 @@ namespace PirateKings.Managers.Analytics
 			_isResultReady = false;
 			IEnumerator rsult = GetHttpParamsCoroutine();
 			StartCoroutine(rsult);
+			Application.ExternalCall(GET_REFERRAL_JS_FUNCTION_NAME, gameObject.name, GET_REFERRAL_JS_CALLBACK_FUNCTION_NAME_S);
 
 		}
 
