@@ -8,18 +8,15 @@ using UnityStandIn;
 namespace UnityEngine
 {
     /// <summary>
-    /// What an Animator layer is playing: the state's name, its length (0: states play in zero time) and how far
-    /// it has got.
+    /// What an Animator layer is playing: the state's length (0: states play in zero time) and how far it has got.
     /// </summary>
     public struct AnimatorStateInfo
     {
-        private readonly string _name;
         private readonly float _length;
         private readonly float _normalizedTime;
 
-        internal AnimatorStateInfo(string name, float length, float normalizedTime)
+        internal AnimatorStateInfo(float length, float normalizedTime)
         {
-            _name = name;
             _length = length;
             _normalizedTime = normalizedTime;
         }
@@ -29,12 +26,6 @@ namespace UnityEngine
 
         /// <summary>How far the state has got: 1 when it has played once.</summary>
         public float normalizedTime { get { return _normalizedTime; } }
-
-        /// <summary>Whether the state has that name.</summary>
-        public bool IsName(string name)
-        {
-            return _name == name;
-        }
     }
 
     /// <summary>
@@ -84,7 +75,7 @@ namespace UnityEngine
         /// </summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(_state, 0f, 1f);
+            return new AnimatorStateInfo(0f, 1f);
         }
     }
 }

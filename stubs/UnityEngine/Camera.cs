@@ -16,13 +16,9 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public bool orthographic { get; set; }
 
         public float orthographicSize { get; set; } = 5f;
-
-        public int cullingMask { get; set; } = -1;
 
         public float depth { get; set; }
 

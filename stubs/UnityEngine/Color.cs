@@ -66,9 +66,6 @@ namespace UnityEngine
         /// <summary>(0, 1, 1, 1).</summary>
         public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 
-        /// <summary>(1, 0, 1, 1).</summary>
-        public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-
         /// <summary>(0.5, 0.5, 0.5, 1).</summary>
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 

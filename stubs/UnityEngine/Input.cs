@@ -26,12 +26,6 @@ namespace UnityEngine
             return button == 0 && InputState._buttonUp;
         }
 
-        /// <summary>True while the button is held.</summary>
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && InputState._buttonHeld;
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return InputState._keysDown.Contains(key);

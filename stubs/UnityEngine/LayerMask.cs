@@ -6,8 +6,6 @@ namespace UnityEngine
     /// </summary>
     public struct LayerMask
     {
-        private static readonly string[] BuiltinLayers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
-
         private int _mask;
 
         /// <summary>The mask's bits.</summary>
@@ -20,19 +18,6 @@ namespace UnityEngine
             LayerMask mask;
             mask._mask = intVal;
             return mask;
-        }
-
-        /// <summary>The number of a layer by name (Unity's built-in layers), or -1.</summary>
-        public static int NameToLayer(string layerName)
-        {
-            for (int i = 0; i < BuiltinLayers.Length; i++)
-            {
-                if (BuiltinLayers[i] != null && BuiltinLayers[i] == layerName)
-                {
-                    return i;
-                }
-            }
-            return -1;
         }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         private readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
         private readonly Dictionary<string, Texture> _textures = new Dictionary<string, Texture>();
         private readonly Dictionary<string, Vector2> _offsets = new Dictionary<string, Vector2>();
-        private readonly Dictionary<string, Vector2> _scales = new Dictionary<string, Vector2>();
         private Shader _shader;
         private int _renderQueue = -1;
 
@@ -50,7 +49,6 @@ namespace UnityEngine
             CopyInto(source._vectors, _vectors);
             CopyInto(source._textures, _textures);
             CopyInto(source._offsets, _offsets);
-            CopyInto(source._scales, _scales);
         }
 
         #region Properties
@@ -139,30 +137,10 @@ namespace UnityEngine
             _textures[propertyName] = texture;
         }
 
-        /// <summary>A texture's offset (zero until set).</summary>
-        public Vector2 GetTextureOffset(string propertyName)
-        {
-            Vector2 value;
-            return _offsets.TryGetValue(propertyName, out value) ? value : Vector2.zero;
-        }
-
         public void SetTextureOffset(string propertyName, Vector2 offset)
         {
             _offsets[propertyName] = offset;
         }
-
-        /// <summary>A texture's scale (one until set).</summary>
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            Vector2 value;
-            return _scales.TryGetValue(propertyName, out value) ? value : Vector2.one;
-        }
-
-        public void SetTextureScale(string propertyName, Vector2 scale)
-        {
-            _scales[propertyName] = scale;
-        }
-
         #endregion
 
         private static void CopyInto<T>(Dictionary<string, T> from, Dictionary<string, T> to)

@@ -171,17 +171,6 @@ namespace UnityEngine
         /// <summary>Linear interpolation, t clamped to [0, 1].</summary>
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
-        /// <summary>Interpolates angles in degrees the short way round.</summary>
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360f);
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            return a + delta * Clamp01(t);
-        }
-
         /// <summary>Where value lies between a and b, clamped to [0, 1].</summary>
         public static float InverseLerp(float a, float b, float value)
         {
@@ -225,19 +214,6 @@ namespace UnityEngine
         public static float Repeat(float t, float length)
         {
             return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
-        }
-
-        /// <summary>Moves t back and forth between 0 and length.</summary>
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
-        }
-
-        /// <summary>Whether two floats are close to each other.</summary>
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
         }
 
         #endregion

@@ -8,13 +8,6 @@ namespace UnityEngine
     {
         private Mesh _sharedMesh;
 
-        /// <summary>The mesh, possibly shared with other filters.</summary>
-        public Mesh sharedMesh
-        {
-            get { return _sharedMesh; }
-            set { _sharedMesh = value; }
-        }
-
         /// <summary>This filter's own mesh: a copy of the shared one made on first read (a blank mesh when there is none).</summary>
         public Mesh mesh
         {

@@ -45,11 +45,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         public override string ToString()
         {
             return string.Format("{0} ({1})", name, GetType().FullName);

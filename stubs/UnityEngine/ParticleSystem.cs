@@ -27,9 +27,6 @@ namespace UnityEngine
         /// <summary>Whether it is paused.</summary>
         public bool isPaused { get { return _paused; } }
 
-        /// <summary>Whether it is stopped.</summary>
-        public bool isStopped { get { return !_playing && !_paused; } }
-
         /// <summary>Length of one emission cycle in seconds (Unity's default, 5).</summary>
         public float duration { get { return 5f; } }
 
@@ -39,10 +36,6 @@ namespace UnityEngine
             get { return _startLifetime; }
             set { _startLifetime = value; }
         }
-
-        /// <summary>Number of particles alive.</summary>
-        public int particleCount { get { return _particleCount; } }
-
         #endregion
 
         #region Methods

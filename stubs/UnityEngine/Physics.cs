@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Physics ray casts, Ray and RaycastHit.
 using System;
-using System.Collections.Generic;
 using UnityStandIn;
 
 namespace UnityEngine
@@ -91,7 +90,6 @@ namespace UnityEngine
     /// </summary>
     public class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
 
@@ -130,30 +128,6 @@ namespace UnityEngine
                 }
             }
             return found;
-        }
-
-        /// <summary>Every collider the ray hits (for a pointer ray: the tapped object's).</summary>
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            List<RaycastHit> hits = new List<RaycastHit>();
-            if (ray._fromPointer)
-            {
-                RaycastHit hit;
-                if (InputState.PointerHit(ray, maxDistance, out hit))
-                {
-                    hits.Add(hit);
-                }
-                return hits.ToArray();
-            }
-            foreach (Collider collider in World._colliders.ToArray())
-            {
-                RaycastHit hit;
-                if (InMask(collider, layerMask) && HitCollider(collider, ray, maxDistance, out hit))
-                {
-                    hits.Add(hit);
-                }
-            }
-            return hits.ToArray();
         }
 
         private static bool InMask(Collider collider, int layerMask)

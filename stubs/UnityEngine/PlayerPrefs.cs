@@ -96,14 +96,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key)
-        {
-            lock (_lock)
-            {
-                return Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
-            }
-        }
-
         public static void DeleteKey(string key)
         {
             lock (_lock)

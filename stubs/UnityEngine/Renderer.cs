@@ -17,13 +17,6 @@ namespace UnityEngine
             set { _enabled = value; }
         }
 
-        /// <summary>The material, possibly shared with other renderers.</summary>
-        public Material sharedMaterial
-        {
-            get { return _sharedMaterial; }
-            set { _sharedMaterial = value; }
-        }
-
         /// <summary>This renderer's own material: a copy of the shared one made on first read (a blank one when there is none).</summary>
         public Material material
         {

@@ -7,9 +7,5 @@ namespace UnityEngine
     public sealed class SleepTimeout
     {
         /// <summary>The screen never dims.</summary>
-        public const int NeverSleep = -1;
-
-        /// <summary>The device's own setting.</summary>
-        public const int SystemSetting = -2;
-    }
+        public const int NeverSleep = -1;    }
 }

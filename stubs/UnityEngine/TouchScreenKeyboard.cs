@@ -42,11 +42,6 @@ namespace UnityEngine
             get { return _done; }
         }
 
-        public bool wasCanceled
-        {
-            get { return false; }
-        }
-
         /// <summary>True while shown; false closes it.</summary>
         public bool active
         {

@@ -119,36 +119,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string name)
-        {
-            return Find(name);
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t._parent)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in _children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
-        public int GetSiblingIndex()
-        {
-            return _parent != null ? World.IndexOfRef(_parent._children, this) : 0;
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null)
@@ -163,11 +133,6 @@ namespace UnityEngine
         public void SetAsFirstSibling()
         {
             SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
         }
 
         public IEnumerator GetEnumerator()
@@ -276,16 +241,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(float x, float y, float z)
         {
             return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
         }
 
         /// <summary>Moves the object by translation in its own axes.</summary>

@@ -17,24 +17,6 @@ public class SupersonicPlacement
 
     #region Methods
 
-    /// <summary>The placement's name.</summary>
-    public string getPlacementName()
-    {
-        return _placementName;
-    }
-
-    /// <summary>The name of the reward, e.g. "Spins".</summary>
-    public string getRewardName()
-    {
-        return _rewardName;
-    }
-
-    /// <summary>How much of the reward is given.</summary>
-    public int getRewardAmount()
-    {
-        return _rewardAmount;
-    }
-
     public override string ToString()
     {
         return _placementName + " : " + _rewardName + " : " + _rewardAmount;

@@ -27,20 +27,6 @@ public class tk2dBaseSprite : MonoBehaviour
 
     #region Properties
 
-    /// <summary>The sprite collection the sprite comes from.</summary>
-    public tk2dSpriteCollectionData Collection
-    {
-        get { return _collection; }
-        set { _collection = value; }
-    }
-
-    /// <summary>Id of the sprite in its collection.</summary>
-    public int spriteId
-    {
-        get { return _spriteId; }
-        set { _spriteId = value; }
-    }
-
     /// <summary>Name of the sprite shown, or null when none was set by name.</summary>
     public string SpriteName
     {

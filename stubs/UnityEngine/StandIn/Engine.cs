@@ -10,7 +10,7 @@ namespace UnityStandIn
     /// <summary>
     /// The one way the start and the tests drive the engine stand-in: register level builders, load levels, run
     /// frames, put the pointer on objects, press keys, type into the keyboard, and read what is on screen.
-    /// Call it from one thread (the queueing calls Tap, Hold, PointerDown/Up and PressKey may come from another).
+    /// Call it from one thread (the queueing calls Tap, Hold and PressKey may come from another).
     /// </summary>
     public static class Engine
     {
@@ -150,18 +150,6 @@ namespace UnityStandIn
         #endregion
 
         #region Input
-
-        /// <summary>The pointer goes down on the target in the next frame: Input reports the button down and a ray from the pointer hits the target's collider.</summary>
-        public static void PointerDown(GameObject target)
-        {
-            InputState.QueuePointerDown(target);
-        }
-
-        /// <summary>The pointer goes up in the next frame after the pending presses.</summary>
-        public static void PointerUp()
-        {
-            InputState.QueuePointerUp(0f);
-        }
 
         /// <summary>A tap: down on the target in the next frame, up in the one after (a UI element gets its click then).</summary>
         public static void Tap(GameObject target)

@@ -7,11 +7,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
     }
 
     /// <summary>A drawn UI element that a mask can clip.</summary>
