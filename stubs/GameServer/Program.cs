@@ -115,7 +115,7 @@ namespace GameServer
                 }
                 else if (string.Equals(path, "v3.4/login", StringComparison.OrdinalIgnoreCase))
                 {
-                    LoginResponse login = store.Login(request);
+                    LoginResponse login = store.Login(request, context.Request.RemoteEndPoint.Address.ToString());
                     answer = login;
                     summary = Summarize(login) + (login.IsValid
                         ? string.Format(", name '{0}', session {1}", login.PlayerMetaData.Name, login.SessionNumber)
