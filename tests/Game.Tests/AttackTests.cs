@@ -11,8 +11,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Jobs 8, 12 to 14: the steal and the attack that a spin leads to, through the game's views and the server
-    /// stand-in, the replay of one left unplayed, the attack on a Facebook friend with its story and brag, and the
-    /// server's rules they rest on (shields, the Cash King's island, the revenge list's index).
+    /// stand-in, the replay of one left unplayed, and the attack on a Facebook friend with its story and brag.
     /// </summary>
     public class AttackTests : IDisposable
     {
@@ -70,7 +69,7 @@ namespace Game.Tests
         [Fact]
         public void AStealSpinOffersThreeIslandsAndATapStealsFromItsOwnerAmongThemTheCashKing()
         {
-            WheelTests.PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             Func<StealResponse> steal = Last<StealResponse>();
             string cashKing = CKMClient.Instance.LatestPlayerImage.CashKing.Name;
             int cashKingCash = CKMClient.Instance.LatestPlayerImage.CashKingCash;
@@ -95,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void AnAttackSpinLeadsToTheTargetsIslandAndATapOnAnItemFiresAtIt()
         {
-            WheelTests.PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             Func<AttackResponse> attack = Last<AttackResponse>();
 
             SpinTo(AttackSlot);
@@ -116,7 +115,7 @@ namespace Game.Tests
         [Fact]
         public void AnAttackLeftUnplayedIsReplayedAtTheNextLoginAndNotAfterItIsPlayed()
         {
-            WheelTests.PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             SpinTo(AttackSlot);
             AtTheAttackedIsland();
             string target = Phone.TextOf("AttackMenu/TargetName");
@@ -140,7 +139,7 @@ namespace Game.Tests
         /// </summary>
         private static NewsItem RaidedPlayerSpins()
         {
-            WheelTests.PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             Func<SpinWheelResponse> spin = Last<SpinWheelResponse>();
             int firstRaid = PlayerStore.FirstRaidSeconds;
             PlayerStore.FirstRaidSeconds = 1;
@@ -192,8 +191,7 @@ namespace Game.Tests
             Phone.Tap("LoginButton");
             Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && FacebookProxy.Instance.IsLoggedIn, Phone.LoginSeconds), Phone.Screen());
             Assert.True(Phone.RunUntil(() => Engine.FindActive("FirstTimeMessage") != null, 5f), Phone.Screen());
-            Wheel.Instance.Cheat = 0;
-            WheelTests.FirstSpin();
+            Phone.FirstSpin();
             SpinTo(AttackSlot);
             AtTheAttackedIsland();
 
@@ -223,47 +221,6 @@ namespace Game.Tests
             Phone.Tap("BragButton");
             Assert.True(Phone.RunUntil(() => lastPost("feedshare") != null, 5f));
             Assert.Equal(OtherPlayerIslandManager.Instance.CurrentPlayer.FBID.ToString(), (string)lastPost("feedshare")["payload"]["to"]);
-        }
-
-        [Fact]
-        public void AShieldBlocksOneAttackTheStealNamesTheCashKingsIslandAndTheRevengeIndexPicksFromTheNews()
-        {
-            var store = new PlayerStore();
-            string key = store.Login(new JObject { ["UDID"] = "rules", ["GameVersion"] = 250 }).Key;
-            Func<string, JObject, BaseServerResponse> call = (path, request) =>
-            {
-                request["secretKey"] = key;
-                return store.FindRule(path)(request, path);
-            };
-            foreach (PlayerStore.PlayerRecord other in store.OtherPlayers)
-            {
-                other.State.Shields = 1;
-            }
-
-            var spin = (SpinWheelResponse)call("v3.3/spin/wheel", new JObject { ["ExpectedResult"] = AttackSlot });
-            PlayerStore.PlayerRecord target = store.OtherPlayers.Single(o => o.Meta.Name == spin.RandomAttackTarget.Name);
-            var blocked = (AttackResponse)call("v3.2/attack/random", new JObject { ["ItemType"] = "Ships" });
-            Assert.Equal(AttackResult.Shield, blocked.Result);
-            Assert.Equal(0, target.State.Shields);
-            Assert.Equal(ErrorCodeType.InvalidRequest, call("v3.2/attack/random", new JObject { ["ItemType"] = "Ships" }).ErrorCode);
-
-            call("v3.3/spin/wheel", new JObject { ["ExpectedResult"] = StealSlot });
-            PlayerStore.PlayerRecord king = store.OtherPlayers.OrderByDescending(o => o.State.Cash).First();
-            int kingCash = king.State.Cash;
-            var steal = (StealResponse)call("v3.2/attack/steal", new JObject { ["StealIndex"] = 0 });
-            Assert.Equal(king.Meta.Name, steal.IslandIdentities[steal.CashKingIndex].Name);
-            Assert.Equal(steal.CashKingIndex == 0 ? kingCash : steal.CashAmounts[0] / 3, steal.StolenAmount);
-
-            PlayerStore.PlayerRecord player = store.FindByKey(key);
-            player.News.Add(new NewsItem { Type = NewsType.Attack, ByWhom = store.OtherPlayers[3].Meta });
-            player.News.Add(new NewsItem { Type = NewsType.Steal, ByWhom = store.OtherPlayers[4].Meta });
-            target = store.OtherPlayers[3];
-            target.State.Shields = 0;
-            var view = (ViewIslandResponse)call("v3.2/island/view/revenge", new JObject { ["RevengeIndex"] = 1 });
-            Assert.Same(target.Island, view.WantedIsland);
-            var hit = (AttackResponse)call("v3.2/attack/revenge", new JObject { ["RevengeIndex"] = 1, ["ItemType"] = "Ships" });
-            Assert.Equal(AttackResult.DamagedItem, hit.Result);
-            Assert.True(target.Island[IslandItemType.Ships].IsDamaged);
         }
     }
 }

@@ -23,15 +23,15 @@ namespace Game.Tests
         public void OnTheFirstIslandTheMapsBucketIsLockedUntilTheSecond()
         {
             Phone.StartServer();
-            IslandTests.PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             IslandMapPopup map = GUIManager.Instance.IslandMapPopup;
 
-            IslandTests.TapWhenIdle("MapButton");
+            Phone.TapWhenIdle("MapButton");
             Assert.True(Phone.RunUntil(() => map.IsOpen, 5f), Phone.Screen());
             Assert.True(IslandCashCollector.Instance.IsEnabled && IslandCashCollector.Instance.IsLocked);
             Assert.Equal("Unlock on island 2", Phone.TextOf("IslandMapPopup/BucketLockText"));
 
-            IslandTests.TapWhenIdle("BucketLockButton");
+            Phone.TapWhenIdle("BucketLockButton");
             Assert.True(Phone.RunUntil(() => map.LockedPopup.gameObject.activeSelf && map.LockedPopupText.text == "ISLAND 2", 5f), Phone.Screen());
         }
 
@@ -46,7 +46,7 @@ namespace Game.Tests
             Phone.NewGuestInMainLevel();
             IslandMap map = GUIManager.Instance.IslandMapPopup.IslandMap;
 
-            IslandTests.TapWhenIdle("MapNavButton");
+            Phone.TapWhenIdle("MapNavButton");
             Assert.True(Phone.RunUntil(() => map.PirateShop.ShowTutorialPrices, 10f), Phone.Screen());
             Assert.False(map.CloseButtonRibbon.activeSelf);
             OpenPirateShop();
@@ -69,7 +69,7 @@ namespace Game.Tests
         {
             PirateShop shop = GUIManager.Instance.IslandMapPopup.IslandMap.PirateShop;
             Assert.True(Phone.RunUntil(() => !shop.IsFading, 5f), Phone.Screen());
-            IslandTests.TapWhenIdle("PirateBar");
+            Phone.TapWhenIdle("PirateBar");
             Assert.True(Phone.RunUntil(() => shop.IsVisible && !shop.IsFading, 5f), Phone.Screen());
         }
 
@@ -95,11 +95,11 @@ namespace Game.Tests
             for (int pirate = 3; cash - (pirate - 2) * price >= price; pirate++)
             {
                 OpenPirateShop();
-                IslandTests.TapWhenIdle("PirateButton" + pirate);
+                Phone.TapWhenIdle("PirateButton" + pirate);
             }
             OpenPirateShop();
             int pirates = CompletedIslandsDataManager.GetCompletedIslandUpgradeLevel(1);
-            IslandTests.TapWhenIdle("PirateButton" + (pirates + 1));
+            Phone.TapWhenIdle("PirateButton" + (pirates + 1));
             Assert.True(Phone.RunUntil(() => GUIManager.Instance.MessagePopup.CurrentPopupType == MessagePopup.PopupType.OutOfCash
                 && GUIManager.Instance.MessagePopup.IsOpen, 5f), Phone.Screen());
             Assert.Equal(pirates, CompletedIslandsDataManager.GetCompletedIslandUpgradeLevel(1));

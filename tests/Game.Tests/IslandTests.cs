@@ -30,43 +30,10 @@ namespace Game.Tests
             get { return IslandManager.Instance.PlayerIsland; }
         }
 
-        /// <summary>
-        /// A new player who has finished the tutorial, back in the main level on the wheel: a new guest, marked as
-        /// done with the tutorial, who starts the game again.
-        /// </summary>
-        internal static void PlayerPastTheTutorial()
-        {
-            Phone.NewGuestInMainLevel();
-            SaveManager.FinishedTutorial();
-            SaveManager.BoughtTutorialItem = true;
-            Phone.Boot(false);
-            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
-            Assert.False(TutorialManager.Instance.InTutorial);
-        }
-
-        /// <summary>Taps once the game takes input again (no transition, no call to the server).</summary>
-        internal static void TapWhenIdle(string name)
-        {
-            LegacyInputManager input = LegacyInputManager.Instance;
-            Assert.True(Phone.RunUntil(() => input.enabled && input.CurrentInputMode != InputMode.None
-                && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService, 10f), Phone.Screen());
-            Phone.Tap(name);
-        }
-
-        /// <summary>The login's promotion, queued until the player first reaches his island, holds the taps until closed.</summary>
-        private static void CloseThePromotionIfShown()
-        {
-            if (Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") != null, 5f))
-            {
-                TapWhenIdle("PromoCloseButton");
-                Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") == null, 5f), Phone.Screen());
-            }
-        }
-
         /// <summary>Opens the island shop from the side menu, on the island view.</summary>
         private static void OpenShop()
         {
-            TapWhenIdle("IslandShopButton");
+            Phone.TapWhenIdle("IslandShopButton");
             Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.MyIslandView
                 && IslandShop.Instance.DraggbleUI.IsOpen && !TransitionManager.Instance.IsTransitioning, 5f), Phone.Screen());
         }
@@ -79,7 +46,7 @@ namespace Game.Tests
         {
             if (!IslandShop.Instance.DraggbleUI.IsOpen)
             {
-                TapWhenIdle("IslandShop");
+                Phone.TapWhenIdle("IslandShop");
                 Assert.True(Phone.RunUntil(() => IslandShop.Instance.DraggbleUI.CurrentSlideProgress >= 1, 5f), Phone.Screen());
             }
             LegacyInputManager input = LegacyInputManager.Instance;
@@ -91,7 +58,7 @@ namespace Game.Tests
         /// <summary>A new player past the tutorial who has built the first level of that item.</summary>
         private static void NewPlayerWithAnItem(IslandItemType type)
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             OpenShop();
             TapShopItem(type, 1);
             Assert.True(Phone.RunUntil(() => ItemLevel(type) == 1, 5f), Phone.Screen());
@@ -105,7 +72,7 @@ namespace Game.Tests
         [Fact]
         public void BuildingAnItemTakesItsPriceAndRaisesItsLevel()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             OpenShop();
             int price = IslandManager.GetItemPrice(1, IslandItemType.Ships, 1);
 
@@ -161,19 +128,19 @@ namespace Game.Tests
         [Fact]
         public void BuildingTheLastItemFinishesTheIslandAndTheNextIslandFollows()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             // The slot machine's free coin, on the paytable's top cash win, pays for the island's 25 builds.
             Assert.True(Phone.RunUntil(() => Phone.TextOf("TokenCountdown/TimeText") == "00:00:00", 5f), Phone.Screen());
-            TapWhenIdle("DailySlotButton");
+            Phone.TapWhenIdle("DailySlotButton");
             Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.SlotMachine, 10f), Phone.Screen());
-            TapWhenIdle("Paytable");
+            Phone.TapWhenIdle("Paytable");
             Assert.True(Phone.RunUntil(() => GUIManager.Instance.PaytablePopup.IsOpen, 5f), Phone.Screen());
             Phone.Tap("CheatWin6");
             Phone.Tap("GUIManager/PaytablePopup/CloseButton");
             Phone.Tap("FreeCoin");
             Assert.True(Phone.RunUntil(() => CKMClient.Instance.LatestPlayerImage.Cash > 100000, 15f), Phone.Screen());
             OpenShop();
-            CloseThePromotionIfShown();
+            Phone.CloseThePromotionIfShown();
 
             foreach (IslandItemType type in Enum.GetValues(typeof(IslandItemType)))
             {
@@ -185,7 +152,7 @@ namespace Game.Tests
             }
             // The last build closes the shop's drawer, and the finished island's message shows.
             Assert.True(Phone.RunUntil(() => Engine.FindActive("NextIslandButton") != null, 10f), Phone.Screen());
-            TapWhenIdle("NextIslandButton");
+            Phone.TapWhenIdle("NextIslandButton");
 
             Assert.True(Phone.RunUntil(() => CKMClient.Instance.LatestPlayerIslandImage.Level == 2, 10f), Phone.Screen());
             Assert.True(Phone.RunUntil(() => PlayerIsland.IslandObject.Level == 2 && ItemLevel(IslandItemType.Ships) == 0, 30f), Phone.Screen());
@@ -195,7 +162,7 @@ namespace Game.Tests
         [Fact]
         public void TheSideMenuAndTheNavigationButtonsMoveBetweenTheViews()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             foreach (var step in new[]
             {
                 Tuple.Create("DailySlotButton", TransitionManager.TransitionState.SlotMachine),
@@ -206,12 +173,12 @@ namespace Game.Tests
                 Tuple.Create("WheelMenuButton", TransitionManager.TransitionState.Wheel)
             })
             {
-                TapWhenIdle(step.Item1);
+                Phone.TapWhenIdle(step.Item1);
                 Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == step.Item2
                     && !TransitionManager.Instance.IsTransitioning, 10f), step.Item1 + ": " + Phone.Screen());
                 if (step.Item2 == TransitionManager.TransitionState.MyIslandView)
                 {
-                    CloseThePromotionIfShown();
+                    Phone.CloseThePromotionIfShown();
                 }
             }
         }
@@ -219,25 +186,25 @@ namespace Game.Tests
         [Fact]
         public void ALeaderboardRowShowsThatPlayersIslandUntilTheBoardCloses()
         {
-            PlayerPastTheTutorial();
-            TapWhenIdle("ButtonLeaderboards");
+            Phone.PlayerPastTheTutorial();
+            Phone.TapWhenIdle("ButtonLeaderboards");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("Global/ScoreItemPrefab(Clone)#1/NameLabel") != null, 5f), Phone.Screen());
             string name = Phone.TextOf("Global/ScoreItemPrefab(Clone)#1/NameLabel");
 
-            TapWhenIdle("ScoreItemPrefab(Clone)#1");
+            Phone.TapWhenIdle("ScoreItemPrefab(Clone)#1");
 
             Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.ViewIsland
                 && OtherPlayerIslandManager.Instance.ViewIslandLoaded && Phone.TextOf("IslandNameView/Name") == name, 10f), Phone.Screen());
             PlayerIsland viewed = IslandManager.Instance.AttackIsland.IslandObject;
             Assert.True(viewed.Level > 1 && viewed.Ship.Level > 0);
-            TapWhenIdle("FooterCloseButton");
+            Phone.TapWhenIdle("FooterCloseButton");
             Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Wheel, 5f), Phone.Screen());
         }
 
         [Fact]
         public void ATransitionAskedForDuringAnotherWaitsForItsEnd()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             TransitionManager transitions = TransitionManager.Instance;
             var order = new System.Collections.Generic.List<TransitionManager.TransitionState>();
             GameManager.Instance.StartCoroutine(transitions.TransitionTo(TransitionManager.TransitionState.MyIslandView,

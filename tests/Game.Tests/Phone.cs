@@ -5,6 +5,8 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using PirateKings.Input;
+using Scripts.Web_Service;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -155,6 +157,84 @@ namespace Game.Tests
         public static string TextOf(string path)
         {
             return Engine.ScreenTexts().Where(t => t.Key == path || t.Key.EndsWith("/" + path)).Select(t => t.Value).FirstOrDefault();
+        }
+
+        /// <summary>True when a tap would reach the game: input on, no transition, no call to the server on its way.</summary>
+        public static bool TakesTaps()
+        {
+            LegacyInputManager input = LegacyInputManager.Instance;
+            return input != null && input.enabled && input.CurrentInputMode != InputMode.None
+                && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService;
+        }
+
+        /// <summary>Taps once the game takes taps.</summary>
+        public static void TapWhenIdle(string name)
+        {
+            Assert.True(RunUntil(TakesTaps, 10f), Screen());
+            Tap(name);
+        }
+
+        /// <summary>A new guest, up to the tutorial's first-time message; answers the spins he has.</summary>
+        public static int NewGuestAtTheFirstTimeMessage()
+        {
+            NewGuestInMainLevel();
+            Assert.True(RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, 5f), Screen());
+            RunUntil(() => false, 2f);
+            return LoginResponseContainer.LoginResponse.PlayerState.Spins;
+        }
+
+        /// <summary>
+        /// The tutorial's first spin, on the wheel's first slot (cash) as the cheat colliders set it: the tap that
+        /// closes the first-time message; answers the server's answer.
+        /// </summary>
+        public static SpinWheelResponse FirstSpin()
+        {
+            Wheel.Instance.Cheat = 0;
+            Tap("FirstTimeMessage");
+            Assert.True(RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning, 10f), Screen());
+            return Wheel.Instance.WheelButton.LastSpinResponse;
+        }
+
+        /// <summary>
+        /// A player past the tutorial: a new guest who made the tutorial's first spin when firstSpin is set, marked
+        /// on this phone as done with the tutorial and its item, started again, once the main level takes his taps and
+        /// the game's first calls are answered.
+        /// </summary>
+        public static void PlayerPastTheTutorial(bool firstSpin = false)
+        {
+            if (firstSpin)
+            {
+                NewGuestAtTheFirstTimeMessage();
+                FirstSpin();
+            }
+            else
+            {
+                NewGuestInMainLevel();
+            }
+            SaveManager.FinishedTutorial();
+            SaveManager.BoughtTutorialItem = true;
+            Boot(false);
+            Assert.True(RunUntil(() => InMainLevel() && TextOf("SpinBar/SpinsText") != null, LoginSeconds), Screen());
+            Assert.False(TutorialManager.Instance.InTutorial);
+            RunUntil(() => false, 2f);
+            Assert.True(RunUntil(() => TakesTaps() && LegacyInputManager.Instance.CurrentInputMode == InputMode.All, 10f), Screen());
+        }
+
+        /// <summary>
+        /// The login's promotion, queued until the player first reaches his island, holds the taps until closed:
+        /// closes it where it shows; a tap that its fade does not yet take is tapped again, as a player would.
+        /// </summary>
+        public static void CloseThePromotionIfShown()
+        {
+            if (RunUntil(() => Engine.FindActive("PromoCloseButton") != null, 5f))
+            {
+                for (int i = 0; i < 5 && Engine.FindActive("PromoCloseButton") != null; i++)
+                {
+                    TapWhenIdle("PromoCloseButton");
+                    RunUntil(() => Engine.FindActive("PromoCloseButton") == null, 2f);
+                }
+                Assert.True(RunUntil(() => Engine.FindActive("PromoCloseButton") == null && TakesTaps(), 5f), Screen());
+            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using GameServer;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -11,8 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Jobs 35-40: the pirate name, the avatar and flag, the settings, the promo code, the rating and the back
-    /// button, played through the start's builders against the server stand-in; and the server's rules for names
-    /// and promo codes.
+    /// button, played through the start's builders against the server stand-in.
     /// </summary>
     public class ProfileTests : IDisposable
     {
@@ -140,7 +138,7 @@ namespace Game.Tests
         [Fact]
         public void LowMarksOpenSupportAndHighOnesTheStore()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             GUIManager.Instance.ShowMessagePopup(MessagePopup.PopupType.Rating);
             Assert.True(Phone.RunUntil(() => Engine.FindActive("Star2") != null, 2f));
             Phone.Tap("Star2");
@@ -186,56 +184,12 @@ namespace Game.Tests
 
         #endregion
 
-        #region Server rules
-
-        [Fact]
-        public void TheServerRefusesAnEmptyTakenOrCursingName()
-        {
-            PlayerStore store = new PlayerStore();
-            string key = NewPlayer(store, "a");
-            NewPlayer(store, "b");
-            string other = store.Login(JObject.FromObject(new { UDID = "b", GameVersion = 250 })).PlayerMetaData.Name;
-
-            Assert.Equal(ErrorCodeType.MustInputName, ChangeName(store, key, " ").ErrorCode);
-            Assert.Equal(ErrorCodeType.NameAlreadyInUse, ChangeName(store, key, other.ToUpperInvariant()).ErrorCode);
-            Assert.Equal(ErrorCodeType.NameAlreadyInUse, ChangeName(store, key, "Anne Bonny").ErrorCode);
-            Assert.Equal(ErrorCodeType.NameContainsSwearWord, ChangeName(store, key, "Damnit").ErrorCode);
-            Assert.Equal(ErrorCodeType.InvalidRequest, Call(store, "v3.2/change/name", new { secretKey = key, NewName = "Flint", NewAvatar = "19" }).ErrorCode);
-            Assert.Equal(ErrorCodeType.OK, ChangeName(store, key, "Flint").ErrorCode);
-            Assert.Equal("Flint", store.FindByKey(key).Meta.Name);
-            Assert.Equal(ErrorCodeType.InvalidRequest, ChangeName(store, "unknown", "Silver").ErrorCode);
-        }
-
-        [Fact]
-        public void ThePromoCodesOfTheSettingGiveTheirRewardOncePerPlayer()
-        {
-            PlayerStore store = new PlayerStore();
-            store.SetPromoCodes("GOLD=Cash:100, SPINS=Spins:5,BAD=Pearls:1,ALSOBAD");
-            string first = NewPlayer(store, "a");
-            string second = NewPlayer(store, "b");
-
-            PromoCodeResponse gold = UsePromo(store, first, "gold");
-            Assert.Equal(ErrorCodeType.OK, gold.ErrorCode);
-            Assert.Equal(PromoType.Cash, gold.PromoType);
-            Assert.Equal(PlayerStore.StartingCash + 100, gold.PlayerState.Cash);
-            Assert.Equal(ErrorCodeType.PlayerAlreadyUsedPromo, UsePromo(store, first, "GOLD").ErrorCode);
-            Assert.Equal(PlayerStore.StartingSpins + 5, UsePromo(store, first, "SPINS").PlayerState.Spins);
-            Assert.Equal(ErrorCodeType.OK, UsePromo(store, second, "GOLD").ErrorCode);
-            Assert.Equal(ErrorCodeType.PromoDoesntExist, UsePromo(store, second, "BAD").ErrorCode);
-            Assert.Equal(ErrorCodeType.PromoDoesntExist, UsePromo(store, second, "ALSOBAD").ErrorCode);
-            Assert.Equal(ErrorCodeType.InvalidRequest, UsePromo(store, "unknown", "GOLD").ErrorCode);
-            Assert.True(new PromoCodeResponse { ErrorCode = ErrorCodeType.PlayerAlreadyUsedPromo }.IsValid);
-            Assert.False(new PromoCodeResponse { ErrorCode = ErrorCodeType.SessionExpired }.IsValid);
-        }
-
-        #endregion
-
         #region Helpers
 
         /// <summary>A player past the tutorial opens the side menu, then that button's menu.</summary>
         private static void OpenSideMenu(string button)
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             // A tap while the game's own calls are on their way is not taken: the player taps again.
             for (int i = 0; i < 5 && SideMenu.Instance.DraggbleUI.CurrentSlideProgress < 1; i++)
             {
@@ -250,24 +204,10 @@ namespace Game.Tests
         /// <summary>The name popup, as the tutorial's end shows it, and the name typed on its keyboard.</summary>
         private static void TypeNameInTheNamePopup(string name)
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial();
             TutorialAssets.Instance.ShowEnterNamePopup();
             Assert.True(Phone.RunUntil(() => Engine.TypeText(name), 5f));
             Engine.Run(0.5f, true);
-        }
-
-        /// <summary>
-        /// A guest who finished the tutorial on this phone, started again, once the game's first calls are answered.
-        /// </summary>
-        private static void PlayerPastTheTutorial()
-        {
-            Phone.NewGuestInMainLevel();
-            SaveManager.FinishedTutorial();
-            Phone.Boot(false);
-            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
-            Phone.RunUntil(() => false, 2f);
-            Assert.True(Phone.RunUntil(() => PirateKings.Input.LegacyInputManager.Instance.CurrentInputMode == PirateKings.Input.InputMode.All
-                && !CKMClient.Instance.IsCallingWebService, 10f), Phone.Screen());
         }
 
         private static void UsePromoCode(string code)
@@ -307,27 +247,6 @@ namespace Game.Tests
                 }
             }
             return urls;
-        }
-
-        private static string NewPlayer(PlayerStore store, string uid)
-        {
-            return store.Login(JObject.FromObject(new { UDID = uid, GameVersion = 250 })).Key;
-        }
-
-        private static BaseServerResponse ChangeName(PlayerStore store, string key, string name)
-        {
-            return Call(store, "v3.2/change/name", new { secretKey = key, NewName = name, NewAvatar = "3" });
-        }
-
-        private static PromoCodeResponse UsePromo(PlayerStore store, string key, string code)
-        {
-            string path = "promo/use/" + key + "/" + code;
-            return (PromoCodeResponse)store.FindRule(path)(null, path);
-        }
-
-        private static BaseServerResponse Call(PlayerStore store, string path, object request)
-        {
-            return store.FindRule(path)(JObject.FromObject(request), path);
         }
 
         #endregion

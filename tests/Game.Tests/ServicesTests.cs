@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -37,15 +36,6 @@ namespace Game.Tests
         {
             string path = Path.Combine(Application.persistentDataPath, "services", service + ".log");
             return File.Exists(path) ? File.ReadAllLines(path) : new string[0];
-        }
-
-        /// <summary>
-        /// True once the main level is shown and its input manager takes taps (no transition, no server call).
-        /// </summary>
-        private static bool TakesTaps()
-        {
-            return Phone.InMainLevel() && Object.FindObjectOfType<GameMidLoad>() == null &&
-                !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService;
         }
 
         /// <summary>What the game writes to standard output (its log) while the action runs.</summary>
@@ -151,10 +141,7 @@ namespace Game.Tests
         public void SupportGetsTheTraceLogOfThisSession()
         {
             // A player back after the tutorial, whose taps no tutorial step holds.
-            Phone.NewGuestInMainLevel();
-            SaveManager.FinishedTutorial();
-            Phone.Boot(false);
-            Assert.True(Phone.RunUntil(TakesTaps, Phone.LoginSeconds));
+            Phone.PlayerPastTheTutorial();
             int before = ServiceLogLines("sendgrid").Length;
 
             Engine.Run(1f, true);

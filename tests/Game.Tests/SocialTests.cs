@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GameServer;
-using PirateKings.Input;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -77,21 +76,12 @@ namespace Game.Tests
             Assert.True(TapUntil("SettingsButton", () => SideMenu.Instance.LeftMenuIsOpen), Phone.Screen());
         }
 
-        /// <summary>Taps once the game takes input (not while a transition or a server call holds it).</summary>
-        private static void TapWhenIdle(string name)
-        {
-            LegacyInputManager input = LegacyInputManager.Instance;
-            Assert.True(Phone.RunUntil(() => input.enabled && input.CurrentInputMode != InputMode.None
-                && !TransitionManager.Instance.IsTransitioning && !CKMClient.Instance.IsCallingWebService, 5f), Phone.Screen());
-            Phone.Tap(name);
-        }
-
         /// <summary>Taps (again, should the game have been busy) until the condition holds; answers whether it did.</summary>
         private static bool TapUntil(string name, Func<bool> condition)
         {
             for (int i = 0; i < 3; i++)
             {
-                TapWhenIdle(name);
+                Phone.TapWhenIdle(name);
                 if (Phone.RunUntil(condition, 5f))
                 {
                     return true;
@@ -119,7 +109,7 @@ namespace Game.Tests
                 Assert.Equal((i + 1).ToString(), RowText("Global", "ScoreItemPrefab", i, "RankLabel"));
             }
 
-            TapWhenIdle("FriendsButton");
+            Phone.TapWhenIdle("FriendsButton");
             Assert.True(Phone.RunUntil(() => Phone.TextOf("NotConnectedScreen/SpinRewardLabel") != null, 5f), Phone.Screen());
             Assert.Null(RowText("Global", "ScoreItemPrefab", 0, "NameLabel"));
         }
@@ -147,7 +137,7 @@ namespace Game.Tests
                 RowTexts("News Items", "NewsItemPrefab", rows, "DescriptionLabel"));
             Assert.Equal(0, SideMenu.Instance.NewsCounter.NotificationCount);
 
-            TapWhenIdle("FooterCloseButton");
+            Phone.TapWhenIdle("FooterCloseButton");
             Assert.True(Phone.RunUntil(() => SaveManager.GetLastReadNews() != DateTime.MinValue, 5f), Phone.Screen());
             Assert.Equal(0, NewsManager.Instance.UnreadNewsCount);
         }
@@ -156,7 +146,7 @@ namespace Game.Tests
         public void ConnectingFacebookInTheSettingsLogsInAgainAndTheIslandShowsTheBonusTheServerGranted()
         {
             // A guest who spun, so the login that grants the bonus queues its popup for his island.
-            WheelTests.PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             LoginResponse guest = LoginResponseContainer.LoginResponse;
 
             // The guest's account takes the Facebook user (and the bonus) unless the user has an account already.
@@ -181,7 +171,7 @@ namespace Game.Tests
             ConnectFacebook();
             OpenTheSettings();
             Assert.True(TapUntil("FacebookDisconnectButton", () => Phone.TextOf("MessagePopup/ConfirmButton/Text") == "DISCONNECT"), Phone.Screen());
-            TapWhenIdle("GUIManager/MessagePopup/ConfirmButton");
+            Phone.TapWhenIdle("GUIManager/MessagePopup/ConfirmButton");
             Assert.True(Phone.RunUntil(() => Engine.FindActive("PlayButton") != null, Phone.LoginSeconds), Phone.Screen());
             Assert.False(SaveManager.IsConnectedToFacebook);
         }
@@ -199,19 +189,19 @@ namespace Game.Tests
                 Assert.Equal(friends[i], RowText("Content Holder", "InviteItemPrefab", i, "FriendNameLabel"));
             }
 
-            TapWhenIdle("InviteItemPrefab(Clone)#1");
+            Phone.TapWhenIdle("InviteItemPrefab(Clone)#1");
             Assert.Equal("1 selected", Phone.TextOf("InvitePopup/SelectedAmount"));
-            TapWhenIdle("listFilterTextInput");
+            Phone.TapWhenIdle("listFilterTextInput");
             Engine.TypeText(friends[0].Substring(0, 3).ToUpper());
             Assert.True(Phone.RunUntil(() => RowText("Content Holder", "InviteItemPrefab", 1, "FriendNameLabel") == null, 5f), Phone.Screen());
             Assert.Equal(friends[0], RowText("Content Holder", "InviteItemPrefab", 0, "FriendNameLabel"));
-            TapWhenIdle("listFilterTextInput");
+            Phone.TapWhenIdle("listFilterTextInput");
             Engine.TypeText(string.Empty);
             Assert.True(Phone.RunUntil(() => RowText("Content Holder", "InviteItemPrefab", friends.Length - 1, "FriendNameLabel") != null, 5f), Phone.Screen());
-            TapWhenIdle("selectAllNoneButton");
+            Phone.TapWhenIdle("selectAllNoneButton");
             Assert.Equal(friends.Length + " selected", Phone.TextOf("InvitePopup/SelectedAmount"));
 
-            TapWhenIdle("SendInvitesButton");
+            Phone.TapWhenIdle("SendInvitesButton");
             Assert.True(Phone.RunUntil(() => CKMClient.Instance.LatestPlayerImage.Spins > spins, 10f), Phone.Screen());
             Assert.Equal(spins + LoginResponseContainer.LoginResponse.Variables.invite_all_spins_amount_bonus, CKMClient.Instance.LatestPlayerImage.Spins);
             Assert.Equal(friends, SaveManager.InvitedFriends.OrderBy(name => name).ToArray());

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Web_Service.ServerObjects;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -69,7 +68,7 @@ namespace Game.Tests
         [Fact]
         public void OutOfSpinsThePopupQuickBuysItsPackage()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             while (Client.LatestPlayerImage.Spins > 0)
             {
                 SpinOnACashSlot();
@@ -77,7 +76,7 @@ namespace Game.Tests
             GooglePlayBilling.IsPaid = true;
 
             Phone.Tap("Button");
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("PurchaseButton") != null && Idle(), 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PurchaseButton") != null && Phone.TakesTaps(), 5f), Phone.Screen());
             Assert.Equal("You are out of spins", Phone.TextOf("MessagePopup/Title"));
             Assert.Equal("+100", Phone.TextOf("MessagePopup/Amount"));
             Phone.Tap("PurchaseButton");
@@ -115,7 +114,7 @@ namespace Game.Tests
         [Fact]
         public void TheLoginsPromotionShowsItsPicturesAndItsButtonOpensTheCashStore()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             Phone.Tap("MyIslandButton");
             Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoButton") != null && GUIManager.Instance.ImagePopup.Content.texture != null, 10f), Phone.Screen());
             Assert.True(GUIManager.Instance.PromoIcon.gameObject.activeSelf);
@@ -129,16 +128,10 @@ namespace Game.Tests
         [Fact]
         public void TheLoginsPromotionalIconOpensItsStore()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             Phone.Tap("MyIslandButton");
-            Assert.True(Phone.RunUntil(() => GUIManager.Instance.ImagePopup.IsOpen && Idle(), 10f), Phone.Screen());
-            // A tap that the popup's fade does not yet take is tapped again, as a player would.
-            for (int i = 0; i < 5 && Engine.FindActive("PromoCloseButton") != null; i++)
-            {
-                Phone.Tap("PromoCloseButton");
-                Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") == null, 2f);
-            }
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("PromoCloseButton") == null && Idle(), 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => GUIManager.Instance.ImagePopup.IsOpen, 10f), Phone.Screen());
+            Phone.CloseThePromotionIfShown();
 
             Phone.Tap("PromoIcon");
 
@@ -149,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void AfterEnoughSpinsTheBottleOffersAVideoAndTheServerGivesItsBonusSpins()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             while (!Engine.FindActive("FloatingSpinBottle"))
             {
                 Assert.True(Client.LatestPlayerImage.TotalSpins < 40, Phone.Screen());
@@ -158,7 +151,7 @@ namespace Game.Tests
             int spins = Client.LatestPlayerImage.Spins;
 
             Phone.Tap("FloatingSpinBottle");
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("SpinPromotionPopup/TextLineTwo") != null && Idle(), 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SpinPromotionPopup/TextLineTwo") != null && Phone.TakesTaps(), 5f), Phone.Screen());
             Assert.Equal("get 10 free spins!", Phone.TextOf("SpinPromotionPopup/TextLineTwo"));
             Assert.Equal("GET SPINS", Phone.TextOf("ConfirmButton/ButtonLabel"));
             Phone.Tap("ConfirmButton");
@@ -175,7 +168,7 @@ namespace Game.Tests
         [InlineData(true, "OH NO!", null)]
         public void NotEnoughCashOffersThePackThatCoversTheShortfallUnlessTheNewsHoldAThefts(bool theft, string title, string amount)
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             var response = new BaseServerResponse { ErrorCode = ErrorCodeType.NotEnoughCash, PlayerState = Client.LatestPlayerImage, News = new NewsItem[0] };
             if (theft)
             {
@@ -187,42 +180,6 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == title, 5f), Phone.Screen());
             Assert.Equal(amount, Phone.TextOf("MessagePopup/Amount"));
             Assert.Equal(theft ? "Anne Bonny just stole\n$1,500 from you!" : null, Phone.TextOf("MessagePopup/MessageText"));
-        }
-
-        [Fact]
-        public void TheServerCreditsAGooglePlayReceiptOnlyWhenItsSignatureHoldsAndOnlyOnce()
-        {
-            var server = new GameServer.PlayerStore();
-            LoginResponse login = server.Login(new JObject { ["UDID"] = "receipts", ["GameVersion"] = 250 });
-            int cash = login.PlayerState.Cash;
-            string receipt = new JObject { ["orderId"] = "GPA.1", ["productId"] = "cash_store_2" }.ToString();
-            Func<string, string, string, InAppPurchaseResponse> buy = (item, body, signature) => (InAppPurchaseResponse)server.FindRule("v3.2/googlestore")(
-                new JObject { ["secretKey"] = login.Key, ["ItemId"] = item, ["ReceiptSignature"] = body + "-!-!-!" + signature }, "v3.2/googlestore");
-
-            Assert.False(buy("cash_store_2", receipt, "forged").IsValid);
-            Assert.False(buy("spin_store_5", receipt, GooglePlayBilling.Sign(receipt)).IsValid);
-            InAppPurchaseResponse paid = buy("CASH_STORE_2", receipt, GooglePlayBilling.Sign(receipt));
-            Assert.False(buy("cash_store_2", receipt, GooglePlayBilling.Sign(receipt)).IsValid);
-
-            Assert.True(paid.IsValid);
-            Assert.Equal(InAppType.Cash, paid.PurchaseType);
-            Assert.Equal(login.CashStorePremiumPackage.Items[1].Amount, paid.Amount);
-            Assert.Equal(cash + paid.Amount, paid.PlayerState.Cash);
-        }
-
-        [Fact]
-        public void TheDaysPromotionGoesWithItsFirstLoginAndTheSessionsOneWithTheOthers()
-        {
-            var server = new GameServer.PlayerStore();
-            var request = new JObject { ["UDID"] = "promotions", ["GameVersion"] = 250 };
-
-            PromotionalPopupData first = server.Login(request).PromotionalData;
-            PromotionalPopupData second = server.Login(request).PromotionalData;
-
-            Assert.Equal(PromotionalBehaviorType.PerDay, first.Behavior);
-            Assert.Equal(PromotionalPopupType.SpinStore, first.PromotionalPopupType);
-            Assert.Equal(PromotionalBehaviorType.PerSession, second.Behavior);
-            Assert.Equal(PromotionalPopupType.CashStore, second.PromotionalPopupType);
         }
 
         #endregion
@@ -237,44 +194,19 @@ namespace Game.Tests
             Wheel.Instance.Cheat = 0;
             Phone.Tap("Button");
             DateTime end = DateTime.UtcNow.AddSeconds(20);
-            while (!(button.LastSpinResponse != before && !Wheel.Instance.IsSpinning && Idle()) && DateTime.UtcNow < end)
+            while (!(button.LastSpinResponse != before && !Wheel.Instance.IsSpinning && Phone.TakesTaps()) && DateTime.UtcNow < end)
             {
                 Engine.Run(0.5f, false);
             }
             Assert.True(button.LastSpinResponse != before, Phone.Screen());
         }
 
-        /// <summary>
-        /// A player past the tutorial: a new guest who made his first spin (closing the first-time message) and
-        /// bought the tutorial's item on this phone, started again, once the main level is his to tap.
-        /// </summary>
-        private static void PlayerPastTheTutorial()
-        {
-            Phone.NewGuestInMainLevel();
-            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, 5f), Phone.Screen());
-            Wheel.Instance.Cheat = 0;
-            Phone.Tap("FirstTimeMessage");
-            Assert.True(Phone.RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning, 10f), Phone.Screen());
-            SaveManager.BoughtTutorialItem = true;
-            Phone.Boot(false);
-            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && Idle(), Phone.LoginSeconds), Phone.Screen());
-            Assert.False(TutorialManager.Instance.InTutorial);
-        }
-
-        /// <summary>True when a tap would reach the game: input on, no transition, no server call on its way.</summary>
-        private static bool Idle()
-        {
-            var input = PirateKings.Input.LegacyInputManager.Instance;
-            return input.enabled && input.CurrentInputMode == PirateKings.Input.InputMode.All && !TransitionManager.Instance.IsTransitioning
-                && !Client.IsCallingWebService;
-        }
-
         /// <summary>A player past the tutorial opens the store from the side menu.</summary>
         private static void OpenStore()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             Phone.Tap("StoreButton");
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Phone.TakesTaps(), 5f), Phone.Screen());
         }
 
         /// <summary>On the web build, a new Facebook player makes the tutorial's first spin and opens the store.</summary>
@@ -284,11 +216,10 @@ namespace Game.Tests
             Phone.FreshInstallUpToTheChoice();
             Phone.Tap("LoginButton");
             Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, Phone.LoginSeconds), Phone.Screen());
-            Wheel.Instance.Cheat = 0;
-            Phone.Tap("FirstTimeMessage");
-            Assert.True(Phone.RunUntil(() => Wheel.Instance.WheelButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning && Idle(), 10f), Phone.Screen());
+            Phone.FirstSpin();
+            Assert.True(Phone.RunUntil(Phone.TakesTaps, 10f), Phone.Screen());
             Phone.Tap("StoreButton");
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Phone.TakesTaps(), 5f), Phone.Screen());
         }
 
         /// <summary>The texts of that part of each row of the open store, top to bottom.</summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using PirateKings.Game.AutoSpin;
 using PirateKings.GUI.Darkbackground;
 using MideRel;
-using Scripts.Web_Service;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -31,39 +30,6 @@ namespace Game.Tests
             get { return Wheel.Instance.WheelButton; }
         }
 
-        /// <summary>A new guest, up to the tutorial's first-time message; answers the spins he has.</summary>
-        internal static int NewGuestAtTheFirstTimeMessage()
-        {
-            Phone.NewGuestInMainLevel();
-            Assert.True(Phone.RunUntil(() => TutorialManager.Instance.CurrentState == TutorialManager.TutorialState.BeforeBasicGame, 5f), Phone.Screen());
-            Phone.RunUntil(() => false, 2f);
-            return LoginResponseContainer.LoginResponse.PlayerState.Spins;
-        }
-
-        /// <summary>The first spin: the tap that closes the first-time message; answers the server's answer.</summary>
-        internal static SpinWheelResponse FirstSpin()
-        {
-            Phone.Tap("FirstTimeMessage");
-            Assert.True(Phone.RunUntil(() => SpinButton.LastSpinResponse != null && !Wheel.Instance.IsSpinning, 10f), Phone.Screen());
-            return SpinButton.LastSpinResponse;
-        }
-
-        /// <summary>
-        /// A new guest who made his first spin (on the first slot, a cash one, as the cheat colliders set it) and
-        /// finished the tutorial on this phone, started again.
-        /// </summary>
-        internal static void PlayerPastTheTutorial()
-        {
-            NewGuestAtTheFirstTimeMessage();
-            Wheel.Instance.Cheat = 0;
-            FirstSpin();
-            SaveManager.FinishedTutorial();
-            Phone.Boot(false);
-            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && Phone.TextOf("SpinBar/SpinsText") != null, Phone.LoginSeconds), Phone.Screen());
-            Assert.False(TutorialManager.Instance.InTutorial);
-            Phone.RunUntil(() => false, 2f);
-        }
-
         /// <summary>Taps the spin button and runs until the server's answer has landed; answers it.</summary>
         internal static SpinWheelResponse Spin()
         {
@@ -76,12 +42,11 @@ namespace Game.Tests
         [Fact]
         public void ANewPlayersTapOnTheFirstTimeMessageSpinsAndTheHudShowsTheServersAnswer()
         {
-            int spins = NewGuestAtTheFirstTimeMessage();
+            int spins = Phone.NewGuestAtTheFirstTimeMessage();
             Assert.False(SpinButton.gameObject.activeInHierarchy);
 
             // A cash slot, as the cheat collider sets it: an attack or steal slot would leave the wheel.
-            Wheel.Instance.Cheat = 0;
-            SpinWheelResponse answer = FirstSpin();
+            SpinWheelResponse answer = Phone.FirstSpin();
             WheelSegmentEconomy segment = CKMClient.Instance.LatestWheelEconomy.GetEconomyForSlot(answer.SlotId);
             Assert.Equal(spins - 1 + (segment.EconomyType == WheelEconomyType.Spins ? segment.Amount : 0), answer.PlayerState.Spins);
             Assert.Equal(answer.PlayerState.Spins, GameManager.Instance.Spins);
@@ -95,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void ACheatColliderOnADevelopmentServerChoosesTheSlotTheServerDraws()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             int cash = CKMClient.Instance.LatestPlayerImage.Cash;
             WheelSegmentEconomy shieldSlot = CKMClient.Instance.LatestWheelEconomy.GetEconomyForSlot(4);
             Assert.Equal(WheelEconomyType.Shield, shieldSlot.EconomyType);
@@ -113,7 +78,7 @@ namespace Game.Tests
         [Fact]
         public void APressIsRefusedWhileTheWheelSpinsOrAwayFromTheWheel()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             int spins = GameManager.Instance.Spins;
 
             Phone.Tap("Cheat0");
@@ -136,7 +101,7 @@ namespace Game.Tests
         [Fact]
         public void TheSpinBarCountsDownToTheNextSpinsAddsThemWhenTheTimeComesAndIsFullAtTheTop()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             int spins = GameManager.Instance.Spins;
             Assert.True(Phone.RunUntil(() => Phone.TextOf("SpinBar/RightTextBox") != null, 3f), Phone.Screen());
             Assert.StartsWith("59:", Phone.TextOf("SpinBar/RightTextBox").Trim());
@@ -173,7 +138,7 @@ namespace Game.Tests
         /// </summary>
         private static IAutoSpinController PlayerWithAutoSpinOn()
         {
-            PlayerPastTheTutorial();
+            Phone.PlayerPastTheTutorial(true);
             IAutoSpinController autoSpin = JellyServiceLocator.AutoSpinController;
             if (!autoSpin.IsAutoSpinActive)
             {
