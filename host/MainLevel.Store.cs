@@ -22,6 +22,13 @@ namespace Host
             storeButton.Receiver = sideMenu;
             storeButton.Function = "ButtonClickStore";
 
+            // The spin bar is a button too: past the tutorial it opens the spin store.
+            GameObject spinBar = GameObject.Find("SpinBar");
+            spinBar.AddComponent<BoxCollider>();
+            UIButton spinBarButton = spinBar.AddComponent<UIButton>();
+            spinBarButton.Target = spinBar;
+            spinBarButton.Function = "OpenCashPremiumShop";
+
             // The store's tabs (each releases the other) switch between the cash and the spin rows; the balance
             // icons (placed beside the balance by their sprite's size), the balance's colours and the listed item:
             // its price button sends Purchase to the item.

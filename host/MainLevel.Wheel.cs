@@ -58,6 +58,9 @@ namespace Host
             manager.SpinAnimation = WheelAnimationObject<SpinAnimation>(animations, "SpinAnimation");
             manager.StealAnimation = WheelAnimationObject<StealAnimation>(animations, "StealAnimation");
             manager.ShieldAnimation = WheelAnimationObject<ShieldAnimation>(animations, "ShieldAnimation");
+
+            // The top bar's shield display, which the shield animation bumps and shakes as it lands there.
+            Child(GameObject.Find("TopRightMenu"), "ShieldDisplay", typeof(ScaleTween), typeof(RotateTween));
         }
 
         /// <summary>A result animation, hidden until the wheel shows it, with its default clip.</summary>

@@ -111,6 +111,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShieldSlotAtFullShieldsAddsNoneAndItsShieldFallsIntoTheSea()
+        {
+            PlayerPastTheTutorial();
+            Transform shield = ((WheelAnimationManager)WheelAnimationManager.Instance).ShieldAnimation.ShieldObject;
+            do
+            {
+                Assert.True(Phone.RunUntil(() => !WheelAnimationManager.Instance.IsPlaying(), 10f), Phone.Screen());
+                Phone.Tap("Cheat4");
+                Spin();
+            }
+            while (Wheel.Instance.AddedShield);
+
+            Assert.True(Phone.RunUntil(() => !shield.gameObject.activeSelf, 10f), Phone.Screen());
+            Assert.Equal(GameServer.PlayerStore.MaxShields, GameManager.Instance.Shields);
+        }
+
+        [Fact]
+        public void PastTheTutorialATapOnTheSpinBarOpensTheSpinStore()
+        {
+            PlayerPastTheTutorial();
+
+            Phone.Tap("SpinBar");
+
+            string firstPackage = LoginResponseContainer.LoginResponse.SpinStorePremiumPackage.Items[0].Amount.ToString("N0") + " SPINS";
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("PremiumStore/Spins/PremiumStoreItemPrefab(Clone)/Amount") == firstPackage, 5f), Phone.Screen());
+        }
+
+        [Fact]
         public void APressIsRefusedWhileTheWheelSpinsOrAwayFromTheWheel()
         {
             PlayerPastTheTutorial();
