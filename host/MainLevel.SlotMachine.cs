@@ -39,6 +39,9 @@ namespace Host
             GameObject gui = GameObject.Find("GUIManager");
             Child(gui.transform.Find("SimpleTextPopup").gameObject, "Text", typeof(exSpriteFont));
 
+            // The button that buys slot tokens (GUIManager hides it until the slot machine shows it).
+            Button(gui, "BuySlotTokensButton", gui, "OnClickedPurchaseTokensButton").AddComponent<GUIFader>();
+
             GameObject paytable = gui.transform.Find("PaytablePopup").gameObject;
             GameObject close = Button(paytable, "CloseButton", gui, "ClosePaytable");
             paytable.GetComponent<PaytablePopup>().CloseButton = close.GetComponent<UIButton>();

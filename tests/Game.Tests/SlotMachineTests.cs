@@ -68,6 +68,23 @@ namespace Game.Tests
             Assert.Equal(PlayerStore.StartingSlotTokens, SlotMachine.Instance.CoinCount);
         }
 
+        [Fact]
+        public void TheBuyTokensButtonBuysThroughTheStoreWhereAnUnpaidPurchaseAddsNoTokens()
+        {
+            NewPlayerAtTheSlotMachine();
+            int tokens = SlotMachine.Instance.CoinCount;
+            Phone.Tap("Paytable");
+            Assert.True(Phone.RunUntil(() => GUIManager.Instance.PaytablePopup.IsOpen, 5f), Phone.Screen());
+            Phone.Tap("GUIManager/PaytablePopup/CloseButton");
+            Assert.True(Phone.RunUntil(() => GUIManager.Instance.BuySlotTokensButton.IsVisible, 5f), Phone.Screen());
+
+            Phone.Tap("BuySlotTokensButton");
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("SimpleTextPopup/Text") != null, 5f), Phone.Screen());
+            Assert.Equal("The purchase\ndid not go through", Phone.TextOf("SimpleTextPopup/Text"));
+            Assert.Equal(tokens, SlotMachine.Instance.CoinCount);
+        }
+
         /// <summary>A new player on a server stand-in of the test's own, and his secret key.</summary>
         private static PlayerStore.PlayerRecord NewPlayer(PlayerStore store)
         {
