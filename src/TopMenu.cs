@@ -240,6 +240,8 @@ public class TopMenu :
             // Timed to give a good indicator to the user, while still being sufficiently fast.
             yield return new WaitForSeconds(ShowTabTime / 2.0f);
 
+            yield return closeContent;
+
             PirateKings.Input.LegacyInputManager.Instance.SetInputMode(InputMode.All, false);
 
             // Reset the content (e.g. the inbox)

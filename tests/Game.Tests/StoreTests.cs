@@ -52,6 +52,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStoreClosedByItsFooterOpensAgainAndClosedByTheBackKeyLetsTheWheelSpin()
+        {
+            OpenStore();
+            Phone.Tap("FooterCloseButton");
+            Assert.True(Phone.RunUntil(() => !TopMenu.Instance.IsOpen && Idle(), 5f), Phone.Screen());
+
+            Phone.Tap("StoreButton");
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("PriceButton") != null && Idle(), 5f), Phone.Screen());
+            Engine.PressKey(KeyCode.Escape);
+            Assert.True(Phone.RunUntil(() => !TopMenu.Instance.IsOpen && Idle(), 5f), Phone.Screen());
+
+            SpinOnACashSlot();
+        }
+
+        [Fact]
         public void APaidPurchaseIsCreditedByTheServerAndShowsTheSuccessPopup()
         {
             OpenStore();
