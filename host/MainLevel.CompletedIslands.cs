@@ -40,6 +40,9 @@ namespace Host
                 pirateShop.Buttons.Add(pirate.AddComponent<PirateShopItem>());
             }
 
+            // The prefab of the map's scrollable island, switched off as the scene's prefabs are.
+            Prefab(GameObject.Find("CompletedIslandGUIManager"), "IslandMapScrollableItemPrefab", typeof(IslandMapScrollableItem));
+
             GameObject claimMenu = GameObject.Find("ClaimMenu");
             Button(claimMenu, "ClaimButton", typeof(DynamicButton), claimMenu, "OnPressClaimButton").AddComponent<ScaleAnimation>();
             popup.SetActive(false);
