@@ -17,7 +17,7 @@ public class UserTrackingManager : JellySingleton<UserTrackingManager, UserTrack
 
     public override void Init()
     {
-
+        KeepOneCopyAcrossLevels();
     }
 
     public void Initialize()

@@ -206,6 +206,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTutorialsEndReachesAppsFlyerAndFacebook()
+        {
+            WheelTests.NewGuestAtTheFirstTimeMessage();
+            int appsFlyer = ServiceLogLines("appsflyer").Length;
+            int facebook = ServiceLogLines("facebook").Length;
+            Wheel.Instance.Cheat = 0;
+            WheelTests.FirstSpin();
+
+            // The name popup, the tutorial's last step: skipping the name ends it.
+            TutorialAssets.Instance.ShowEnterNamePopup();
+            Assert.True(Phone.RunUntil(() => Engine.FindActive("SkipBtn") != null, 5f), Phone.Screen());
+            Phone.Tap("SkipBtn");
+
+            Assert.True(Phone.RunUntil(() => ServiceLogLines("appsflyer").Skip(appsFlyer).Any(line => line.Contains("\"TutorialEnded\"")), 10f), Phone.Screen());
+            Assert.Contains(ServiceLogLines("facebook").Skip(facebook), line => line.Contains("\"TutorialEnded\""));
+        }
+
+        [Fact]
         public void OnTheWebTheFacebookLoginGoesThroughThePagesScript()
         {
             Engine.Platform = RuntimePlatform.WebGLPlayer;
