@@ -55,6 +55,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFacebookDebugPanelsPermissionFailureFailsTheFacebookLogin()
+        {
+            Phone.FreshInstallUpToTheChoice();
+            TapWhenShown("AdminButton");
+            TapWhenShown("FacebookDebugPanelButton");
+            TapWhenShown("OnDebugActivateToggle");
+            TapWhenShown("OnPermissionFailToggle");
+
+            TapWhenShown("LoginButton");
+
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("TitleText") == "FACEBOOK LOGIN FAILED", 10f), Phone.Screen());
+            Assert.False(FacebookProxy.Instance.IsLoggedIn);
+            Assert.Equal(0, Application.loadedLevel);
+        }
+
+        [Fact]
         public void TheMainPanelShowsTheSecretKeyAndClearsThePrefs()
         {
             Phone.NewGuestInMainLevel();

@@ -9,7 +9,7 @@ namespace PirateKings.Debug.AdminPanel.PreloginScene {
 
         /// <summary>
         /// Swaps the registered Facebook connector: a debug one while on, the normal registration
-        /// when off.
+        /// when off. The Facebook proxy then takes the connector now registered.
         /// </summary>
         public void OnDebugActivateToggle(bool isDebugActive) {
             _isDebugActive = isDebugActive;
@@ -18,6 +18,7 @@ namespace PirateKings.Debug.AdminPanel.PreloginScene {
             } else {
                 JellyServiceLocator.RegisterFacebook();
             }
+            FacebookProxy.Instance.Init();
         }
 
         public void OnPermissionFailToggle(bool isOn) {
