@@ -5,7 +5,8 @@ namespace Host
     /// <summary>
     /// Level 1's completed islands: the map's pirate bar (its own button), the pirate shop's five pirates (each sends its press to
     /// itself, as the scene's button does), the claim menu's button, and the locked bucket's button that tells where the feature unlocks.
-    /// The map, its pirate bar and shop and the locked-feature notice start hidden, as in the scene, until the game shows them.
+    /// The map, its pirate bar and shop and the locked-feature notice start hidden, as in the scene, until the game shows them;
+    /// the prefab of the map's scrollable island stays switched off.
     /// </summary>
     public static partial class Levels
     {

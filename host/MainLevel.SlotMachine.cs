@@ -4,7 +4,8 @@ namespace Host
 {
     /// <summary>
     /// The slot machine of the ship's interior (the side menu's daily-slot button leads there): the token stack and
-    /// its coin, the free coin, the reels' result, the treasure chest, the paytable with its close button and, for
+    /// its coin, the free coin, the reels' result, the treasure chest, the button that buys tokens, the paytable with
+    /// its close button and, for
     /// development servers, the paytable's cheat buttons.
     /// </summary>
     public static partial class Levels

@@ -3,7 +3,8 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// Level 1's store, purchases and offers: the side menu's store button, the premium store's tabs, icons and
+    /// Level 1's store, purchases and offers: the side menu's store button, the spin bar (a button to the spin
+    /// store), the premium store's tabs, icons and
     /// the item it lists with its price button, the top menu's fold, the message popup's purchase button, the
     /// promotional popup and icon, the rewarded video's popup, and the first-time message hidden until the tutorial shows it.
     /// </summary>

@@ -8,7 +8,7 @@ namespace Host
     /// Level 1's wheel: the spin button under the wheel, whose click clip calls the spin at its press point as
     /// the scene's clip event does, the wheel's mesh, auto spin's vignette and settings switch, a cheat collider on each slot (they remove themselves
     /// outside development servers), and the result animations (spins bottle, steal map,
-    /// shield) with clips long enough to be seen.
+    /// shield) with clips long enough to be seen, and the top bar's shield display that the shield animation bumps.
     /// </summary>
     public static partial class Levels
     {
