@@ -5,7 +5,8 @@ namespace Host
     /// <summary>
     /// Level 1's completed islands: the map's pirate bar (its own button), the pirate shop's five pirates (each sends its press to
     /// itself, as the scene's button does), the claim menu's button, and the locked bucket's button that tells where the feature unlocks.
-    /// The map, its pirate bar and shop and the locked-feature notice start hidden, as in the scene, until the game shows them.
+    /// The map, its pirate bar and shop and the locked-feature notice start hidden, as in the scene, until the game shows them;
+    /// the prefab of the map's scrollable island stays switched off.
     /// </summary>
     public static partial class Levels
     {
@@ -39,6 +40,9 @@ namespace Host
                 pirate.GetComponent<UIButton>().Target = pirate;
                 pirateShop.Buttons.Add(pirate.AddComponent<PirateShopItem>());
             }
+
+            // The prefab of the map's scrollable island, switched off as the scene's prefabs are.
+            Prefab(GameObject.Find("CompletedIslandGUIManager"), "IslandMapScrollableItemPrefab", typeof(IslandMapScrollableItem));
 
             GameObject claimMenu = GameObject.Find("ClaimMenu");
             Button(claimMenu, "ClaimButton", typeof(DynamicButton), claimMenu, "OnPressClaimButton").AddComponent<ScaleAnimation>();

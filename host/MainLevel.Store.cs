@@ -3,7 +3,8 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// Level 1's store, purchases and offers: the side menu's store button, the premium store's tabs, icons and
+    /// Level 1's store, purchases and offers: the side menu's store button, the spin bar (a button to the spin
+    /// store), the premium store's tabs, icons and
     /// the item it lists with its price button, the top menu's fold, the message popup's purchase button, the
     /// promotional popup and icon, the rewarded video's popup, and the first-time message hidden until the tutorial shows it.
     /// </summary>
@@ -21,6 +22,13 @@ namespace Host
             SideMenuButton storeButton = SideMenuButtonObject(sideMenu, "StoreButton");
             storeButton.Receiver = sideMenu;
             storeButton.Function = "ButtonClickStore";
+
+            // The spin bar is a button too: past the tutorial it opens the spin store.
+            GameObject spinBar = GameObject.Find("SpinBar");
+            spinBar.AddComponent<BoxCollider>();
+            UIButton spinBarButton = spinBar.AddComponent<UIButton>();
+            spinBarButton.Target = spinBar;
+            spinBarButton.Function = "OpenCashPremiumShop";
 
             // The store's tabs (each releases the other) switch between the cash and the spin rows; the balance
             // icons (placed beside the balance by their sprite's size), the balance's colours and the listed item:
