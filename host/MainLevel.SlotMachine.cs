@@ -4,7 +4,8 @@ namespace Host
 {
     /// <summary>
     /// The slot machine of the ship's interior (the side menu's daily-slot button leads there): the token stack and
-    /// its coin, the free coin, the reels' result, the treasure chest, the paytable with its close button and, for
+    /// its coin, the free coin, the reels' result, the treasure chest, the button that buys tokens, the paytable with
+    /// its close button and, for
     /// development servers, the paytable's cheat buttons.
     /// </summary>
     public static partial class Levels
@@ -38,6 +39,9 @@ namespace Host
             // The coin-already-inserted and locked-chest messages show in the simple text popup's own text.
             GameObject gui = GameObject.Find("GUIManager");
             Child(gui.transform.Find("SimpleTextPopup").gameObject, "Text", typeof(exSpriteFont));
+
+            // The button that buys slot tokens (GUIManager hides it until the slot machine shows it).
+            Button(gui, "BuySlotTokensButton", gui, "OnClickedPurchaseTokensButton").AddComponent<GUIFader>();
 
             GameObject paytable = gui.transform.Find("PaytablePopup").gameObject;
             GameObject close = Button(paytable, "CloseButton", gui, "ClosePaytable");

@@ -8,7 +8,7 @@ namespace Host
     /// Level 1's wheel: the spin button under the wheel, whose click clip calls the spin at its press point as
     /// the scene's clip event does, the wheel's mesh, auto spin's vignette and settings switch, a cheat collider on each slot (they remove themselves
     /// outside development servers), and the result animations (spins bottle, steal map,
-    /// shield) with clips long enough to be seen.
+    /// shield) with clips long enough to be seen, and the top bar's shield display that the shield animation bumps.
     /// </summary>
     public static partial class Levels
     {
@@ -58,6 +58,9 @@ namespace Host
             manager.SpinAnimation = WheelAnimationObject<SpinAnimation>(animations, "SpinAnimation");
             manager.StealAnimation = WheelAnimationObject<StealAnimation>(animations, "StealAnimation");
             manager.ShieldAnimation = WheelAnimationObject<ShieldAnimation>(animations, "ShieldAnimation");
+
+            // The top bar's shield display, which the shield animation bumps and shakes as it lands there.
+            Child(GameObject.Find("TopRightMenu"), "ShieldDisplay", typeof(ScaleTween), typeof(RotateTween));
         }
 
         /// <summary>A result animation, hidden until the wheel shows it, with its default clip.</summary>
