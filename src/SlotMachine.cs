@@ -227,6 +227,9 @@ public class SlotMachine : JellySingleton<SlotMachine, SlotMachine>
         if (wasFree)
         {
             FreeCoin.ResetState();
+            // The countdown takes its time from the login: it starts again from the spin's next free time.
+            LoginResponseContainer.LoginResponse.NextFreeSlotSpinSeconds = response.NextFreeSlotSpinSeconds;
+            TokenCountdown.Instance.Init();
         }
         else if (coin != null && CoinStacks != null)
         {

@@ -10,10 +10,11 @@ public class SlotSpinResponse : BaseServerResponse
     public int RewardAmount;
 
     /// <summary>
-    /// Same meaning as in <see cref="GetSlotSpinsAmountResponse"/> (and FreeSpinsToOpenChest as in
-    /// <see cref="LoginResponse"/>), after this spin.
+    /// Same meaning as in <see cref="GetSlotSpinsAmountResponse"/> (and NextFreeSlotSpinSeconds and
+    /// FreeSpinsToOpenChest as in <see cref="LoginResponse"/>), after this spin.
     /// </summary>
     public bool HasFreeSpin;
+    public int NextFreeSlotSpinSeconds;
     public int SlotSpinTokens;
     public int FreeSpinsToOpenChest;
     #endregion

@@ -249,8 +249,14 @@ public class TutorialManager : JellySingleton<TutorialManager, TutorialManager>
         }
     }
 
+    /// <summary>
+    /// The name popup saved the player's name (typed, or the generated one when skipped): the name
+    /// event is logged with the popup's flags, and the tutorial ends.
+    /// </summary>
     public void OnEnterName(bool changedDefaultAvatar, bool skippedName, bool savedDefaultName)
     {
+        SimplePlayer player = GameManager.Instance.PlayerMetadata;
+        AnalyticsManager.LogEnterName(player.Name, player.Avatar, changedDefaultAvatar, skippedName, savedDefaultName);
         if (CurrentState != TutorialState.Ended)
         {
             EndTutorial();

@@ -190,11 +190,13 @@ namespace GameServer
             }
 
             int level = Math.Max(1, target.Island.Level);
+            record.Statistics.Attacks++;
             if (target.State.Shields > 0)
             {
                 target.State.Shields--;
                 response.Result = AttackResult.Shield;
                 response.GoldGained = AttackBlockedCash * level;
+                record.Statistics.AttacksBlocked++;
             }
             else
             {
@@ -203,6 +205,7 @@ namespace GameServer
                 target.Island[itemType] = new IslandItem(true, destroy ? 0 : item.Level);
                 response.Result = destroy ? AttackResult.DestroyedItem : AttackResult.DamagedItem;
                 response.GoldGained = AttackHitCash * level;
+                record.Statistics.SuccessfulAttacks++;
             }
             record.State.Cash += response.GoldGained;
             response.PublicID = target.Uid;
@@ -233,6 +236,8 @@ namespace GameServer
             response.StolenAmount = index == response.CashKingIndex ? victim.State.Cash : victim.State.Cash * StealPercent / 100;
             victim.State.Cash -= response.StolenAmount;
             record.State.Cash += response.StolenAmount;
+            record.Statistics.Steals++;
+            record.Statistics.CashStolen += response.StolenAmount;
             response.IslandIdentities = owners.Select(o => Copy(o.Meta, SimplePlayer.SimplePlayerType.Random)).ToArray();
             response.CashAmounts = owners.Select(o => o.State.Cash).ToArray();
             response.PublicID = victim.Uid;

@@ -238,6 +238,7 @@ namespace GameServer
         private CompletedIslandEconomy CompleteIsland(PlayerRecord record, int islandLevel)
         {
             GetCompletedIslands(record).Pirates[islandLevel] = 0;
+            record.Statistics.IslandsCompleted++;
             return NewCompletedIslandEconomy(islandLevel);
         }
 

@@ -121,6 +121,7 @@ namespace GameServer
                 {
                     item.Level = itemLevel;
                     record.Meta.RankPoints += itemLevel;
+                    record.Statistics.ItemsBuilt++;
                 }
             }
             FillState(response, record);

@@ -17,9 +17,9 @@ namespace GameServer
         public const int StartingSlotTokens = 3;
 
         /// <summary>
-        /// A used free token comes back a day later.
+        /// The environment variable that names FreeSlotTokenSeconds, when set (e.g. "10").
         /// </summary>
-        public const int FreeSlotTokenSeconds = 24 * 3600;
+        public const string FreeSlotTokenSecondsVariable = "GAME_SERVER_FREE_TOKEN_SECONDS";
 
         public const int SlotChestCash = 250000;
 
@@ -60,6 +60,11 @@ namespace GameServer
 
         #region Variables
 
+        /// <summary>
+        /// A used free token comes back this many seconds later, a day unless FreeSlotTokenSecondsVariable sets it.
+        /// </summary>
+        public static int FreeSlotTokenSeconds = 24 * 3600;
+
         private readonly Dictionary<PlayerRecord, SlotRecord> _slots = new Dictionary<PlayerRecord, SlotRecord>();
         private readonly Random _slotRandom = new Random();
 
@@ -95,6 +100,11 @@ namespace GameServer
 
         partial void AddSlotRules()
         {
+            int tokenSeconds;
+            if (int.TryParse(Environment.GetEnvironmentVariable(FreeSlotTokenSecondsVariable), out tokenSeconds) && tokenSeconds > 0)
+            {
+                FreeSlotTokenSeconds = tokenSeconds;
+            }
             AddRule("v3.2/spin/slot", (request, path) =>
                 SlotAnswer<SlotSpinResponse>(request, (response, record) => SpinSlot(request, response, record)));
             AddRule("v3.2/spin/slot/get", (request, path) => SlotAnswer<GetSlotSpinsAmountResponse>(request, GetSlotTokens));
@@ -106,9 +116,7 @@ namespace GameServer
             SlotRecord slot = Slot(record);
             response.SlotSpinTokens = slot.Tokens;
             response.HasFreeSlotSpin = slot.HasFreeToken;
-            response.NextFreeSlotSpinSeconds = slot.HasFreeToken
-                ? 0
-                : (int)Math.Ceiling((slot.FreeTokenTime - DateTime.Now).TotalSeconds);
+            response.NextFreeSlotSpinSeconds = NextFreeSlotSpinSeconds(slot);
             response.FreeSpinsToOpenChest = FreeSpinsToOpenChest(record);
         }
 
@@ -139,8 +147,17 @@ namespace GameServer
             response.RewardAmount = SlotReward(response.Result);
             record.State.Cash += response.RewardAmount;
             response.HasFreeSpin = slot.HasFreeToken;
+            response.NextFreeSlotSpinSeconds = NextFreeSlotSpinSeconds(slot);
             response.SlotSpinTokens = slot.Tokens;
             response.FreeSpinsToOpenChest = FreeSpinsToOpenChest(record);
+        }
+
+        /// <summary>
+        /// The seconds until the player's free token is back, 0 when he has it.
+        /// </summary>
+        private static int NextFreeSlotSpinSeconds(SlotRecord slot)
+        {
+            return slot.HasFreeToken ? 0 : (int)Math.Ceiling((slot.FreeTokenTime - DateTime.Now).TotalSeconds);
         }
 
         /// <summary>

@@ -1,12 +1,13 @@
-// Stand-in for the Google Play Games services sign-in and achievements SDK: a local service with no network; nobody is signed in unless a test's own call puts a local player on the device.
+// Stand-in for the Google Play Games services sign-in and achievements SDK: a local service with no network; nobody is signed in until the player signs in through the sign-in prompt (or a test's own call puts a local player on the device).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// The Play Games service as the game's wrapper sees it: initialise, authenticate the device's
-/// player, report achievement progress, open the native pages. In the plain case no player is
-/// signed in to the device, so every authentication answers "not signed in".
+/// player, report achievement progress, open the native pages. At first no player is signed in to
+/// the device, so a silent authentication answers "not signed in"; an interactive one shows the
+/// sign-in prompt, where the player signs in with the device's local player.
 /// </summary>
 public static class PlayGamesSignIn
 {
@@ -49,8 +50,8 @@ public static class PlayGamesSignIn
     #region Public Functions
 
     /// <summary>
-    /// Puts a local player account on the device, so the next Authenticate succeeds. Only tests call
-    /// this; the game never does.
+    /// Puts a local player account on the device, so the next Authenticate succeeds, as the sign-in
+    /// prompt does. Tests call this; the game goes through the prompt.
     /// </summary>
     public static void SignInLocalPlayer(string playerId, string playerName)
     {
@@ -76,9 +77,15 @@ public static class PlayGamesSignIn
 
     /// <summary>
     /// Answers at once: true when the device has a player account, false ("not signed in") otherwise.
+    /// An interactive authentication without one shows the sign-in prompt, where the player signs in
+    /// with a local player of his own.
     /// </summary>
     public static void Authenticate(bool silent, Action<bool> callback)
     {
+        if (!silent && IsInitialized && string.IsNullOrEmpty(_devicePlayerId))
+        {
+            SignInLocalPlayer("g" + Guid.NewGuid().ToString("N").Substring(0, 16), "Local Player");
+        }
         IsSignedIn = IsInitialized && !string.IsNullOrEmpty(_devicePlayerId);
         Debug.Log(string.Format("PlayGames: authenticate ({0}) -> {1}", silent ? "silent" : "interactive",
             IsSignedIn ? "signed in" : "not signed in"));
