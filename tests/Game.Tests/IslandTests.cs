@@ -64,7 +64,7 @@ namespace Game.Tests
         }
 
         /// <summary>Opens the island shop from the side menu, on the island view.</summary>
-        private static void OpenShop()
+        internal static void OpenShop()
         {
             TapWhenIdle("IslandShopButton");
             Assert.True(Phone.RunUntil(() => TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.MyIslandView
@@ -75,7 +75,7 @@ namespace Game.Tests
         /// Taps the shop's item of that type and level, and waits for the server's answer; the shop's tab first opens
         /// the drawer, which each build closes.
         /// </summary>
-        private static void TapShopItem(IslandItemType type, int level)
+        internal static void TapShopItem(IslandItemType type, int level)
         {
             if (!IslandShop.Instance.DraggbleUI.IsOpen)
             {

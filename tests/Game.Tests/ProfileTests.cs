@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using GameServer;
 using Newtonsoft.Json.Linq;
@@ -47,6 +49,35 @@ namespace Game.Tests
             Assert.Equal("Blackbeard", SaveManager.RegularUserName);
             Assert.Equal("Blackbeard", SaveManager.LastPlayerName);
             Assert.False(EnterPirateNamePopup.Instance.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void SavingTheNameLogsTheNameEventWithThePopupsFlags()
+        {
+            int before = ServicesTests.ServiceLogLines("mixpanel").Length;
+            TypeNameInTheNamePopup("Blackbeard");
+            Phone.Tap("SaveBtn");
+
+            Func<string> nameEvent = () => ServicesTests.ServiceLogLines("mixpanel").Skip(before)
+                .FirstOrDefault(line => line.Contains("\"Tutorial_Enter_Name\""));
+            Assert.True(Phone.RunUntil(() => nameEvent() != null, 5f), Phone.Screen());
+            JToken properties = JObject.Parse(nameEvent())["payload"]["properties"];
+            Assert.True((bool)properties["DefaultNameChanged"]);
+            Assert.False((bool)properties["DefaultNameSkipped"]);
+        }
+
+        [Fact]
+        public void TheProfileShowsTheSpinsAndBuildsTheServerCounted()
+        {
+            WheelTests.PlayerPastTheTutorial();
+            IslandTests.OpenShop();
+            IslandTests.TapShopItem(IslandItemType.Ships, 1);
+            Assert.True(Phone.RunUntil(() => IslandManager.Instance.PlayerIsland.IslandObject[IslandItemType.Ships].Level == 1, 5f), Phone.Screen());
+
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && StatisticsCamera.Instance.ShownStatistics.Count > 0, Phone.LoginSeconds), Phone.Screen());
+            Assert.Contains(new KeyValuePair<string, int>("Total Spins", 1), StatisticsCamera.Instance.ShownStatistics);
+            Assert.Contains(new KeyValuePair<string, int>("Items Built", 1), StatisticsCamera.Instance.ShownStatistics);
         }
 
         [Fact]
@@ -114,6 +145,28 @@ namespace Game.Tests
             Phone.Boot(false);
             Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             Assert.False(LoginResponseContainer.LoginResponse.IsLocalPushEnabled);
+        }
+
+        [Fact]
+        public void TheStartsSignInPromptSignsThePlayerInSoTheCreditsAchievementIsReportedAndGooglePlayOpensThePage()
+        {
+            PlayGamesSignIn.RemoveLocalPlayer();
+            try
+            {
+                OpenSideMenu("SettingsButton");
+                Assert.True(GameCenterManager.IsUserAuthenticated());
+
+                Phone.Tap("CreditsButton");
+                Assert.Equal(100, PlayGamesSignIn.GetAchievementProgress("achievement_credits"));
+                Phone.Tap("CloseButton");
+                Phone.RunUntil(() => false, 1f);
+                Assert.Contains("PlayGames: achievements page opened", Printed(() => Phone.Tap("GooglePlayService")));
+            }
+            finally
+            {
+                PlayGamesSignIn.RemoveLocalPlayer();
+                PlayGamesSignIn.ResetAchievements();
+            }
         }
 
         [Fact]
@@ -287,6 +340,20 @@ namespace Game.Tests
         /// <summary>The addresses that the engine stand-in printed as opened while the action ran, one a line.</summary>
         private static string OpenedUrls(Action action)
         {
+            string urls = string.Empty;
+            foreach (string line in Printed(action).Split('\n'))
+            {
+                if (line.StartsWith("[Application] OpenURL "))
+                {
+                    urls += line.Substring("[Application] OpenURL ".Length) + "\n";
+                }
+            }
+            return urls;
+        }
+
+        /// <summary>What the game printed (its log) while the action ran.</summary>
+        private static string Printed(Action action)
+        {
             TextWriter console = Console.Out;
             StringWriter printed = new StringWriter();
             Console.SetOut(printed);
@@ -298,15 +365,7 @@ namespace Game.Tests
             {
                 Console.SetOut(console);
             }
-            string urls = string.Empty;
-            foreach (string line in printed.ToString().Split('\n'))
-            {
-                if (line.StartsWith("[Application] OpenURL "))
-                {
-                    urls += line.Substring("[Application] OpenURL ".Length) + "\n";
-                }
-            }
-            return urls;
+            return printed.ToString();
         }
 
         private static string NewPlayer(PlayerStore store, string uid)

@@ -68,6 +68,19 @@ namespace Game.Tests
             Assert.Equal(PlayerStore.StartingSlotTokens, SlotMachine.Instance.CoinCount);
         }
 
+        [Fact]
+        public void AfterTheFreeCoinTheCountdownRunsToTheServersNextFreeTokenAndTheQuitsNotificationIsDueThen()
+        {
+            NewPlayerAtTheSlotMachine();
+            Phone.Tap("FreeCoin");
+            Assert.True(Phone.RunUntil(() => (Phone.TextOf("TokenCountdown/TimeText") ?? string.Empty).StartsWith("23:59:"), 15f), Phone.Screen());
+
+            Engine.Quit();
+            JArray scheduled = JArray.Parse(PlayerPrefs.GetString(ELANManager.PrefsKey, "[]"));
+            long delay = scheduled.Where(n => (string)n["Id"] == "LocalDailycoin").Select(n => (long)n["DelaySeconds"]).Single();
+            Assert.InRange(delay, PlayerStore.FreeSlotTokenSeconds - 20, PlayerStore.FreeSlotTokenSeconds);
+        }
+
         /// <summary>A new player on a server stand-in of the test's own, and his secret key.</summary>
         private static PlayerStore.PlayerRecord NewPlayer(PlayerStore store)
         {

@@ -78,13 +78,13 @@ public static class PlayGamesSignIn
     /// <summary>
     /// Answers at once: true when the device has a player account, false ("not signed in") otherwise.
     /// An interactive authentication without one shows the sign-in prompt, where the player signs in
-    /// with a local player of his own.
+    /// with the device's local player (an id of the device's own).
     /// </summary>
     public static void Authenticate(bool silent, Action<bool> callback)
     {
         if (!silent && IsInitialized && string.IsNullOrEmpty(_devicePlayerId))
         {
-            SignInLocalPlayer("g" + Guid.NewGuid().ToString("N").Substring(0, 16), "Local Player");
+            SignInLocalPlayer("g" + SystemInfo.deviceUniqueIdentifier.Substring(0, 16), "Local Player");
         }
         IsSignedIn = IsInitialized && !string.IsNullOrEmpty(_devicePlayerId);
         Debug.Log(string.Format("PlayGames: authenticate ({0}) -> {1}", silent ? "silent" : "interactive",
