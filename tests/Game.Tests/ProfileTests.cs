@@ -55,7 +55,7 @@ namespace Game.Tests
         public void SavingTheNameLogsTheNameEventWithThePopupsFlags()
         {
             int before = ServicesTests.ServiceLogLines("mixpanel").Length;
-            TypeNameInTheNamePopup("Blackbeard");
+            TypeNameInTheNamePopup("Longjohn");
             Phone.Tap("SaveBtn");
 
             Func<string> nameEvent = () => ServicesTests.ServiceLogLines("mixpanel").Skip(before)
