@@ -5,7 +5,7 @@ namespace Host
     /// <summary>
     /// Level 1's attack and steal: the top menu's icon background that the attack menu sizes itself by, the attack
     /// menu's friends and revenge tabs and lists, the camera's clips to the attacked island and the steal islands, the
-    /// numbered buttons over the steal islands, and the action popup's OK, small OK and brag buttons.
+    /// numbered buttons and the avatars over the islands, and the action popup's OK, small OK and brag buttons.
     /// </summary>
     public static partial class Levels
     {
@@ -45,6 +45,7 @@ namespace Host
                 stealAvatars[i] = Avatar(islandAvatars, "StealAvatar" + (i + 1)).GetComponent<PlayerAvatar>();
             }
             islandAvatars.GetComponent<IslandAvatars>().StealAvatars = stealAvatars;
+            Avatar(islandAvatars, "AttackAvatar");
 
             // The attack menu's friends and revenge tabs, each list in the holder that the top menu switches in, and
             // the list's row: its button makes its player the target.

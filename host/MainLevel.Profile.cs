@@ -6,8 +6,8 @@ namespace Host
     /// <summary>
     /// Level 1's profile, settings and small screens: the side menu's settings and profile buttons and the inner
     /// menu that holds both, the settings' controls (volume sliders, support, help, credits, fan page, Google Play,
-    /// the promo code), the avatar and flag editor, the name popup of a new player, the rating screen of the
-    /// message popup and the exit popup of the back button.
+    /// the promo code), the avatar and flag editor, the name popup of a new player, the close, big close and Facebook
+    /// buttons and the rating screen of the message popup, and the exit popup of the back button.
     /// </summary>
     public static partial class Levels
     {
@@ -69,6 +69,12 @@ namespace Host
             // social wiring make its text, colours and buttons).
             GameObject message = GameObject.Find("MessagePopup");
             message.GetComponent<MessagePopup>().FadingObject = message.AddComponent<GUIFader>();
+
+            // The message popup's own close button, its big close button (the session-expired popup turns it into
+            // TRY AGAIN) and its Facebook button (the connect popup's).
+            Button(message, "CloseButton", message, "CloseClicked");
+            PopupButton(message, "CloseBigButton", "CloseClicked");
+            PopupButton(message, "FacebookButton", "ConfirmAction");
 
             // The message popup's rating screen: five stars, then support or the store.
             GameObject rating = Child(message, "RatingPopup", typeof(RatingPopup));

@@ -4,8 +4,8 @@ namespace Host
 {
     /// <summary>
     /// The slot machine of the ship's interior (the side menu's daily-slot button leads there): the token stack and
-    /// its coin, the free coin, the reels' result, the treasure chest, the paytable with its close button and, for
-    /// development servers, the paytable's cheat buttons.
+    /// its coin, the free coin, the reels' result, the treasure chest, the paytable with its close and Facebook
+    /// buttons and, for development servers, the paytable's cheat buttons.
     /// </summary>
     public static partial class Levels
     {
@@ -42,6 +42,7 @@ namespace Host
             GameObject paytable = gui.transform.Find("PaytablePopup").gameObject;
             GameObject close = Button(paytable, "CloseButton", gui, "ClosePaytable");
             paytable.GetComponent<PaytablePopup>().CloseButton = close.GetComponent<UIButton>();
+            Button(paytable, "FacebookButton", gui, "ConnectToFacebook");
             PaytableCheat cheat = Child(paytable, "PaytableCheat", typeof(PaytableCheat)).GetComponent<PaytableCheat>();
             cheat.CheatButtons = new System.Collections.Generic.List<GameObject>();
             for (int i = 0; i < SlotResultCount; i++)

@@ -201,6 +201,9 @@ namespace Host
             WireProfile();
             WireServices();
             WireAdmin();
+
+            // The message popup waits hidden until its Show switches it on (the wiring above finds it while active).
+            GameObject.Find("GUIManager/MessagePopup").SetActive(false);
         }
 
         static partial void WireWheel();
@@ -222,13 +225,19 @@ namespace Host
             Child(shop, "PriceText", typeof(exSpriteFont));
         }
 
-        /// <summary>An island: the script, and its shield with the shield's mesh and cracks.</summary>
+        /// <summary>
+        /// An island: the script, its shield with the shield's mesh and cracks, and the cash text popped over it
+        /// (hidden until a steal shows it).
+        /// </summary>
         private static Island IslandObject(GameObject parent, string name)
         {
             GameObject island = Part(parent, name, typeof(Island));
             GameObject shield = Child(island, "Shield", typeof(Shield));
             Child(shield, "ShieldObject", typeof(MeshRenderer));
             Child(shield, "Cracks", typeof(MeshRenderer));
+            GameObject cash = Child(island, "Cash", typeof(IslandCashText));
+            Child(cash, "Text", typeof(exSpriteFont));
+            cash.SetActive(false);
             return island.GetComponent<Island>();
         }
 

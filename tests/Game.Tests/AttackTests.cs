@@ -85,6 +85,7 @@ namespace Game.Tests
             SimplePlayer victim = answer.IslandIdentities[0];
             Assert.Equal(string.Format("You stole ${0:n0}\nfrom {1}!", answer.StolenAmount, victim.Name), Phone.TextOf("ActionPopup/MessageText"));
             Assert.True(Phone.RunUntil(() => Phone.TextOf("Hud/TopMenuCash") == answer.PlayerState.Cash.ToString("N0"), 5f), Phone.Screen());
+            Assert.Equal(answer.StolenAmount.ToString("N0"), Phone.TextOf("StealIsland1/Cash/Text"));
             Assert.Equal(victim.Name, Phone.TextOf("IslandAvatars/StealAvatar1/Name"));
             Assert.Equal(cashKing, answer.IslandIdentities[answer.CashKingIndex].Name);
             Assert.Equal(answer.CashKingIndex == 0, answer.StolenAmount == cashKingCash);

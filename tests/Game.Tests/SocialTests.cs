@@ -125,6 +125,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGuestsInviteOffersTheFacebookConnectPopupWhoseButtonLogsInWithFacebook()
+        {
+            NewGuestAtTheMenus();
+
+            Assert.True(TapUntil("SideMenu", () => SideMenu.Instance.DraggbleUI.CurrentSlideProgress >= 1), Phone.Screen());
+            Assert.True(TapUntil("ButtonInvite", () => Engine.FindActive("GUIManager/FacebookConnectPopup/FacebookButton") != null), Phone.Screen());
+            TapWhenIdle("GUIManager/FacebookConnectPopup/FacebookButton");
+            Assert.True(Phone.RunUntil(() => Application.loadedLevel == 0, 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Phone.InMainLevel() && FacebookProxy.Instance.IsLoggedIn, Phone.LoginSeconds), Phone.Screen());
+            Assert.True(LoginResponseContainer.LoginResponse.IsConnectedToFacebook);
+        }
+
+        [Fact]
         public void TheNewsMenuShowsTheComputerPlayersRaidsAndKeepsTheReadTime()
         {
             // The player was away long enough for two raids before he starts again: one four minutes ago, one now.

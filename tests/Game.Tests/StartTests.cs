@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
 using Scripts.Web_Service;
 using UnityEngine;
 using UnityStandIn;
@@ -139,7 +141,27 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
             Assert.True(LoginResponseContainer.LoginResponse.SessionNumber > session);
         }
-    
+
+        [Fact]
+        public void AStartOfTheSamePlayerElsewhereExpiresTheSessionAndTryAgainLogsInAgain()
+        {
+            WheelTests.PlayerPastTheTutorial();
+            int session = LoginResponseContainer.LoginResponse.SessionNumber;
+            using (var http = new HttpClient())
+            {
+                string login = new JObject { ["UDID"] = SystemInfo.deviceUniqueIdentifier, ["GameVersion"] = 250 }.ToString();
+                http.PostAsync("http://localhost:81/ckservice.svc/v3.4/login", new StringContent(login)).Result.EnsureSuccessStatusCode();
+            }
+
+            Phone.Tap("Button");
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/CloseBigButton/Text") == "TRY AGAIN", 10f), Phone.Screen());
+            Assert.Equal("CONNECTION ERROR", Phone.TextOf("MessagePopup/Title"));
+            Phone.Tap("CloseBigButton");
+            Assert.True(Phone.RunUntil(() => Application.loadedLevel == 0, 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            Assert.Equal(session + 2, LoginResponseContainer.LoginResponse.SessionNumber);
+        }
+
         [Fact]
         public void TheClientTalksToTheServerOfTheSettingsUnlessThePreloginDataOverridesIt()
         {

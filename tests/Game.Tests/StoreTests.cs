@@ -173,7 +173,7 @@ namespace Game.Tests
         [Theory]
         [InlineData(false, "Not enough cash!", "+40,000")]
         [InlineData(true, "OH NO!", null)]
-        public void NotEnoughCashOffersThePackThatCoversTheShortfallUnlessTheNewsHoldAThefts(bool theft, string title, string amount)
+        public void NotEnoughCashOffersThePackThatCoversTheShortfallUnlessTheNewsHoldATheftsAndItsCloseButtonCloses(bool theft, string title, string amount)
         {
             PlayerPastTheTutorial();
             var response = new BaseServerResponse { ErrorCode = ErrorCodeType.NotEnoughCash, PlayerState = Client.LatestPlayerImage, News = new NewsItem[0] };
@@ -187,6 +187,9 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => Phone.TextOf("MessagePopup/Title") == title, 5f), Phone.Screen());
             Assert.Equal(amount, Phone.TextOf("MessagePopup/Amount"));
             Assert.Equal(theft ? "Anne Bonny just stole\n$1,500 from you!" : null, Phone.TextOf("MessagePopup/MessageText"));
+
+            Phone.Tap("GUIManager/MessagePopup/CloseButton");
+            Assert.True(Phone.RunUntil(() => !GUIManager.Instance.MessagePopup.IsOpen && Phone.TextOf("MessagePopup/Title") == null, 5f), Phone.Screen());
         }
 
         [Fact]

@@ -73,7 +73,9 @@ namespace UnityStandIn
         /// Sets each null serialized field of a level's script as a scene would: a GameObject or component field to
         /// the level's object by that name (below the script first), else to the one object of that type the builder
         /// made (or that a former level kept), else to a blank placeholder child named after the field; art fields to
-        /// blank assets; arrays and lists to empty ones; strings to ""; serializable data to new instances.
+        /// blank assets; arrays and lists to empty ones; strings to ""; serializable data to new instances. A blank
+        /// placeholder's own fields take only what is below it, so that a part the builder did not make stays missing
+        /// rather than joined to another object of that name or type.
         /// </summary>
         private static void FillFields(Component c, int depth, LevelBuild build)
         {
@@ -124,7 +126,7 @@ namespace UnityStandIn
                 {
                     return named.GetComponent(fieldType);
                 }
-                Component single = FindSingle(fieldType, owner, build);
+                Component single = IsPlaceholder(owner._gameObject, build) ? null : FindSingle(fieldType, owner, build);
                 if (single != null)
                 {
                     return single;
@@ -181,7 +183,10 @@ namespace UnityStandIn
             return null;
         }
 
-        /// <summary>An object of that name (holding the component type, if given): below the owner first, then among the objects the builder made or a former level kept.</summary>
+        /// <summary>
+        /// An object of that name (holding the component type, if given): below the owner first, then (unless the
+        /// owner is a blank placeholder) among the objects the builder made or a former level kept.
+        /// </summary>
         private static GameObject FindNamed(Component owner, string name, Type componentType, LevelBuild build)
         {
             List<GameObject> below = new List<GameObject>();
@@ -192,6 +197,10 @@ namespace UnityStandIn
                 {
                     return go;
                 }
+            }
+            if (IsPlaceholder(owner._gameObject, build))
+            {
+                return null;
             }
             foreach (GameObject go in LiveObjects())
             {
