@@ -39,7 +39,7 @@ namespace Game.Tests
         }
 
         /// <summary>What the game writes to standard output (its log) while the action runs.</summary>
-        private static string Captured(Action action)
+        internal static string Captured(Action action)
         {
             TextWriter original = Console.Out;
             var writer = new StringWriter();

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GameServer;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -76,6 +77,19 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => Phone.TextOf("SimpleTextPopup/Text") != null, 5f), Phone.Screen());
             Assert.Equal("The purchase\ndid not go through", Phone.TextOf("SimpleTextPopup/Text"));
             Assert.Equal(tokens, SlotMachine.Instance.CoinCount);
+        }
+
+        [Fact]
+        public void AfterTheFreeCoinTheCountdownRunsToTheServersNextFreeTokenAndTheQuitsNotificationIsDueThen()
+        {
+            NewPlayerAtTheSlotMachine();
+            Phone.Tap("FreeCoin");
+            Assert.True(Phone.RunUntil(() => (Phone.TextOf("TokenCountdown/TimeText") ?? string.Empty).StartsWith("23:59:"), 15f), Phone.Screen());
+
+            Engine.Quit();
+            JArray scheduled = JArray.Parse(PlayerPrefs.GetString(ELANManager.PrefsKey, "[]"));
+            long delay = scheduled.Where(n => (string)n["Id"] == "LocalDailycoin").Select(n => (long)n["DelaySeconds"]).Single();
+            Assert.InRange(delay, PlayerStore.FreeSlotTokenSeconds - 20, PlayerStore.FreeSlotTokenSeconds);
         }
 
         [Fact]
