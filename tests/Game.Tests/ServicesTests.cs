@@ -236,6 +236,8 @@ namespace Game.Tests
         public void ConnectingWithFacebookUnlocksItsAchievementForTheSignedInPlayer()
         {
             PlayGamesSignIn.SignInLocalPlayer("g-1", "Captain");
+            // An earlier start's sign-in prompt may have reported it already.
+            PlayGamesSignIn.ResetAchievements();
             try
             {
                 Phone.FreshInstallUpToTheChoice();
