@@ -171,26 +171,33 @@ namespace Host
         private static void Wait(string secondsText)
         {
             float seconds;
-            if (!float.TryParse(secondsText, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0)
+            if (TrySeconds(secondsText, "wait", out seconds))
             {
-                Console.WriteLine("# Usage: wait SECONDS");
-                return;
+                Engine.Run(seconds, true);
             }
-            Engine.Run(seconds, true);
         }
 
         /// <summary>The phone leaves the app and comes back: paused, that much real time with no frames, resumed.</summary>
         private static void Pause(string secondsText)
         {
             float seconds;
-            if (!float.TryParse(secondsText, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0)
+            if (TrySeconds(secondsText, "pause", out seconds))
             {
-                Console.WriteLine("# Usage: pause SECONDS");
-                return;
+                Engine.Pause(true);
+                Thread.Sleep(TimeSpan.FromSeconds(seconds));
+                Engine.Pause(false);
             }
-            Engine.Pause(true);
-            Thread.Sleep(TimeSpan.FromSeconds(seconds));
-            Engine.Pause(false);
+        }
+
+        /// <summary>The seconds a command names; where it names none, its usage is printed and the answer is false.</summary>
+        private static bool TrySeconds(string secondsText, string command, out float seconds)
+        {
+            if (float.TryParse(secondsText, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) && seconds >= 0)
+            {
+                return true;
+            }
+            Console.WriteLine("# Usage: " + command + " SECONDS");
+            return false;
         }
 
         private static void Screen()

@@ -100,11 +100,7 @@ namespace GameServer
 
         partial void AddSlotRules()
         {
-            int tokenSeconds;
-            if (int.TryParse(Environment.GetEnvironmentVariable(FreeSlotTokenSecondsVariable), out tokenSeconds) && tokenSeconds > 0)
-            {
-                FreeSlotTokenSeconds = tokenSeconds;
-            }
+            FreeSlotTokenSeconds = SecondsSetting(FreeSlotTokenSecondsVariable, FreeSlotTokenSeconds);
             AddRule("v3.2/spin/slot", (request, path) =>
                 SlotAnswer<SlotSpinResponse>(request, (response, record) => SpinSlot(request, response, record)));
             AddRule("v3.2/spin/slot/get", (request, path) => SlotAnswer<GetSlotSpinsAmountResponse>(request, GetSlotTokens));
