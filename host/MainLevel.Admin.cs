@@ -37,6 +37,7 @@ namespace Host
             Child(dayNightPanel, "SliderTextValueText", typeof(RectTransform), typeof(Text));
             AdminControls(dayNightPanel, dayNight);
             Slider hour = Child(dayNightPanel, "TestHourSlider", typeof(BoxCollider), typeof(Slider)).GetComponent<Slider>();
+            Child(hour.gameObject, "Handle", typeof(MeshRenderer), typeof(tk2dSprite));
             hour.OnSliderPercentChange += value => dayNight.SetTestHour(hour);
 
             // The device's information.

@@ -5,7 +5,8 @@ namespace Host
     /// <summary>
     /// Level 1's attack and steal: the top menu's icon background that the attack menu sizes itself by, the attack
     /// menu's friends and revenge tabs and lists, the camera's clips to the attacked island and the steal islands, the
-    /// numbered buttons and the avatars over the islands, and the action popup's OK, small OK and brag buttons.
+    /// cannon's ball, the numbered buttons and the avatars over the islands (each hides when its island is left), and
+    /// the action popup's OK, small OK and brag buttons.
     /// </summary>
     public static partial class Levels
     {
@@ -30,6 +31,8 @@ namespace Host
                 camera.GetClip(clip).length = AttackCameraSeconds;
             }
 
+            Child(GameObject.Find("CannonAnimations"), "CannonBall", typeof(MeshRenderer)).SetActive(false);
+
             GameObject gui = GameObject.Find("GUIManager");
             StealButton[] stealButtons = new StealButton[StealIslandCount];
             for (int i = 0; i < stealButtons.Length; i++)
@@ -43,9 +46,10 @@ namespace Host
             for (int i = 0; i < stealAvatars.Length; i++)
             {
                 stealAvatars[i] = Avatar(islandAvatars, "StealAvatar" + (i + 1)).GetComponent<PlayerAvatar>();
+                stealAvatars[i].Scales = true;
             }
             islandAvatars.GetComponent<IslandAvatars>().StealAvatars = stealAvatars;
-            Avatar(islandAvatars, "AttackAvatar");
+            Avatar(islandAvatars, "AttackAvatar").GetComponent<PlayerAvatar>().Scales = true;
 
             // The attack menu's friends and revenge tabs, each list in the holder that the top menu switches in, and
             // the list's row: its button makes its player the target.
@@ -59,10 +63,11 @@ namespace Host
             GameObject attackItem = attackMenu.transform.Find("AttackItemPrefab").gameObject;
             Button(attackItem, "AttackButton", attackItem, "Attack");
 
-            // The action popup's own texts (other popups hold texts of the same names).
+            // The action popup's own texts and icon background (other popups hold objects of the same names).
             GameObject actionPopup = GameObject.Find("ActionPopup");
             Child(actionPopup, "MessageText", typeof(exSpriteFont));
             Child(actionPopup, "MessageText2", typeof(exSpriteFont));
+            Child(actionPopup, "IconBackground", typeof(MeshRenderer), typeof(tk2dSprite));
             Button(actionPopup, "OKButton", actionPopup, "Hide");
             Button(actionPopup, "SmallOKButton", actionPopup, "Hide");
             Button(actionPopup, "BragButton", actionPopup, "Brag");

@@ -3,9 +3,9 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// Level 1's completed islands: the map's pirate bar (its own button), the pirate shop's five pirates (each sends its press to
+    /// Level 1's completed islands: the pirate shop's five pirates (each sends its press to
     /// itself, as the scene's button does), the claim menu's button, and the locked bucket's button that tells where the feature unlocks.
-    /// The map, its pirate bar and shop and the locked-feature notice start hidden, as in the scene, until the game shows them;
+    /// The map, its pirate shop and the locked-feature notice start hidden, as in the scene, until the game shows them;
     /// the prefab of the map's scrollable island stays switched off.
     /// </summary>
     public static partial class Levels
@@ -25,10 +25,6 @@ namespace Host
             Child(popup, "MapTitle", typeof(exSpriteFont), typeof(GUIFader), typeof(MapTitle));
             Button(popup, "BucketLockButton", typeof(DynamicButton), popup, "ShowLockedFeaturePopup");
             Child(popup, "LockedPopup", typeof(GUIFader)).SetActive(false);
-            GameObject map = GameObject.Find("GUIManager/IslandMapPopup/IslandMap");
-            GameObject pirateBar = Child(map, "PirateBar", typeof(BoxCollider), typeof(PirateBar));
-            pirateBar.GetComponent<PirateBar>().Button = pirateBar;
-            pirateBar.SetActive(false);
             GameObject shop = GameObject.Find("GUIManager/IslandMapPopup/IslandMap/PirateShop");
             shop.AddComponent<GUIFader>();
             Child(shop, "PirateSlot", typeof(MeshRenderer), typeof(tk2dSprite), typeof(PirateSlot));

@@ -25,6 +25,7 @@ namespace Host
             GameObject spinBar = GameObject.Find("SpinBar");
             Child(spinBar, "ExtraSpinsBubbles", typeof(ParticleSystem), typeof(ExtraSpinsBubbleParticle));
             Child(spinBar, "BubblesCollider", typeof(BoxCollider), typeof(SpinBarBubblesCollider));
+            Child(spinBar, "Sprite", typeof(MeshRenderer));
 
             GameObject mainCamera = GameObject.Find("MainCamera");
             Child(mainCamera, "FrontWater", typeof(MeshRenderer), typeof(FrontWaterBinding));

@@ -67,12 +67,15 @@ namespace Host
             Button(noFriends, "InviteFriendsButton", typeof(UIButton), topMenu, "InviteFriends");
 
             // Facebook from inside the game: the settings' connect and disconnect buttons (the message popup's confirm
-            // button, the profile's, disconnects).
+            // button, the profile's, disconnects), and the profile's own connect button and picture.
             GameObject gui = GameObject.Find("GUIManager");
             GameObject settings = GameObject.Find("SettingsMenu");
             SettingsMenu settingsMenu = settings.GetComponent<SettingsMenu>();
             settingsMenu.LoginButton = Button(settings, "FacebookLoginButton", typeof(UIButton), gui, "ConnectToFacebook").GetComponent<UIButton>();
             settingsMenu.DisconnectButton = Button(settings, "FacebookDisconnectButton", typeof(UIButton), gui, "ShowFacebookDisconnectPopup").GetComponent<UIButton>();
+            GameObject profile = GameObject.Find("Profile");
+            Button(profile, "FacebookLoginButton", typeof(UIButton), gui, "ConnectToFacebook");
+            Child(profile, "ProfilePicture", typeof(MeshFilter), typeof(MeshRenderer));
 
             // The invite popup: the friends list in its content (tall enough for the stand-in's friends), the area
             // where a tap marks a friend, the name filter with select all or none, the send and collect buttons,
@@ -87,9 +90,9 @@ namespace Host
             GameObject filter = Child(invite, "filterSectionContainer");
             Child(filter, "listFilterTextInput", typeof(RectTransform), typeof(UnityEngine.UI.InputField));
             Child(filter, "visibleInputText", typeof(RectTransform), typeof(UnityEngine.UI.Text));
-            ChildText(LabelledButton(filter, "selectAllNoneButton", invite, "ClickSelectAllNone").gameObject, "selectAllNoneButtonText");
+            ChildText(Button(filter, "selectAllNoneButton", typeof(DynamicButton), invite, "ClickSelectAllNone"), "selectAllNoneButtonText");
             popup.InviteButton = Button(invite, "SendInvitesButton", typeof(UIButton), invite, "SendClicked").GetComponent<UIButton>();
-            popup.CollectButton = LabelledButton(invite, "CollectGiftButton", invite, "Close");
+            popup.CollectButton = Button(invite, "CollectGiftButton", typeof(DynamicButton), invite, "Close").GetComponent<DynamicButton>();
             popup.Present = Child(invite, "InvitePresent", typeof(ShakingObject));
             GameObject friendRow = Child(Prefab(invite, "InviteItemPrefabHolder"), "InviteItemPrefab", typeof(BoxCollider), typeof(InviteItem));
             InviteItem friend = friendRow.GetComponent<InviteItem>();
@@ -105,7 +108,7 @@ namespace Host
             news.DescriptionText = ChildText(news.gameObject, "DescriptionLabel");
             news.Icon = Child(news.gameObject, "NewsIcon", typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>();
 
-            // The Facebook connect popup's buttons: connect, play on (once connected, with the bonus) and close. The
+            // The Facebook connect popup's title and buttons: connect, play on (once connected, with the bonus) and close. The
             // popup waits until no dark background shows: as in the scene, they start hidden, and so does the popup.
             GameObject darkBackgrounds = GameObject.Find("DarkBackgrounds");
             foreach (string background in new[] { "mapBackground", "popupBackground", "blackBackground" })
@@ -114,28 +117,28 @@ namespace Host
             }
             GameObject connectPopup = GameObject.Find("FacebookConnectPopup");
             FacebookConnect connect = connectPopup.GetComponent<FacebookConnect>();
+            Child(connectPopup, "TitleText", typeof(exSpriteFont));
             connect.FacebookButton = Button(connectPopup, "FacebookButton", typeof(DynamicButton), connectPopup, "ConnectClicked").GetComponent<DynamicButton>();
             connect.PlayButton = Button(connectPopup, "PlayButton", typeof(DynamicButton), connectPopup, "CloseClicked").GetComponent<DynamicButton>();
             connect.CloseButton = Button(connectPopup, "CloseButton", typeof(UIButton), connectPopup, "CloseClicked").GetComponent<UIButton>();
             connectPopup.SetActive(false);
         }
 
-        /// <summary>A button (UIButton or a kind of it) that sends the function to the target when released.</summary>
+        /// <summary>
+        /// A button (UIButton or a kind of it) that sends the function to the target when released; a DynamicButton
+        /// holds the label that the game sets.
+        /// </summary>
         private static GameObject Button(GameObject parent, string name, System.Type type, GameObject target, string function)
         {
             GameObject go = Child(parent, name, typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), type);
             UIButton button = (UIButton)go.GetComponent(type);
+            if (button is DynamicButton)
+            {
+                Child(go, "Text", typeof(exSpriteFont));
+            }
             button.Target = target;
             button.Function = function;
             return go;
-        }
-
-        /// <summary>A button whose label the game sets, sending the function to the target when released.</summary>
-        private static DynamicButton LabelledButton(GameObject parent, string name, GameObject target, string function)
-        {
-            DynamicButton button = Button(parent, name, typeof(DynamicButton), target, function).GetComponent<DynamicButton>();
-            button.Text = ChildText(button.gameObject, name + "Label");
-            return button;
         }
 
         /// <summary>

@@ -91,6 +91,7 @@ namespace Host
         private static TopButton TabButton(GameObject store, string name, string function)
         {
             TopButton tab = Child(store, name, typeof(BoxCollider), typeof(TopButton)).GetComponent<TopButton>();
+            Child(tab.gameObject, "Text", typeof(exSpriteFont));
             tab.Target = store;
             tab.Function = function;
             return tab;

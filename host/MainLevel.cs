@@ -217,17 +217,24 @@ namespace Host
         static partial void WireServices();
         static partial void WireAdmin();
 
-        /// <summary>An island map with its pirate shop and the shop's price text.</summary>
+        /// <summary>
+        /// An island map with its ship, its pirate bar (its own button, hidden until the map shows it), its pirate
+        /// shop and the shop's price text.
+        /// </summary>
         private static void IslandMapWithShop(GameObject parent, string name)
         {
             GameObject map = Part(parent, name, typeof(IslandMap));
+            Child(map, "Ship", typeof(Animation));
+            GameObject pirateBar = Child(map, "PirateBar", typeof(BoxCollider), typeof(PirateBar));
+            pirateBar.GetComponent<PirateBar>().Button = pirateBar;
+            pirateBar.SetActive(false);
             GameObject shop = Part(map, "PirateShop", typeof(PirateShop));
             Child(shop, "PriceText", typeof(exSpriteFont));
         }
 
         /// <summary>
-        /// An island: the script, its shield with the shield's mesh and cracks, and the cash text popped over it
-        /// (hidden until a steal shows it).
+        /// An island: the script, its shield with the shield's mesh and cracks, the cash text popped over it
+        /// (hidden until a steal shows it) and its ground, which takes the island's skin.
         /// </summary>
         private static Island IslandObject(GameObject parent, string name)
         {
@@ -238,6 +245,7 @@ namespace Host
             GameObject cash = Child(island, "Cash", typeof(IslandCashText));
             Child(cash, "Text", typeof(exSpriteFont));
             cash.SetActive(false);
+            Child(island, "Ground", typeof(MeshRenderer));
             return island.GetComponent<Island>();
         }
 

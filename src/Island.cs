@@ -185,7 +185,7 @@ public class Island : MonoBehaviour
         if (resources != null)
         {
             ResourceManager.IslandAssetPackage package = null;
-            yield return StartCoroutine(resources.GetIslandData(island.Level, ResourceManager.ResourceLoadType.All, p => package = p));
+            yield return resources.StartCoroutine(resources.GetIslandData(island.Level, ResourceManager.ResourceLoadType.All, p => package = p));
             IslandData = package;
             if (package != null && Ground != null && package.IslandSkin != null)
             {

@@ -32,8 +32,8 @@ public class StealMenu : JellySingleton<StealMenu, StealMenu>, ITopMenuContent
 		Reset();
 		
 		// Completes only when the top menu's Show coroutine finishes, with this screen passed as
-		// its content.
-		yield return StartCoroutine(JellySingletonHolder<TopMenu, TopMenu>.Instance.Show(this, null));
+		// its content. Only the top bar shows, pinned until the steal unpins it.
+		yield return StartCoroutine(JellySingletonHolder<TopMenu, TopMenu>.Instance.Show(this, null, true, null, true));
 	}
 	
 	public void Hide()

@@ -121,11 +121,13 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A new player starts on the island of StartIslandLevel, each island before it completed.
+        /// A new player starts on the island of StartIslandLevel, each island before it completed, with the spins of
+        /// a player there on record (a starting stock of spins for each island left behind).
         /// </summary>
         partial void StartOnIsland(PlayerRecord record)
         {
             int level = Math.Max(1, Math.Min(StartIslandLevel, MaxIslandLevel));
+            record.State.TotalSpins = record.Statistics.TotalSpins = (level - 1) * StartingSpins;
             for (int completed = 1; completed < level; completed++)
             {
                 CompleteIsland(record, completed);
