@@ -37,8 +37,18 @@ namespace Host
                 pirateShop.Buttons.Add(pirate.AddComponent<PirateShopItem>());
             }
 
-            // The prefab of the map's scrollable island, switched off as the scene's prefabs are.
-            Prefab(GameObject.Find("CompletedIslandGUIManager"), "IslandMapScrollableItemPrefab", typeof(IslandMapScrollableItem));
+            // The prefab of the map's scrollable island, switched off as the scene's prefabs are: its sprite, its name
+            // and daily rate (each with its fader), its lock, its line and the places of its pirates.
+            GameObject tile = Prefab(GameObject.Find("CompletedIslandGUIManager"), "IslandMapScrollableItemPrefab",
+                typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(IslandMapScrollableItem));
+            Child(tile, "Name", typeof(exSpriteFont), typeof(GUIFader));
+            Child(tile, "CashRateText", typeof(exSpriteFont), typeof(GUIFader));
+            Child(tile, "Lock", typeof(MeshRenderer), typeof(tk2dSprite));
+            Child(tile, "Line", typeof(MapLine));
+            for (int i = 0; i < PirateButtonCount; i++)
+            {
+                tile.GetComponent<IslandMapScrollableItem>().PiratePositions.Add(Child(tile, "PiratePosition" + (i + 1)).transform);
+            }
 
             GameObject claimMenu = GameObject.Find("ClaimMenu");
             Button(claimMenu, "ClaimButton", typeof(DynamicButton), claimMenu, "OnPressClaimButton").AddComponent<ScaleAnimation>();

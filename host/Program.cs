@@ -10,9 +10,9 @@ namespace Host
     /// <summary>
     /// The start: does Unity's part for the game. It registers the builders of the two scenes, loads the preloader
     /// scene and then reads the player's commands from standard input, one a line, printing each as it runs it:
-    /// <c>tap NAME</c>, <c>hold NAME SECONDS</c>, <c>key KEYCODE</c>, <c>type TEXT</c>, <c>wait SECONDS</c>,
-    /// <c>pause SECONDS</c>, <c>screen</c>, <c>quit</c>. Time passes only in <c>wait</c> (frames in real time), in
-    /// <c>pause</c> (no frames) and in the few frames a tap, hold or key needs; between two commands the game stands
+    /// <c>tap NAME</c>, <c>hold NAME SECONDS</c>, <c>drag NAME DX DY</c>, <c>key KEYCODE</c>, <c>type TEXT</c>,
+    /// <c>wait SECONDS</c>, <c>pause SECONDS</c>, <c>screen</c>, <c>quit</c>. Time passes only in <c>wait</c> (frames
+    /// in real time), in <c>pause</c> (no frames) and in the few frames a tap, hold, drag or key needs; between two commands the game stands
     /// still. At the end of input the game quits, and the program also ends once the game itself calls Application.Quit.
     /// </summary>
     public static class Program
@@ -90,6 +90,9 @@ namespace Host
                 case "hold":
                     Hold(rest);
                     return true;
+                case "drag":
+                    Drag(rest);
+                    return true;
                 case "key":
                     Key(rest);
                     return true;
@@ -108,7 +111,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("# Unknown command: " + command + " (tap NAME, hold NAME SECONDS, key KEYCODE, type TEXT, wait SECONDS, pause SECONDS, screen, quit)");
+                    Console.WriteLine("# Unknown command: " + command + " (tap NAME, hold NAME SECONDS, drag NAME DX DY, key KEYCODE, type TEXT, wait SECONDS, pause SECONDS, screen, quit)");
                     return true;
             }
         }
@@ -144,6 +147,29 @@ namespace Host
             Engine.Hold(target, seconds);
             Engine.Run(seconds, true);
             RunFrames(TapFrames);
+        }
+
+        /// <summary>A finger down on the object, moved by DX, DY screen pixels over a few frames, then up.</summary>
+        private static void Drag(string arguments)
+        {
+            string[] words = arguments.Split(' ');
+            float dx = 0f, dy = 0f;
+            if (words.Length < 3
+                || !float.TryParse(words[words.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+                || !float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+            {
+                Console.WriteLine("# Usage: drag NAME DX DY");
+                return;
+            }
+            string name = string.Join(" ", words, 0, words.Length - 2).Trim();
+            GameObject target = Engine.FindActive(name);
+            if (target == null)
+            {
+                Console.WriteLine("# Nothing active is named " + name + ".");
+                return;
+            }
+            Engine.Drag(target, dx, dy);
+            RunFrames(Engine.DragFrames + TapFrames);
         }
 
         private static void Key(string keyName)

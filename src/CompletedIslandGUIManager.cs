@@ -62,8 +62,16 @@ public class CompletedIslandGUIManager : JellySingleton<CompletedIslandGUIManage
         SetUpIslandMap();
     }
 
+    /// <summary>
+    /// The island tile goes to the map and to the next-island trip's map.
+    /// </summary>
     private void SetUpIslandMap()
     {
+        foreach (IslandMap map in new[] { _islandMap, GUIManager.Instance.NextIslandMapPopupPrefab.NextIslandMap })
+        {
+            map.IslandItemPrefab = _islandMapScrollableItemPrefab;
+            map.IslandItemScale = _islandMapScrollableItemScale;
+        }
     }
 
     private void SetUpGoldBucket()

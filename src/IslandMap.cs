@@ -1,14 +1,25 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The world map: it unfolds (Show), shows the completed islands, snaps to an island with the pirate
-/// bar under it (whose tap opens the pirate shop of that island), folds away (Close) and can be
-/// lowered off screen. The next-island trip uses it too, with its ship and loading text.
+/// The world map: it unfolds (Show), shows a tile for each island (the completed ones with their
+/// pirates and daily rate), follows a drag and snaps to the nearest island with the pirate bar under
+/// it (whose tap opens the pirate shop of that island), folds away (Close) and can be lowered off
+/// screen. The next-island trip uses it too, with its ship and loading text.
 /// </summary>
 public class IslandMap : MonoBehaviour, ITouchable
 {
+    #region Constants
+
+    /// <summary>
+    /// An island's name on its tile, as the locked-feature notice writes it, e.g. "ISLAND 3".
+    /// </summary>
+    private const string ISLAND_NAME = "ISLAND {0}";
+
+    #endregion
+
     #region Fields
 
     public IslandMapCloseButton CloseButton;
@@ -37,6 +48,14 @@ public class IslandMap : MonoBehaviour, ITouchable
     [HideInInspector]
     public bool DontShowPirateBar;
 
+    /// <summary>
+    /// The tile of an island and its scale, handed on by CompletedIslandGUIManager.
+    /// </summary>
+    [HideInInspector]
+    public IslandMapScrollableItem IslandItemPrefab;
+    [HideInInspector]
+    public float IslandItemScale = 1f;
+
     public event Action OnClose;
     public event Action OnMapOpened;
     public event Action StartedCloseAnimation;
@@ -45,6 +64,10 @@ public class IslandMap : MonoBehaviour, ITouchable
     private Vector3 _contentPosition;
     private int _selectedIslandIndex;
     private bool _isClosing;
+    private readonly List<IslandMapScrollableItem> _islandItems = new List<IslandMapScrollableItem>();
+    private bool _isDragging;
+    private Vector3 _dragStartTouch;
+    private Vector3 _dragStartContent;
 
     #endregion
 
@@ -63,6 +86,36 @@ public class IslandMap : MonoBehaviour, ITouchable
         }
     }
 
+    /// <summary>
+    /// While a drag lasts, the islands follow the finger; its release snaps them.
+    /// </summary>
+    private void Update()
+    {
+        if (!_isDragging)
+        {
+            return;
+        }
+        if (Input.GetMouseButtonUp(0))
+        {
+            EndDrag();
+            return;
+        }
+        if (Content != null)
+        {
+            Content.localPosition = _dragStartContent + Vector3.right * (Input.mousePosition.x - _dragStartTouch.x);
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (_islandItems.Count > 0 && IslandCashCollector.Instance != null)
+        {
+            IslandCashCollector.Instance.PurchasedPirateSuccess -= UpdateIslandPirates;
+            IslandCashCollector.Instance.ReachedMaxGoldCapacity -= UpdatePirateStates;
+            IslandCashCollector.Instance.ClaimGoldSuccess -= OnClaimedGold;
+        }
+    }
+
     #endregion
 
     #region Public Methods
@@ -76,6 +129,7 @@ public class IslandMap : MonoBehaviour, ITouchable
         gameObject.SetActive(true);
         transform.localPosition = _initialPosition;
 
+        UpdateIslands();
         int completedIslands = Mathf.Max(0, IslandManager.Instance.PlayerIsland.CurrentLevel - 1);
         SnapToIsland(Mathf.Max(1, completedIslands), 0, Easing.EaseType.Linear);
 
@@ -199,15 +253,131 @@ public class IslandMap : MonoBehaviour, ITouchable
     /// </summary>
     public void OnTouch()
     {
+        _isDragging = true;
+        _dragStartTouch = Input.mousePosition;
+        _dragStartContent = Content != null ? Content.localPosition : Vector3.zero;
+        foreach (IslandMapScrollableItem item in FinishedIslandItems())
+        {
+            item.HideText();
+        }
     }
 
     public void OnRelease()
     {
+        EndDrag();
     }
 
     #endregion
 
     #region Private Methods
+
+    /// <summary>
+    /// Lays out a tile for each island under Content, IslandSpacing apart (then one for the islands
+    /// still to come), and populates them: finished below the player's island, locked from it on.
+    /// </summary>
+    private void UpdateIslands()
+    {
+        if (IslandItemPrefab == null || Content == null)
+        {
+            return;
+        }
+        if (_islandItems.Count == 0)
+        {
+            IslandCashCollector.Instance.PurchasedPirateSuccess += UpdateIslandPirates;
+            IslandCashCollector.Instance.ReachedMaxGoldCapacity += UpdatePirateStates;
+            IslandCashCollector.Instance.ClaimGoldSuccess += OnClaimedGold;
+        }
+        int playerLevel = IslandManager.Instance.PlayerIsland.CurrentLevel;
+        for (int level = 1; level <= Island.MaxIslandLevel + 1; level++)
+        {
+            if (_islandItems.Count < level)
+            {
+                IslandMapScrollableItem item = (IslandMapScrollableItem)Instantiate(IslandItemPrefab);
+                item.transform.parent = Content;
+                item.transform.localPosition = Vector3.right * IslandSpacing * (level - 1);
+                item.transform.localScale = Vector3.one * IslandItemScale;
+                item.gameObject.SetActive(true);
+                item.SetAtlas(MapIslandsSpriteCollectionData);
+                _islandItems.Add(item);
+            }
+            MapIsland island = level > Island.MaxIslandLevel
+                ? new MapIsland(StringCollection.ComingSoon, MapIsland.MapIslandType.ComingSoon, level)
+                : new MapIsland(string.Format(ISLAND_NAME, level), level < playerLevel ? MapIsland.MapIslandType.Finished : MapIsland.MapIslandType.Locked, level);
+            _islandItems[level - 1].Populate(level - 1, island);
+        }
+        UpdateIslandPirates();
+    }
+
+    /// <summary>
+    /// Each completed island's tile shows its pirates and its daily rate.
+    /// </summary>
+    private void UpdateIslandPirates()
+    {
+        foreach (IslandMapScrollableItem item in FinishedIslandItems())
+        {
+            int pirates = IslandCashCollector.Instance.GetPirateAmount(item.MapIsland.Level);
+            if (pirates > 0 && IslandCashCollector.Instance.IsEnabled)
+            {
+                item.SetPirates(pirates);
+            }
+            item.UpdateCashRateText();
+        }
+    }
+
+    /// <summary>
+    /// The pirates sleep while the bucket is full, and work again once it is claimed.
+    /// </summary>
+    private void UpdatePirateStates()
+    {
+        foreach (IslandMapScrollableItem item in FinishedIslandItems())
+        {
+            item.UpdatePirateStates();
+        }
+    }
+
+    private void OnClaimedGold(int amount)
+    {
+        UpdatePirateStates();
+    }
+
+    private IEnumerable<IslandMapScrollableItem> FinishedIslandItems()
+    {
+        foreach (IslandMapScrollableItem item in _islandItems)
+        {
+            if (item.MapIsland.IslandType == MapIsland.MapIslandType.Finished)
+            {
+                yield return item;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Snaps to the island nearest to where the drag left the map; only a completed island shows the
+    /// pirate bar that opens its shop.
+    /// </summary>
+    private void EndDrag()
+    {
+        if (!_isDragging)
+        {
+            return;
+        }
+        _isDragging = false;
+        int nearest = Content == null ? _selectedIslandIndex
+            : Mathf.RoundToInt((_contentPosition.x - Content.localPosition.x) / IslandSpacing) + 1;
+        SnapToIsland(Mathf.Clamp(nearest, 1, Mathf.Max(1, _islandItems.Count)), 0, Easing.EaseType.Linear);
+        foreach (IslandMapScrollableItem item in FinishedIslandItems())
+        {
+            item.ShowText();
+        }
+        if (!DontShowPirateBar && _selectedIslandIndex < IslandManager.Instance.PlayerIsland.CurrentLevel)
+        {
+            ShowPirateBar();
+        }
+        else
+        {
+            HidePirateBar(true);
+        }
+    }
 
     private IEnumerator CloseCoroutine()
     {

@@ -36,13 +36,14 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new player who starts on the second island, the first completed: at login the completed-islands tutorial
-        /// leads him through the map to its free pirate and the claim of the full bucket.
+        /// A new player who starts on that island (the second when not given), the ones before it completed: at login
+        /// the completed-islands tutorial leads him through the map to the first island's free pirate and the claim of
+        /// the full bucket.
         /// </summary>
-        private static void PlayerThroughTheIslandsTutorial()
+        private static void PlayerThroughTheIslandsTutorial(int startIsland = 2)
         {
             Phone.StartServer();
-            PlayerStore.StartIslandLevel = 2;
+            PlayerStore.StartIslandLevel = startIsland;
             Phone.NewGuestInMainLevel();
             IslandMap map = GUIManager.Instance.IslandMapPopup.IslandMap;
 
@@ -103,6 +104,36 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => GUIManager.Instance.MessagePopup.CurrentPopupType == MessagePopup.PopupType.OutOfCash
                 && GUIManager.Instance.MessagePopup.IsOpen, 5f), Phone.Screen());
             Assert.Equal(pirates, CompletedIslandsDataManager.GetCompletedIslandUpgradeLevel(1));
+        }
+
+        [Fact]
+        public void TheMapOpensOnTheLastCompletedIslandAndADragChoosesWhosePiratesAreBought()
+        {
+            PlayerThroughTheIslandsTutorial(3);
+            IslandMapPopup popup = GUIManager.Instance.IslandMapPopup;
+            Engine.PressKey(UnityEngine.KeyCode.Escape);
+            Assert.True(Phone.RunUntil(() => !popup.IsOpen, 5f), Phone.Screen());
+            Phone.TapWhenIdle("MapButton");
+            Assert.True(Phone.RunUntil(() => popup.IsOpen && popup.IslandMap.PirateBar.gameObject.activeSelf, 5f), Phone.Screen());
+            Assert.Equal("ISLAND 1", Phone.TextOf("Content/IslandMapScrollableItemPrefab(Clone)/Name"));
+            OpenPirateShop();
+            Assert.Equal(PlayerStore.NewCompletedIslandEconomy(2).UpgradePrices[1].ToString("N0"), Phone.TextOf("PirateShop/PriceText"));
+            Engine.PressKey(UnityEngine.KeyCode.Escape);
+
+            PirateShop shop = popup.IslandMap.PirateShop;
+            Assert.True(Phone.RunUntil(() => !shop.IsVisible && !shop.IsFading && Phone.TakesTaps(), 5f), Phone.Screen());
+            Engine.Drag(popup.IslandMap.gameObject, popup.IslandMap.IslandSpacing * 0.8f, 0f);
+            Engine.Run((Engine.DragFrames + 3) * Engine.DefaultFrameSeconds, true);
+            OpenPirateShop();
+            CompletedIslandEconomy first = PlayerStore.NewCompletedIslandEconomy(1);
+            Assert.Equal(first.UpgradePrices[2].ToString("N0"), Phone.TextOf("PirateShop/PriceText"));
+            Phone.Tap("PirateButton2");
+            string rate = "$" + (first.ProductionRates[2] * 24).ToString("N0") + "/day";
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Content/IslandMapScrollableItemPrefab(Clone)/CashRateText") == rate, 5f), Phone.Screen());
+
+            Phone.Boot(false);
+            Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
+            Assert.Contains(LoginResponseContainer.LoginResponse.CompletedIslandsData, d => d.IslandIndex == 1 && d.UpgradeLevel == 2);
         }
 
         private static CompletedIslandEconomy Economy(int[] rates, int[] prices, int[] caps)

@@ -165,6 +165,20 @@ namespace UnityStandIn
             InputState.QueuePointerUp(seconds);
         }
 
+        /// <summary>Frames over which a drag moves the pointer.</summary>
+        public const int DragFrames = 5;
+
+        /// <summary>Down on the target in the next frame, moved by (dx, dy) screen pixels over DragFrames frames, then up.</summary>
+        public static void Drag(GameObject target, float dx, float dy)
+        {
+            InputState.QueuePointerDown(target);
+            for (int i = 0; i < DragFrames; i++)
+            {
+                InputState.QueuePointerMove(new Vector3(dx, dy, 0f) / DragFrames);
+            }
+            InputState.QueuePointerUp(0f);
+        }
+
         /// <summary>The key is down in the next frame and up in the one after (KeyCode.Escape is Android's back button).</summary>
         public static void PressKey(KeyCode key)
         {

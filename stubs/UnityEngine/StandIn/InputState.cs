@@ -18,6 +18,7 @@ namespace UnityStandIn
             public bool Down;
             public GameObject Target;
             public float HoldSeconds;
+            public Vector3? Move;
         }
 
         private sealed class KeyStep
@@ -61,6 +62,15 @@ namespace UnityStandIn
             }
         }
 
+        /// <summary>The held pointer moves by that many screen pixels in one frame (a drag).</summary>
+        internal static void QueuePointerMove(Vector3 delta)
+        {
+            lock (_lock)
+            {
+                _pointerSteps.Enqueue(new PointerStep { Move = delta });
+            }
+        }
+
         internal static void QueueKey(KeyCode key)
         {
             lock (_lock)
@@ -92,7 +102,12 @@ namespace UnityStandIn
                 if (_pointerSteps.Count > 0)
                 {
                     PointerStep step = _pointerSteps.Peek();
-                    if (step.Down)
+                    if (step.Move.HasValue)
+                    {
+                        _pointerSteps.Dequeue();
+                        _mousePosition += step.Move.Value;
+                    }
+                    else if (step.Down)
                     {
                         _pointerSteps.Dequeue();
                         Press(step.Target);
