@@ -389,6 +389,16 @@ public class IslandMap : MonoBehaviour, ITouchable
         HidePirateBar(false);
         yield return new WaitForSeconds(FoldingTime);
 
+        // The folded map's pirates go back to their pool (the next-island map is destroyed with its
+        // tiles); Show places them again.
+        foreach (IslandMapScrollableItem item in _islandItems)
+        {
+            if (item.HasPirates)
+            {
+                item.ClearPirates();
+            }
+        }
+
         _isClosing = false;
         if (OnClose != null)
         {
