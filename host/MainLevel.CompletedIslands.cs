@@ -38,16 +38,18 @@ namespace Host
             }
 
             // The prefab of the map's scrollable island, switched off as the scene's prefabs are: its sprite, its name
-            // and daily rate (each with its fader), its lock, its line and the places of its pirates.
+            // and daily rate (each with its fader), its lock, its line and the places of its pirates. Its parts bear
+            // names of their own, so that no other script's field of the same name is joined to them.
             GameObject tile = Prefab(GameObject.Find("CompletedIslandGUIManager"), "IslandMapScrollableItemPrefab",
                 typeof(BoxCollider), typeof(MeshRenderer), typeof(tk2dSprite), typeof(IslandMapScrollableItem));
-            Child(tile, "Name", typeof(exSpriteFont), typeof(GUIFader));
-            Child(tile, "CashRateText", typeof(exSpriteFont), typeof(GUIFader));
-            Child(tile, "Lock", typeof(MeshRenderer), typeof(tk2dSprite));
-            Child(tile, "Line", typeof(MapLine));
+            IslandMapScrollableItem item = tile.GetComponent<IslandMapScrollableItem>();
+            item.Name = Child(tile, "IslandName", typeof(exSpriteFont), typeof(GUIFader)).GetComponent<exSpriteFont>();
+            item.CashRateText = Child(tile, "IslandCashRate", typeof(exSpriteFont), typeof(GUIFader)).GetComponent<exSpriteFont>();
+            item.Lock = Child(tile, "IslandLock", typeof(MeshRenderer), typeof(tk2dSprite));
+            item.Line = Child(tile, "IslandLine", typeof(MapLine)).GetComponent<MapLine>();
             for (int i = 0; i < PirateButtonCount; i++)
             {
-                tile.GetComponent<IslandMapScrollableItem>().PiratePositions.Add(Child(tile, "PiratePosition" + (i + 1)).transform);
+                item.PiratePositions.Add(Child(tile, "PiratePosition" + (i + 1)).transform);
             }
 
             GameObject claimMenu = GameObject.Find("ClaimMenu");

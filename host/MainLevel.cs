@@ -218,14 +218,13 @@ namespace Host
         static partial void WireAdmin();
 
         /// <summary>
-        /// An island map with its collider (it takes the drags), the content its islands are laid out in, its ship,
-        /// its pirate bar (its own button, hidden until the map shows it), its pirate shop and the shop's price text.
+        /// An island map with its collider (it takes the drags), its ship, its pirate bar (its own button, hidden
+        /// until the map shows it), its pirate shop and the shop's price text.
         /// </summary>
         private static void IslandMapWithShop(GameObject parent, string name)
         {
             GameObject map = Part(parent, name, typeof(IslandMap));
             map.AddComponent<BoxCollider>();
-            Child(map, "Content");
             Child(map, "Ship", typeof(Animation));
             GameObject pirateBar = Child(map, "PirateBar", typeof(BoxCollider), typeof(PirateBar));
             pirateBar.GetComponent<PirateBar>().Button = pirateBar;

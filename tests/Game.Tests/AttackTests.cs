@@ -74,11 +74,15 @@ namespace Game.Tests
             string cashKing = CKMClient.Instance.LatestPlayerImage.CashKing.Name;
             int cashKingCash = CKMClient.Instance.LatestPlayerImage.CashKingCash;
 
-            SpinTo(StealSlot);
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("StealButton1") != null
-                && TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Steal, 20f), Phone.Screen());
-            Phone.Tap("StealButton1");
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
+            string log = ServicesTests.Captured(() =>
+            {
+                SpinTo(StealSlot);
+                Assert.True(Phone.RunUntil(() => Engine.FindActive("StealButton1") != null
+                    && TransitionManager.Instance.CurrentState == TransitionManager.TransitionState.Steal, 20f), Phone.Screen());
+                Phone.Tap("StealButton1");
+                Assert.True(Phone.RunUntil(() => Phone.TextOf("ActionPopup/MessageText") != null, 20f), Phone.Screen());
+            });
+            Assert.DoesNotContain("[Exception]", log);
 
             StealResponse answer = steal();
             SimplePlayer victim = answer.IslandIdentities[0];

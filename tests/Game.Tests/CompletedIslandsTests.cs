@@ -115,7 +115,7 @@ namespace Game.Tests
             Assert.True(Phone.RunUntil(() => !popup.IsOpen, 5f), Phone.Screen());
             Phone.TapWhenIdle("MapButton");
             Assert.True(Phone.RunUntil(() => popup.IsOpen && popup.IslandMap.PirateBar.gameObject.activeSelf, 5f), Phone.Screen());
-            Assert.Equal("ISLAND 1", Phone.TextOf("Content/IslandMapScrollableItemPrefab(Clone)/Name"));
+            Assert.Equal("ISLAND 1", Phone.TextOf("Content/IslandMapScrollableItemPrefab(Clone)/IslandName"));
             OpenPirateShop();
             Assert.Equal(PlayerStore.NewCompletedIslandEconomy(2).UpgradePrices[1].ToString("N0"), Phone.TextOf("PirateShop/PriceText"));
             Engine.PressKey(UnityEngine.KeyCode.Escape);
@@ -129,7 +129,7 @@ namespace Game.Tests
             Assert.Equal(first.UpgradePrices[2].ToString("N0"), Phone.TextOf("PirateShop/PriceText"));
             Phone.Tap("PirateButton2");
             string rate = "$" + (first.ProductionRates[2] * 24).ToString("N0") + "/day";
-            Assert.True(Phone.RunUntil(() => Phone.TextOf("Content/IslandMapScrollableItemPrefab(Clone)/CashRateText") == rate, 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => Phone.TextOf("Content/IslandMapScrollableItemPrefab(Clone)/IslandCashRate") == rate, 5f), Phone.Screen());
 
             Phone.Boot(false);
             Assert.True(Phone.RunUntil(Phone.InMainLevel, Phone.LoginSeconds), Phone.Screen());
