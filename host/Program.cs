@@ -12,8 +12,9 @@ namespace Host
     /// scene and then reads the player's commands from standard input, one a line, printing each as it runs it:
     /// <c>tap NAME</c>, <c>hold NAME SECONDS</c>, <c>drag NAME DX DY</c>, <c>key KEYCODE</c>, <c>type TEXT</c>,
     /// <c>wait SECONDS</c>, <c>pause SECONDS</c>, <c>screen</c>, <c>quit</c>. Time passes only in <c>wait</c> (frames
-    /// in real time), in <c>pause</c> (no frames) and in the few frames a tap, hold, drag or key needs; between two commands the game stands
-    /// still. At the end of input the game quits, and the program also ends once the game itself calls Application.Quit.
+    /// in real time), in <c>pause</c> (no frames) and in the few frames a tap, hold, drag or key needs; between two
+    /// commands the game stands still. At the end of input the game quits, and the program also ends once the game
+    /// itself calls Application.Quit.
     /// </summary>
     public static class Program
     {
@@ -118,10 +119,9 @@ namespace Host
 
         private static void Tap(string name)
         {
-            GameObject target = Engine.FindActive(name);
+            GameObject target = FindTarget(name);
             if (target == null)
             {
-                Console.WriteLine("# Nothing active is named " + name + ".");
                 return;
             }
             Engine.Tap(target);
@@ -138,10 +138,9 @@ namespace Host
                 return;
             }
             string name = arguments.Substring(0, space).Trim();
-            GameObject target = Engine.FindActive(name);
+            GameObject target = FindTarget(name);
             if (target == null)
             {
-                Console.WriteLine("# Nothing active is named " + name + ".");
                 return;
             }
             Engine.Hold(target, seconds);
@@ -162,14 +161,24 @@ namespace Host
                 return;
             }
             string name = string.Join(" ", words, 0, words.Length - 2).Trim();
-            GameObject target = Engine.FindActive(name);
+            GameObject target = FindTarget(name);
             if (target == null)
             {
-                Console.WriteLine("# Nothing active is named " + name + ".");
                 return;
             }
             Engine.Drag(target, dx, dy);
             RunFrames(Engine.DragFrames + TapFrames);
+        }
+
+        /// <summary>The active object of that name (or holding a component of that type); where there is none, says so.</summary>
+        private static GameObject FindTarget(string name)
+        {
+            GameObject target = Engine.FindActive(name);
+            if (target == null)
+            {
+                Console.WriteLine("# Nothing active is named " + name + ".");
+            }
+            return target;
         }
 
         private static void Key(string keyName)
