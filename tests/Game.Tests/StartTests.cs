@@ -81,15 +81,24 @@ namespace Game.Tests
             Assert.Equal(login.PlayerState.Shields, GUIManager.Instance.Shields.Count(shield => shield.gameObject.activeSelf));
         }
 
-        [Fact]
-        public void ALostConnectionOffersARetryThatLogsIn()
+        /// <summary>
+        /// A fresh install whose PLAY meets the login error that the debug communicator is set to give; runs until the
+        /// popup of that template offers its OK button.
+        /// </summary>
+        private static void LoginMeets(Action<DebugSimpleRetryCommunicator> error, string popup)
         {
             Phone.FreshInstallUpToTheChoice();
-            ((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator()).IsLoginConnectionFailure = true;
+            error((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator());
             Phone.Tap("PlayButton");
 
             Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, Phone.LoginSeconds), Phone.Screen());
-            Assert.StartsWith("PopupRetryConnectionMobile", Object.FindObjectOfType<TemplatePopupTemplate>().name);
+            Assert.StartsWith(popup, Object.FindObjectOfType<TemplatePopupTemplate>().name);
+        }
+
+        [Fact]
+        public void ALostConnectionOffersARetryThatLogsIn()
+        {
+            LoginMeets(communicator => communicator.IsLoginConnectionFailure = true, "PopupRetryConnectionMobile");
             Assert.Equal(0, Application.loadedLevel);
 
             Phone.RunUntil(() => false, 6f);
@@ -100,12 +109,7 @@ namespace Game.Tests
         [Fact]
         public void AnOldClientIsAskedToUpdateAndGoesNoFurther()
         {
-            Phone.FreshInstallUpToTheChoice();
-            ((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator()).IsOldGameClientError = true;
-            Phone.Tap("PlayButton");
-
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, Phone.LoginSeconds), Phone.Screen());
-            Assert.StartsWith("PopupUpdateClient", Object.FindObjectOfType<TemplatePopupTemplate>().name);
+            LoginMeets(communicator => communicator.IsOldGameClientError = true, "PopupUpdateClient");
             Phone.RunUntil(() => false, 2f);
             Assert.Equal(0, Application.loadedLevel);
         }
@@ -113,13 +117,8 @@ namespace Game.Tests
         [Fact]
         public void AnOldServerSendsTheLoginToTheReviewServer()
         {
-            Phone.FreshInstallUpToTheChoice();
-            ((DebugSimpleRetryCommunicator)Client.SetupDebugCommunicator()).IsOldGameServerError = true;
-            Phone.Tap("PlayButton");
-
             // The review server cannot be reached from here: its login ends in the retry popup.
-            Assert.True(Phone.RunUntil(() => Engine.FindActive("OkButton") != null, Phone.LoginSeconds), Phone.Screen());
-            Assert.StartsWith("PopupRetryConnectionMobile", Object.FindObjectOfType<TemplatePopupTemplate>().name);
+            LoginMeets(communicator => communicator.IsOldGameServerError = true, "PopupRetryConnectionMobile");
             Assert.Equal(CKMClient.ServerType.Review, Client.TargetServer);
             Assert.Equal(0, Application.loadedLevel);
         }
