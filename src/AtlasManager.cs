@@ -73,6 +73,7 @@ public class AtlasManager : JellySingleton<AtlasManager, AtlasManager>
 		if(columnIndex == 0)
 		{
 			rowIndex = rowIndex - 1;
+			columnIndex = columns;
 		}
 
 		float x = tiling.x * (columnIndex - 1);
