@@ -281,6 +281,7 @@ public class AudioManager : JellySingleton<AudioManager, AudioManager>
 
 		// Sets the exact target, since the last frame's Lerp can stop short of it.
 		SetVolumes( sfxVol, musicVol );
+		promise.Resolve();
 	}
 
 	public void PlayFX( SoundFXType toPlay, bool isLoop = false, float pitch = 1 )
