@@ -771,9 +771,9 @@ public partial class CKMClient : JellySingleton<ICKMClient, CKMClient>, ICKMClie
     /// <returns></returns>
     private static byte[] SerializeRequest(object request)
     {
-        // JSON is sent as ASCII bytes, so any character outside ASCII, for example in a player
-        // name, is encoded as '?'.
-        return Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(request));
+        // JSON is sent as UTF-8 bytes, so any character outside ASCII, for example in a player
+        // name, is kept intact.
+        return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(request));
     }
 
     /// <summary>
@@ -945,6 +945,7 @@ public partial class CKMClient : JellySingleton<ICKMClient, CKMClient>, ICKMClie
         OnCompleteConnectionFailure = null;
         OnPlayerStateChanged = null;
         OnPlayerIslandChanged = null;
+        OnPlayerIslandLevelChanged = null;
         OnServerChange = null;
         OnOutOfSync = null;
         OnTimeout = null;
