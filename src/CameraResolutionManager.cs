@@ -62,7 +62,7 @@ public class CameraResolutionManager : JellySingleton<CameraResolutionManager, C
 
     private bool IsCloseToRatio(float x, float y, float marginOfError = 0.04f)
     {
-        float currentRatio = GetComponent<Camera>().pixelWidth / GetComponent<Camera>().pixelHeight;
+        float currentRatio = (float)GetComponent<Camera>().pixelWidth / GetComponent<Camera>().pixelHeight;
         float compareValue = Mathf.Abs(currentRatio - x / y);
         // Ratios within 0.04 match, so a 3:4 entry (0.75) accepts screens from 0.71 to 0.79.
         bool isCloseToRatio = compareValue <= marginOfError;
