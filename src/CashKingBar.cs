@@ -117,7 +117,7 @@ public class CashKingBar : JellySingleton<CashKingBar, CashKingBar>
         if (!(JellySingletonHolder<GameManager, GameManager>.Instance.IsInit))
             return;
 
-        if (player.CashKing != null)
+        if (player != null && player.CashKing != null)
         {
             // A missing name is shown as "???".
             string name = player.CashKing.Name == null ? "???" : player.CashKing.Name;
