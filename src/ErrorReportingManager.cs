@@ -226,6 +226,7 @@ public class ErrorReportingManager : JellySingleton<ErrorReportingManager, Error
         {
             if (!ShouldSendErrorReport(condition, stacktrace, type))
             {
+                OnLogTraceLogCallback(condition, stacktrace, type);
                 return;
             }
 
