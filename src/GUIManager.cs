@@ -225,7 +225,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
         InviteFriendItems = new SimplePlayer[JBSingleton<FacebookProxy>.Instance.FriendAmount <= 5
             ? InviteFriendMaxAmount
             : InviteFriendMinAmount];
-        if (DisplaysGenericFriendInvites)
+        if (DisplaysGenericFriendInvites || JBSingleton<FacebookProxy>.Instance.NonPlayingFriends.Count == 0)
         {
             for (int i = 0; i < InviteFriendItems.Length; i++)
             {
@@ -1448,5 +1448,7 @@ public class GUIManager : JellySingleton<GUIManager, GUIManager>
     {
         // Clearing the event drops all subscribers when this object is destroyed.
         OnSuccessfulIAP = null;
+        CKMClient.Instance.OnServerResponse -= OnServerResponse;
+        CKMClient.Instance.OnPlayerIslandChanged -= UpdateShop;
     }
 }
