@@ -34,8 +34,12 @@ public class GUIScaler : MonoBehaviour
         }
 
         // The tween is looked up on the target, which may be another object than the one carrying
-        // the required ScaleTween.
+        // the required ScaleTween; one is added to the target when it has none.
         _tween = _target.GetComponent<ScaleTween>();
+        if (_tween == null)
+        {
+            _tween = _target.gameObject.AddComponent<ScaleTween>();
+        }
 
         if (IsHiddenOnStart)
         {
