@@ -38,8 +38,8 @@ public class GUISlider : MonoBehaviour
         if (IsHiddenOnStart)
         {
             IsVisible = false;
-            // Sets the world position although _outPos is built from local coordinates.
-            transform.position = _outPos;
+            // Places the target at the off-screen position in local coordinates.
+            _target.transform.localPosition = _outPos;
         }
         else
         {
