@@ -150,8 +150,18 @@ public class GoldBucket : JellySingleton<GoldBucket, GoldBucket>
 
     public void TweenPilePercentage(float targetPercentage, float tweenTime, System.Action callback = null)
     {
-        // The callback argument is not stored or invoked here.
+        // The callback argument is invoked once the tween time has elapsed.
         _valueTween.Play(_currentGoldPercentage, targetPercentage, tweenTime, EaseType.easeOutQuart);
+        if (callback != null)
+        {
+            StartCoroutine(InvokeAfter(tweenTime, callback));
+        }
+    }
+
+    private IEnumerator InvokeAfter(float delay, System.Action callback)
+    {
+        yield return new WaitForSeconds(delay);
+        callback();
     }
 
     public override void Init()
