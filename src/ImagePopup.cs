@@ -125,6 +125,7 @@ public class ImagePopup : FadingPopup
         yield return StartCoroutine(MideRel.JellyServiceLocator.FileCacheManager.GetTexture(contentUrl, contentCallback, IMAGE_DOWNLOAD_TIMEOUT_SECONDS));
         if (_type != PromotionalPopupType.NoButton)
             yield return StartCoroutine(MideRel.JellyServiceLocator.FileCacheManager.GetTexture(buttonUrl, buttonCallback, IMAGE_DOWNLOAD_TIMEOUT_SECONDS));
+        DarkBackgrounds.Instance.BackgroundTouched -= BackgroundTouched;
 
         if (_isLoadingCanceled)
         {
@@ -194,7 +195,9 @@ public class ImagePopup : FadingPopup
                 AffectsGUIBackground = false;
                 break;
             case PromotionalBackgroundType.Black:
+                DarkBackgrounds.Instance.Close(BackgroundType);
                 BackgroundType = DarkBackgrounds.BackgroundType.BlackBackground;
+                DarkBackgrounds.Instance.Show(BackgroundType);
                 break;
             case PromotionalBackgroundType.Gray:
                 break; // default is gray
