@@ -398,7 +398,12 @@ public class IslandCashCollector : JellySingleton<IslandCashCollector, IslandCas
     {
         // Unlock Gold Bar if we've reached lock level
         if (islandLevel > LockLevel)
+        {
+            bool wasLocked = IsLocked;
             Initialize();
+            if (wasLocked && ChangedLockState != null)
+                ChangedLockState(IsLocked);
+        }
         else
             return;
         UpdateNotifications(islandLevel);
