@@ -77,9 +77,9 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
     {
         get
         {
-            return TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.BeforeBasicGame ||
-                   TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.BasicGame ||
-                   TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.Ended ||
+            return TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.BeforeBasicGame &&
+                   TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.BasicGame &&
+                   TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.Ended &&
                    TutorialManager.Instance.CurrentState != TutorialManager.TutorialState.ReturnToWheel;
         }
     }
@@ -453,8 +453,7 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
 
     IEnumerator InitiateSteal( byte islandIndex )
     {
-        // Input is locked while the request is in flight. Every response path except an invalid
-        // one unlocks it again.
+        // Input is locked while the request is in flight. Every response path unlocks it again.
         Input.LegacyInputManager.Instance.SetInputMode( Input.InputMode.None, true );
 
         StealText.FadeOut( null, true );
@@ -500,10 +499,14 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
             return;
         }
 
-        // An invalid response only logs. Input stays locked in None mode.
+        // An invalid response logs, and the steal step is reopened so the player can pick again.
         if( !stealResponse.IsValid )
         {
             Debugger.Log( "Invalid steal request", Debugger.LogLevelType.Error );
+            ShowStealInput();
+
+            StartCoroutine( StealMenu.Instance.Show() );
+            StealCashKingAvatar.Instance.MoveToTopBar( true );
             return;
         }
 
@@ -710,8 +713,8 @@ public class IslandManager : JellySingleton<IslandManager, IslandManager>
 
         if( _intro != null )
         {
-            // Destroying _intro removes only its component. Its GameObject is not destroyed here.
-            Destroy( _intro );
+            // Destroys the intro's GameObject along with its component.
+            Destroy( _intro.gameObject );
             _intro = null;
         }
         PlayerIslandContainer.SetActive( true );
