@@ -71,9 +71,15 @@ public class IslandMapScrollableItem : IslandMapItem, ITouchable
         {
             _pirates.Clear();
         }
-        // GetPirates returns null when the pool is not initialised or too short, which AddRange
-        // rejects.
-        _pirates.AddRange(MapPiratePool.Instance.GetPirates(amount));
+        // GetPirates returns null when the pool is not initialised or too short; the item then
+        // has no pirates.
+        var pooledPirates = MapPiratePool.Instance.GetPirates(amount);
+        if (pooledPirates == null)
+        {
+            HasPirates = false;
+            return;
+        }
+        _pirates.AddRange(pooledPirates);
         for (int i = 0; i < _pirates.Count; ++i)
         {
             MapPirate pirate = _pirates[i];
