@@ -45,7 +45,7 @@ public class ListItemContainer : MonoBehaviour, IListItemContainer {
 		_itemHeight = listItemPrefab.ItemHeight;
 		_itemBuffer = listItemPrefab.YBuffer;
 		_maxHeight = JellySingletonHolder<TopMenu, TopMenu>.Instance.BottomYPosition + BottomFix;
-		// Only AppendSuffix changes this, so new rows are written after the existing ones.
+		// Only AppendSuffix and AppendExternal change this, so new rows are written after the existing ones.
 		_indexAddition = 0;
 		switch(populateType) {
 			case PopulateType.Replace:
@@ -58,6 +58,7 @@ public class ListItemContainer : MonoBehaviour, IListItemContainer {
 				ListItems = new ListItemBase[data.Length];
 				break;
 			case PopulateType.AppendExternal:
+				_indexAddition = AddedExternalItems == null ? 0 : AddedExternalItems.Length;
 				AddedExternalItems = AddArrayLength(AddedExternalItems, data.Length, false);
 				break;
 			case PopulateType.Update:
@@ -68,7 +69,7 @@ public class ListItemContainer : MonoBehaviour, IListItemContainer {
 				}
 				break;
 			case PopulateType.AppendSuffix:
-				_indexAddition = ListItems.Length;
+				_indexAddition = ListItems == null ? 0 : ListItems.Length;
 				ListItems = AddArrayLength(ListItems, data.Length, false);
 				break;
 			case PopulateType.AppendPrefix:
