@@ -396,8 +396,8 @@ public class ListItemContainer2 : MonoBehaviour, IScrollable, IListItemContainer
 			return;
 		}
 	
-		// Adding one row pitch makes the top row swap only once it has fully left the top edge.
-		float dist = Mathf.Max(transform.localPosition.y - _topY + _totalItemHeight, 0);
+		// The top row swaps only once it has fully left the top edge.
+		float dist = Mathf.Max(transform.localPosition.y - _topY, 0);
 		int topId = (int) (dist/(_totalItemHeight));
 		int idDif = topId - _topIndex;
 
