@@ -179,6 +179,11 @@ namespace MideRel.FacebookConnector
 			}
 
 			JalsaVio.Log("Login Response: " + result.Text, JalsaVio.LogLevelType.Log);
+
+			if (!IsConnected)
+			{
+				CallLoginCallback(false, "Not connected after login prompt.", callback, true);
+			}
 		}
 
 		public UnityEngine.Coroutine InitFB()
@@ -198,7 +203,8 @@ namespace MideRel.FacebookConnector
 			if (IsLoggingIn)
 			{
 				JalsaVio.Log("AbstractFacebookConnector: Tried to login while already in a process of logging in, canceling duplicate call", JalsaVio.LogLevelType.Error);
-				CallLoginCallback(false, "Already in the process of logging in.", callback);
+				if (callback != null)
+					callback(false, "Already in the process of logging in.");
 				yield break;
 			}
 
