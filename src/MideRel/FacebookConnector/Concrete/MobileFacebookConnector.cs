@@ -261,8 +261,8 @@ namespace MideRel.FacebookConnector.Concrete
 
         protected override void Post(FBPostRequest post, FacebookDelegate<IShareResult> callback = null)
         {
-            // new Uri throws when ImgUrl is null or not a valid absolute URI.
-            FB.FeedShare(post.TargetId, post.GetLinkURI(), post.LinkName, post.Caption, post.Description, new Uri(post.ImgUrl), post.MediaSource, callback);
+            // No image is sent when ImgUrl is null or empty; new Uri throws when it is not a valid absolute URI.
+            FB.FeedShare(post.TargetId, post.GetLinkURI(), post.LinkName, post.Caption, post.Description, string.IsNullOrEmpty(post.ImgUrl) ? null : new Uri(post.ImgUrl), post.MediaSource, callback);
         }
 
         public override ICollection<string> GetCurrentPermissions()
