@@ -140,8 +140,7 @@ namespace MideRel.FacebookConnector.Concrete
                 yield return new WaitForFrame();
             }
 
-            // Runs even for failed logins; a reply without authResponse would make AuthResponse
-            // null here.
+            // Runs even for failed logins; a reply without authResponse is skipped there.
             ProcessLoginResult(result);
 
             yield return result;
@@ -150,7 +149,13 @@ namespace MideRel.FacebookConnector.Concrete
 
         void ProcessLoginResult(ILoginResult result)
         {
+            if (string.IsNullOrEmpty(result.RawResult))
+                return;
+
             var loginResponse = JsonUtil.Deserialize<FBLoginResponse>(result.RawResult);
+            if (loginResponse == null || loginResponse.AuthResponse == null)
+                return;
+
             _accessToken = loginResponse.AuthResponse.AccessToken;
             // Filled from the default scope, not from what the login reply actually granted.
             _currentPermissions = GetPermissionsFromLoginResult();
