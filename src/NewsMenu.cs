@@ -57,7 +57,10 @@ public class NewsMenu : JellySingleton<NewsMenu, NewsMenu>, ITopMenuContent
 			NewsScrollbar.gameObject.SetActive(false);
 		}
 
-		NewsHolder.SetActive(false);
+		if (NewsHolder != null)
+		{
+			NewsHolder.SetActive(false);
+		}
 		gameObject.SetActive(false);
 	}
 
