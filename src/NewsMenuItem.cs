@@ -119,8 +119,13 @@ public class NewsMenuItem : ListItem
 				Icon.SetSprite(FriendInviteSpriteName);
 				DescriptionText.text = "You received 20 spins for inviting!";
 				break;
-			// Promo entries leave the icon, text and background from the row's previous use.
+			// Promo entries set their own icon, text and background.
 			case NewsType.PromoUse:
+
+				MidBackground.SetSprite(GeneralBackgroundSpriteName);
+
+				Icon.SetSprite(SystemSpriteName);
+				DescriptionText.text = "Used your promo code!";
 				break;
 			case NewsType.AdminMessage:
 
