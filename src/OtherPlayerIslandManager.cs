@@ -302,7 +302,7 @@ public class OtherPlayerIslandManager : JellySingleton<OtherPlayerIslandManager,
 
 		if (newIsland == null)
         {
-            if (_viewIslandResponse.IsConnectionFailure)
+            if (_viewIslandResponse.IsConnectionFailure || _viewIslandResponse.WantedIsland == null)
             {
                 CurrentPlayer = oldPlayer;
                 yield return StartCoroutine(Reset(isAttack, oldPlayer));
