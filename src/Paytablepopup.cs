@@ -75,9 +75,9 @@ public class PaytablePopup : FadingPopup
 
     /// <summary>
     /// Puts the main screen back: camera to the origin, token countdown, buy button, side,
-    /// top-right and navigation menus. Then runs the base close with no callback.
+    /// top-right and navigation menus. Then runs the base close with the given callback.
     /// </summary>
-    private void InnerClose()
+    private void InnerClose(Action callback = null)
     {
         JellySingletonHolder<AudioManager, AudioManager>.Instance.PlayFX(AudioManager.SoundFXType.PaytableZoom, false);
         JellySingletonHolder<CameraManager, CameraManager>.Instance.MoveCameraToPosition(Vector3.zero);
@@ -87,7 +87,7 @@ public class PaytablePopup : FadingPopup
         JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowSideMenu();
         JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowTopRightMenu();
         JellySingletonHolder<GUIManager, GUIManager>.Instance.ShowNavigationButtons();
-        base.Close(null);
+        base.Close(callback);
     }
 
     /// <summary>
@@ -99,11 +99,11 @@ public class PaytablePopup : FadingPopup
     }
 
     /// <summary>
-    /// The callback is ignored, because InnerClose passes null to the base close.
+    /// The callback is handed to InnerClose, which passes it to the base close.
     /// </summary>
     public override void Close(Action callback = null)
     {
-        InnerClose();
+        InnerClose(callback);
     }
 
     /// <summary>
