@@ -79,6 +79,7 @@ namespace PirateKings.Game.AutoSpin
         protected void OnDestroy()
         {
             JellyServiceLocator.AutoSpinController.SetupCompleteEvent -= AutoSpinControllerOnSetupCompleteEvent;
+            JellySingletonHolder<ICKMClient, CKMClient>.Instance.OnPlayerIslandChanged -= OnPlayerIslandChanged;
         }
     }
 }
