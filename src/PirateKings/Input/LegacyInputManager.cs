@@ -201,7 +201,7 @@ namespace PirateKings.Input {
 					&& _modalObjects == null
 					&& Time.time - _clickTime <= SwipeMaxTime) {
 					Vector3 deltaClick = UnityEngine.Input.mousePosition - _click;
-					if (deltaClick.magnitude < MinSwipeMagnitude) return;
+					if (deltaClick.magnitude < MinSwipeMagnitude) { _clickedObject = null; return; }
 					// The swipe origin is a screen fraction, e.g. a press at x=540 on a 1080-wide
 					// screen gives 0.5.
 					float xPercent = _click.x / Screen.width;
