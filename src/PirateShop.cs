@@ -100,8 +100,8 @@ public class PirateShop : MonoBehaviour
         foreach (PirateShopCloseButton button in CloseButtons)
         {
             button.gameObject.SetActive(true);
-            // Subscribed on every Show but never removed in Hide, so each reopen adds another Hide
-            // handler to the same button.
+            // Removing before adding keeps exactly one Hide handler on each button across reopens.
+            button.PressClose -= Hide;
             button.PressClose += Hide;
         }
 
