@@ -429,8 +429,15 @@ public class PlayerAvatar : MonoBehaviour
         {
             // Clears any completion handler left by Hide, so a show that interrupts a hide does
             // not deactivate the object when it finishes.
-            _scaleTween.OnTweenComplete = null;
-            _scaleTween.Play(_targetScale, 0.5f, Easing.EaseType.EaseOutBack);
+            if (_scaleTween == null)
+            {
+                _transform.localScale = _targetScale;
+            }
+            else
+            {
+                _scaleTween.OnTweenComplete = null;
+                _scaleTween.Play(_targetScale, 0.5f, Easing.EaseType.EaseOutBack);
+            }
         }
     }
 
