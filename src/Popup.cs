@@ -71,6 +71,7 @@ public abstract class Popup : MonoBehaviour
     // Very basic close, inherit for different functionality
     public virtual void Close()
     {
+        CancelInvoke("Close");
         IsOpen = false;
 
         if (AffectsGUIBackground)
