@@ -40,7 +40,7 @@ public class RippleTest : MonoBehaviour {
 		}
 
 		BoxCollider col = GetComponent<BoxCollider>();
-		extent = col.size.x;
+		extent = col.size.x * 0.5f;
 		Debug.Log (extent);
 	}
 	
