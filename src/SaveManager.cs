@@ -222,7 +222,11 @@ public static class SaveManager
                 return System.DateTime.Now.AddDays(-10);
             }
 
-            System.DateTime lastDate = System.Convert.ToDateTime(lastDateString);
+            System.DateTime lastDate;
+            if (!System.DateTime.TryParse(lastDateString, out lastDate))
+            {
+                return System.DateTime.Now.AddDays(-10);
+            }
             return lastDate;
         }
         set
@@ -245,7 +249,11 @@ public static class SaveManager
                 return System.DateTime.Now.AddDays(-10);
             }
 
-            System.DateTime lastDate = System.Convert.ToDateTime(lastDateString);
+            System.DateTime lastDate;
+            if (!System.DateTime.TryParse(lastDateString, out lastDate))
+            {
+                return System.DateTime.Now.AddDays(-10);
+            }
             return lastDate;
         }
         set
@@ -487,7 +495,11 @@ public static class SaveManager
         if (string.IsNullOrEmpty(val))
             return System.DateTime.MinValue;
 
-        return System.DateTime.Parse(val);
+        System.DateTime lastRead;
+        if (!System.DateTime.TryParse(val, out lastRead))
+            return System.DateTime.MinValue;
+
+        return lastRead;
     }
 
     public static void SaveFacebookLoginState()
