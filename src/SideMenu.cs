@@ -61,7 +61,7 @@ public class SideMenu : JellySingleton<SideMenu, SideMenu> {
 		// The map counter only takes part while the island collector is enabled and unlocked.
 		SetMapNotificationsActivity(IslandCashCollector.Instance.IsEnabled && !IslandCashCollector.Instance.IsLocked);
 		if(IslandCashCollector.Instance.IsEnabled) {
-			IslandCashCollector.Instance.ChangedLockState += SetMapNotificationsActivity;
+			IslandCashCollector.Instance.ChangedLockState += isLocked => SetMapNotificationsActivity(!isLocked);
 		}
 		
 		NewsManager.Instance.OnProcessNews += OnProcessNewsCallback;
@@ -146,8 +146,8 @@ public class SideMenu : JellySingleton<SideMenu, SideMenu> {
 	}
 
 	private void OnSlideFinish(bool isOpen) {
-		// While open, full input is enabled; once closed, input is limited to UI.
-		PirateKings.Input.LegacyInputManager.Instance.SetInputMode(isOpen ? PirateKings.Input.InputMode.enabled : PirateKings.Input.InputMode.uiEnabled);
+		// While open, input is limited to UI; once closed, full input is enabled.
+		PirateKings.Input.LegacyInputManager.Instance.SetInputMode(isOpen ? PirateKings.Input.InputMode.uiEnabled : PirateKings.Input.InputMode.enabled);
 		CloseCollider.SetActive(isOpen);
 		if(isOpen) {
 			//force garbage collect when menu is opened to minimize stuttering
