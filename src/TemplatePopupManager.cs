@@ -59,9 +59,9 @@ public class TemplatePopupManager : MonoBehaviour {
         }
 
         var template = templateGo.GetComponent<TemplatePopupTemplate>();
-        // Parents to the serialized canvas directly; GetDefaultCanvas and its lookup fallback are
-        // not used here.
-        template.transform.SetParent(_popupCanvas.transform, false);
+        // Parents to the canvas from GetDefaultCanvas, which falls back to a scene lookup when none
+        // is serialized.
+        template.transform.SetParent(GetDefaultCanvas().transform, false);
         template.RectTransform.anchoredPosition = Vector2.zero;
         // A null handler is allowed; adding null to the event changes nothing.
         template.RegisterOnClose(onClose);
