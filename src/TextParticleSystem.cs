@@ -37,6 +37,7 @@ public class TextParticleSystem : MonoBehaviour
     public void Play()
     {
         Stop();
+        _particleIndex = 0;
 
         // Enough particles so none is reused while still alive; for example LifeTime 2 and
         // SpawnRate 0.5 give 4.
@@ -86,7 +87,7 @@ public class TextParticleSystem : MonoBehaviour
     IEnumerator Spawn()
     {
         yield return new WaitForSeconds(SpawnRate);
-        // _particleIndex is not reset here, so after the pool shrinks it can be past the end.
+        // _particleIndex is reset in Play, so it stays within the pool after it is resized.
         _textParticles[_particleIndex].Play(this);
 
         _particleIndex++;
