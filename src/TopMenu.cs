@@ -144,7 +144,7 @@ public class TopMenu :
     private bool GotCloseEvent()
     {
         // If we haven't even opened the top menu, yet
-        if(TransitionManager.Instance.CurrentState != TransitionManager.TransitionState.ViewIsland && (!IsOpen || !IsContentOpen))
+        if(!IsOpen || (TransitionManager.Instance.CurrentState != TransitionManager.TransitionState.ViewIsland && !IsContentOpen))
             return false;
 
         StartCoroutine(Close());
