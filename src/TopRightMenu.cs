@@ -46,11 +46,11 @@ public class TopRightMenu : JellySingleton<TopRightMenu,TopRightMenu>
         _centerCashTextPos.y = CenterCashBarY;
 
         _shieldDisplayScaleTween = ShieldDisplay.GetComponent<ScaleTween>();
-        // The rest scale and rotation are read from this menu's own transform, not from
-        // ShieldDisplay, and the tweens return the shield to these values.
-        _initialScale = _transform.localScale;
+        // The rest scale and rotation are read from ShieldDisplay's own transform, and the
+        // tweens return the shield to these values.
+        _initialScale = ShieldDisplay.transform.localScale;
         _shieldDisplayRotateTween = ShieldDisplay.GetComponent<RotateTween>();
-        _initialRotation = _transform.localEulerAngles;
+        _initialRotation = ShieldDisplay.transform.localEulerAngles;
     }
 
     public void SetBuyButtonActive( bool isActive )
