@@ -237,6 +237,20 @@ namespace Game.Tests
 
         #endregion
 
+        #region Rules
+
+        [Fact]
+        public void AnAvatarInTheAtlasLastColumnTakesItsOwnCell()
+        {
+            AtlasManager atlas = new GameObject("AtlasManager").AddComponent<AtlasManager>();
+            atlas.Initialize();
+
+            // The fourth avatar ends the first row of the 4-column atlas.
+            Assert.Equal(new Rect(0.75f, 0f, 0.25f, 0.2f), atlas.GetAvatarRect(3));
+        }
+
+        #endregion
+
         #region Helpers
 
         /// <summary>A player past the tutorial opens the side menu, then that button's menu.</summary>

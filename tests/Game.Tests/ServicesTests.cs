@@ -190,6 +190,8 @@ namespace Game.Tests
             Assert.Equal(IslandManager.WorldType.Game, islands.VisibleWorld);
             Assert.True(islands.PlayerIslandContainer.activeSelf);
             Assert.Null(islands.GetComponentInChildren<Intro>());
+            // The intro goes with its object, its camera too.
+            Assert.Null(islands.GetComponentInChildren<IntroCamera>());
         }
 
         [Fact]
