@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 52-54: the admin panels of a development server (the client's Local server is one), as the start wires
+    /// The admin panels of a development server (the client's Local server is one), as the start wires
     /// them: the prelogin panel's server choice and simulated errors, the main panel's secret key and prefs, and the
     /// reset popup that resets the player.
     /// </summary>

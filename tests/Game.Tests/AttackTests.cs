@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 8, 12 to 14: the steal and the attack that a spin leads to, through the game's views and the server
+    /// The steal and the attack that a spin leads to, through the game's views and the server
     /// stand-in, the replay of one left unplayed, and the attack on a Facebook friend with its story and brag.
     /// </summary>
     public class AttackTests : IDisposable

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 26-28: the completed islands, their pirates and the gold bucket; and the rules of
+    /// The completed islands, their pirates and the gold bucket; and the rules of
     /// CompletedIslandsDataManager they rest on (production rates, the bucket's cap, the pirates' prices).
     /// </summary>
     public class CompletedIslandsTests : IDisposable

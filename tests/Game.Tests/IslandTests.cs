@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 17-21: the player's own island, against the server stand-in: build and repair an item, finish the island,
+    /// The player's own island, against the server stand-in: build and repair an item, finish the island,
     /// move between the views, view another player's island; and the rules they rest on (item prices, the completion
     /// check, the transition guards).
     /// </summary>

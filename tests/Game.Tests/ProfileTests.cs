@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 35-40: the pirate name, the avatar and flag, the settings, the promo code, the rating and the back
+    /// The pirate name, the avatar and flag, the settings, the promo code, the rating and the back
     /// button, played through the start's builders against the server stand-in.
     /// </summary>
     public class ProfileTests : IDisposable

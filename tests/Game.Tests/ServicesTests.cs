@@ -14,7 +14,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 41-51: the background services and libraries, joined to the running game as the start joins them,
+    /// The background services and libraries, joined to the running game as the start joins them,
     /// against the server stand-in and the SDK stand-ins.
     /// </summary>
     public class ServicesTests : IDisposable

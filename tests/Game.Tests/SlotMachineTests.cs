@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Job 29: the slot machine, from the side menu's daily-slot button through the coins, the paytable and its
+    /// The slot machine, from the side menu's daily-slot button through the coins, the paytable and its
     /// cheat, and the chest.
     /// </summary>
     public class SlotMachineTests : IDisposable

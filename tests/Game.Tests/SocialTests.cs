@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 22-25 run from the start's level builders against the server and Facebook stand-ins: the leaderboards,
+    /// The social jobs run from the start's level builders against the server and Facebook stand-ins: the leaderboards,
     /// the news of the computer players' raids, inviting Facebook friends, connecting and disconnecting Facebook;
     /// and the rules they rest on (the unread count, the invite filter, the full-invite bonus).
     /// </summary>

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 1-7: the game started as the start does, against the server stand-in: start-up, the login choice, the
+    /// The game started as the start does, against the server stand-in: start-up, the login choice, the
     /// login, its errors, quitting from the preloader, entering the main level and the session's pause and resume.
     /// </summary>
     public class StartTests : IDisposable

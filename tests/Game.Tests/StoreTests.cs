@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 30 to 34: the premium store, the quick-buy popups, Facebook payments, the promotional popup and the
+    /// The premium store, the quick-buy popups, Facebook payments, the promotional popup and the
     /// rewarded video, run as the start runs them against the server stand-in, and the rules they rest on.
     /// </summary>
     public class StoreTests : IDisposable

@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 9, 10, 11 and the wheel cheat of job 54: the spin through the wheel's button and the server stand-in,
+    /// The wheel and its cheat: the spin through the wheel's button and the server stand-in,
     /// the spin timer, auto spin and the cheat colliders, and the rules they rest on.
     /// </summary>
     public class WheelTests : IDisposable
