@@ -221,7 +221,7 @@ public class SpinBar : JellySingleton<SpinBar, SpinBar> {
 
         // The fill fraction is clamped to 0..1, so extra spins show a full bar; the texture offset
         // uses half of it.
-        float offset = Mathf.Clamp((float)numberOfSpins / (float)((TutorialManager.Instance != null && TutorialManager.Instance.FakeMaxSpins) ? FAKE_SPINS : MaxSpins), 0, 1);
+        float offset = Mathf.Clamp((float)numberOfSpins / (float)MaxDisplayedSpins, 0, 1);
         float materialOffsetLevel = offset*0.5f; 
         
 
