@@ -150,18 +150,9 @@ public class GoldBucket : JellySingleton<GoldBucket, GoldBucket>
 
     public void TweenPilePercentage(float targetPercentage, float tweenTime, System.Action callback = null)
     {
-        // The callback argument is invoked once the tween time has elapsed.
+        // The callback argument is invoked when the tween completes.
+        _valueTween.OnTweenComplete = callback == null ? null : new JellyTween.TweenCompleteHandler(callback);
         _valueTween.Play(_currentGoldPercentage, targetPercentage, tweenTime, EaseType.easeOutQuart);
-        if (callback != null)
-        {
-            StartCoroutine(InvokeAfter(tweenTime, callback));
-        }
-    }
-
-    private IEnumerator InvokeAfter(float delay, System.Action callback)
-    {
-        yield return new WaitForSeconds(delay);
-        callback();
     }
 
     public override void Init()
