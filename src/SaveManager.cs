@@ -215,18 +215,14 @@ public static class SaveManager
         get
         {
             string lastDateString = PlayerPrefs.GetString(string.Format(INVITED_FRIENDS_DATE_KEY, JellySingletonHolder<ICKMClient, CKMClient>.Instance.SecretKey), string.Empty);
-            if (string.IsNullOrEmpty(lastDateString))
+            System.DateTime lastDate;
+            if (string.IsNullOrEmpty(lastDateString) || !System.DateTime.TryParse(lastDateString, out lastDate))
             {
-                // With no stored date, the value falls ten days back. That always counts as a
-                // different day, so the first check triggers a clear.
+                // With no stored or readable date, the value falls ten days back. That always
+                // counts as a different day, so the first check triggers a clear.
                 return System.DateTime.Now.AddDays(-10);
             }
 
-            System.DateTime lastDate;
-            if (!System.DateTime.TryParse(lastDateString, out lastDate))
-            {
-                return System.DateTime.Now.AddDays(-10);
-            }
             return lastDate;
         }
         set
@@ -242,18 +238,14 @@ public static class SaveManager
         get
         {
             string lastDateString = PlayerPrefs.GetString(DAILY_BONUS_POPUP_LAST_SHOW_DATE_KEY, string.Empty);
-            if (string.IsNullOrEmpty(lastDateString))
+            System.DateTime lastDate;
+            if (string.IsNullOrEmpty(lastDateString) || !System.DateTime.TryParse(lastDateString, out lastDate))
             {
-                // With no stored date, the value is ten days back, so the popup counts as not
-                // shown today.
+                // With no stored or readable date, the value is ten days back, so the popup counts
+                // as not shown today.
                 return System.DateTime.Now.AddDays(-10);
             }
 
-            System.DateTime lastDate;
-            if (!System.DateTime.TryParse(lastDateString, out lastDate))
-            {
-                return System.DateTime.Now.AddDays(-10);
-            }
             return lastDate;
         }
         set
@@ -492,11 +484,8 @@ public static class SaveManager
     {
         string val = PlayerPrefs.GetString(LAST_NEWS_READ);
 
-        if (string.IsNullOrEmpty(val))
-            return System.DateTime.MinValue;
-
         System.DateTime lastRead;
-        if (!System.DateTime.TryParse(val, out lastRead))
+        if (string.IsNullOrEmpty(val) || !System.DateTime.TryParse(val, out lastRead))
             return System.DateTime.MinValue;
 
         return lastRead;
