@@ -34,6 +34,7 @@ public partial class CKMClient : JellySingleton<ICKMClient, CKMClient>, ICKMClie
     private const string SERVER_BASE_ADDRESS_DEVELOPMENT = "https://dev.server.example/CKService.svc";
     private const string SERVER_BASE_ADDRESS_LOCAL = "http://localhost:81/ckservice.svc/";
     private const string SERVER_BASE_ADDRESS_LOCAL_SSL = "https://localhost:4430/ckservice.svc/";
+    private const string SERVER_BASE_ADDRESS_AWS_DEV = "https://aws-dev.server.example/ckservice.svc";
     private const string SERVER_BASE_ADDRESS_AWS_PROD = "https://aws-prod.server.example/ckservice.svc";
     private const string SERVER_BASE_ADDRESS_QA = "https://qa.server.example/ckservice.svc";
 
@@ -251,6 +252,8 @@ public partial class CKMClient : JellySingleton<ICKMClient, CKMClient>, ICKMClie
                     return SERVER_BASE_ADDRESS_LOCAL;
                 case ServerType.Local_SSL:
                     return SERVER_BASE_ADDRESS_LOCAL_SSL;
+                case ServerType.AWSDev:
+                    return SERVER_BASE_ADDRESS_AWS_DEV;
                 case ServerType.AWSProd:
                     return SERVER_BASE_ADDRESS_AWS_PROD;
                 case ServerType.QA:

@@ -197,7 +197,7 @@ namespace Game.Tests
             Assert.Equal(CKMClient.ServerType.Review, client.TargetServer);
             Assert.False(client.IsProduction || client.IsDevelopment);
             client.TargetServer = CKMClient.ServerType.AWSDev;
-            Assert.Throws<ArgumentOutOfRangeException>(() => client.PreloginDataURL);
+            Assert.Equal("https://aws-dev.server.example/ckservice.svc/prelogin", client.PreloginDataURL);
         }
     }
 }
