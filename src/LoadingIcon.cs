@@ -43,6 +43,11 @@ public class LoadingIcon : JellySingleton<LoadingIcon, LoadingIcon>
 		_previousPercent = -1;
 		PercentageText.gameObject.SetActive(false);
 
+		if (parent != null)
+		{
+			transform.parent = parent;
+		}
+
 		if (localPosition)
 		{
 			transform.localPosition = position;
@@ -50,11 +55,6 @@ public class LoadingIcon : JellySingleton<LoadingIcon, LoadingIcon>
 		else
 		{
 			transform.position = position;
-		}
-
-		if (parent != null)
-		{
-			transform.parent = parent;
 		}
 
 		gameObject.SetActive(true);

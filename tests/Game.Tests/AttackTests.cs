@@ -4,6 +4,7 @@ using GameServer;
 using Newtonsoft.Json.Linq;
 using PirateKings.Input;
 using Scripts.Web_Service;
+using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
@@ -226,6 +227,25 @@ namespace Game.Tests
             Phone.Tap("BragButton");
             Assert.True(Phone.RunUntil(() => lastPost("feedshare") != null, 5f));
             Assert.Equal(OtherPlayerIslandManager.Instance.CurrentPlayer.FBID.ToString(), (string)lastPost("feedshare")["payload"]["to"]);
+        }
+
+        [Fact]
+        public void TheLoadingIconShownUnderAnotherParentTakesItsLocalPositionThere()
+        {
+            // The icon moves under another parent (the top menu's wood background as an attacked island
+            // loads); a local position is then taken under that parent.
+            GameObject iconObject = new GameObject("LoadingIcon");
+            iconObject.SetActive(false);
+            LoadingIcon icon = iconObject.AddComponent<LoadingIcon>();
+            icon.Icon = new GameObject("Icon", typeof(MeshRenderer)).transform;
+            icon.PercentageText = new GameObject("PercentageText").AddComponent<exSpriteFont>();
+            Transform wood = new GameObject("WoodBackground").transform;
+            wood.position = new Vector3(5f, 0f, 0f);
+
+            icon.Show(new Vector3(1f, 2f, 0f), true, wood);
+
+            Assert.Same(wood, icon.transform.parent);
+            Assert.Equal(new Vector3(1f, 2f, 0f), icon.transform.localPosition);
         }
     }
 }
