@@ -69,7 +69,7 @@ namespace Game.Tests
         private static void OpenPirateShop()
         {
             PirateShop shop = GUIManager.Instance.IslandMapPopup.IslandMap.PirateShop;
-            Assert.True(Phone.RunUntil(() => !shop.IsFading, 5f), Phone.Screen());
+            Assert.True(Phone.RunUntil(() => !shop.IsVisible && !shop.IsFading, 5f), Phone.Screen());
             Phone.TapWhenIdle("PirateBar");
             Assert.True(Phone.RunUntil(() => shop.IsVisible && !shop.IsFading, 5f), Phone.Screen());
         }
